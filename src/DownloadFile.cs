@@ -1,0 +1,18 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class DownloadFile : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// This class has no members and no base type.
+/// </summary>
+public class FindProblematicAsset
+{
+}

@@ -1,0 +1,957 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using Cinemachine;
+using myEnums;
+using myEvents;
+using myFunctions;
+using myDefines;
+
+/// <summary>
+/// Panel that describes the hex under the mouse: AI actions, range and name, terrain features,
+/// click hints and tool-button tooltips. Each text box sits on a background image resized to the
+/// rendered text plus padding.
+/// </summary>
+public class PanelHexDescription : MonoBehaviour
+    {
+    public Image Tactic_Backround;
+    public TMP_Text TMP_Tactic_Description;
+    public Image HexCoordinateBackround;
+    public TMP_Text TMP_HexCoordinate_Description;
+    public Image Terrain_Backround;
+    public TMP_Text TMP_Hex_Description;
+
+    public Image Left_ClickBackround;
+    public TMP_Text Left_TMP_Click_Description;
+    public Image Right_ClickBackround;
+    public TMP_Text Right_TMP_Click_Description;
+
+    public Image Button_Backround;
+    public TMP_Text TMP_Button_Description;
+
+    World world;
+
+    bool bWithDesert;
+    bool bWithOcean;
+    Localization localization;
+
+    public void SetOcean( bool _bOcean, bool _bDesert ) 
+        {
+        bWithOcean = _bOcean;
+        bWithDesert = _bDesert;
+        }
+
+    public void Init( World _world )
+        {
+        world = _world;
+        localization = world.Localization;
+
+        localization.CheckAsianFont( TMP_Tactic_Description );
+        localization.CheckAsianFont( TMP_HexCoordinate_Description );
+        localization.CheckAsianFont( TMP_Hex_Description );
+        localization.CheckAsianFont( Left_TMP_Click_Description );
+        localization.CheckAsianFont( Right_TMP_Click_Description );
+        localization.CheckAsianFont( TMP_Button_Description );        
+
+        HexCoordinateBackround.gameObject.SetActive( false );
+        Terrain_Backround.gameObject.SetActive( false );
+        Right_ClickBackround.gameObject.SetActive( false );
+        Left_ClickBackround.gameObject.SetActive( false );
+        HideTactic();
+        }
+
+    /// <summary>
+    /// Padding around rendered text used by every background on this panel; the button hint adds 5
+    /// more in width.
+    /// </summary>
+    float fBoundsX = 16;
+    float fBoundsY = 14f;
+
+    List<Counter> aTacticalCounter = new List<Counter>();
+    /// <summary>
+    /// Lists the last actions of the CPU player's counters on this hex, one line each with a flag
+    /// symbol. The text is cleared first, so a null hex or a hex without counters leaves the box
+    /// empty; the background size is then kept from the last non-empty text.
+    /// </summary>
+    void SetTacticText( Hex h )
+        {
+        TMP_Tactic_Description.text = "";
+        
+        // bHasCounters is checked before the per-side lists are read, so an empty hex returns
+        // early.
+        if ( h == null || h.bHasCounters == false )
+            return;
+
+        // Only the CPU side's list is scanned; any fraction other than Allied reads the Axis list.
+        Types.Fraction enumFra = world.getCPUPlayerFraction();
+
+        //----------------------------------
+        aTacticalCounter.Clear();
+
+        if( enumFra == Types.Fraction.Allied )
+            {
+            foreach( Counter C in h.aAlliedCounter )
+                {
+                // An empty sLastAction means the counter has done nothing worth showing yet.
+                if( C.owningPlayer.bCPU && C.Hunter.sLastAction != "" )
+                    aTacticalCounter.Add( C );
+                }
+            }
+        else
+            {
+            foreach( Counter C in h.aAxisCounter )
+                {
+                if( C.owningPlayer.bCPU && C.Hunter.sLastAction != "" )
+                    aTacticalCounter.Add( C );
+                }
+            }
+
+        //----------------------------------
+        string sText = "";
+
+        foreach( Counter C in aTacticalCounter )
+            {
+            if( C != null && C.Hunter != null )
+                {
+                sText = sText + Functions.sGetFlagSymbol( C ) + " " + C.Hunter.sLastDsiplayAction + Environment.NewLine;
+                }
+            }
+
+        TMP_Tactic_Description.text = sText;
+        // ForceMeshUpdate makes textBounds reflect the new text in this frame; without it the
+        // background would be sized to the previous text.
+        TMP_Tactic_Description.ForceMeshUpdate();
+        
+        if( sText != "" )
+            {
+            Bounds bounds = TMP_Tactic_Description.textBounds;
+            // Padding adds fBoundsX and fBoundsY around the text: a 100 x 40 text block gives a
+            // 116 x 54 background.
+            Tactic_Backround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX, bounds.size.y + fBoundsY );
+            }
+        }
+
+    public void HideTactic()
+        {
+        Tactic_Backround.gameObject.SetActive( false );
+        }
+
+    public void ShowTactic()
+        {
+        Tactic_Backround.gameObject.SetActive( true );
+        }
+
+    /// <summary>
+    /// Range text is not translated, because it carries a number built at runtime.
+    /// </summary>
+    string sFormatDarkRange( string s )
+        {
+        return "<size=50%><color=#001F33>" + s + "</color></size>";
+        }
+
+    /// <summary>
+    /// The hex name is shown untranslated, unlike the string overload.
+    /// </summary>
+    string sFormatDark( Hex h )
+        {
+        return "<size=50%><color=#001F33>" + h.sName + "</color></size>";
+        }
+
+    string sFormatMousebutton( string sMouseButtonSprite )
+        {
+        return "<size=150%>" + sMouseButtonSprite + "</size>";
+        }
+
+    /// <summary>
+    /// Translated, half-size dark text. The key passed in must also be registered in Gather, or it
+    /// has no translation entry.
+    /// </summary>
+    string sFormatDark( string s )
+        {
+        return "<size=50%><color=#001F33>" + localization.Translate( gameObject, Types.Translation_Type.HexDescription, s ) + "</color></size>";
+        }
+
+    string sFormatWhite( string s )
+        {
+        return "<size=50%><color=#F4F7F7>" + localization.Translate( gameObject, Types.Translation_Type.HexDescription, s ) + "</color></size>";
+        }
+
+    /// <summary>
+    /// Refreshes the coordinate and terrain boxes and the left-click hint for the hovered hex.
+    /// Tactic text is updated before the validity check, so it is cleared even for a null hex.
+    /// </summary>
+    public void setHex( Hex h )
+        {
+        //show tactic
+        if( world.bShowTactic )
+            {
+            SetTacticText( h );
+            }
+
+        //hide if hex not valid
+        if( h == null || h.terrainType == Types.TerrainType.Blocked )
+            {
+            HexCoordinateBackround.gameObject.SetActive( false );
+            Terrain_Backround.gameObject.SetActive( false );
+            return;
+            }
+
+        //---------------------------------------------
+        //Hex Coordinates
+        string sText = "";
+        // A range of 0 or less shows no range text, only the hex name.
+        int nRange = world.activeCounter.nRangeToActivePlayerCounter( h );
+
+        if( nRange > 0 )
+            sText = sText + sFormatDarkRange( "Range: " + nRange.ToString() + ", " );
+
+        sText = sText + sFormatDark( h );
+
+        // sFormatDark always adds markup, so sText is never empty here and this branch is not
+        // reached.
+        if( sText == "" )
+            {
+            HexCoordinateBackround.gameObject.SetActive( false );
+            TMP_HexCoordinate_Description.text = "";
+            }
+        else
+            {
+            HexCoordinateBackround.gameObject.SetActive( true );
+            TMP_HexCoordinate_Description.text = sText;
+            TMP_HexCoordinate_Description.ForceMeshUpdate();
+            HexCoordinateBackround.enabled = true;
+            Bounds bounds = TMP_HexCoordinate_Description.textBounds;
+            HexCoordinateBackround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX, bounds.size.y + fBoundsY );
+            }
+
+        //---------------------------------------------
+        //Terrain
+        sText = "";
+        string sTerrain = Functions.sTerrainType_To_String( h, bWithOcean, bWithDesert );
+
+        // Terrain names longer than 7 characters put their symbol on a new line, which keeps the
+        // box narrow. For example, "Clear" stays on one line and "Woods Road" wraps.
+        if( sTerrain.Length > 7 )
+            sText = sText + sFormatWhite( sTerrain ) + Environment.NewLine + Functions.sTerrainType_To_Symbol_for_HexDescription( h, bWithOcean, bWithDesert ) + Environment.NewLine;
+        else
+            sText = sText + sFormatWhite( sTerrain ) + " " + Functions.sTerrainType_To_Symbol_for_HexDescription( h, bWithOcean, bWithDesert ) + Environment.NewLine;
+
+        // Stairs are listed only when neither this hex nor the one above it is water.
+        if( h.bHasStairs && h.terrainType != Types.TerrainType.Water && h.hUp != null && h.hUp.terrainType != Types.TerrainType.Water )
+            {
+            // The sprite numbers index the TextMeshPro sprite asset assigned to this text.
+            sText = sText + sFormatDark( "Stairs" ) + " <sprite=" + 71.ToString() + ">" + Environment.NewLine;
+            }
+
+        if( h.bIsWire )
+            sText = sText + sFormatDark( "Wire" ) + " <sprite=" + 395.ToString() + ">" + Environment.NewLine;
+
+        if( h.bWall )
+            sText = sText + sFormatDark( "Wall" ) + " <sprite=" + 16.ToString() + "><sprite=" + 16.ToString() + ">" + Environment.NewLine;
+
+        if( h.bBocage )
+            sText = sText + sFormatDark( "Bocage" ) + " <sprite=" + 37.ToString() + "><sprite=" + 37.ToString() + ">" + Environment.NewLine;
+
+        if( h.bHedge )
+            sText = sText + sFormatDark( "Hedge" ) + " <sprite=" + 15.ToString() + ">" + Environment.NewLine;
+
+
+        //---------------------------------------------
+        if( h.bHasRoad )
+            sText = sText + sFormatDark( "Road" ) + " <sprite=" + 134.ToString() + ">" + Environment.NewLine;
+        else if( h.bHasStream )
+            sText = sText + sFormatDark( "Stream" ) + " <sprite=" + 209.ToString() + ">" + Environment.NewLine;
+        else if( h.bHasPath )
+            sText = sText + sFormatDark( "Path" ) + " <sprite=" + 210.ToString() + ">" + Environment.NewLine;
+
+        if( h.bCliff )
+            sText = sText + sFormatDark( "Cliff" ) + " <sprite=" + 402.ToString() + ">" + Environment.NewLine;
+
+        if( h.bHasRowhouse )
+            sText = sText + sFormatDark( "Rowhouse" ) + " <sprite=" + 313.ToString() + ">" + Environment.NewLine;
+
+        if( h.bIsHill )
+            {
+            // Hill levels outside 1 to 4 add no line.
+            switch( h.Elevation )
+                {
+                case Types.ElevationType.Hill_1:
+                    sText = sText + sFormatDark( "Hill 1" ) + " <sprite=" + 309.ToString() + ">" + Environment.NewLine;
+                    break;
+
+                case Types.ElevationType.Hill_2:
+                    sText = sText + sFormatDark( "Hill 2" ) + " <sprite=" + 310.ToString() + ">" + Environment.NewLine;
+                    break;
+
+                case Types.ElevationType.Hill_3:
+                    sText = sText + sFormatDark( "Hill 3" ) + " <sprite=" + 311.ToString() + ">" + Environment.NewLine;
+                    break;
+
+                case Types.ElevationType.Hill_4:
+                    sText = sText + sFormatDark( "Hill 4" ) + " <sprite=" + 312.ToString() + ">" + Environment.NewLine;
+                    break;
+
+                default:
+                    break;
+                }
+            }
+        else if( h.bIsDepression )
+            sText = sText + sFormatDark( "Valley" ) + " <sprite=" + 308.ToString() + ">" + Environment.NewLine;
+
+        if( h.bSmoke )
+            {
+            sText = sText + sFormatDark( "Smoke" );
+
+            sText = sText + " ";
+
+            // One smoke sprite per smoke level, so the row length shows density; level 0 draws
+            // only the label.
+            for( int Index = 0; Index < h.nSmokeLevel; Index++ )
+                {
+                sText = sText + "<sprite=" + 109.ToString() + ">";
+                }
+
+            sText = sText + Environment.NewLine;
+            }
+
+        if( h.bIsBlaze )
+            sText = sText + sFormatDark( "Blaze" ) + " <sprite=" + 203.ToString() + ">" + Environment.NewLine;
+
+        if( h.bIsFlame )
+            sText = sText + sFormatDark( "Fire" ) + " <sprite=" + 301.ToString() + ">" + Environment.NewLine;
+
+        if( h.bHasVictoryPointLocation )
+            {
+            sText = sText + sFormatWhite( "Victory Location" ) + Environment.NewLine;
+            // h.VictoryLocation is read without a null check, so bHasVictoryPointLocation must
+            // only be true when it is set.
+            sText = sText + Functions.sGetNatinalitySymbol( h.VictoryLocation.Nationality ) + " " + h.VictoryLocation.nVictoryPoints.ToString() + " VPs" + Environment.NewLine;
+            }
+
+        if( sText == "" )
+            {
+            Terrain_Backround.gameObject.SetActive( false );
+            TMP_Hex_Description.text = "";
+            }
+        else
+            {
+            Terrain_Backround.gameObject.SetActive( true );
+            TMP_Hex_Description.text = sText;
+            TMP_Hex_Description.ForceMeshUpdate();
+            Terrain_Backround.enabled = true;
+            Bounds bounds = TMP_Hex_Description.textBounds;
+            Terrain_Backround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX, bounds.size.y + fBoundsY );
+            }
+
+        // Left Button
+        if( world == null || world.activePlayer == null || h == null || world.activePlayer.bCPU || world.activeCounter.bBusy )
+            {
+            Left_TMP_Click_Description.text = "";
+            Left_ClickBackround.gameObject.SetActive( false );
+            }
+        else
+            {
+            sText = "";
+
+            // Select takes priority over Deselect when the hex holds friendly counters. Both hints
+            // are shown only while the info popup is visible.
+            if( h.bHasFriendlyCounters( world.activePlayer.Fraction ) && !world.GameUI.InfoPopUp.bHidden )
+                {
+                // The leading space is part of the translation key registered in Gather.
+                sText = sFormatWhite( " Select" ) + Environment.NewLine + sFormatMousebutton( "<sprite=143>" ) + Environment.NewLine;
+
+                Left_ClickBackround.gameObject.SetActive( true );
+                Left_TMP_Click_Description.text = sText;
+                Left_TMP_Click_Description.ForceMeshUpdate();
+                Left_ClickBackround.enabled = true;
+                Bounds bounds = Left_TMP_Click_Description.textBounds;
+                Left_ClickBackround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX, bounds.size.y + fBoundsY );
+                }
+            else if( world.activeCounter.bHasActives && !world.GameUI.InfoPopUp.bHidden )
+                {
+                sText = sFormatWhite( " Deselect" ) + Environment.NewLine + sFormatMousebutton( "<sprite=143>" ) + Environment.NewLine;
+
+                Left_ClickBackround.gameObject.SetActive( true );
+                Left_TMP_Click_Description.text = sText;
+                Left_TMP_Click_Description.ForceMeshUpdate();
+                Left_ClickBackround.enabled = true;
+                Bounds bounds = Left_TMP_Click_Description.textBounds;
+                Left_ClickBackround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX, bounds.size.y + fBoundsY );
+                }
+            else
+                Left_ClickBackround.gameObject.SetActive( false );
+            }
+        }
+
+    /// <summary>
+    /// Right-click hint: lists the fire, move and rotate options the info popup reports, followed
+    /// by the right mouse button sprite. The box is hidden when none apply or the popup is hidden.
+    /// </summary>
+    public void SetMouseDescription( Hex h )
+        {
+        // Right Button
+        if( world == null || world.activePlayer == null || h == null || world.activePlayer.bCPU || world.activeCounter.bBusy )
+            {
+            Right_ClickBackround.gameObject.SetActive( false );
+            return;
+            }
+
+        string sText = "";
+        if( !world.GameUI.InfoPopUp.bHidden )
+            {
+            sText = "";
+            // Fire and move combine into one line; rotate is added on its own line.
+            if( world.GameUI.InfoPopUp.bCanFireInfo && world.GameUI.InfoPopUp.bCanMoveInfo )
+                sText = sFormatWhite( " Fire/Move" ) + Environment.NewLine;
+            else if( world.GameUI.InfoPopUp.bCanFireInfo )
+                sText = sFormatWhite( " Fire" ) + Environment.NewLine;
+            else if( world.GameUI.InfoPopUp.bCanMoveInfo )
+                sText = sFormatWhite( " Move" ) + Environment.NewLine;
+
+            if( world.GameUI.InfoPopUp.bCanRotateInfo )
+                sText = sText + sFormatWhite( " Rotate" ) + Environment.NewLine;
+
+            if( sText != "" )
+                {
+                sText = sText + sFormatMousebutton( "<sprite=144>" ) + Environment.NewLine;
+                Right_ClickBackround.gameObject.SetActive( true );
+                Right_TMP_Click_Description.text = sText;
+                Right_TMP_Click_Description.ForceMeshUpdate();
+                Right_ClickBackround.enabled = true;
+                Bounds bounds = Right_TMP_Click_Description.textBounds;
+                Right_ClickBackround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX, bounds.size.y + fBoundsY );
+                }
+            else
+                Right_ClickBackround.gameObject.SetActive( false );
+            }
+        else
+            Right_ClickBackround.gameObject.SetActive( false );
+
+        }
+
+    string sGetLeftClickDescription( Hex h )
+        {
+        return "";
+        }
+
+    string sGetRightClickDescription( Hex h )
+        {
+        return "";
+        }
+
+    public void SetButtonDescription( Sprite ActionButtonSprite, Types.ActionType actionType )
+        {
+        }
+
+    /// <summary>
+    /// Shows the tooltip for a hovered tool button. The background is activated even for an
+    /// unlisted type, which then keeps its previous text and size.
+    /// </summary>
+    public void SetButtonDescription( Sprite _ButtonSprite, Types.HintButtonType hintButtonType )
+        {
+        Button_Backround.gameObject.SetActive( true );
+
+        string sDescription = "";
+
+        switch( hintButtonType )
+            {
+            case Types.HintButtonType.LOSTool:
+                sDescription = "LOS Tool (F)";
+                break;
+
+            case Types.HintButtonType.Options:
+                sDescription = "Options (ESC)";
+                break;
+
+            case Types.HintButtonType.Button_NextPhase:
+                sDescription = "Next Phase (Return)";
+                break;
+
+            case Types.HintButtonType.Camera:
+                sDescription = "Unit Camera (C)";
+                break;
+
+            case Types.HintButtonType.PickupSW:
+                sDescription = "Pick Up";
+                break;
+
+            case Types.HintButtonType.OpenCloseHatch:
+                sDescription = "Open/Close Hatch";
+                break;
+
+            case Types.HintButtonType.EngineOnOff:
+                sDescription = "Engine On / Off";
+                break;
+
+            case Types.HintButtonType.Building:
+                sDescription = "Cycle Thru Building Floors (Tab)";
+                break;
+
+            case Types.HintButtonType.SmokeDispenser:
+                sDescription = "Smoke Dispenser";
+                break;
+
+            case Types.HintButtonType.HelpTool:
+                sDescription = "Help";
+                break;
+
+            case Types.HintButtonType.Merge:
+                sDescription = "Merge";
+                break;
+
+            case Types.HintButtonType.Collapse_SW:
+                sDescription = "Dismantle";
+                break;
+
+            case Types.HintButtonType.Assemble_SW:
+                sDescription = "Assemble";
+                break;
+
+            case Types.HintButtonType.Drop_SW:
+                sDescription = "Drop";
+                break;
+
+            case Types.HintButtonType.ResignTool:
+                sDescription = "Resign";
+                break;
+            }
+
+        if( sDescription != "" )
+            {
+            sDescription = sHintButtonSymbol( hintButtonType ) + " " + sDescription;
+            // The description is passed through translation whole, including the sprite markup and
+            // the hotkey, so the translation key is that whole combined string.
+            sDescription = sFormatDark( sDescription );
+            TMP_Button_Description.text = sDescription;
+            TMP_Button_Description.ForceMeshUpdate();
+            TMP_Button_Description.enabled = true;
+            Bounds bounds = TMP_Button_Description.textBounds;
+            // Adds 5 extra width padding over the other boxes.
+            Button_Backround.rectTransform.sizeDelta = new Vector2( bounds.size.x + fBoundsX + 5, bounds.size.y + fBoundsY );
+            }
+        }
+
+    public void SetButtonDescriptionOff()
+        {
+        Button_Backround.gameObject.SetActive( false );
+        }
+
+    /// <summary>
+    /// Maps an action to a label with its sprite. Unlisted actions yield sprite 0 with an empty
+    /// label. Several variants share one label and sprite, for example every "Move Stop and Unload"
+    /// variant uses 244.
+    /// </summary>
+    string sGetActionTypeText( Types.ActionType actionType )
+        {
+        int nSpriteNr = 0;
+        string sText = "";
+
+        switch( actionType )
+            {
+            case Types.ActionType.MoveInfantry:
+                sText = "Walk";
+                nSpriteNr = 226;
+                break;
+
+            case Types.ActionType.RunInfantry:
+                sText = "Run";
+                nSpriteNr = 224;
+                break;
+
+            case Types.ActionType.AssaultMoveInfantry:
+                sText = "Crawl";
+                nSpriteNr = 223;
+                break;
+
+            case Types.ActionType.PushGun:
+                sText = "Push the Gun";
+                nSpriteNr = 278;
+                break;
+
+            case Types.ActionType.PushGunRunning:
+                sText = "Push the Gun running";
+                nSpriteNr = 279;
+                break;
+
+            case Types.ActionType.Grab:
+                sText = "Grab weapon";
+                nSpriteNr = 242;
+                break;
+
+            case Types.ActionType.Drop:
+                sText = "Drop all weapons";
+                nSpriteNr = 227;
+                break;
+
+            case Types.ActionType.LimberGun:
+                sText = "Limber";
+                nSpriteNr = 276;
+                break;
+
+            case Types.ActionType.UnLimberGun:
+                sText = "Unlimber";
+                nSpriteNr = 277;
+                break;
+
+            case Types.ActionType.Load:
+                sText = "Load Infantry";
+                nSpriteNr = 243;
+                break;
+
+            case Types.ActionType.UnLoad:
+                sText = "Unload Infantry";
+                nSpriteNr = 244;
+                break;
+
+            case Types.ActionType.HatchOpen:
+                sText = "Open the Hatch";
+                nSpriteNr = 246;
+                break;
+
+            case Types.ActionType.HatchClose:
+                sText = "Close the Hatch";
+                nSpriteNr = 245;
+                break;
+
+            case Types.ActionType.MoveVehicle:
+                sText = "Move";
+                nSpriteNr = 247;
+                break;
+
+            case Types.ActionType.MoveVehicleAndStop:
+                sText = "Move and Stop";
+                nSpriteNr = 250;
+                break;
+
+            case Types.ActionType.MoveVehicle_OpenHatch:
+                sText = "Move";
+                nSpriteNr = 248;
+                break;
+
+            case Types.ActionType.MoveVehicleAndStop_OpenHatch:
+                sText = "Move and Stop";
+                nSpriteNr = 251;
+                break;
+
+            case Types.ActionType.MoveStopUnload:
+                sText = "Move Stop and Unload";
+                nSpriteNr = 244;
+                break;
+
+            case Types.ActionType.MoveStopUnload_OpenHatch:
+                sText = "Move Stop and Unload";
+                nSpriteNr = 244;
+                break;
+
+            case Types.ActionType.MoveVehicle_withRiders:
+                sText = "Move";
+                nSpriteNr = 247;
+                break;
+
+            case Types.ActionType.MoveStopUnload_withRiders:
+                sText = "Move Stop and Unload";
+                nSpriteNr = 244;
+                break;
+
+            case Types.ActionType.MoveVehicleAndStop_withRiders:
+                sText = "Move and Stop";
+                nSpriteNr = 250;
+                break;
+
+            case Types.ActionType.MoveVehicle_OpenHatch_withRiders:
+                sText = "Move";
+                nSpriteNr = 248;
+                break;
+
+            case Types.ActionType.MoveVehicleAndStop_OpenHatch_withRiders:
+                sText = "Move and Stop";
+                nSpriteNr = 251;
+                break;
+
+            case Types.ActionType.MoveStopUnload_OpenHatch_withRiders:
+                sText = "Move Stop and Unload";
+                nSpriteNr = 244;
+                break;
+
+            case Types.ActionType.StartVehicle:
+                sText = "Start Engine";
+                nSpriteNr = 367;
+                break;
+
+            case Types.ActionType.StopVehicle:
+                sText = "Stop Engine";
+                nSpriteNr = 368;
+                break;
+
+            case Types.ActionType.RotateTurret:
+                sText = "Rotate Turret ";
+                nSpriteNr = 254;
+                break;
+
+            case Types.ActionType.Fire_HE_Infantry:
+            case Types.ActionType.Fire_IFE:
+                sText = "Fire HE on Infantry";
+                nSpriteNr = 232;
+                break;
+
+            case Types.ActionType.Fire_HE_Vehicle:
+                sText = "Fire HE on Vehicle";
+                nSpriteNr = 232;
+                break;
+
+            case Types.ActionType.Fire_Smoke:
+                sText = "Fire Smoke";
+                nSpriteNr = 253;
+                break;
+
+            case Types.ActionType.Fire_Area:
+                sText = "Fire HE unaimed";
+                nSpriteNr = 228;
+                break;
+
+            case Types.ActionType.Fire_HEAT:
+                sText = "Fire HEAT";
+                nSpriteNr = 233;
+                break;
+
+            case Types.ActionType.Fire_AP:
+                sText = "Fire AP";
+                nSpriteNr = 230;
+                break;
+
+            case Types.ActionType.Fire_BMG:
+                sText = "Fire Bow MG";
+                nSpriteNr = 231;
+                break;
+
+            case Types.ActionType.Fire_RMG:
+                sText = "Fire Rear MG";
+                nSpriteNr = 236;
+                break;
+
+            case Types.ActionType.Fire_TMG:
+                sText = "Fire Turret MG";
+                nSpriteNr = 237;
+                break;
+
+            case Types.ActionType.Fire_AAMG:
+                sText = "Fire Anti Air MG";
+                nSpriteNr = 229;
+                break;
+
+            case Types.ActionType.Fire_PRC:
+                sText = "Fire Passengers";
+                nSpriteNr = 235;
+                break;
+
+            case Types.ActionType.Fire_MG:
+                sText = "Fire all MG";
+                nSpriteNr = 234;
+                break;
+
+            case Types.ActionType.Fire_Sniper:
+                sText = "Sniper";
+                nSpriteNr = 2;
+                break;
+
+            case Types.ActionType.FireInfantryAdjacent:
+                sText = "Fire on adjacent";
+                nSpriteNr = 239;
+                break;
+
+            case Types.ActionType.FireInfantryNormalRange:
+                sText = "Fire half Range";
+                nSpriteNr = 240;
+                break;
+
+            case Types.ActionType.FireInfantryLonglRange:
+                sText = "Fire full Range";
+                nSpriteNr = 241;
+                break;
+
+            case Types.ActionType.Fire_LATW:
+                sText = "Fire LATW";
+                nSpriteNr = 233;
+                break;
+
+            case Types.ActionType.Fire_LATW_OutDoor:
+                sText = "Fire LATW Out  Door";
+                nSpriteNr = 233;
+                break;
+
+            case Types.ActionType.TryDispenser:
+                sText = "Try use Smoke Dispenser";
+                nSpriteNr = 252;
+                break;
+
+            case Types.ActionType.Fire_MTR:
+                sText = "Fire Mortar";
+                nSpriteNr = 228;
+                break;
+
+            case Types.ActionType.Fire_DC:
+                sText = "throw TNT";
+                nSpriteNr = 355;
+                break;
+            }
+
+        sText = " <size=120%><sprite=" + nSpriteNr.ToString() + "></size> " + sText;
+        return sText;
+        }
+
+    /// <summary>
+    /// Sprite for a tool button. Resign has no icon and returns an empty string, so its tooltip
+    /// starts with a space; unlisted types fall back to sprite 0.
+    /// </summary>
+    static string sHintButtonSymbol( Types.HintButtonType hintButtonType )
+        {
+        int nSpriteNr = 0;
+
+        switch( hintButtonType )
+            {
+            case Types.HintButtonType.LOSTool:
+                nSpriteNr = 146;
+                break;
+
+            case Types.HintButtonType.Options:
+                nSpriteNr = 146;
+                break;
+
+            case Types.HintButtonType.Button_NextPhase:
+                nSpriteNr = 147;
+                break;
+
+            case Types.HintButtonType.Camera:
+                nSpriteNr = 364;
+                break;
+
+            case Types.HintButtonType.PickupSW:
+                nSpriteNr = 242;
+                break;
+
+            case Types.HintButtonType.OpenCloseHatch:
+                nSpriteNr = 246;
+                break;
+
+            case Types.HintButtonType.EngineOnOff:
+                nSpriteNr = 145;
+                break;
+
+            case Types.HintButtonType.Building:
+                nSpriteNr = 255;
+                break;
+
+            case Types.HintButtonType.SmokeDispenser:
+                nSpriteNr = 252;
+                break;
+
+            case Types.HintButtonType.HelpTool:
+                nSpriteNr = 366;
+                break;
+
+            case Types.HintButtonType.Merge:
+                nSpriteNr = 369;
+                break;
+
+            case Types.HintButtonType.Collapse_SW:
+                nSpriteNr = 371;
+                break;
+
+            case Types.HintButtonType.Assemble_SW:
+                nSpriteNr = 370;
+                break;
+
+            case Types.HintButtonType.Drop_SW:
+                nSpriteNr = 227;
+                break;
+
+            case Types.HintButtonType.ResignTool:
+                return "";
+            }
+
+        string sText = "<size=120%><sprite=" + nSpriteNr.ToString() + "></size>";
+        return sText;
+        }
+
+    bool bGatherOn;
+    /// <summary>
+    /// Registers every HexDescription string this panel may translate with the localization table.
+    /// Strings built in setHex and SetMouseDescription must match these keys exactly, leading
+    /// spaces included.
+    /// </summary>
+    public void Gather( World world )
+        {
+        bGatherOn = true;
+        //-------------------------------
+        if( world.Localization == null )
+            {
+            Debug.Log( "Localization == null" );
+            }
+        else
+            {
+            // Walks the enum range Clear to Ice, which relies on the terrain values between them
+            // being contiguous.
+            for( Types.TerrainType terrainType = Types.TerrainType.Clear; terrainType <= Types.TerrainType.Ice; terrainType++ )
+                {
+                // Terrain values that are never described are skipped.
+                if( terrainType == Types.TerrainType.undefined || terrainType == Types.TerrainType.Nothing || terrainType == Types.TerrainType.Blocked )
+                    {
+                    //nothing to do
+                    }
+                else
+                    {
+                    string sText = Functions.sTerrainType_To_String_For_PlayerHelp( terrainType );
+                    if( sText != "" )
+                        {
+                        world.Localization.Gather( gameObject, sText, Types.Translation_Type.HexDescription );
+                        }
+                    else
+                        {
+                        Debug.Log( "Terrain Type " + sText + "not found" + terrainType.ToString() );
+                        }
+                    }
+                }
+            //-------------------------------
+            world.Localization.Gather( gameObject, "Stairs", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Wire", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Wall", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Bocage", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Hedge", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Road", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Stream", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Path", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Cliff", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Rowhouse", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Hill 1", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Hill 2", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Hill 3", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Hill 4", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Valley", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Ford", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Smoke", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Blaze", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Fire", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Victory Location", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, " Select", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, " Deselect", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Ruin Wooden", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Ruin Stone", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Ruin Bunker", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Blocked", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Ocean", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Hedgehog", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Log Ramp", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Clear", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Sand", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, "Ice", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, " Fire/Move", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, " Fire", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, " Move", Types.Translation_Type.HexDescription );
+            world.Localization.Gather( gameObject, " Rotate", Types.Translation_Type.HexDescription );
+            //-------------------------------
+            }
+        bGatherOn = false;
+        }
+    }
