@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Steamworks;
-using static Types;
+using Types;
 using UnityEngine.EventSystems;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using static Types;
+using Types;
 /// <summary>
 /// Shows the tooltip for its hint type on hover and hides it on leave; with no GameUI assigned it
 /// does nothing.

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using static Types;
+using Types;
 using static myFunctions.Functions;
 using TMPro;
 using UnityEngine;

@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 using TMPro;
 using UnityEngine;
 using static myFunctions.Functions;
-using static Types;
+using Types;
 using System;
 using System.Linq;
 using FMODUnity;

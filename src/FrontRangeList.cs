@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static Types;
+using Types;
 using static myFunctions.Functions;
 /// <summary>
 /// Hex distances from one front to others. Used to rate how far a front is from a candidate group.

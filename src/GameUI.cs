@@ -6,7 +6,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using static myFunctions.Functions;
-using static Types;
+using Types;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

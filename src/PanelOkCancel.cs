@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using static Types;
+using Types;
 
 /// <summary>
 /// Yes/no dialog for removing an arrow in the scenario editor; the pending action is kept in

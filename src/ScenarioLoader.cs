@@ -4,7 +4,7 @@ using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static Types;
+using Types;
 
 /// <summary>
 /// Reads and writes scenario files and autosaves, places a loaded scenario's units, weapons,

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using static myFunctions.Functions;
-using static Types;
+using Types;
 using TMPro;
 using System.Security.Claims;
 using Unity.VisualScripting.FullSerializer;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 
-using static Types;
+using Types;
 
 public class SmallWeaponValuesInput : MonoBehaviour
 {

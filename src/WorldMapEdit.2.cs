@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using myFunctions;
 using UnityEngine;
-using static Types;
+using Types;
 using UnityEngine.UI;
 using static Hex;
 using System;

@@ -12,7 +12,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static TorsaNex.Steam.Data.WorkshopItemUpdate;
-using static Types;
+using Types;
 
 /// <summary>
 /// Scene-level controller for the scenario editor: routes hover, place and remove clicks on hexes

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using myFunctions;
 using UnityEngine;
-using static Types;
+using Types;
 
 /// <summary>
 /// Player side for one fraction. Unit lists live on World and are looked up by fraction, so this

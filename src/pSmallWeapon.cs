@@ -1,7 +1,7 @@
 using Flippit;
 using System;
 using UnityEngine;
-using static Types;
+using Types;
 using static myFunctions.Functions;
 
 public class pSmallWeapon : MonoBehaviour, IComparable<pSmallWeapon>

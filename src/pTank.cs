@@ -6,7 +6,7 @@ using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Dreamteck.Splines;
-using static Types;
+using Types;
 
 public partial class pTank : MonoBehaviour
 {
