@@ -1,9 +1,7 @@
 using UnityEngine;
 using TMPro;
-using UnityEngine.Networking;
 using System.Xml.Serialization;
 using UnityEngine.UI;
-using myVector;
 
 public class AreaInfo
 {

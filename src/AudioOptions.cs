@@ -3,7 +3,6 @@ using System;
 using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using UnityEngine.VFX;
 

@@ -653,7 +653,7 @@ public class CampaignLoader : MonoBehaviour
   
     try
     { 
-      string sOriginFileName = myFunctions.Functions.MakePathToScenario( Types.ScenarioTypeToLoad.CampaignScenario, sCampaignFileName);
+      string sOriginFileName = myFunctions.Functions.MakePathToScenario( Types.ScenarioTypeToLoad.CampaignScenario, sCampaignFileName, null);
       string sTargetFileName = _sPathToUpload + myFunctions.Functions.sGetFolderSeperator() + sCampaignFileName;
       byte[] src = System.IO.File.ReadAllBytes(sOriginFileName);
       FileStream fs = new FileStream(sTargetFileName, FileMode.Create);
@@ -668,7 +668,7 @@ public class CampaignLoader : MonoBehaviour
     // for every scenario must be the original scenario file AND the map-file copied
     foreach (Types.ScenarioDescription s in aScenarios)
     {
-      string sOriginFileName = myFunctions.Functions.MakePathToScenario(Types.ScenarioTypeToLoad.SingleScenario, s.sScenarioName + ".scen");
+      string sOriginFileName = myFunctions.Functions.MakePathToScenario(Types.ScenarioTypeToLoad.SingleScenario, s.sScenarioName + ".scen", null);
       string sTargetFileName = _sPathToUpload + myFunctions.Functions.sGetFolderSeperator() + s.sScenarioName + ".scen";
 
       // A scenario is copied only when both its scenario file and its map file exist. Otherwise it

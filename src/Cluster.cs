@@ -6,9 +6,7 @@ using static myFunctions.Functions;
 using Types;
 using System;
 using System.Linq;
-using FMODUnity;
 using System.Runtime.CompilerServices;
-using Unity.Mathematics;
 
 /// <summary>
 /// A group of fronts on one side that is classified into a front type. The type is then pushed down

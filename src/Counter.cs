@@ -6415,7 +6415,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
 
 
     #region MachineGun
-    public float VehicleGetFT_FirePower(Hex hTarget, int _nRange, ref float _FirePowerVsConcealed, ref bool bNormalRange, Types.ActionType FireActionType, bool bIsFirstFire, ref string sFirerFireDescription, bool bWithFireDescription, List<pSmallWeapon> _aMGs)
+    public float VehicleGetFT_FirePower(Hex hTarget, int _nRange, ref float _FirePowerVsConcealed, ref bool bNormalRange, Types.ActionType FireActionType, bool bIsFirstFire, ref string sFirerFireDescription, bool bWithFireDescription = false, List<pSmallWeapon> _aMGs = null)
     {
         float _FirePower = 0;
         _FirePowerVsConcealed = 0;
@@ -6562,7 +6562,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
         return _FirePower;
     }
 
-    public float VehicleGet_One_MG_IFE_FirePower(int nRange, Types.ActionType actionType, bool bIsFirstFire,  ref string sFirerFireDescription, bool bWithFireDescription, List<pSmallWeapon> _aMGs)
+    public float VehicleGet_One_MG_IFE_FirePower(int nRange, Types.ActionType actionType, bool bIsFirstFire,  ref string sFirerFireDescription, bool bWithFireDescription = false, List<pSmallWeapon> _aMGs = null)
     {
         return pTank.Get_FirePower(nRange, actionType, bIsFirstFire, ref sFirerFireDescription, bWithFireDescription, _aMGs);
     }
@@ -8804,9 +8804,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
                 }
             }
 
-            Hex h = myFunctions.Functions.getRandomHighHex(tempTargetHexList);
-
-            return h;
+            return myFunctions.Functions.getRandomHighHex(tempTargetHexList);
         }
 
         return null;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using UnityEngine.EventSystems;
 using Types;
-using MapSpace;
 
 /// <summary>
 /// Toggle button for one palette entry of the map editor; the serialized fields describe what it

@@ -296,8 +296,8 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                     // Only a chance above 0 changes the IFT flag here. A zero result leaves it
                     // false from the reset above.
                     m_fRiskPercentResult = theTable.Calc_FGG_APHE_Percent(m_fraction, m_aCounter, h, aActiveMovingCounter, vehicleDirection, m_nRange,
-                        out m_nFinalDRM, out bFFAM_NotOG,
-                        MoveActionType, out fireVehicle_Combination, out fireInfantry_Combination, out bFireGun, bIsFirstFire);
+                        ref m_nFinalDRM, ref bFFAM_NotOG,
+                        MoveActionType, ref fireVehicle_Combination, ref fireInfantry_Combination, ref bFireGun, bIsFirstFire);
                     if (m_fRiskPercentResult > 0.0f)
                     {
                         SetWantFireIFT(false, "LATW on Veh fire");
@@ -333,8 +333,8 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                     if(bIsInfantry == true)
                     {
                         m_fRiskPercentResult = theTable.Calc_FGG_APHE_Percent(m_fraction, m_aCounter, h, aActiveMovingCounter, vehicleDirection, m_nRange,
-                        out m_nFinalDRM, out bFFAM_NotOG,
-                        MoveActionType, out fireVehicle_Combination, out fireInfantry_Combination, out bFireGun, bIsFirstFire);
+                        ref m_nFinalDRM, ref bFFAM_NotOG,
+                        MoveActionType, ref fireVehicle_Combination, ref fireInfantry_Combination, ref bFireGun, bIsFirstFire);
                         if (m_fRiskPercentResult > 0.0f)
                         {
                             SetWantFireIFT(false, "LATW on Veh fire");
@@ -379,8 +379,8 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                         // A vehicle tries AP first and uses IFT, such as machine guns, only when
                         // AP gives no chance.
                         m_fRiskPercentResult = theTable.Calc_FGG_APHE_Percent(m_fraction, m_aCounter, h, aActiveMovingCounter, vehicleDirection, m_nRange,
-                        out m_nFinalDRM, out bFFAM_NotOG,
-                        MoveActionType, out fireVehicle_Combination, out fireInfantry_Combination, out bFireGun, bIsFirstFire);
+                        ref m_nFinalDRM, ref bFFAM_NotOG,
+                        MoveActionType, ref fireVehicle_Combination, ref fireInfantry_Combination, ref bFireGun, bIsFirstFire);
                         if (m_fRiskPercentResult > 0.0f)
                         {
                             SetWantFireIFT(false, "Veh. AP on Veh fire");

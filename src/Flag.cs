@@ -4,6 +4,7 @@ using Types;
 using UnityEngine;
 using UnityEngine.Events;
 using myFunctions;
+using Influence;
 
 public class Flag : MonoBehaviour {
 
@@ -516,7 +517,7 @@ public class Flag : MonoBehaviour {
 
         if(theCounter.bIsMMC) {
             if(m_theCounter.nLaborStatus > 0) {
-                FlyingResultCanvas emObj = world.CreateResultFlyer(transform.position);
+                ResultFlyer emObj = world.CreateResultFlyer(transform.position);
                 emObj.FlyToTarget(OtherEventType.Working, m_theCounter, transform.position, 0);
             }
 
@@ -524,7 +525,7 @@ public class Flag : MonoBehaviour {
             // created, so it is reported once.
             if(m_theCounter.nLaborStatus == -1) {
                 m_theCounter.nLaborStatus = 0;
-                FlyingResultCanvas emObj = world.CreateResultFlyer(m_theCounter.FlagPosition);
+                ResultFlyer emObj = world.CreateResultFlyer(m_theCounter.FlagPosition);
                 emObj.FlyToTarget(OtherEventType.Stop, m_theCounter, m_theCounter.FlagPosition, 0);
             }
         }
@@ -539,7 +540,7 @@ public class Flag : MonoBehaviour {
                     // are trench. Any other case shows the PIN flyer.
                     if(!theCounter.actualCounterHex.bIsTrench || !h.bIsTrench) {
                         int nMunitionRemoved = 0;
-                        FlyingResultCanvas emObj = world.CreateResultFlyer(m_theCounter.actualCounterHex, ref nMunitionRemoved);
+                        ResultFlyer emObj = world.CreateResultFlyer(m_theCounter.actualCounterHex, ref nMunitionRemoved);
                         emObj.FlyToTargetPIN(m_theCounter, nMunitionRemoved, m_theCounter.FlagPosition, 0.0f );
                     }
                 } else if(theCounter.actualCounterHex.terrainType == TerrainType.Cactus) {
@@ -552,7 +553,7 @@ public class Flag : MonoBehaviour {
                     default:
                         Debug.Log(r.ToString() + " " + theCounter.actualCounterHex.sName + " from " + h.sName );
                         int nMunitionRemoved = 0;
-                        FlyingResultCanvas emObj = world.CreateResultFlyer(m_theCounter.actualCounterHex, ref nMunitionRemoved);
+                        ResultFlyer emObj = world.CreateResultFlyer(m_theCounter.actualCounterHex, ref nMunitionRemoved);
                         emObj.FlyToTargetPIN(m_theCounter, nMunitionRemoved, m_theCounter.FlagPosition, 0.0f );
                         break;
                     }

@@ -4,7 +4,6 @@ using System.Linq;
 using Types;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Windows;
 using static Soldier;
 
 

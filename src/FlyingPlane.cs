@@ -1,6 +1,7 @@
 using UnityEngine;
 using Dreamteck.Splines;
 using System.Collections.Generic;
+using Influence;
 
 /// <summary>
 /// Plane that follows a B-spline through a hex path at height 40 and fires a one-shot trigger that

@@ -4,13 +4,6 @@ using myFunctions;
 using Types;
 
 public partial class Hex : System.IComparable<Hex> {
-	public List<Counter> aAxisCounter;
-	public List<Counter> aAlliedCounter;
-	public string sAxisDebug;
-	public string sAlliedDebug;
-	public List<AreaInfo> aAreaAllied;
-	public List<AreaInfo> aAreaAxis;
-	public List<LOStoHex> aLOStoHex;
 
 	public bool bAllEnemy_Fire_ViaWallHedgeBocage(Fraction f) {
 		bool bResult = true;

@@ -32,7 +32,7 @@ public partial class Hex : IComparable<Hex>
 						flag = true;
 						// Records the building hit for later playback; the ruin itself is drawn by
 						// AnimateBuildingDamage.
-						world.activeCounter.setBulletInfo_For_Hex(this, bIsSmokeDamage: false, bIsFireDamage: false, bIsBuildingdamage: true, bIsSmokeMiss: false, bIsDC_thrown: false);
+						world.activeCounter.setBulletInfo_For_Hex(this, false, false, true, false, false);
 					}
 				}
 				// A cell already burning as flame or blaze is not kindled again.
@@ -46,7 +46,7 @@ public partial class Hex : IComparable<Hex>
 						// Set now and cleared in AnimateFireDamage so the flame appears with the
 						// shot rather than before it.
 						m_bMustAnimateFireDamage = true;
-						world.activeCounter.setBulletInfo_For_Hex(this, bIsSmokeDamage: false, bIsFireDamage: true, bIsBuildingdamage: false, bIsSmokeMiss: false, bIsDC_thrown: false);
+						world.activeCounter.setBulletInfo_For_Hex(this, false, true, false, false, false);
 						// One FlameBlazeSmoke object per cell is created lazily and reused by
 						// fire, smoke and dispenser smoke.
 						if (FlameBlazeSmoke == null)
@@ -95,7 +95,7 @@ public partial class Hex : IComparable<Hex>
 			}
 		}
 		// Recorded in both the hit and miss cases so the flyer shows either result.
-		world.activeCounter.setBulletInfo_For_Hex(this, bIsSmokeDamage: true, bIsFireDamage: false, bIsBuildingdamage: false, _bIsSmokeMiss, bIsDC_thrown: false);
+		world.activeCounter.setBulletInfo_For_Hex(this, true, false, false, _bIsSmokeMiss, false);
 	}
 
 	public void TakeSmokeDispenser(World world)
@@ -1450,7 +1450,7 @@ public partial class Hex : IComparable<Hex>
 		return false;
 	}
 
-	public bool bHasFriendlyLeader(Types.Fraction f, Counter k)
+	public bool bHasFriendlyLeader(Types.Fraction f, Counter k = null)
 	{
 		if (f == Types.Fraction.Axis)
 		{

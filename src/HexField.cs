@@ -1144,7 +1144,7 @@ public class HexField
     /// Both branches return ground hexes together with their upper storeys. The storeys are
     /// included only when hUp is not NullHex.
     /// </summary>
-    public List<Hex> getAllHex(bool _bOnBoard)
+    public List<Hex> getAllHex(bool _bOnBoard = true)
     {
         int nS, nZ;
         List<Hex> aAllHex;

@@ -1,7 +1,6 @@
 using myFunctions;
 using UnityEngine;
 using UnityEngine.UI;
-using cakeslice;
 using Types;
 using TMPro;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using UnityEngine.Networking;
 using System.IO;
 using System.Diagnostics;
 using System.Xml.Serialization;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Types;
 using myFunctions;
-using MapSpace;
 
 /// <summary>
 /// Six-ball cursor placed over a hex; the highlighted ball picks the facing direction of the item

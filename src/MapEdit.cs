@@ -2,13 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MapSpace;
 using Types;
 using myFunctions;
-using LobbySpace;
 using System.IO;
 
-using Building = MapSpace.Building;
 using TMPro;
 
 /// <summary>

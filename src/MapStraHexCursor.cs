@@ -310,7 +310,7 @@ public class MapStraHexCursor : MonoBehaviour {
         }
         // The description is written to m_sFiredescription whether or not firing is possible.
         Types.FireAttackDescription fad =world.activeCounter.getFireDescription(Counter_Combination,h, m_fireVehicle_Combination,
-           m_fireInfantry_Combination, out m_sFiredescription, false);
+           m_fireInfantry_Combination, ref m_sFiredescription, false);
         // If firing is not possible, the cursor falls back to a move action with no fire
         // combination.
         if (fad != null && fad.bCanFire) {
@@ -342,7 +342,7 @@ public class MapStraHexCursor : MonoBehaviour {
             print("ShowInfo_CanAttack " + m_CursorActionType.ToString());
         }
         if (world.Phase== Types.Phase.AdvancePhase) {
-            world.activeCounter.getMoveIntoCloseCombat_Description(h, out m_sFiredescription);
+            world.activeCounter.getMoveIntoCloseCombat_Description(h, ref m_sFiredescription);
             InfoPopUp.sFiredescription = m_sFiredescription;
             OrderPopUp.sFiredescription =m_sFiredescription;
         } else {
@@ -377,7 +377,7 @@ public class MapStraHexCursor : MonoBehaviour {
         Types.FireInfantry_Combination _fireInfantry_Combination = Types.FireInfantry_Combination.Non;
         // Only called for its output into m_sFiredescription; the returned description is
         // discarded.
-        world.activeCounter.getFireDescription(Counter_Combination, h, _fireVehicle_Combination, _fireInfantry_Combination, out m_sFiredescription,true);
+        world.activeCounter.getFireDescription(Counter_Combination, h, _fireVehicle_Combination, _fireInfantry_Combination, ref m_sFiredescription,true);
 
         InfoPopUp.MoveToMouse(MousePosition, h, Types.Counter_Combination.Vehicle, usedMPs, leftMPs, bCanMove,
             _fireVehicle_Combination, Types.FireInfantry_Combination.Non);
@@ -410,14 +410,14 @@ public class MapStraHexCursor : MonoBehaviour {
         }
 
         if (bCanMove) {
-            world.activeCounter.GetPushGunDescription(h, out m_sFiredescription);
+            world.activeCounter.GetPushGunDescription(h, ref m_sFiredescription);
             InfoPopUp.sFiredescription = m_sFiredescription;
             OrderPopUp.sFiredescription = m_sFiredescription;
         }
         Types.FireInfantry_Combination _fireInfantry_Combination = Types.FireInfantry_Combination.Non;
         // This overwrites the push-gun text in m_sFiredescription, but the popups already got
         // their copy above.
-        world.activeCounter.getFireDescription(Counter_Combination, h, _fireVehicle_Combination, _fireInfantry_Combination, out m_sFiredescription, true);
+        world.activeCounter.getFireDescription(Counter_Combination, h, _fireVehicle_Combination, _fireInfantry_Combination, ref m_sFiredescription, true);
 
         InfoPopUp.MoveToMouse(MousePosition, h, Types.Counter_Combination.InfantryAndGun, usedMPs, leftMPs, bCanMove,
             Types.FireVehicle_Combination.Non, Types.FireInfantry_Combination.Non);
@@ -434,7 +434,7 @@ public class MapStraHexCursor : MonoBehaviour {
         // Only in the move case are fire combinations recomputed, and the infantry one is always
         // cleared.
         if (bCanMoveNotFire) {
-            world.activeCounter.bCanFireAt(h, out m_fireVehicle_Combination,out m_fireInfantry_Combination,false);
+            world.activeCounter.bCanFireAt(h, ref m_fireVehicle_Combination,ref m_fireInfantry_Combination,false);
             m_fireInfantry_Combination = Types.FireInfantry_Combination.Non;
         }
         // The branch depends on the stored combination, not the _Counter_Combination argument.
@@ -442,7 +442,7 @@ public class MapStraHexCursor : MonoBehaviour {
            
             InfoPopUp.Hide();
             if (world.Phase == Types.Phase.AdvancePhase) {
-                world.activeCounter.getMoveIntoCloseCombat_Description(h, out m_sFiredescription);
+                world.activeCounter.getMoveIntoCloseCombat_Description(h, ref m_sFiredescription);
                 InfoPopUp.sFiredescription = m_sFiredescription;
                 OrderPopUp.sFiredescription = m_sFiredescription ;
             } else {

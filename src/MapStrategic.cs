@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TMPro;
-using NetWorkStuff;
 
 
 public class MapStrategic : MonoBehaviour

@@ -491,7 +491,7 @@ public class OrderPopUp : MonoBehaviour
                 {
                     // Unloading is never offered on the vehicle's own hex or in deep water. The
                     // out value is kept for OnButtonEnter to show the MPs left after unloading.
-                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs, out localUsedUnloadMPs))
+                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs, ref localUsedUnloadMPs))
                     {
                         if (bHatchOpen)
                             AddAction(ActionType.MoveStopUnload_OpenHatch_withRiders);
@@ -503,7 +503,7 @@ public class OrderPopUp : MonoBehaviour
                 {
                     // With the engine off, the check is made with 2 extra used MPs to cover the
                     // start cost before the move-stop-unload can happen.
-                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs + 2, out localUsedUnloadMPs))
+                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs + 2, ref localUsedUnloadMPs))
                     {
                         if (bHatchOpen)
                             AddAction(ActionType.MoveStopUnload_OpenHatch_withRiders);
@@ -534,7 +534,7 @@ public class OrderPopUp : MonoBehaviour
 
                 if (world.activeCounter.bIsEngineStarted)
                 {
-                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs, out localUsedUnloadMPs))
+                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs, ref localUsedUnloadMPs))
                     {
                         if (bHatchOpen)
                             AddAction(ActionType.MoveStopUnload_OpenHatch);
@@ -546,7 +546,7 @@ public class OrderPopUp : MonoBehaviour
                 {
                     // Same start cost as the rider case: 2 MPs are added to the used count when
                     // the engine is not yet running.
-                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs+2, out localUsedUnloadMPs))
+                    if ((isActiveTankhex == false) && (bDeepWater == false) && world.activeCounter.bCanMoveStopAndUnload(h, usedMPs+2, ref localUsedUnloadMPs))
                     {
                         if (bHatchOpen)
                             AddAction(ActionType.MoveStopUnload_OpenHatch);
@@ -592,7 +592,7 @@ public class OrderPopUp : MonoBehaviour
                 if ( world.activeCounter.bCanUseDispenser)
                     AddAction(ActionType.TryDispenser);
 
-                if (world.activeCounter.CanUnLoad(usedMPs, out localUsedUnloadMPs))
+                if (world.activeCounter.CanUnLoad(usedMPs, ref localUsedUnloadMPs))
                     AddAction(ActionType.UnLoad);
             }
             else
@@ -1058,7 +1058,7 @@ public class OrderPopUp : MonoBehaviour
                 // Overwrites m_sFiredescription through the out parameter, even when the returned
                 // description cannot fire. In that case setFireDescription is skipped, so the
                 // panel keeps the old text until the next refresh.
-                FireAttackDescription _fad = world.activeCounter.GetButtonFireDescription(localHex, actionType, out m_sFiredescription);
+                FireAttackDescription _fad = world.activeCounter.GetButtonFireDescription(localHex, actionType, ref m_sFiredescription);
                 if (_fad != null && _fad.bCanFire)
                 {                    
                     setFireDescription();
@@ -1291,7 +1291,7 @@ public class OrderPopUp : MonoBehaviour
             if ( h.bHasEnemyCounters(_Fraction) && h.bHasFriendlyCounters(_Fraction))
             {
                 transform.position = MousePosition;
-                world.activeCounter.getCloseCombatDescription(h.aFriendlyCounter(_Fraction), h, out m_sFiredescription);
+                world.activeCounter.getCloseCombatDescription(h.aFriendlyCounter(_Fraction), h, ref m_sFiredescription);
             }
             else if (h.bHasFriendlyBroken_CanRally(_Fraction))
             {

@@ -170,7 +170,7 @@ public class PanelAddCampaignScenarioDialog : MonoBehaviour, IFileNameReceiver
             return false; // no duplicated in campaign
         }
 
-        string sPathScenarioFileName = Functions.MakePathToScenario(_scenarioTypeToLoad, _sScenarioFileName);
+        string sPathScenarioFileName = Functions.MakePathToScenario(_scenarioTypeToLoad, _sScenarioFileName, null);
         if (!Functions.FileExists(sPathScenarioFileName))
         {
             Debug.LogError("File not exsists " + sPathScenarioFileName);

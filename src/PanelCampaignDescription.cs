@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using TMPro;
 using Cinemachine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Modal editor for the campaign description; edits go to the loader only when OK is pressed, so

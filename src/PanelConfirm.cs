@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TMPro;
-using static UnityEngine.EventSystems.EventTrigger;
 
 /// <summary>
 /// Loading progress panel: the bar fills by whole steps, with optional sub-steps inside the current

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Xml.XPath;
 using TMPro;
 
-using UnityEngine.Networking;
 
 public class PanelCredits : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.XPath;
 
-using UnityEngine.Networking;
 using UnityEngine.EventSystems;
 
 /// <summary>

@@ -4,10 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Cinemachine;
-using myEnums;
-using myEvents;
 using myFunctions;
-using myDefines;
 
 /// <summary>
 /// Panel that describes the hex under the mouse: AI actions, range and name, terrain features,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using myEvents;
 
 /// <summary>
 /// Modal hint dialog with a title and message, closed by the continue button or Escape.

@@ -176,7 +176,7 @@ public class PanelLoadScenarioDialog : MonoBehaviour, IFileNameReceiver
                 SetLocalization();
             }
 
-            ScenarioLoader.LoadScenarioFromFile(m_sFileNameToLoad, null, m_bFromAutoSave, null, false, bAccepted, _scenarioTypeToLoad, ScenarioLoader.bFromResource);
+            ScenarioLoader.LoadScenarioFromFile(m_sFileNameToLoad, null, m_bFromAutoSave, null, false, bAccepted, _scenarioTypeToLoad, ScenarioLoader.bFromResource, null);
 
             string strScenarioDescriptionText = "";
             string strOOB_Text = "";

@@ -1,4 +1,3 @@
-using myEnums;
 using System;
 using System.Collections.Generic;
 using System.IO;

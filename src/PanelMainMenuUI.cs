@@ -1,4 +1,3 @@
-using myEnums;
 using System.Diagnostics;
 using TMPro;
 using UnityEngine;

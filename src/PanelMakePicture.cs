@@ -1,4 +1,3 @@
-using myEnums;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

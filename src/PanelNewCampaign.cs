@@ -1,4 +1,3 @@
-using myEnums;
 using System.Collections.Generic;
 using System.Diagnostics.Eventing.Reader;
 using System.IO;

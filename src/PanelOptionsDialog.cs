@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using static MapTile;
 
 /// <summary>
 /// Options screen with four mutually exclusive tabs; settings are saved whenever the screen is

@@ -1,4 +1,3 @@
-using MapConstants;
 using myFunctions;
 using System.Collections.Generic;
 using System.Security.Policy;

@@ -1,4 +1,3 @@
-using MapConstants;
 using myFunctions;
 using System.Security.Policy;
 using TMPro;

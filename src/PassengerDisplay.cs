@@ -1,4 +1,3 @@
-using BitBenderGames;
 using myFunctions;
 using TMPro;
 using Types;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using static MapConstants.MapConstants;
-using MapConstants;
 using myFunctions;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using System.Linq.Expressions;
-using static UnityEngine.GraphicsBuffer;
 using System;
 using UnityEngine.UI;
 

@@ -407,7 +407,7 @@ public class PosGrid : MonoBehaviour {
 
         if (m_Hex.bHasVehicle)
         {
-            Vehicle v = m_Hex.TheVehicleInHex;
+            Counter v = m_Hex.TheVehicleInHex;
             foreach (Pos pos in aPositions)
             {
                 if (pos.bFree && !Physics.CheckSphere(pos.transform.position, 0.6f, m_layerMaskVehicles))

@@ -269,7 +269,7 @@ public class ReinForcementArrow : MonoBehaviour
             {
                 if (counter.bIsInfantry)
                 {
-                    Infantry inf = counter.pInfantry;
+                    pInfantry inf = counter.pInfantry;
                     if (counter.bHasSmallWeapons)
                     {
                         List<pSmallWeapon> list = inf.GetSmallWeapons();
@@ -296,7 +296,7 @@ public class ReinForcementArrow : MonoBehaviour
             {
                 if (counter.bIsInfantry)
                 {
-                    Infantry inf = counter.pInfantry;
+                    pInfantry inf = counter.pInfantry;
                     // Leaders get a random name only when their counters stay on the map.
                     if (!_bAndDelete)
                     {
@@ -529,7 +529,7 @@ public class ReinForcementArrow : MonoBehaviour
 
         foreach (SetupPosition setupPost in SPInfantry)
         {
-            Infantry oInfantry = null;
+            pInfantry oInfantry = null;
 
             pInfantry pInfantry = setupPost.FindInfantryPrefab(Scenarioloader);
 

@@ -19,7 +19,7 @@ public class RingNode : System.IComparable<RingNode>
     const int nLeaderMaximum = 2;
     RingNode NullRingNode;
     public enum BeamType
-        {undefined, straight, center, odd, adjacent };
+        {undefined, straight, center, odd, adjacent, nullBeam };
     public BeamType beamType = BeamType.undefined;
     public bool bAccessible = false;
     public bool bUPAccessible;

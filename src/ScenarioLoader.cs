@@ -1995,7 +1995,7 @@ public class ScenarioLoader : MonoBehaviour
     /// </summary>
     public bool CopyScenarioFiles(string _sPathToUpload)
     {
-        string sScenPath = myFunctions.Functions.MakePathToScenario(Types.ScenarioTypeToLoad.SingleScenario, sScenarioName + ".scen");
+        string sScenPath = myFunctions.Functions.MakePathToScenario(Types.ScenarioTypeToLoad.SingleScenario, sScenarioName + ".scen", this);
         string sScenDest = _sPathToUpload + myFunctions.Functions.sGetFolderSeperator() + sScenarioName + ".scen";
         bool bScenOk = false;
         bool bMapOk = false;
@@ -2089,7 +2089,7 @@ public class ScenarioLoader : MonoBehaviour
                 print("Resources Path: " + sResourcesPath);
                 bDestOk = true;
             }
-            string sScenPath = myFunctions.Functions.MakePathToScenario(Types.ScenarioTypeToLoad.SingleScenario, sScenarioName + ".scen");
+            string sScenPath = myFunctions.Functions.MakePathToScenario(Types.ScenarioTypeToLoad.SingleScenario, sScenarioName + ".scen", this);
 
             if (bDestOk)
             {

@@ -4,15 +4,7 @@ using static myFunctions.Functions;
 using Types;
 using TMPro;
 using System.Security.Claims;
-using Unity.VisualScripting.FullSerializer;
-using FischlWorks_FogWar;
-using UnityEngine.UIElements;
 using Toggle = UnityEngine.UI.Toggle;
-using FMODUnity;
-using FMOD.Studio;
-using UnityEngine.AdaptivePerformance.VisualScripting;
-using static MusicStates;
-using System.Runtime.Remoting.Messaging;
 /// <summary>
 /// Plays a hover sound and slightly enlarges the item while the pointer is over it.
 /// </summary>

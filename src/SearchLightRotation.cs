@@ -22,7 +22,7 @@ public class SearchLightRotation : MonoBehaviour
     }
     private void Update()
     {
-        if (!Approximately_Equal(Center.localRotation, m_toRotation_y))
+        if (!Center.localRotation.Approximately_Equal(m_toRotation_y))
         {
             Center.localRotation = Quaternion.RotateTowards(Center.localRotation, m_toRotation_y, Time.deltaTime * m_toRotationSpeed_y);
         }
@@ -32,7 +32,7 @@ public class SearchLightRotation : MonoBehaviour
             // arrived yet.
             RandomToRotation();
         }
-        if (!Approximately_Equal(Tube.localRotation, m_toRotation_x))
+        if (!Tube.localRotation.Approximately_Equal(m_toRotation_x))
         {
             Tube.localRotation = Quaternion.RotateTowards(Tube.localRotation, m_toRotation_x, Time.deltaTime * m_toRotationSpeed_x);
         }

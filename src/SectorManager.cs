@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Unity;
 using System.Linq;
 using System.Xml.Linq;
 using myFunctions;

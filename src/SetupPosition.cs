@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Linq;
-using Types = pzGeneral.Types;
 using Functions = myFunctions.Functions;
 
 /// <summary>

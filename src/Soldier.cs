@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Animations;
 using System.Collections.Generic;
 using myFunctions;
 public class Soldier : MonoBehaviour
@@ -2224,7 +2223,7 @@ public class Soldier : MonoBehaviour
    /// fired. Sub-handlers return true when the weapon belongs to this soldier even if it cannot
    /// fire, which stops a rifle shot from happening instead.
    /// </summary>
-   public int FireSoldierAt(Hex h, int nDiceA, int nDiceB, Types.ActionType actionType, bool bIsFirstFire, DisplayContainer _DisplayContainer, int nMGindex)
+   public int FireSoldierAt(Hex h, int nDiceA, int nDiceB, Types.ActionType actionType, bool bIsFirstFire, DisplayContainer _DisplayContainer, int nMGindex = 0)
    {
       int nSWsUsed = 0;
       InsertBulletInfo(_DisplayContainer);

@@ -1,5 +1,4 @@
 using UnityEngine.Playables;
-using UniStorm.Utility;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using LOS;
 using myFunctions;
 using System;
 using System.Collections.Generic;

@@ -3,9 +3,7 @@ using TorsaNex.Steam.UI;
 using TorsaNex.Steam.Data;
 using System;
 using System.IO;
-using SimpleFileBrowser;
 using TorsaNex.uMyGUI;
-using TorsaNex.DLL_Import;
 using myFunctions;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using Types;
 using UnityEngine.UI;
 using static Hex;
 using System;
-using cakeslice;
 using TMPro;
 
 public partial class WorldMapEdit : MonoBehaviour

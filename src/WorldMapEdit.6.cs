@@ -220,7 +220,7 @@ public partial class WorldMapEdit : MonoBehaviour
 
         // getHexside can replace h through the ref parameter and returns the second hex of the
         // edge.
-        Types.SelectedHexside SelSide = getHexside(ref h, worldpos, out HoverHex1);
+        Types.SelectedHexside SelSide = getHexside(ref h, worldpos, ref HoverHex1);
 
 
 
@@ -758,7 +758,7 @@ public partial class WorldMapEdit : MonoBehaviour
         Hex HoverHex1 = null;
 
         Types.SelectedHexside SelSide;
-        SelSide = getHexside(ref h, worldpos, out HoverHex1);
+        SelSide = getHexside(ref h, worldpos, ref HoverHex1);
 
 
 

@@ -11,7 +11,6 @@ using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static TorsaNex.Steam.Data.WorkshopItemUpdate;
 using Types;
 
 /// <summary>
@@ -618,7 +617,7 @@ public class WorldScenarioEdit : MonoBehaviour
 
         World.cleanUpMap();
         // On a failed load only the progress panel is closed; the cleared map stays empty.
-        if (ScenarioLoader.LoadScenarioFromFile(sScenarioFileNameToLoad, MapLoader, false, panelMainEditScenario.PanelProgress, false, false, _scenarioTypeToLoad, false))
+        if (ScenarioLoader.LoadScenarioFromFile(sScenarioFileNameToLoad, MapLoader, false, panelMainEditScenario.PanelProgress, false, false, _scenarioTypeToLoad, false, null))
         {
             // Sounds started while counters were created during loading are silenced in the
             // editor.
@@ -1621,7 +1620,7 @@ public class WorldScenarioEdit : MonoBehaviour
     private void SetSW_on_Counter(UnitScrollContentToggle ActiveUnitScrollContentToggle)
     {
         pSmallWeapon prefabOfTheSmallWeapon = ActiveUnitScrollContentToggle.pEditSmallWeapon;
-        List<UnitElement> EveryInfantryUnitElementInUnitsTable = panelMainEditScenario.PanelUnits.aInfantryUnitElement;
+        UnitElement[] EveryInfantryUnitElementInUnitsTable = panelMainEditScenario.PanelUnits.aInfantryUnitElement;
         foreach (UnitElement unitElementInTheUnitsTable in EveryInfantryUnitElementInUnitsTable)
         {
             if (unitElementInTheUnitsTable.bIsOn && unitElementInTheUnitsTable.theCounter != null)

@@ -1,4 +1,3 @@
-using Flippit;
 using System;
 using UnityEngine;
 using Types;

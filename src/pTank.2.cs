@@ -1,10 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.AI;
-using UnityEngine.Assertions;
 using UnityEngine.VFX;
 
 using Dreamteck.Splines;
+using Influence;
 
 public partial class pTank : MonoBehaviour
 {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using Influence;
 
 public partial class pTank : MonoBehaviour
 {

@@ -5,8 +5,6 @@ using TMPro;
 
 using Types;
 using myFunctions;
-using gw2Brain;
-using TileTypes;
 
 public partial class pTank : MonoBehaviour
 {

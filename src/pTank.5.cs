@@ -2,6 +2,7 @@ using myFunctions;
 using System.Collections.Generic;
 using Types;
 using UnityEngine;
+using Influence;
 
 public partial class pTank : MonoBehaviour
 {
@@ -182,7 +183,7 @@ public partial class pTank : MonoBehaviour
                         world.CreateGunMuzzleFlash(this, Muzzle, m_FireActionType, ShootCount);
                         ShellFollowLine gs0 = Instantiate(world.TankShell, Muzzle.position, Muzzle.rotation);
 
-                        GameObject Prefab = world.GetExplosionPrefab(this, m_FireActionType, m_DisplayContainer, fireAtTarget);
+                        PlayDirt Prefab = world.GetExplosionPrefab(this, m_FireActionType, m_DisplayContainer, fireAtTarget);
                         gs0.MortarFlyToTarget(world, fireAtTarget, Muzzle.position, fireAtTarget.center, Prefab, vehicleValuesInput.nGunCaliber, m_DisplayContainer);
 
                         break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Animations;
 using Cinemachine;
 using UnityEngine.AI;
 using TMPro;

@@ -65,6 +65,11 @@ namespace Types {
         Fire_FT_Vehicle,
         Fire_Sniper,
         Fire_IFE,
-        Fire_DC
+        Fire_DC,
+        MoveAndStop,
+        MoveAndStop_onRoad,
+        MoveVehicleAndStop_onRoad,
+        LastEnumValue,
+        none = undefinded
     }
 }

@@ -10,5 +10,6 @@ namespace Types {
         FirstLevel,
         SecondLevel,
         Roof,
+        Undefined = undefined
     }
 }

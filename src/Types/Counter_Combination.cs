@@ -9,5 +9,6 @@ namespace Types {
         Vehicle,
         Infantry,
         InfantryAndGun,
+        Gun
     }
 }

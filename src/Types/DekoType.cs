@@ -9,5 +9,6 @@ namespace Types {
         Center,
         Grass,
         Mast,
+        NotSet = undefined
     }
 }

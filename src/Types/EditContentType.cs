@@ -12,5 +12,6 @@ namespace Types {
         Road,
         Deko,
         Railway,
+        undefined
     }
 }

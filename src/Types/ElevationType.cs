@@ -13,5 +13,13 @@ namespace Types {
         Hill_3 = 3,
         Hill_4 = 12,
         Depression = 7,
+        Ground = Zero,
+        Flat = Zero,
+        NoElevation = Zero,
+        Low = Zero,
+        Sea = Zero,
+        m20 = 13,
+        m40 = 14,
+        m60 = 15
     }
 }

@@ -19,7 +19,8 @@ namespace Types
         Bocage,
         BunkerEntrance,  
         Trench,
-        Dune
+        Dune,
+        None = none
     }
 
 
@@ -133,7 +134,8 @@ namespace Types
         WoundsBroken,
         WoundsBrokenELR,
         Miss,
-        NotShow
+        NotShow,
+        None = NoEffect
     }
 
 
@@ -248,7 +250,8 @@ namespace Types
         BrokenDesperate = 2,
         Broken = 3,
         Berserk = 4,
-        KIA = 5
+        KIA = 5,
+        MissingInAction = 6
     }   //  InfantryStatus
 
 
@@ -278,6 +281,7 @@ namespace Types
         Polish,
         Spanish,
         Simplified_Chinese,
+        EN = English
     }
 
 
@@ -304,7 +308,8 @@ namespace Types
         Zero = 3,       //  3
         Three = 4,      //  4
         One = 1,        //  1
-        Two = 2         //  2
+        Two = 2,         //  2
+        NotDefined = undefined
     }
 
 
@@ -425,6 +430,16 @@ namespace Types
         Japanese = 1,
         American = 7,
         Italian = 10,
+        US_Marines,
+        USSR_Marines,
+        German_Marines,
+        German_Afrika_Corps,
+        National,
+        Finish,
+        French,
+        British,
+        Hungarian,
+        Theys
     }   //  Nationality
 
 
@@ -614,7 +629,8 @@ namespace Types
         thrown_DC,
         PassengerSurvival,
         RiderSurvival,
-        Grounded
+        Grounded,
+        None = Undefinde
     }   //  OtherEventType   
 
 
@@ -724,7 +740,8 @@ namespace Types
         P_9,
         P_10,
         P_11,
-        P_12
+        P_12,
+        D2
     }
 
 
@@ -752,7 +769,8 @@ namespace Types
         Failed,
         RalliedByLeader,
         FailedByLeader,
-        SelfRally = 6
+        SelfRally = 6,
+        eNone = Undefinde
     }
 
 
@@ -761,7 +779,8 @@ namespace Types
         NoRate,
         Rate_1,
         Rate_2,
-        Rate_3
+        Rate_3,
+        None = NoRate
     }
 
 
@@ -890,7 +909,8 @@ namespace Types
     {
         European,
         Africa,
-        Asia
+        Asia,
+        Undefined
     }   //  ScenarioTheater
 
 
@@ -950,7 +970,9 @@ namespace Types
         unselected,
         Top,
         MiddleRight,
-        Bottom
+        Bottom,
+        None = unselected,
+        none = unselected
     }
 
 
@@ -977,7 +999,9 @@ namespace Types
         Up,
         Down,
         Left,
-        Right
+        Right,
+        none = Undefined,
+        Unchanged = Undefined
     }   //  ShiftMapDirectionType
 
 
@@ -1160,7 +1184,8 @@ namespace Types
         non,
         Infantry,
         Tank,
-        InfantryAndTank
+        InfantryAndTank,
+        Non = non
     }
 
 
@@ -1172,7 +1197,8 @@ namespace Types
         non,
         Front,
         Side,
-        Rear
+        Rear,
+        None = non
     }
 
 
@@ -1181,7 +1207,8 @@ namespace Types
         non,
         Front,
         Side,
-        Rear
+        Rear,
+        None = non
     }
 
 
@@ -1220,7 +1247,12 @@ namespace Types
         Scrub,          // DNA_254
         Hamada,
         Cactus,
-        Sangar
+        Sangar,
+        Cliff,
+        Nothing,
+        Ice,
+        river_end,
+        Cliff_Squares
     }
 
 
@@ -1238,7 +1270,8 @@ namespace Types
     {
         Transition_All,
         Transition_NoUnits,
-        Transition_OnlyLeaders
+        Transition_OnlyLeaders,
+        Transition_NoWeapons
     }   //  TransitionToNextScenarioType]
 
 
@@ -1282,7 +1315,8 @@ namespace Types
     {
         bySetup,
         byRecuperation,
-        byFireOn
+        byFireOn,
+        bySmooth
     }
     // Ingame
 
@@ -1427,7 +1461,13 @@ namespace Types
         /// must exclude them.
         /// </summary>
         undefined = -1,     // Ingame during Wait4Network
-        unUndefined = -2   // Wm = Web Map
+        unUndefined = -2,   // Wm = Web Map
+        Left = NO,
+        LeftUp = O,
+        LeftDown = SO,
+        Right = SW,
+        RightUp = W,
+        RightDown = NW
     }   //  VehicleDirection
 
 
@@ -1443,7 +1483,8 @@ namespace Types
         UnpossestGun,
         IFT_vs_Unarmored,
         IFT_vs_Gun,
-        IFT_vs_PRC  //  Power Reduction Check
+        IFT_vs_PRC,  //  Power Reduction Check
+        FT_Vehicle
     }   //  VehicleSource
 
 
@@ -1596,7 +1637,8 @@ namespace Types
         KIA5,
         KIA6,
         KIA7,
-        CTC_
+        CTC_,
+        No_Effect_ = NE__
     }   //  tIFT
 
 }

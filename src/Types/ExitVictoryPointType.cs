@@ -8,5 +8,6 @@ namespace Types {
         all,
         InfantryOnly,
         VehiclesOnly,
+        Undefined
     }
 }

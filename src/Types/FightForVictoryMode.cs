@@ -8,5 +8,7 @@ namespace Types {
         FightForVP,
         BreakThrough,
         Mixed = 3,
+        OwnTwoEndZones,
+        VictoryPoints = FightForVP
     }
 }

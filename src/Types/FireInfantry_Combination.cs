@@ -22,5 +22,7 @@ namespace Types {
         FT_Vehicle = 256,
         Sniper = 512,
         DC_Infantry = 1024,
+        None = Non,
+        NotDefinedYet = 1 << 30
     }
 }

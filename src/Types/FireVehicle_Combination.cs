@@ -25,5 +25,7 @@ namespace Types {
         FT_Infantry = 4096,
         FT_Vehicle = 8192,
         IFE = 16384,
+        None = Non,
+        NotDefinedYet = 1 << 30
     }
 }

@@ -14,5 +14,10 @@ namespace Types {
         Squad,
         Leader,
         SW,
+        Vehicle,
+        SF,
+        Ldr,
+        Inf = Leader,
+        MMC = Squad
     }
 }

@@ -9,5 +9,6 @@ namespace Types {
         Long,
         VeryLong,
         Short,
+        undefined
     }
 }

@@ -101,5 +101,6 @@ namespace Types {
         /// </summary>
         Gun_82_Star = 73,
         FT_32 = 75,
+        None = Gun_NoGun
     }
 }

@@ -11,5 +11,6 @@ namespace Types {
         BattleHardening_Hero,
         Berserk,
         Surrender,
+        eNone = NoEffect
     }
 }

@@ -387,7 +387,7 @@ namespace myFunctions
 
         //--------------------------------------------------
 
-        public static bool HasFireVehicle_Combination(Types.FireVehicle_Combination a, Types.FireVehicle_Combination b)
+        public static bool HasFireVehicle_Combination(this Types.FireVehicle_Combination a, Types.FireVehicle_Combination b)
         {
             if ((a & b) == b)
             {
@@ -460,7 +460,7 @@ namespace myFunctions
 
         //--------------------------------------------------
 
-        public static bool HasFireInfantry_Combination(Types.FireInfantry_Combination a, Types.FireInfantry_Combination b)
+        public static bool HasFireInfantry_Combination(this Types.FireInfantry_Combination a, Types.FireInfantry_Combination b)
         {
             if ((a & b) == b)
             {
@@ -7989,7 +7989,7 @@ namespace myFunctions
 
         public static string sGetFolderSeperator()
         {
-            string sSeparator = "";
+            string sSeparator = "/";
 
             if (Application.platform == RuntimePlatform.OSXPlayer)
             {

@@ -1,0 +1,16 @@
+/// <summary>
+/// Indices in the game's TMP sprite asset, as theTable, Result and ResultFlyer write them as
+/// numbers. RA's index is not named anywhere else.
+/// </summary>
+public enum GameSpriteEnum
+{
+    AP_icon = 266,
+    HE_icon = 267,
+    Smoke_icon = 269,
+    OUT_AP_icon = 270,
+    OUT_HE_icon = 271,
+    OUT_Smoke_icon = 273,
+    HEAT_icon = 274,
+    OUT_HEAT_icon = 275,
+    RA
+}

@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine.AI (navigation module) and Unity.AI.Navigation.NavMeshSurface. A plain stand-in: the walkable
+// surface is the ground plane y = 0 everywhere (no obstacles, no areas). NavMesh.SamplePosition succeeds with the point
+// straight below/above when it lies within range. A NavMeshAgent (a MonoBehaviour here, so it gets Update/OnEnable) is
+// placed on the plane when enabled or warped, and each Update walks straight toward its destination at its speed, stopping
+// at stoppingDistance; the path is found at once (pathPending false, PathComplete). NavMeshSurface keeps a built flag.
+namespace UnityEngine.AI
+{
+    public struct NavMeshHit
+    {
+        public Vector3 position;
+        public float distance;
+    }
+
+    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+
+    public enum ObstacleAvoidanceType
+    {
+        NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            float d = Mathf.Abs(sourcePosition.y);
+            hit = default;
+            if (d > maxDistance) return false;
+            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z), distance = d };
+            return true;
+        }
+    }
+
+    public class NavMeshData : Object { }
+
+    public class NavMeshObstacle : Behaviour { }
+
+    public class NavMeshAgent : MonoBehaviour
+    {
+        // How far from the surface an agent may be when enabled or warped and still be placed on it.
+        const float PlaceRange = 2f;
+
+        public float speed = 3.5f;
+        public float angularSpeed = 120f;
+        public float acceleration = 8f;
+        public float stoppingDistance;
+        public bool autoBraking = true;
+        public bool autoRepath = true;
+        public float radius = 0.5f;
+        public int avoidancePriority = 50;
+        public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+        [System.NonSerialized] bool onMesh, stopped, path;
+        [System.NonSerialized] Vector3 dest, vel;
+
+        public bool isOnNavMesh => onMesh && isActiveAndEnabled;
+        public bool isStopped { get => stopped; set { stopped = value; if (value) vel = Vector3.zero; } }
+        public bool hasPath => path;
+        public bool pathPending => false;
+        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
+        public Vector3 velocity => vel;
+        public float remainingDistance => path ? Vector3.Distance(transform.position, dest) : 0f;
+
+        bool Place(Vector3 p)
+        {
+            onMesh = NavMesh.SamplePosition(p, out NavMeshHit h, PlaceRange, NavMesh.AllAreas);
+            transform.position = onMesh ? h.position : p;
+            return onMesh;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            ResetPath();
+            if (!isActiveAndEnabled) { transform.position = newPosition; return false; }
+            return Place(newPosition);
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isOnNavMesh || !NavMesh.SamplePosition(target, out NavMeshHit h, float.PositiveInfinity, NavMesh.AllAreas)) return false;
+            dest = h.position;
+            path = true;
+            return true;
+        }
+
+        public void ResetPath() { path = false; vel = Vector3.zero; }
+
+        void OnEnable() { Place(transform.position); }
+        void OnDisable() { onMesh = false; ResetPath(); }
+
+        void Update()
+        {
+            vel = Vector3.zero;
+            if (!onMesh || !path || stopped || Time.deltaTime <= 0f) return;
+            Vector3 pos = transform.position, to = dest - pos;
+            float left = to.magnitude;
+            if (left <= Mathf.Max(stoppingDistance, 1e-4f))
+            {
+                if (left <= 1e-4f) path = false;
+                return;
+            }
+            float step = Mathf.Min(speed * Time.deltaTime, stoppingDistance > 0f ? left - stoppingDistance : left);
+            Vector3 dir = to / left;
+            transform.position = pos + dir * step;
+            vel = dir * (step / Time.deltaTime);
+            Vector3 flat = new Vector3(dir.x, 0f, dir.z);
+            if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat, Vector3.up);
+            if (stoppingDistance <= 0f && step >= left) path = false;
+        }
+    }
+}
+
+namespace Unity.AI.Navigation
+{
+    public class NavMeshSurface : UnityEngine.MonoBehaviour
+    {
+        public UnityEngine.AI.NavMeshData navMeshData;
+
+        public void BuildNavMesh() { navMeshData = new UnityEngine.AI.NavMeshData(); }
+        public void RemoveData() { navMeshData = null; }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.GUILayout and UnityEngine.Event (Unity IMGUI): immediate-mode calls draw nothing; buttons are
+// never pressed; Event is named only in a using alias.
+namespace UnityEngine
+{
+    public static class GUILayout
+    {
+        public static void Box(string text) { }
+        public static bool Button(string text) => false;
+        public static string TextField(string text) => text;
+        public static void Space(float pixels) { }
+    }
+
+    public class Event { public static Event current; }
+}
