@@ -275,14 +275,11 @@ namespace UnityEngine
         internal const float FrameStep = 1f / 30f;
         public static float deltaTime { get; internal set; } = FrameStep;
         public static float unscaledDeltaTime { get; internal set; } = FrameStep;
-        public static float smoothDeltaTime => deltaTime;
         internal static double clock, unscaledClock;
         public static float time => (float)clock;
         public static float unscaledTime => (float)unscaledClock;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup => StubEngine.RealTime;
         internal static void ResetClock() { clock = unscaledClock = 0; frameCount = 0; timeScale = 1f; deltaTime = unscaledDeltaTime = FrameStep; }
     }
@@ -292,12 +289,10 @@ namespace UnityEngine
         static void Write(string prefix, object message) => Console.WriteLine(prefix + (message?.ToString() ?? "Null").Replace("\r", "").Replace("\n", " | "));
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("WARNING: ", message);
         public static void LogWarning(object message, Object context) => Write("WARNING: ", message);
         public static void LogError(object message) => Write("ERROR: ", message);
         public static void LogError(object message, Object context) => Write("ERROR: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("ERROR: ", string.Format(format, args));
         public static void LogException(Exception e) => Write("ERROR: ", e);
         public static void LogException(Exception e, Object context) => Write("ERROR: ", e);
         public static void Assert(bool condition) { if (!condition) Write("ERROR: ", "Assertion failed"); }
@@ -307,7 +302,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static bool isDebugBuild => false;
     }
 
     // ---- coroutines and yield instructions ----

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool isDestroyed;
         internal bool destroyQueued;
         public virtual string name { get => objName; set => objName = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => id;
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -192,5 +191,4 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type, bool includeInactive) => StubEngine.FindAll(type, includeInactive).ToArray();
     }
 
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

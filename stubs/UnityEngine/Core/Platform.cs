@@ -141,7 +141,6 @@ namespace UnityEngine
             return null;
         }
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type type)
         {
             var dir = Path.Combine(Folder, Clean(path));
@@ -202,7 +201,6 @@ namespace UnityEngine
         public bool isDone => done;
         public float progress => done ? 1f : progressField;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish() { done = true; progressField = 1f; completed?.Invoke(this); }
     }
@@ -215,19 +213,15 @@ namespace UnityEngine.SceneManagement
         readonly string sceneName;
         internal Scene(string name) { sceneName = name; }
         public string name => sceneName;
-        public bool IsValid() => sceneName != null;
     }
 
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         internal static string activeName = "";
         public static Scene GetActiveScene() => new Scene(activeName);
         public static void LoadScene(string sceneName) => StubEngine.RequestScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => StubEngine.RequestScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { sceneName = sceneName };
             StubEngine.AddSceneOp(op);

@@ -1,0 +1,247 @@
+// The scenes: the player's one table of them (scene name -> root classes) and the builder that makes a scene from its
+// roots, as a Unity scene file would hold it: every serialized field of a component or GameObject type gets an object.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        sealed class Root
+        {
+            public string Type;
+            public bool UnderCanvas;
+            public (string field, object value)[] Set = new (string, object)[0];
+        }
+        static Root R(string type, bool canvas = false) => new Root { Type = type, UnderCanvas = canvas };
+        static Root Loading(string target) => new Root { Type = "PanelLoading", UnderCanvas = true, Set = new[] { ("m_SceneName", (object)target) } };
+
+        // Scene names are the ones the game loads (the editors' and garage's from their loading scenes' names).
+        static readonly Dictionary<string, Root[]> table = new(StringComparer.OrdinalIgnoreCase)
+        {
+            ["main"] = new[] { R("World"), R("GameUI"), R("MapStrategic"), R("ScenarioLoader"), R("CampaignLoader"), R("MapLoader"), R("CameraManager"),
+                R("MusicAndAmbient"), R("GetPicture"), R("SteamManager") },
+            ["ScenarioCreator"] = new[] { R("World"), R("WorldScenarioEdit"), R("ScenarioEdit"), R("PanelMainEditScenario", true) },
+            ["MapCreator"] = new[] { R("WorldMapEdit"), R("MapEdit"), R("PanelMainEditMap", true) },
+            ["Garage"] = new[] { R("PanelMainGarage", true) },
+            ["LoadingScene"] = new[] { Loading("main") },
+            ["LoadingSceneMapCreator"] = new[] { Loading("MapCreator") },
+            ["LoadingSceneScenarioCreator"] = new[] { Loading("ScenarioCreator") },
+            ["LoadingSceneGarage"] = new[] { Loading("Garage") },
+            ["LoadingSceneExitGame"] = new[] { Loading("") },
+        };
+
+        public static IEnumerable<string> Names => table.Keys;
+        public static string Current { get; private set; }
+
+        static Assembly game;
+        /// <summary>The game's compiled scripts (assembly "Game"); every game class is looked up here by name.</summary>
+        public static Assembly GameAssembly
+        {
+            get
+            {
+                if (game == null) try { game = Assembly.Load(new AssemblyName("Game")); } catch (Exception) { }
+                return game;
+            }
+            set => game = value;
+        }
+
+        /// <summary>A game class (or a package script of the stand-ins) by name, or null when it is not in the build.</summary>
+        public static Type FindType(string name)
+        {
+            var t = GameAssembly?.GetType(name);
+            if (t != null) return t;
+            foreach (var a in new[] { GameAssembly, typeof(UnityEngine.Object).Assembly })
+                if (a != null)
+                    try { t = a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x)); if (t != null) return t; }
+                    catch (ReflectionTypeLoadException e) { t = e.Types.FirstOrDefault(x => x != null && x.Name == name); if (t != null) return t; }
+            return null;
+        }
+
+        /// <summary>Loads a scene as SceneManager.LoadScene would (the current one goes, DontDestroyOnLoad objects stay),
+        /// runs its Awake/OnEnable, then one frame for Start. False when the name is not in the table.</summary>
+        public static bool Load(string name)
+        {
+            if (!table.ContainsKey(name)) return false;
+            StubEngine.SceneLoader = Build;
+            SceneManager.LoadScene(name);
+            StubEngine.RunFrame();
+            StubEngine.RunFrame();
+            return true;
+        }
+
+        /// <summary>Hook for the data step: fills a component's unit-prefab lists (aTankPrefabs ...). Called for every game
+        /// component of a scene after its fields are set and before Awake. Make the prefabs with NewPrefab.</summary>
+        public static void FillPrefabLists(Component component) { }
+
+        static readonly List<GameObject> prefabs = new();
+        /// <summary>An empty template under the engine's inactive prefab holder; it goes when the scene goes.</summary>
+        public static GameObject NewPrefab(string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(StubEngine.PrefabRoot, false);
+            prefabs.Add(go);
+            return go;
+        }
+
+        /// <summary>StubEngine.SceneLoader: unloads the current scene and builds the named one (Awake/OnEnable run here).</summary>
+        public static bool Build(string name)
+        {
+            foreach (var p in prefabs) UnityEngine.Object.DestroyImmediate(p);
+            prefabs.Clear();
+            StubEngine.UnloadScene();
+            if (!table.TryGetValue(name, out var roots)) return false;
+            Current = name;
+            var b = new Builder(table.Where(kv => kv.Value != table["main"]).SelectMany(kv => kv.Value).Select(r => r.Type).Except(roots.Select(r => r.Type)),
+                                table.Values.SelectMany(v => v).Select(r => r.Type));
+            b.Make(roots);
+            return true;
+        }
+
+        sealed class Builder
+        {
+            readonly Dictionary<Type, Component> shared = new();
+            readonly Dictionary<string, UnityEngine.Object> prefabMade = new();
+            readonly HashSet<Type> absent, rootTypes, sceneRoots = new();
+            readonly List<GameObject> tops = new();
+            readonly List<Component> made = new();
+
+            public Builder(IEnumerable<string> absentNames, IEnumerable<string> rootNames)
+            {
+                absent = absentNames.Select(FindType).Where(t => t != null).ToHashSet();
+                rootTypes = rootNames.Select(FindType).Where(t => t != null).ToHashSet();
+            }
+
+            public void Make(Root[] roots)
+            {
+                var rs = new List<(Root r, Component c)>();
+                GameObject canvas = null;
+                foreach (var r in roots)
+                {
+                    var t = FindType(r.Type);
+                    if (t == null) { Debug.LogWarning("scene " + Current + ": class " + r.Type + " is not in the build"); continue; }
+                    sceneRoots.Add(t);
+                    if (r.UnderCanvas && canvas == null) { canvas = NewObject("Canvas", null, true); canvas.AddComponent<CanvasScaler>(); tops.Add(canvas); }
+                    var c = Add(NewObject(t.Name, r.UnderCanvas ? canvas.transform : null, r.UnderCanvas), t);
+                    if (!r.UnderCanvas) tops.Add(c.gameObject);
+                    shared[t] = c;
+                    rs.Add((r, c));
+                }
+                foreach (var (r, c) in rs)
+                {
+                    foreach (var (f, v) in r.Set) c.GetType().GetField(f)?.SetValue(c, v);
+                    Fill(c, false, 0);
+                }
+                foreach (var c in made.ToArray()) FillPrefabLists(c);
+                // Everything is wired: wake the scene (Awake + OnEnable), roots in table order. Steam's object stays
+                // off unless the stand-in says Steam is running.
+                foreach (var g in tops)
+                    if (g.GetComponent<SteamManager>() == null || SteamManager.StandInRunning) g.SetActive(true);
+            }
+
+            static GameObject NewObject(string name, Transform parent, bool rect)
+            {
+                var g = new GameObject(name);
+                if (parent == null) g.SetActive(false);
+                else g.transform.SetParent(parent, false);
+                if (rect || parent is RectTransform) g.AddComponent<RectTransform>();
+                return g;
+            }
+
+            Component Add(GameObject g, Type t)
+            {
+                var c = g.AddComponent(t);
+                if (t.Assembly == GameAssembly) made.Add(c);
+                return c;
+            }
+
+            static bool IsScript(Type t) => typeof(MonoBehaviour).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("UnityEngine") && t.Namespace != "TMPro";
+
+            static IEnumerable<FieldInfo> SerializedFields(Type t)
+            {
+                for (var x = t; x != null && x.Assembly != typeof(MonoBehaviour).Assembly; x = x.BaseType)
+                    foreach (var f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly && !f.IsNotSerialized && !f.Name.Contains('<') && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                            yield return f;
+            }
+
+            static bool Serializable(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)
+                || t.IsValueType && t.Assembly == typeof(Vector3).Assembly || t.IsClass && t.Assembly == GameAssembly && t.IsDefined(typeof(SerializableAttribute), false);
+
+            // Sets the fields of a game component as the scene holds them. In a prefab, other game scripts stay empty.
+            void Fill(Component owner, bool inPrefab, int depth)
+            {
+                foreach (var f in SerializedFields(owner.GetType()))
+                {
+                    var ft = f.FieldType;
+                    var v = f.GetValue(owner);
+                    if (v != null && !(v is UnityEngine.Object o && o == null)) continue;
+                    if (ft == typeof(string)) { f.SetValue(owner, ""); continue; }
+                    if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType())) { f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
+                    if (ft.IsClass && !ft.IsAbstract && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && depth < 8)
+                    { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
+                    if (f.IsDefined(typeof(HideInInspector), true) || depth > 12) continue;
+                    var placed = Place(f, owner, inPrefab, depth);
+                    if (placed != null) f.SetValue(owner, placed);
+                }
+            }
+
+            UnityEngine.Object Place(FieldInfo f, Component owner, bool inPrefab, int depth)
+            {
+                var ft = f.FieldType;
+                bool prefab = PrefabScan.IsPrefab(f);
+                if (ft == typeof(GameObject))
+                    return prefab ? MakePrefab(f, null, owner, depth) : NewObject(f.Name, owner.transform, false);
+                if (!typeof(Component).IsAssignableFrom(ft)) return null;
+                var t = Concrete(ft);
+                if (t == null) return null;
+                if (prefab) return MakePrefab(f, t, owner, depth);
+                if (typeof(Transform).IsAssignableFrom(t)) return NewObject(f.Name, owner.transform, t == typeof(RectTransform)).transform;
+                if (!IsScript(t)) return Add(NewObject(f.Name, owner.transform, false), t);
+                // A game script: one object per class in the scene, unless the class belongs to another scene or is made at run time.
+                if (inPrefab || absent.Contains(t) || PrefabScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
+                if (shared.TryGetValue(t, out var c)) return c;
+                bool top = rootTypes.Contains(t);
+                c = Add(NewObject(t.Name, top ? null : owner.transform, t.Name.StartsWith("Panel")), t);
+                if (top) tops.Add(c.gameObject);
+                shared[t] = c;
+                Fill(c, false, depth + 1);
+                return c;
+            }
+
+            // An inactive template (under the engine's prefab holder) carrying the component the field's type names.
+            UnityEngine.Object MakePrefab(FieldInfo f, Type t, Component owner, int depth)
+            {
+                var key = f.DeclaringType.FullName + "." + f.Name;
+                if (prefabMade.TryGetValue(key, out var done)) return done;
+                var g = NewPrefab(f.Name);
+                if (owner.transform is RectTransform) g.AddComponent<RectTransform>();
+                if (t == null) return prefabMade[key] = g;
+                var c = typeof(Transform).IsAssignableFrom(t) ? g.transform : Add(g, t);
+                prefabMade[key] = c;
+                if (t.Assembly == GameAssembly && depth < 6) Fill(c, true, depth + 1);
+                return c;
+            }
+
+            // The class itself, or for an abstract one the first concrete class derived from it.
+            static readonly Dictionary<Type, Type> concrete = new();
+            static Type Concrete(Type t)
+            {
+                if (t.ContainsGenericParameters || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+                if (!t.IsAbstract) return t;
+                if (concrete.TryGetValue(t, out var c)) return c;
+                foreach (var a in new[] { t.Assembly, GameAssembly })
+                    try { c ??= a?.GetTypes().Where(x => t.IsAssignableFrom(x) && !x.IsAbstract && !x.ContainsGenericParameters).OrderBy(x => x.Name.EndsWith("UGUI") ? 0 : 1).ThenBy(x => x.Name).FirstOrDefault(); }
+                    catch (ReflectionTypeLoadException) { }
+                return concrete[t] = c;
+            }
+        }
+    }
+}
