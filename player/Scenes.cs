@@ -25,8 +25,9 @@ namespace Player
         // Scene names are the ones the game loads (the editors' and garage's from their loading scenes' names).
         static readonly Dictionary<string, Root[]> table = new(StringComparer.OrdinalIgnoreCase)
         {
-            ["main"] = new[] { R("World"), R("GameUI"), R("MapStrategic"), R("ScenarioLoader"), R("CampaignLoader"), R("MapLoader"), R("CameraManager"),
-                R("MusicAndAmbient"), R("GetPicture"), R("SteamManager") },
+            // Steam's object first: when it is on, World.Awake finds it so (roots wake in this order).
+            ["main"] = new[] { R("SteamManager"), R("World"), R("GameUI"), R("MapStrategic"), R("ScenarioLoader"), R("CampaignLoader"), R("MapLoader"),
+                R("CameraManager"), R("MusicAndAmbient"), R("GetPicture") },
             ["ScenarioCreator"] = new[] { R("World"), R("WorldScenarioEdit"), R("ScenarioEdit"), R("PanelMainEditScenario", true) },
             ["MapCreator"] = new[] { R("WorldMapEdit"), R("MapEdit"), R("PanelMainEditMap", true) },
             ["Garage"] = new[] { R("PanelMainGarage", true) },
