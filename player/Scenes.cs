@@ -137,7 +137,7 @@ namespace Player
                 foreach (var (r, c) in rs)
                 {
                     foreach (var (f, v) in r.Set) c.GetType().GetField(f)?.SetValue(c, v);
-                    Fill(c, false, 0);
+                    Fill(c, 0);
                 }
                 foreach (var c in made.ToArray()) FillPrefabLists(c);
                 // Everything is wired: wake the scene (Awake + OnEnable), roots in table order. Steam's object stays
@@ -176,7 +176,7 @@ namespace Player
                 || t.IsValueType && t.Assembly == typeof(Vector3).Assembly || t.IsClass && t.Assembly == GameAssembly && t.IsDefined(typeof(SerializableAttribute), false);
 
             // Sets the fields of a game component as the scene holds them. In a prefab, other game scripts stay empty.
-            void Fill(Component owner, bool inPrefab, int depth)
+            void Fill(Component owner, int prefabLevel)
             {
                 foreach (var f in SerializedFields(owner.GetType()))
                 {
@@ -186,39 +186,44 @@ namespace Player
                     if (ft == typeof(string)) { f.SetValue(owner, ""); continue; }
                     if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType())) { f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
-                    if (ft.IsClass && !ft.IsAbstract && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && depth < 8)
+                    if (ft.IsClass && !ft.IsAbstract && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
-                    if (f.IsDefined(typeof(HideInInspector), true) || depth > 12) continue;
-                    var placed = Place(f, owner, inPrefab, depth);
+                    if (f.IsDefined(typeof(HideInInspector), true)) continue;
+                    var placed = Place(f, owner, prefabLevel);
                     if (placed != null) f.SetValue(owner, placed);
                 }
             }
 
-            UnityEngine.Object Place(FieldInfo f, Component owner, bool inPrefab, int depth)
+            UnityEngine.Object Place(FieldInfo f, Component owner, int prefabLevel)
             {
                 var ft = f.FieldType;
-                bool prefab = PrefabScan.IsPrefab(f);
+                bool prefab = PrefabScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
                 if (ft == typeof(GameObject))
-                    return prefab ? MakePrefab(f, null, owner, depth) : NewObject(f.Name, owner.transform, false);
+                    return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : NewObject(f.Name, owner.transform, false);
                 if (!typeof(Component).IsAssignableFrom(ft)) return null;
                 var t = Concrete(ft);
                 if (t == null) return null;
-                if (prefab) return MakePrefab(f, t, owner, depth);
+                if (prefab) return MakePrefab(f, t, owner, prefabLevel + 1);
                 if (typeof(Transform).IsAssignableFrom(t)) return NewObject(f.Name, owner.transform, t == typeof(RectTransform)).transform;
-                if (!IsScript(t)) return Add(NewObject(f.Name, owner.transform, false), t);
+                if (!IsScript(t))
+                {
+                    var e = Add(NewObject(f.Name, owner.transform, false), t);
+                    if (e is Camera && f.Name.Contains("Main")) e.tag = "MainCamera";
+                    return e;
+                }
                 // A game script: one object per class in the scene, unless the class belongs to another scene or is made at run time.
-                if (inPrefab || absent.Contains(t) || PrefabScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
+                if (prefabLevel > 0 || absent.Contains(t) || PrefabScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
                 if (shared.TryGetValue(t, out var c)) return c;
                 bool top = rootTypes.Contains(t);
                 c = Add(NewObject(t.Name, top ? null : owner.transform, t.Name.StartsWith("Panel")), t);
                 if (top) tops.Add(c.gameObject);
                 shared[t] = c;
-                Fill(c, false, depth + 1);
+                Fill(c, 0);
                 return c;
             }
 
             // An inactive template (under the engine's prefab holder) carrying the component the field's type names.
-            UnityEngine.Object MakePrefab(FieldInfo f, Type t, Component owner, int depth)
+            UnityEngine.Object MakePrefab(FieldInfo f, Type t, Component owner, int level)
             {
                 var key = f.DeclaringType.FullName + "." + f.Name;
                 if (prefabMade.TryGetValue(key, out var done)) return done;
@@ -227,7 +232,7 @@ namespace Player
                 if (t == null) return prefabMade[key] = g;
                 var c = typeof(Transform).IsAssignableFrom(t) ? g.transform : Add(g, t);
                 prefabMade[key] = c;
-                if (t.Assembly == GameAssembly && depth < 6) Fill(c, true, depth + 1);
+                if (t.Assembly == GameAssembly && level <= 2) Fill(c, level);
                 return c;
             }
 

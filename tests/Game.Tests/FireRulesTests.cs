@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Fire rules through theTable, World.AllNotPinPercent and ResultReader with the shipped result
+    // tables. Counters need the scene's prefabs, so the hexes, world and vehicle values here are
+    // built directly with the engine stand-in.
+    [Collection("StubEngine")]
+    public class FireRulesTests
+    {
+        static World NewWorld()
+        {
+            World world = new GameObject("World").AddComponent<World>();
+            world.ResultReader_Immune.ReadResource();
+            world.ResultReader_Calc_not_immune_not_inexperienced.ReadResource();
+            return world;
+        }
+
+        static Hex NewHex(Types.TerrainType t)
+        {
+            Hex h = new GameObject("Hex").AddComponent<Hex>();
+            h.terrainType = t;
+            return h;
+        }
+
+        [Fact]
+        public void InfantryFireInTheOpenHarmsMoreThanBehindCover()
+        {
+            World world = NewWorld();
+            theTable table = new theTable(world);
+            bool bCancelsFFMO = false;
+            int nOpen = NewHex(Types.TerrainType.Clear).getTerrainDRM(ref bCancelsFFMO, Types.ActionType.MoveInfantry);
+            Assert.False(bCancelsFFMO);
+            int nBuilding = NewHex(Types.TerrainType.StoneBuilding).getTerrainDRM(ref bCancelsFFMO, Types.ActionType.MoveInfantry);
+            Assert.Equal(3, nBuilding - nOpen);
+
+            // A squad of 6 FP at a morale 7 squad: the building's +3 lowers the chance, first fire
+            // at it moving in the open (FFMO and FFNAM, -2) raises it.
+            float fOpen = world.AllNotPinPercent(6, nOpen, 7);
+            float fBuilding = world.AllNotPinPercent(6, nBuilding, 7);
+            float fMovingInOpen = world.AllNotPinPercent(6, nOpen - 2, 7);
+            Assert.True(fOpen > fBuilding + 0.1f);
+            Assert.True(fMovingInOpen > fOpen);
+            // Cowering (doubles, no leader) costs against the leader-directed table, whose rows
+            // agree with the chance theTable works out from theIFT.
+            float fDirected = world.ResultReader_Immune.AllNotPinPercent(6, nOpen, 7);
+            Assert.True(fDirected > fOpen);
+            Assert.InRange(fDirected, table.fGetProbabilityToBreak(6, 7, nOpen) - 0.04f, table.fGetProbabilityToBreak(6, 7, nOpen) + 0.02f);
+        }
+
+        [Fact]
+        public void TankMainGunToHitFallsWithRangeAndToKillWithArmour()
+        {
+            // A long 75 mm gun: basic to-hit from the to-hit table, long barrel bonus past 12.
+            int nNear = theTable.GetBasicToHit(2, false, Types.TH_TargetType.VehicleTargetType) - theTable.nGunSizeRangeToHitModifcator(75, 2, Types.GunSize.Long, false, false);
+            int nFar = theTable.GetBasicToHit(20, false, Types.TH_TargetType.VehicleTargetType) - theTable.nGunSizeRangeToHitModifcator(75, 20, Types.GunSize.Long, false, false);
+            Assert.Equal(10, nNear);
+            Assert.True(theTable.getLowerThanPercent(nNear - 1) > theTable.getLowerThanPercent(nFar - 1));
+            int nRangeDRM = 0;
+            float fThin = Calculations.fCalcAPArmorDestruction(17, 75, 4, 6, 1, false, ref nRangeDRM);
+            float fThick = Calculations.fCalcAPArmorDestruction(17, 75, 14, 6, 1, false, ref nRangeDRM);
+            Assert.True(fThin > fThick && fThick > 0);
+        }
+
+        [Fact]
+        public void ResultRowsAreFoundByColumnAndDRMAndAMissingColumnGivesNothing()
+        {
+            ResultReader reader = new ResultReader("Calc_not_immune_not_inexperienced");
+            reader.ReadResource();
+            // 5.5 FP fires on the 5 column; DRMs past the table's top count as its top.
+            Assert.Equal(reader.AllNotPinPercent(5, 1, 8), reader.AllNotPinPercent(5.5f, 1, 8));
+            Assert.Equal(reader.AllNotPinPercent(12, 6, 8), reader.AllNotPinPercent(12, 9, 8));
+            Assert.True(reader.AllNotPinPercent(12, 0, 8) > reader.AllNotPinPercent(2, 0, 8));
+            Assert.Equal(0, reader.AllNotPinPercent(0.5f, 0, 8));
+
+            // A table with only the 2 FP column (column 2): 2.5 FP (column 3) finds no chunk.
+            ResultReader small = new ResultReader("small");
+            small.ReadLines(new List<string> { "2;2;0;0;0;0;0;7;0;0;5;10;20;15;0", "2;2;1;0;0;0;0;7;0;0;2;5;10;10;0" });
+            Assert.Equal(0.35f, small.AllNotPinPercent(2, 0, 7), 3);
+            Assert.Equal(0.17f, small.AllNotPinPercent(2, 3, 7), 3);
+            Assert.Equal(0, small.AllNotPinPercent(2.5f, 0, 7));
+        }
+    }
+}
