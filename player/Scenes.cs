@@ -79,7 +79,7 @@ namespace Player
 
         /// <summary>Hook for the data step: fills a component's unit-prefab lists (aTankPrefabs ...). Called for every game
         /// component of a scene after its fields are set and before Awake. Make the prefabs with NewPrefab.</summary>
-        public static void FillPrefabLists(Component component) { }
+        public static void FillPrefabLists(Component component) => UnitPrefabs.Fill(component);
 
         static readonly List<GameObject> prefabs = new();
         /// <summary>An empty template under the engine's inactive prefab holder; it goes when the scene goes.</summary>
@@ -158,7 +158,16 @@ namespace Player
             Component Add(GameObject g, Type t)
             {
                 var c = g.AddComponent(t);
-                if (t.Assembly == GameAssembly) made.Add(c);
+                if (t.Assembly != GameAssembly) return c;
+                made.Add(c);
+                // What the script takes from its own object and its named children is there, as in the scene.
+                foreach (var k in CodeScan.OwnComponents(t).Select(Concrete))
+                    if (k != null && g.GetComponent(k) == null) g.AddComponent(k);
+                foreach (var (name, ct) in CodeScan.Children(t))
+                {
+                    var ch = g.transform.Find(name)?.gameObject ?? NewObject(name, g.transform, false);
+                    if (ct != null && Concrete(ct) is Type k && ch.GetComponent(k) == null) ch.AddComponent(k);
+                }
                 return c;
             }
 
@@ -197,11 +206,11 @@ namespace Player
             UnityEngine.Object Place(FieldInfo f, Component owner, int prefabLevel)
             {
                 var ft = f.FieldType;
-                bool prefab = PrefabScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
+                bool prefab = CodeScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
                 if (ft == typeof(GameObject))
                     return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : NewObject(f.Name, owner.transform, false);
-                if (!typeof(Component).IsAssignableFrom(ft)) return null;
                 var t = Concrete(ft);
+                if (t != null && !typeof(Component).IsAssignableFrom(t)) return Asset(t, f.Name);
                 if (t == null) return null;
                 if (prefab) return MakePrefab(f, t, owner, prefabLevel + 1);
                 if (typeof(Transform).IsAssignableFrom(t)) return NewObject(f.Name, owner.transform, t == typeof(RectTransform)).transform;
@@ -212,7 +221,7 @@ namespace Player
                     return e;
                 }
                 // A game script: one object per class in the scene, unless the class belongs to another scene or is made at run time.
-                if (prefabLevel > 0 || absent.Contains(t) || PrefabScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
+                if (prefabLevel > 0 || absent.Contains(t) || CodeScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
                 if (shared.TryGetValue(t, out var c)) return c;
                 bool top = rootTypes.Contains(t);
                 c = Add(NewObject(t.Name, top ? null : owner.transform, t.Name.StartsWith("Panel")), t);
@@ -236,11 +245,20 @@ namespace Player
                 return c;
             }
 
+            // A blank asset (material, sprite, clip, mixer, font ...), one per field.
+            static UnityEngine.Object Asset(Type t, string name)
+            {
+                var a = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
+                    : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(null) as UnityEngine.Object;
+                if (a != null) a.name = name;
+                return a;
+            }
+
             // The class itself, or for an abstract one the first concrete class derived from it.
             static readonly Dictionary<Type, Type> concrete = new();
             static Type Concrete(Type t)
             {
-                if (t.ContainsGenericParameters || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+                if (!typeof(UnityEngine.Object).IsAssignableFrom(t) || t.ContainsGenericParameters || t == typeof(UnityEngine.Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
                 if (!t.IsAbstract) return t;
                 if (concrete.TryGetValue(t, out var c)) return c;
                 foreach (var a in new[] { t.Assembly, GameAssembly })

@@ -25,6 +25,7 @@ namespace Player
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly string[] special = { "name", "lists", "components", "use", "part", "columns", "model" };
         static List<Block> blocks;
+        static HashSet<string> listNames;
         static List<(GameObject go, string[] lists)> made;
         static readonly Dictionary<string, Type> types = new();
 
@@ -35,9 +36,12 @@ namespace Player
         public static void Fill(Component root)
         {
             if (root == null) return;
-            if (blocks == null) blocks = Parse(File.ReadAllLines(DataFile));
-            var names = blocks.Where(b => b.Model == null).SelectMany(b => Get(b.Lines, "lists").Split(',')).Select(s => s.Trim()).ToHashSet();
-            if (!names.Any(n => Field(root.GetType(), n) != null)) return;
+            if (blocks == null)
+            {
+                blocks = Parse(File.ReadAllLines(DataFile));
+                listNames = blocks.Where(b => b.Model == null).SelectMany(b => Get(b.Lines, "lists").Split(',')).Select(s => s.Trim()).ToHashSet();
+            }
+            if (!listNames.Any(n => Field(root.GetType(), n) != null)) return;
             if (made == null || made.Any(m => m.go == null)) Build(root.GetType().Assembly);
             var touched = new HashSet<FieldInfo>();
             foreach (var (go, lists) in made)

@@ -720,12 +720,12 @@ public class Ring
     {
         StringBuilder sb = new StringBuilder("Path:");
         foreach (RingNode n in aHexNodePath)
-            sb.Append(' ').Append(n.AnchorHex.sName).Append('(').Append(n.MPs).Append(')');
+            sb.Append(' ').Append(n.AnchorHex.sName).Append('(').Append(nBestMPs(n)).Append(')');
         RingNode t = FindNode(h);
         if (t == null)
             sb.Append(" target not in ring");
         else
-            sb.Append(" target ").Append(t.sDebugText).Append(" MPs ").Append(t.MPs).Append(" accessible ").Append(t.bAccessible);
+            sb.Append(" target ").Append(t.sDebugText).Append(" MPs ").Append(nBestMPs(t)).Append(" accessible ").Append(t.bAccessible);
         return sb.ToString();
     }
 

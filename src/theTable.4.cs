@@ -109,11 +109,21 @@ public partial class theTable
     }
 
     /// <summary>
-    /// Cowering fires one column to the left; a negative column is off the table.
+    /// The firepower brackets a cowering attack steps down through.
+    /// </summary>
+    static readonly float[] aCoweringFP = { 1, 2, 4, 6, 8, 12, 16, 20, 24, 30, 36 };
+
+    /// <summary>
+    /// Cowering fires one bracket to the left: the column of the next lower bracket below the
+    /// one the firepower is in, e.g. 7 FP (bracket 6) fires on 4, 2.5 on 1; below the 2 bracket
+    /// it is off the table (-1).
     /// </summary>
     static int CoweringColumn(int nColumn)
     {
-        return nColumn - 1;
+        if (nColumn < 0) return -1;
+        int i = aCoweringFP.Length - 1;
+        while (i > 0 && aCoweringFP[i] > aColumnFP[nColumn]) i--;
+        return i == 0 ? -1 : getFirePowerColumn(aCoweringFP[i - 1]);
     }
 
     static Types.tIFT IFT(int nDR, int nColumn)
@@ -849,6 +859,20 @@ public partial class theTable
                 FiringLeader = null;
             }
             nHeroDRM = GetHeroDRM(aFirers);
+            bImuneToCowering = FiringLeader != null;
+        }
+        else if (FireActionType == Types.ActionType.Fire_PRC)
+        {
+            // Passengers fire under their own leader and hero.
+            foreach (Counter c in aFirers)
+            {
+                if (c.bIsVehicle && c.bHasLoadedPassengers) FiringLeader = c.Get_nPassengerLeader_Hero_DRM(ref nLeaderDRM, ref nHeroDRM);
+            }
+            if (nLeaderDRM >= 0)
+            {
+                nLeaderDRM = 0;
+                FiringLeader = null;
+            }
             bImuneToCowering = FiringLeader != null;
         }
         string sIcons = sLeaderDRM(nLeaderDRM) + sHeroDRM(nHeroDRM) + sSniperDRM(nSniperDRM);

@@ -5,8 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
     // Fire rules through theTable, World.AllNotPinPercent and ResultReader with the shipped result
-    // tables. Counters need the scene's prefabs, so the hexes, world and vehicle values here are
-    // built directly with the engine stand-in.
+    // tables. Counters need the scene's prefabs, so hexes, the world and vehicle values are built
+    // here directly with the engine stand-in.
     [Collection("StubEngine")]
     public class FireRulesTests
     {
@@ -20,7 +20,7 @@ namespace Game.Tests
 
         static Hex NewHex(Types.TerrainType t)
         {
-            Hex h = new GameObject("Hex").AddComponent<Hex>();
+            Hex h = new Hex(1, 1, null, 0, 0);
             h.terrainType = t;
             return h;
         }
@@ -50,18 +50,37 @@ namespace Game.Tests
             Assert.InRange(fDirected, table.fGetProbabilityToBreak(6, 7, nOpen) - 0.04f, table.fGetProbabilityToBreak(6, 7, nOpen) + 0.02f);
         }
 
+        static VehicleValuesInput NewVehicle(string sName, Types.GunType gun, Types.ArmorFactorType front, Types.ArmorFactorType side)
+        {
+            GameObject go = new GameObject(sName);
+            go.SetActive(false);
+            pTank tank = go.AddComponent<pTank>();
+            VehicleValuesInput v = go.AddComponent<VehicleValuesInput>();
+            v.GunType = gun;
+            v.Af_Front_Hull = front;
+            v.Af_Side_Hull = side;
+            v.Init(tank);
+            return v;
+        }
+
         [Fact]
         public void TankMainGunToHitFallsWithRangeAndToKillWithArmour()
         {
-            // A long 75 mm gun: basic to-hit from the to-hit table, long barrel bonus past 12.
-            int nNear = theTable.GetBasicToHit(2, false, Types.TH_TargetType.VehicleTargetType) - theTable.nGunSizeRangeToHitModifcator(75, 2, Types.GunSize.Long, false, false);
-            int nFar = theTable.GetBasicToHit(20, false, Types.TH_TargetType.VehicleTargetType) - theTable.nGunSizeRangeToHitModifcator(75, 20, Types.GunSize.Long, false, false);
+            VehicleValuesInput firer = NewVehicle("Tank_75L", Types.GunType.Gun_75L, Types.ArmorFactorType.AF_8, Types.ArmorFactorType.AF_4);
+            VehicleValuesInput target = NewVehicle("Target", Types.GunType.Gun_37, Types.ArmorFactorType.AF_14, Types.ArmorFactorType.AF_4);
+            Assert.Equal(Types.GunSize.Long, firer.GunSize);
+            // Final to-hit: the basic number less the gun's range DRM (a long barrel helps past 12).
+            int nNear = theTable.GetBasicToHit(2, false, Types.TH_TargetType.VehicleTargetType) - theTable.nGunSizeRangeToHitModifcator(firer.nGunCaliber, 2, firer.GunSize, false, false);
+            int nFar = theTable.GetBasicToHit(20, false, Types.TH_TargetType.VehicleTargetType) - theTable.nGunSizeRangeToHitModifcator(firer.nGunCaliber, 20, firer.GunSize, false, false);
             Assert.Equal(10, nNear);
+            Assert.Equal(8, nFar);
             Assert.True(theTable.getLowerThanPercent(nNear - 1) > theTable.getLowerThanPercent(nFar - 1));
+            // To kill: the front (14) resists more than the side (4) and the rear (3) of the target.
             int nRangeDRM = 0;
-            float fThin = Calculations.fCalcAPArmorDestruction(17, 75, 4, 6, 1, false, ref nRangeDRM);
-            float fThick = Calculations.fCalcAPArmorDestruction(17, 75, 14, 6, 1, false, ref nRangeDRM);
-            Assert.True(fThin > fThick && fThick > 0);
+            float fFront = Calculations.fCalcAPArmorDestruction(firer.nAPBasicToKill, firer.nGunCaliber, target.nAf_Front_Hull, 6, 1, false, ref nRangeDRM);
+            float fSide = Calculations.fCalcAPArmorDestruction(firer.nAPBasicToKill, firer.nGunCaliber, target.nAf_Side_Hull, 6, 1, false, ref nRangeDRM);
+            float fRear = Calculations.fCalcAPArmorDestruction(firer.nAPBasicToKill, firer.nGunCaliber, target.nAf_Rear_Hull, 6, 1, false, ref nRangeDRM);
+            Assert.True(fRear >= fSide && fSide > fFront && fFront > 0);
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GUILayout and UnityEngine.Event (Unity IMGUI): immediate-mode calls draw nothing; buttons are
-// never pressed; Event is named only in a using alias.
+// never pressed; Event is named only in a using alias; GUIUtility keeps the clipboard text in memory.
 namespace UnityEngine
 {
     public static class GUILayout
@@ -11,4 +11,6 @@ namespace UnityEngine
     }
 
     public class Event { public static Event current; }
+
+    public static class GUIUtility { public static string systemCopyBuffer { get; set; } = ""; }
 }

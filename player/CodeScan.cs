@@ -1,5 +1,6 @@
-// Finds the prefab fields of the game: the fields whose value the game's code passes to Object.Instantiate, read from
-// the compiled game (IL), so a scene gives them an inactive template instead of a live object.
+// Reads the compiled game (IL) for what its scenes must hold: the prefab fields (values the code passes to
+// Object.Instantiate), the components a script fetches from its own object (GetComponent<T>() on itself) and the
+// children it looks up by name (transform.Find("name")).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,17 +9,32 @@ using System.Reflection.Emit;
 
 namespace Player
 {
-    public static class PrefabScan
+    public static class CodeScan
     {
         static readonly OpCode[] one = new OpCode[256], two = new OpCode[256];
         static HashSet<string> fields;
         static HashSet<Type> types;
+        static readonly Dictionary<Type, List<Type>> own = new();
+        static readonly Dictionary<Type, List<(string name, Type type)>> children = new();
 
         /// <summary>"Declaring.Field" of every field passed to Instantiate (directly, or as the array/list it is taken from).</summary>
         public static HashSet<string> Fields { get { Scan(); return fields; } }
         /// <summary>The game component classes those fields hold: objects the game makes at run time.</summary>
         public static HashSet<Type> Types { get { Scan(); return types; } }
         public static bool IsPrefab(FieldInfo f) => Fields.Contains(Key(f));
+        /// <summary>Engine/package components the script (or a base class) gets from its own GameObject.</summary>
+        public static IEnumerable<Type> OwnComponents(Type script) { Scan(); return Along(own, script); }
+        /// <summary>Children the script finds by name under its own transform, with the component it then gets (or null).</summary>
+        public static IEnumerable<(string name, Type type)> Children(Type script) { Scan(); return Along(children, script); }
+        static IEnumerable<T> Along<T>(Dictionary<Type, List<T>> d, Type t)
+        {
+            for (; t != null; t = t.BaseType) if (d.TryGetValue(t, out var l)) foreach (var x in l) yield return x;
+        }
+        static void Note<T>(Dictionary<Type, List<T>> d, Type t, T x)
+        {
+            if (!d.TryGetValue(t, out var l)) d[t] = l = new List<T>();
+            if (!l.Contains(x)) l.Add(x);
+        }
         static string Key(FieldInfo f) => f.DeclaringType.FullName + "." + f.Name;
 
         static void Scan()
@@ -69,8 +85,22 @@ namespace Player
                     try { ins.member = m.Module.ResolveField(ins.token, targs, margs); } catch (Exception) { }
                 list.Add(ins);
             }
+            bool script = !m.IsStatic && typeof(UnityEngine.Component).IsAssignableFrom(m.DeclaringType);
             for (int i = 0; i < list.Count; i++)
-                if (list[i].member is MethodInfo mi && mi.Name == "Instantiate" && mi.DeclaringType == typeof(UnityEngine.Object))
+            {
+                if (!(list[i].member is MethodInfo mi)) continue;
+                if (script && mi.Name == "GetComponent" && mi.IsGenericMethod && mi.GetParameters().Length == 0)
+                {
+                    var t = mi.GetGenericArguments()[0];
+                    if (t.Assembly != typeof(UnityEngine.Object).Assembly || !typeof(UnityEngine.Component).IsAssignableFrom(t)) continue;
+                    int r = Producer(list, i, 1);
+                    if (Self(list, r)) Note(own, m.DeclaringType, t);
+                    else if (r > 0 && list[r].member is MethodInfo fm && fm.Name == "Find" && fm.DeclaringType == typeof(UnityEngine.Transform) && list[r - 1].op == OpCodes.Ldstr && Self(list, Producer(list, r, 2)))
+                        Note(children, m.DeclaringType, (m.Module.ResolveString(list[r - 1].token), t));
+                }
+                else if (script && mi.Name == "Find" && mi.DeclaringType == typeof(UnityEngine.Transform) && i > 0 && list[i - 1].op == OpCodes.Ldstr && Self(list, Producer(list, i, 2)))
+                    Note(children, m.DeclaringType, (m.Module.ResolveString(list[i - 1].token), (Type)null));
+                else if (mi.Name == "Instantiate" && mi.DeclaringType == typeof(UnityEngine.Object))
                 {
                     var f = Source(list, Producer(list, i, mi.GetParameters().Length), 0);
                     if (f == null) continue;
@@ -78,7 +108,12 @@ namespace Player
                     var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
                     if (ft.Assembly == Scenes.GameAssembly && typeof(UnityEngine.Component).IsAssignableFrom(ft)) types.Add(ft);
                 }
+            }
         }
+
+        // The value is the script itself, its gameObject or its transform.
+        static bool Self(List<Ins> list, int j) => j >= 0 && (list[j].op == OpCodes.Ldarg_0
+            || list[j].member is MethodInfo mi && (mi.Name == "get_gameObject" || mi.Name == "get_transform") && !mi.IsStatic && Self(list, Producer(list, j, 1)));
 
         // The instruction that pushed the deepest of the n values consumed by list[at].
         static int Producer(List<Ins> list, int at, int n)

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using Player;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>One test's engine: a fresh state, its own data folder, Steam on or off (GAME_STEAM); undone on Dispose.</summary>
+    sealed class TestGame : IDisposable
+    {
+        readonly string data, oldRoot;
+
+        public TestGame(bool steam)
+        {
+            oldRoot = StubEngine.ProjectRoot;
+            data = Directory.CreateTempSubdirectory("gamedata").FullName;
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+            Environment.SetEnvironmentVariable("GAME_STEAM", steam ? "1" : null);
+            StubEngine.PersistentDataPath = data;
+            StubEngine.Reset();
+        }
+
+        /// <summary>A project root of the test's own (its StreamingAssets empty, Resources the project's), for files the test writes.</summary>
+        public string OwnStreamingAssets()
+        {
+            var root = Path.Combine(data, "root");
+            Directory.CreateDirectory(Path.Combine(root, "Assets", "StreamingAssets"));
+            Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "Resources"), Path.Combine(oldRoot, "Assets", "Resources"));
+            StubEngine.ProjectRoot = root;
+            return Application.streamingAssetsPath;
+        }
+
+        /// <summary>Loads a scene as the player does and returns its live World.</summary>
+        public static World Load(string scene)
+        {
+            Assert.True(Scenes.Load(scene));
+            return (World)Commands.Live("World");
+        }
+
+        public void Dispose()
+        {
+            StubEngine.Reset();
+            StubEngine.ProjectRoot = oldRoot;
+            Environment.SetEnvironmentVariable("GAME_STEAM", null);
+            SteamUser.StandInSetUser(SteamUser.DefaultUserId);
+            var link = new DirectoryInfo(Path.Combine(data, "root", "Assets", "Resources"));
+            if (link.LinkTarget != null) link.Delete();
+            Directory.Delete(data, true);
+        }
+    }
+}
