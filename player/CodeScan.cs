@@ -13,7 +13,7 @@ namespace Player
     {
         static readonly OpCode[] one = new OpCode[256], two = new OpCode[256];
         static HashSet<string> fields;
-        static HashSet<Type> types;
+        static HashSet<Type> types, multi;
         static readonly Dictionary<Type, List<Type>> own = new();
         static readonly Dictionary<Type, List<(string name, Type type)>> children = new();
 
@@ -21,10 +21,13 @@ namespace Player
         public static HashSet<string> Fields { get { Scan(); return fields; } }
         /// <summary>The game component classes those fields hold: objects the game makes at run time.</summary>
         public static HashSet<Type> Types { get { Scan(); return types; } }
+        /// <summary>Game component classes a scene holds several of: some class has two fields, or a list, of them.</summary>
+        public static HashSet<Type> Multi { get { Scan(); return multi; } }
         public static bool IsPrefab(FieldInfo f) => Fields.Contains(Key(f));
         /// <summary>Engine/package components the script (or a base class) gets from its own GameObject.</summary>
         public static IEnumerable<Type> OwnComponents(Type script) { Scan(); return Along(own, script); }
-        /// <summary>Children the script finds by name under its own transform, with the component it then gets (or null).</summary>
+        /// <summary>Children the script finds by name under its own transform, with the component it then gets (or null);
+        /// a null name: a child that holds what the script takes with GetComponentInChildren.</summary>
         public static IEnumerable<(string name, Type type)> Children(Type script) { Scan(); return Along(children, script); }
         static IEnumerable<T> Along<T>(Dictionary<Type, List<T>> d, Type t)
         {
@@ -40,7 +43,7 @@ namespace Player
         static void Scan()
         {
             if (fields != null) return;
-            fields = new HashSet<string>(); types = new HashSet<Type>();
+            fields = new HashSet<string>(); types = new HashSet<Type>(); multi = new HashSet<Type>();
             foreach (var f in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 var op = (OpCode)f.GetValue(null);
@@ -51,6 +54,12 @@ namespace Player
             Type[] all;
             try { all = game.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
             const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (var t in all.Where(x => typeof(UnityEngine.Component).IsAssignableFrom(x)))
+                foreach (var g in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                             .Where(f => !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(UnityEngine.SerializeField), true)))
+                             .Select(f => f.FieldType.IsArray ? (f.FieldType.GetElementType(), 2) : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? (f.FieldType.GetGenericArguments()[0], 2) : (f.FieldType, 1))
+                             .GroupBy(x => x.Item1))
+                    if (g.Key.Assembly == game && g.Sum(x => x.Item2) > 1) multi.Add(g.Key);
             foreach (var t in all)
                 foreach (var m in t.GetMethods(any).Cast<MethodBase>().Concat(t.GetConstructors(any)))
                     try { ScanMethod(m); } catch (Exception) { }
@@ -89,12 +98,14 @@ namespace Player
             for (int i = 0; i < list.Count; i++)
             {
                 if (!(list[i].member is MethodInfo mi)) continue;
-                if (script && mi.Name == "GetComponent" && mi.IsGenericMethod && mi.GetParameters().Length == 0)
+                if (script && (mi.Name == "GetComponent" || mi.Name == "GetComponentInChildren") && mi.IsGenericMethod && mi.GetParameters().Length <= 1)
                 {
                     var t = mi.GetGenericArguments()[0];
-                    if (t.Assembly != typeof(UnityEngine.Object).Assembly || !typeof(UnityEngine.Component).IsAssignableFrom(t)) continue;
-                    int r = Producer(list, i, 1);
-                    if (Self(list, r)) Note(own, m.DeclaringType, t);
+                    if (!typeof(UnityEngine.Component).IsAssignableFrom(t)) continue;
+                    int r = Producer(list, i, 1 + mi.GetParameters().Length);
+                    // Game scripts only as parts in children (a toggle's value display): on the object itself they say what it is.
+                    if (Self(list, r) && mi.Name == "GetComponent") { if (t.Assembly == typeof(UnityEngine.Object).Assembly) Note(own, m.DeclaringType, t); }
+                    else if (Self(list, r)) Note(children, m.DeclaringType, ((string)null, t));
                     else if (r > 0 && list[r].member is MethodInfo fm && fm.Name == "Find" && fm.DeclaringType == typeof(UnityEngine.Transform) && list[r - 1].op == OpCodes.Ldstr && Self(list, Producer(list, r, 2)))
                         Note(children, m.DeclaringType, (m.Module.ResolveString(list[r - 1].token), t));
                 }

@@ -38,6 +38,15 @@ namespace Player
             ["LoadingSceneExitGame"] = new[] { Loading("") },
         };
 
+        // The few lists of scene objects the code indexes (one ball per hex side): how many entries the scene holds.
+        static readonly Dictionary<string, int> arrays = new()
+        {
+            ["MapStraHexCursor.aBalls"] = 6,
+            ["MapBuildingHexCursor.aBalls"] = 6,
+        };
+        // Art arrays (sprites, materials, clips ...) hold this many blank entries: more than any index the code uses.
+        const int ArtEntries = 16;
+
         public static IEnumerable<string> Names => table.Keys;
         public static string Current { get; private set; }
 
@@ -112,6 +121,7 @@ namespace Player
             readonly HashSet<Type> absent, rootTypes, sceneRoots = new();
             readonly List<GameObject> tops = new();
             readonly List<Component> made = new();
+            readonly HashSet<Type> filling = new();
 
             public Builder(IEnumerable<string> absentNames, IEnumerable<string> rootNames)
             {
@@ -155,7 +165,7 @@ namespace Player
                 return g;
             }
 
-            Component Add(GameObject g, Type t)
+            Component Add(GameObject g, Type t, int prefabLevel = 0)
             {
                 var c = g.AddComponent(t);
                 if (t.Assembly != GameAssembly) return c;
@@ -165,8 +175,11 @@ namespace Player
                     if (k != null && g.GetComponent(k) == null) g.AddComponent(k);
                 foreach (var (name, ct) in CodeScan.Children(t))
                 {
-                    var ch = g.transform.Find(name)?.gameObject ?? NewObject(name, g.transform, false);
-                    if (ct != null && Concrete(ct) is Type k && ch.GetComponent(k) == null) ch.AddComponent(k);
+                    if (name == null && g.GetComponentInChildren(ct, true) != null) continue;
+                    var ch = g.transform.Find(name ?? "")?.gameObject ?? NewObject(name ?? Concrete(ct)?.Name ?? ct.Name, g.transform, false);
+                    if (ct == null || !(Concrete(ct) is Type k) || ch.GetComponent(k) != null) continue;
+                    if (k.Assembly != GameAssembly) ch.AddComponent(k);
+                    else if (filling.Add(k)) { Fill(Add(ch, k, prefabLevel), prefabLevel); filling.Remove(k); }
                 }
                 return c;
             }
@@ -191,9 +204,19 @@ namespace Player
                 {
                     var ft = f.FieldType;
                     var v = f.GetValue(owner);
+                    if (arrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n)) { f.SetValue(owner, Entries(f, owner, n)); continue; }
+                    // An array the code sizes (new T[6]) is one the scene fills, entry by entry.
+                    if (v is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && a.Cast<object>().All(e => e == null))
+                    { f.SetValue(owner, Entries(f, owner, a.Length)); continue; }
                     if (v != null && !(v is UnityEngine.Object o && o == null)) continue;
                     if (ft == typeof(string)) { f.SetValue(owner, ""); continue; }
-                    if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType())) { f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType()))
+                    {
+                        var et = ft.GetElementType();
+                        bool art = typeof(UnityEngine.Object).IsAssignableFrom(et) && !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
+                        f.SetValue(owner, art ? Entries(f, owner, ArtEntries) : Array.CreateInstance(et, 0));
+                        continue;
+                    }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
                     if (ft.IsClass && !ft.IsAbstract && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
@@ -201,6 +224,26 @@ namespace Player
                     var placed = Place(f, owner, prefabLevel);
                     if (placed != null) f.SetValue(owner, placed);
                 }
+            }
+
+            // An array or list of the table's length, each entry its own child object (or blank asset).
+            IList Entries(FieldInfo f, Component owner, int n)
+            {
+                var ft = f.FieldType;
+                var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                var list = ft.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < n; i++)
+                {
+                    var name = f.Name + i;
+                    var t = et == typeof(GameObject) ? et : Concrete(et);
+                    object e = t == typeof(GameObject) ? NewObject(name, owner.transform, false)
+                        : t == null ? null
+                        : !typeof(Component).IsAssignableFrom(t) ? Asset(t, name)
+                        : typeof(Transform).IsAssignableFrom(t) ? NewObject(name, owner.transform, t == typeof(RectTransform)).transform
+                        : IsScript(t) ? Fresh(name, t, owner) : Add(NewObject(name, owner.transform, false), t);
+                    if (ft.IsArray) list[i] = e; else list.Add(e);
+                }
+                return list;
             }
 
             UnityEngine.Object Place(FieldInfo f, Component owner, int prefabLevel)
@@ -220,14 +263,26 @@ namespace Player
                     if (e is Camera && f.Name.Contains("Main")) e.tag = "MainCamera";
                     return e;
                 }
-                // A game script: one object per class in the scene, unless the class belongs to another scene or is made at run time.
+                // A game script: one object per class in the scene, unless the class belongs to another scene or is made at
+                // run time; a class the scene holds several of gets one per field.
                 if (prefabLevel > 0 || absent.Contains(t) || CodeScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
                 if (shared.TryGetValue(t, out var c)) return c;
+                if (CodeScan.Multi.Contains(t)) return Fresh(f.Name, t, owner);
                 bool top = rootTypes.Contains(t);
                 c = Add(NewObject(t.Name, top ? null : owner.transform, t.Name.StartsWith("Panel")), t);
                 if (top) tops.Add(c.gameObject);
                 shared[t] = c;
                 Fill(c, 0);
+                return c;
+            }
+
+            // A script object of its own (not shared), under its owner; none inside another of its class.
+            Component Fresh(string name, Type t, Component owner)
+            {
+                if (!filling.Add(t)) return null;
+                var c = Add(NewObject(name, owner.transform, false), t);
+                Fill(c, 0);
+                filling.Remove(t);
                 return c;
             }
 
@@ -239,7 +294,7 @@ namespace Player
                 var g = NewPrefab(f.Name);
                 if (owner.transform is RectTransform) g.AddComponent<RectTransform>();
                 if (t == null) return prefabMade[key] = g;
-                var c = typeof(Transform).IsAssignableFrom(t) ? g.transform : Add(g, t);
+                var c = typeof(Transform).IsAssignableFrom(t) ? g.transform : Add(g, t, level);
                 prefabMade[key] = c;
                 if (t.Assembly == GameAssembly && level <= 2) Fill(c, level);
                 return c;

@@ -22,12 +22,17 @@ namespace Game.Tests
             StubEngine.Reset();
         }
 
-        /// <summary>A project root of the test's own (its StreamingAssets empty, Resources the project's), for files the test writes.</summary>
+        /// <summary>A project root of the test's own (its StreamingAssets empty, the rest of Assets the project's), for files the test writes.</summary>
         public string OwnStreamingAssets()
         {
             var root = Path.Combine(data, "root");
             Directory.CreateDirectory(Path.Combine(root, "Assets", "StreamingAssets"));
-            Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "Resources"), Path.Combine(oldRoot, "Assets", "Resources"));
+            foreach (var entry in new DirectoryInfo(Path.Combine(oldRoot, "Assets")).GetFileSystemInfos())
+                if (entry.Name != "StreamingAssets")
+                {
+                    var link = Path.Combine(root, "Assets", entry.Name);
+                    if (entry is DirectoryInfo) Directory.CreateSymbolicLink(link, entry.FullName); else File.CreateSymbolicLink(link, entry.FullName);
+                }
             StubEngine.ProjectRoot = root;
             return Application.streamingAssetsPath;
         }
@@ -45,8 +50,6 @@ namespace Game.Tests
             StubEngine.ProjectRoot = oldRoot;
             Environment.SetEnvironmentVariable("GAME_STEAM", null);
             SteamUser.StandInSetUser(SteamUser.DefaultUserId);
-            var link = new DirectoryInfo(Path.Combine(data, "root", "Assets", "Resources"));
-            if (link.LinkTarget != null) link.Delete();
             Directory.Delete(data, true);
         }
     }
