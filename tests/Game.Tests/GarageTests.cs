@@ -1,3 +1,4 @@
+using System.Linq;
 using Player;
 using Xunit;
 
@@ -6,15 +7,24 @@ namespace Game.Tests
     [Collection("StubEngine")]
     public class GarageTests
     {
-        // A unit picked in the garage's list is shown by the info panel with its own values.
+        // A vehicle picked in the garage's list takes its side's spot, and the info panel shows its values
+        // (T34_M43 in Assets/Units.txt: 17 MPs, in service January 1943 to May 1945).
         [Fact]
         public void SelectedUnitIsShownInUnitInfo()
         {
             using var game = new TestGame(steam: false);
             Assert.True(Scenes.Load("Garage"));
             var garage = (PanelMainGarage)Commands.Live("PanelMainGarage");
-            System.Console.WriteLine("tanks " + garage.ScenarioLoader.aTankPrefabs.Count + " allied " + garage.DisplayTank_Allied + " axis " + garage.DisplayTank_Axis);
-            System.Console.WriteLine("toggles " + garage.TankFolder.childCount);
+            var entry = UnityEngine.Object.FindObjectsOfType<UnitScrollContentToggle>(true)
+                .Single(u => u.pEditTank != null && u.pEditTank.name == "T34_M43(Clone)" && u.theToggle.group != null);
+
+            entry.SetOn();
+            garage.SetVehicleInGarage(entry);
+
+            Assert.Same(entry.pEditTank, garage.DisplayTank_Allied);
+            Assert.True(entry.pEditTank.gameObject.activeSelf);
+            Assert.Equal("Jan 1943 - May 1945", garage.PanelUnitInfo.TextDate.text);
+            Assert.Equal("17", garage.PanelUnitInfo.InfoUnitScrollContentToggle.VehicleValuesDisplay.TMP_MPs.text);
         }
     }
 }

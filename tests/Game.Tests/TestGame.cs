@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Player;
 using Steamworks;
 using UnityEngine;
@@ -22,11 +23,13 @@ namespace Game.Tests
             StubEngine.Reset();
         }
 
-        /// <summary>A project root of the test's own (its StreamingAssets empty, the rest of Assets the project's), for files the test writes.</summary>
+        /// <summary>A project root of the test's own (StreamingAssets: the project's folders, no files; the rest of Assets the project's), for files the test writes.</summary>
         public string OwnStreamingAssets()
         {
             var root = Path.Combine(data, "root");
-            Directory.CreateDirectory(Path.Combine(root, "Assets", "StreamingAssets"));
+            var sa = Path.Combine(oldRoot, "Assets", "StreamingAssets");
+            foreach (var dir in Directory.GetDirectories(sa, "*", SearchOption.AllDirectories).Append(sa))
+                Directory.CreateDirectory(Path.Combine(root, "Assets", "StreamingAssets", Path.GetRelativePath(sa, dir)));
             foreach (var entry in new DirectoryInfo(Path.Combine(oldRoot, "Assets")).GetFileSystemInfos())
                 if (entry.Name != "StreamingAssets")
                 {
