@@ -28,7 +28,8 @@ namespace Player
             // Steam's object first: when it is on, World.Awake finds it so (roots wake in this order).
             ["main"] = new[] { R("SteamManager"), R("World"), R("GameUI"), R("MapStrategic"), R("ScenarioLoader"), R("CampaignLoader"), R("MapLoader"),
                 R("CameraManager"), R("MusicAndAmbient"), R("GetPicture") },
-            ["ScenarioCreator"] = new[] { R("World"), R("WorldScenarioEdit"), R("ScenarioEdit"), R("PanelMainEditScenario", true) },
+            // The editor's World has no prefab folder, game UI or strategic map (World.Start then leaves the game's own setup out).
+            ["ScenarioCreator"] = new[] { new Root { Type = "World", Set = new[] { ("PrefabFolder", (object)null), ("GameUI", null), ("MapStrategic", null) } }, R("WorldScenarioEdit"), R("ScenarioEdit"), R("PanelMainEditScenario", true) },
             ["MapCreator"] = new[] { R("WorldMapEdit"), R("MapEdit"), R("PanelMainEditMap", true) },
             ["Garage"] = new[] { R("PanelMainGarage", true) },
             ["LoadingScene"] = new[] { Loading("main") },
@@ -44,6 +45,8 @@ namespace Player
             ["MapStraHexCursor.aBalls"] = 6,
             ["MapBuildingHexCursor.aBalls"] = 6,
         };
+        // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
+        static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
         // Art arrays (sprites, materials, clips ...) hold this many blank entries: more than any index the code uses.
         const int ArtEntries = 16;
 
@@ -122,6 +125,7 @@ namespace Player
             readonly List<GameObject> tops = new();
             readonly List<Component> made = new();
             readonly HashSet<Type> filling = new();
+            readonly HashSet<string> unset = new();   // "Class.field" a root's Set leaves empty (null value)
 
             public Builder(IEnumerable<string> absentNames, IEnumerable<string> rootNames)
             {
@@ -146,7 +150,7 @@ namespace Player
                 }
                 foreach (var (r, c) in rs)
                 {
-                    foreach (var (f, v) in r.Set) c.GetType().GetField(f)?.SetValue(c, v);
+                    foreach (var (f, v) in r.Set) { c.GetType().GetField(f)?.SetValue(c, v); if (v == null) unset.Add(c.GetType().GetField(f)?.DeclaringType.FullName + "." + f); }
                     Fill(c, 0);
                 }
                 foreach (var c in made.ToArray()) FillPrefabLists(c);
@@ -202,6 +206,7 @@ namespace Player
             {
                 foreach (var f in SerializedFields(owner.GetType()))
                 {
+                    if (unset.Contains(f.DeclaringType.FullName + "." + f.Name)) continue;
                     var ft = f.FieldType;
                     var v = f.GetValue(owner);
                     if (arrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n)) { f.SetValue(owner, Entries(f, owner, n)); continue; }
@@ -251,7 +256,7 @@ namespace Player
                 var ft = f.FieldType;
                 bool prefab = CodeScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
                 if (ft == typeof(GameObject))
-                    return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : NewObject(f.Name, owner.transform, false);
+                    return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : Partner(f, owner, prefabLevel)?.gameObject ?? NewObject(f.Name, owner.transform, false);
                 var t = Concrete(ft);
                 if (t != null && !typeof(Component).IsAssignableFrom(t)) return Asset(t, f.Name);
                 if (t == null) return null;
@@ -259,6 +264,9 @@ namespace Player
                 if (typeof(Transform).IsAssignableFrom(t)) return NewObject(f.Name, owner.transform, t == typeof(RectTransform)).transform;
                 if (!IsScript(t))
                 {
+                    // A panel's image is on the panel script's own object, so showing or hiding the one does the other.
+                    if (typeof(Graphic).IsAssignableFrom(t) && Partner(f, owner, prefabLevel) is Component p && p.GetComponent<Graphic>() == null)
+                        return p.gameObject.AddComponent(t);
                     var e = Add(NewObject(f.Name, owner.transform, false), t);
                     if (e is Camera && f.Name.Contains("Main")) e.tag = "MainCamera";
                     return e;
@@ -273,6 +281,25 @@ namespace Player
                 if (top) tops.Add(c.gameObject);
                 shared[t] = c;
                 Fill(c, 0);
+                return c;
+            }
+
+            // The panel script the owner holds beside a panel image or object of the same name (PanelOptionsDialogImage and
+            // PanelOptionsDialog, Panel_Hint and PanelHint, PanelMainMenu and PanelMainMenuUI): the two are one scene object.
+            Component Partner(FieldInfo f, Component owner, int prefabLevel)
+            {
+                static string Norm(string s) => s.Replace("_", "").ToLowerInvariant();
+                var n = Norm(f.Name);
+                if (n.EndsWith("image")) n = n[..^5];
+                var named = partners.TryGetValue(owner.GetType().Name + "." + f.Name, out var p) ? p.ToLowerInvariant() : null;
+                if (!n.StartsWith("pane") && named == null) return null;
+                var bare = n.EndsWith("dialog") ? n[..^6] : n;
+                var g = SerializedFields(owner.GetType()).Where(x => named == null || x.Name.ToLowerInvariant() == named)
+                    .Where(x => x != f && IsScript(x.FieldType) && !x.FieldType.IsAbstract && !CodeScan.IsPrefab(x) && !x.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase))
+                    .Select(x => (x, k: named != null || new[] { n, bare }.Contains(Norm(x.Name)) || new[] { n, bare }.Contains(Norm(x.FieldType.Name)) ? 1000 : Norm(x.Name).StartsWith(n) ? x.Name.Length : 0))
+                    .Where(x => x.k > 0).OrderByDescending(x => x.k).Select(x => x.x).FirstOrDefault();
+                if (g == null) return null;
+                if (!(g.GetValue(owner) is Component c) || c == null) g.SetValue(owner, c = Place(g, owner, prefabLevel) as Component);
                 return c;
             }
 

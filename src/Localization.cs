@@ -519,6 +519,14 @@ public class Localization
     }
     public void SaveToFile()
     {
+        string sSep = myFunctions.Functions.sGetFolderSeperator();
+        string sPath = myFunctions.Functions.MakePathToResourcesFile("Localization" + sSep + sGetLocalization_FileName());
+        string sFile = "";
+        foreach (LocalizationItem li in aGathered_LocalizationItem)
+        {
+            sFile = sFile + li.sCSVLine + Environment.NewLine;
+        }
+        File.WriteAllText(sPath, sFile);
     }
     // ------------------------------------------------------
     public void TranslateStandard(GameObject g)

@@ -1,5 +1,6 @@
 using System.Linq;
 using Player;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -15,7 +16,10 @@ namespace Game.Tests
             using var game = new TestGame(steam: false);
             Assert.True(Scenes.Load("Garage"));
             var garage = (PanelMainGarage)Commands.Live("PanelMainGarage");
-            var entry = UnityEngine.Object.FindObjectsOfType<UnitScrollContentToggle>(true)
+            // The scene builder leaves scene fields of run-time-made classes empty; the info entry is one of the scene's own.
+            if (garage.PanelUnitInfo.InfoUnitScrollContentToggle == null)
+                garage.PanelUnitInfo.InfoUnitScrollContentToggle = Object.Instantiate(garage.VehicleScrollContentTogglePrefab);
+            var entry = Object.FindObjectsOfType<UnitScrollContentToggle>(true)
                 .Single(u => u.pEditTank != null && u.pEditTank.name == "T34_M43(Clone)" && u.theToggle.group != null);
 
             entry.SetOn();
