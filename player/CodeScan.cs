@@ -1,6 +1,7 @@
 // Reads the compiled game (IL) for what its scenes must hold: the prefab fields (values the code passes to
-// Object.Instantiate), the components a script fetches from its own object (GetComponent<T>() on itself) and the
-// children it looks up by name (transform.Find("name")).
+// Object.Instantiate; effects that destroy themselves), the components a script fetches from its own object
+// (GetComponent<T>() on itself), the children it looks up (transform.Find("name"), GetComponentInChildren<T>()) and
+// the classes a scene holds several of.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +14,14 @@ namespace Player
     {
         static readonly OpCode[] one = new OpCode[256], two = new OpCode[256];
         static HashSet<string> fields;
-        static HashSet<Type> types, multi;
+        static HashSet<Type> transient, multi;
         static readonly Dictionary<Type, List<Type>> own = new();
         static readonly Dictionary<Type, List<(string name, Type type)>> children = new();
 
         /// <summary>"Declaring.Field" of every field passed to Instantiate (directly, or as the array/list it is taken from).</summary>
         public static HashSet<string> Fields { get { Scan(); return fields; } }
-        /// <summary>The game component classes those fields hold: objects the game makes at run time.</summary>
-        public static HashSet<Type> Types { get { Scan(); return types; } }
+        /// <summary>Effects: game classes whose Awake/Start destroys their own object after a while, so a field of one holds a prefab.</summary>
+        public static HashSet<Type> Transient { get { Scan(); return transient; } }
         /// <summary>Game component classes a scene holds several of: some class has two fields, or a list, of them.</summary>
         public static HashSet<Type> Multi { get { Scan(); return multi; } }
         public static bool IsPrefab(FieldInfo f) => Fields.Contains(Key(f));
@@ -43,7 +44,7 @@ namespace Player
         static void Scan()
         {
             if (fields != null) return;
-            fields = new HashSet<string>(); types = new HashSet<Type>(); multi = new HashSet<Type>();
+            fields = new HashSet<string>(); transient = new HashSet<Type>(); multi = new HashSet<Type>();
             foreach (var f in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 var op = (OpCode)f.GetValue(null);
@@ -56,7 +57,7 @@ namespace Player
             const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (var t in all.Where(x => typeof(UnityEngine.Component).IsAssignableFrom(x)))
                 foreach (var g in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                             .Where(f => !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(UnityEngine.SerializeField), true)))
+                             .Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(UnityEngine.SerializeField), true)))
                              .Select(f => f.FieldType.IsArray ? (f.FieldType.GetElementType(), 2) : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? (f.FieldType.GetGenericArguments()[0], 2) : (f.FieldType, 1))
                              .GroupBy(x => x.Item1))
                     if (g.Key.Assembly == game && g.Sum(x => x.Item2) > 1) multi.Add(g.Key);
@@ -111,13 +112,14 @@ namespace Player
                 }
                 else if (script && mi.Name == "Find" && mi.DeclaringType == typeof(UnityEngine.Transform) && i > 0 && list[i - 1].op == OpCodes.Ldstr && Self(list, Producer(list, i, 2)))
                     Note(children, m.DeclaringType, (m.Module.ResolveString(list[i - 1].token), (Type)null));
+                else if (script && mi.Name == "Destroy" && mi.GetParameters().Length == 2 && mi.DeclaringType == typeof(UnityEngine.Object) && (m.Name == "Start" || m.Name == "Awake")
+                         && Self(list, Producer(list, i, mi.GetParameters().Length)))
+                    transient.Add(m.DeclaringType);
                 else if (mi.Name == "Instantiate" && mi.DeclaringType == typeof(UnityEngine.Object))
                 {
                     var f = Source(list, Producer(list, i, mi.GetParameters().Length), 0);
                     if (f == null) continue;
                     fields.Add(Key(f));
-                    var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
-                    if (ft.Assembly == Scenes.GameAssembly && typeof(UnityEngine.Component).IsAssignableFrom(ft)) types.Add(ft);
                 }
             }
         }

@@ -44,6 +44,7 @@ namespace Player
         {
             ["MapStraHexCursor.aBalls"] = 6,
             ["MapBuildingHexCursor.aBalls"] = 6,
+            ["DebugCross.HexSideTriangles"] = 6,
         };
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
@@ -91,7 +92,7 @@ namespace Player
 
         /// <summary>Hook for the data step: fills a component's unit-prefab lists (aTankPrefabs ...). Called for every game
         /// component of a scene after its fields are set and before Awake. Make the prefabs with NewPrefab.</summary>
-        public static void FillPrefabLists(Component component) => UnitPrefabs.Fill(component);
+        public static void FillPrefabLists(Component component) { UnitPrefabs.Fill(component); MapPieces.Fill(component); }
 
         static readonly List<GameObject> prefabs = new();
         /// <summary>An empty template under the engine's inactive prefab holder; it goes when the scene goes.</summary>
@@ -154,6 +155,16 @@ namespace Player
                     Fill(c, 0);
                 }
                 foreach (var c in made.ToArray()) FillPrefabLists(c);
+                // A scene with a map has its terrain: the ground the map lies on (top at y 0), which mouse rays hit.
+                if (shared.Keys.Any(k => k.Name == "MapLoader"))
+                {
+                    var ground = NewObject("Terrain", null, false);
+                    ground.layer = LayerMask.NameToLayer("Ground");
+                    var box = ground.AddComponent<BoxCollider>();
+                    box.center = new Vector3(0f, -0.5f, 0f);
+                    box.size = new Vector3(100000f, 1f, 100000f);
+                    tops.Add(ground);
+                }
                 // Everything is wired: wake the scene (Awake + OnEnable), roots in table order. Steam's object stays
                 // off unless the stand-in says Steam is running.
                 foreach (var g in tops)
@@ -194,7 +205,7 @@ namespace Player
             {
                 for (var x = t; x != null && x.Assembly != typeof(MonoBehaviour).Assembly; x = x.BaseType)
                     foreach (var f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsInitOnly && !f.IsNotSerialized && !f.Name.Contains('<') && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                        if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.Name.Contains('<') && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
                             yield return f;
             }
 
@@ -209,10 +220,12 @@ namespace Player
                     if (unset.Contains(f.DeclaringType.FullName + "." + f.Name)) continue;
                     var ft = f.FieldType;
                     var v = f.GetValue(owner);
-                    if (arrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n)) { f.SetValue(owner, Entries(f, owner, n)); continue; }
+                    if (arrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n)) { f.SetValue(owner, Balls(Entries(f, owner, n))); continue; }
                     // An array the code sizes (new T[6]) is one the scene fills, entry by entry.
                     if (v is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && a.Cast<object>().All(e => e == null))
                     { f.SetValue(owner, Entries(f, owner, a.Length)); continue; }
+                    // A layer mask named after a layer (GroundLayerMask ...) holds that layer, as the scene sets it.
+                    if (v is LayerMask lm && lm.value == 0 && f.Name.EndsWith("LayerMask")) { f.SetValue(owner, (LayerMask)LayerMask.GetMask(f.Name[..^9])); continue; }
                     if (v != null && !(v is UnityEngine.Object o && o == null)) continue;
                     if (ft == typeof(string)) { f.SetValue(owner, ""); continue; }
                     if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType()))
@@ -229,6 +242,21 @@ namespace Player
                     var placed = Place(f, owner, prefabLevel);
                     if (placed != null) f.SetValue(owner, placed);
                 }
+            }
+
+            // A hex cursor's balls sit around its hex, ball i toward facing i (which the game turns to 90 + 60 i degrees),
+            // small spheres on the Dragon layer that the mouse rays pick.
+            static IList Balls(IList balls)
+            {
+                for (int i = 0; i < balls.Count; i++)
+                    if (balls[i] is Component b)
+                    {
+                        b.transform.localPosition = Quaternion.Euler(0f, 90f + 60f * i, 0f) * new Vector3(0f, 0.2f, 1.1f);
+                        b.gameObject.layer = LayerMask.NameToLayer("Dragon");
+                        if (b.GetComponent<Collider>() is Collider c && !(c is SphereCollider)) UnityEngine.Object.DestroyImmediate(c);
+                        if (b.GetComponent<SphereCollider>() == null) b.gameObject.AddComponent<SphereCollider>().radius = 0.35f;
+                    }
+                return balls;
             }
 
             // An array or list of the table's length, each entry its own child object (or blank asset).
@@ -254,7 +282,7 @@ namespace Player
             UnityEngine.Object Place(FieldInfo f, Component owner, int prefabLevel)
             {
                 var ft = f.FieldType;
-                bool prefab = CodeScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase);
+                bool prefab = CodeScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase) || CodeScan.Transient.Contains(ft);
                 if (ft == typeof(GameObject))
                     return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : Partner(f, owner, prefabLevel)?.gameObject ?? NewObject(f.Name, owner.transform, false);
                 var t = Concrete(ft);
@@ -267,22 +295,32 @@ namespace Player
                     // A panel's image is on the panel script's own object, so showing or hiding the one does the other.
                     if (typeof(Graphic).IsAssignableFrom(t) && Partner(f, owner, prefabLevel) is Component p && p.GetComponent<Graphic>() == null)
                         return p.gameObject.AddComponent(t);
-                    var e = Add(NewObject(f.Name, owner.transform, false), t);
-                    if (e is Camera && f.Name.Contains("Main")) e.tag = "MainCamera";
-                    return e;
+                    if (t == typeof(Camera) && (f.Name.Contains("Main") || owner.GetType().Name == "StrategyCam")) return MainCam();
+                    return Add(NewObject(f.Name, owner.transform, false), t);
                 }
-                // A game script: one object per class in the scene, unless the class belongs to another scene or is made at
-                // run time; a class the scene holds several of gets one per field.
-                if (prefabLevel > 0 || absent.Contains(t) || CodeScan.Types.Contains(t) && !sceneRoots.Contains(t)) return null;
+                // A game script: one object per class in the scene (none of another scene's classes); a class the scene holds
+                // several of gets one per field.
+                if (prefabLevel > 0 || absent.Contains(t)) return null;
                 if (shared.TryGetValue(t, out var c)) return c;
                 if (CodeScan.Multi.Contains(t)) return Fresh(f.Name, t, owner);
                 bool top = rootTypes.Contains(t);
-                c = Add(NewObject(t.Name, top ? null : owner.transform, t.Name.StartsWith("Panel")), t);
+                c = t.Name == "StrategyCam" ? Add(MainCam().gameObject, t) : Add(NewObject(t.Name, top ? null : owner.transform, t.Name.StartsWith("Panel")), t);
                 if (top) tops.Add(c.gameObject);
                 shared[t] = c;
                 Fill(c, 0);
                 return c;
             }
+
+            // The scene's main camera (tag MainCamera): one object, which also carries the strategy camera that moves it.
+            Camera MainCam()
+            {
+                if (mainCam != null) return mainCam;
+                var g = NewObject("Main Camera", null, false);
+                g.tag = "MainCamera";
+                tops.Add(g);
+                return mainCam = g.AddComponent<Camera>();
+            }
+            Camera mainCam;
 
             // The panel script the owner holds beside a panel image or object of the same name (PanelOptionsDialogImage and
             // PanelOptionsDialog, Panel_Hint and PanelHint, PanelMainMenu and PanelMainMenuUI): the two are one scene object.

@@ -41,7 +41,7 @@ public class World : MonoBehaviour
                 if (pManual == null)
                 {
                     pManual = new();
-                    pManual.StartInfo = new(sFileName);
+                    pManual.StartInfo = new(sFileName) { UseShellExecute = true };
                     pManual.Start();
                 }
                 else

@@ -1,0 +1,151 @@
+// The map scenes' pieces, as the Unity scenes hold them: the tile catalogues (one template per six-side pattern in each
+// hill, trench and road list), tree and building templates, and the map editor's palette (one EditScrollToggle per tool
+// under its panel, its Toggle wired to EditScrollToggle.ToggleClick as in the scene). Art is blank parts.
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using Types;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class MapPieces
+    {
+        // The building templates: name (leading number = BuildingID), terrain, height, storeys above the ground floor.
+        static readonly (string name, TerrainType terrain, BuildingElevationType height, int storeys)[] buildings =
+        {
+            ("1 Wooden House", TerrainType.WooddenBuilding, BuildingElevationType.Building_1, 0),
+            ("2 Stone House", TerrainType.StoneBuilding, BuildingElevationType.Building_2, 1),
+        };
+
+        /// <summary>Fills the catalogues of a HillManager, TerrainManager or TreeManager; for the map editor's WorldMapEdit
+        /// also makes the palette. Other components are left alone; a list already filled stays.</summary>
+        public static void Fill(Component c)
+        {
+            switch (c)
+            {
+                case HillManager or TerrainManager: Patterns(c); break;
+                case TreeManager: Trees(c); break;
+                case WorldMapEdit w: Palette(w); break;
+            }
+            if (c is TerrainManager tm && tm.aBuildingRoot_Prefabs.Count == 0)
+                foreach (var b in buildings)
+                {
+                    var root = Template<BuildingRoot>(b.name);
+                    root.terrainType = b.terrain;
+                    root.BuildingElevation = b.height;
+                    for (int level = 0; level <= b.storeys + 1; level++)
+                    {
+                        var part = new GameObject(level > b.storeys ? "Roof" : "Level" + level);
+                        part.transform.SetParent(root.transform, false);
+                        part.AddComponent<MeshRenderer>();
+                        var building = part.AddComponent<Building>();
+                        building.BuildingLevel = level > b.storeys ? BuildingLevelType.Roof : (BuildingLevelType)(level + 1);
+                        building.BuildingElevation = b.height;
+                    }
+                    tm.aBuildingRoot_Prefabs.Add(root);
+                }
+        }
+
+        static readonly string[] sides = { "h_NW", "h_NO", "h_O", "h_SO", "h_SW", "h_W" };
+
+        // Every empty list of a tile class with the six side flags gets 64 templates, one per pattern; hill tiles take the
+        // level their list is for (aHillLevel_<n>_Prefabs, 0 = valley).
+        static void Patterns(Component owner)
+        {
+            foreach (var f in owner.GetType().GetFields().Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
+            {
+                var t = f.FieldType.GetGenericArguments()[0];
+                if (t.GetField("h_NW") == null || !(f.GetValue(owner) is IList list) || list.Count > 0) continue;
+                for (int p = 0; p < 64; p++)
+                {
+                    var tile = Template(t, f.Name + " " + Convert.ToString(p, 2).PadLeft(6, '0'));
+                    for (int i = 0; i < 6; i++) t.GetField(sides[i]).SetValue(tile, (p & (32 >> i)) != 0);
+                    if (tile is Hill_Tile h && f.Name.StartsWith("aHillLevel_"))
+                        h.ElevationType = f.Name[11] == '0' ? ElevationType.Depression : (ElevationType)Enum.Parse(typeof(ElevationType), "Hill_" + f.Name[11]);
+                    list.Add(tile);
+                }
+            }
+        }
+
+        // Each tree list (a<Kind>_Prefabs, a<Kind>_FogPrefabs) gets three templates of its tree type (reeds are marsh).
+        static void Trees(Component owner)
+        {
+            foreach (var f in owner.GetType().GetFields().Where(f => f.FieldType == typeof(System.Collections.Generic.List<Tree>)))
+            {
+                var list = (System.Collections.Generic.List<Tree>)f.GetValue(owner);
+                var kind = f.Name.Substring(1, f.Name.IndexOf('_') - 1);
+                if (list.Count > 0 || !Enum.TryParse(kind == "Reed" ? "Marsh" : kind, out TreeType type)) continue;
+                for (int i = 0; i < 3; i++)
+                {
+                    var tree = Template<Tree>(kind + " " + i);
+                    tree.treeType = type;
+                    tree.gameObject.layer = LayerMask.NameToLayer("Tree");
+                    list.Add(tree);
+                }
+            }
+        }
+
+        static T Template<T>(string name) where T : Component => (T)Template(typeof(T), name);
+        static Component Template(Type t, string name)
+        {
+            var g = Scenes.NewPrefab(name);
+            var c = g.AddComponent(t);
+            g.AddComponent<MeshRenderer>();
+            foreach (var k in CodeScan.OwnComponents(t).Where(k => !k.IsAbstract && g.GetComponent(k) == null)) g.AddComponent(k);
+            return c;
+        }
+
+        // The palette: terrain, elevation, walls and hedges, roads and the buildings; the first tool of each panel is its default.
+        static void Palette(WorldMapEdit w)
+        {
+            var p = w.panelMainEditMap;
+            if (p == null || p.PanelTerrain == null) return;
+            Fill(w.MapLoader.TerrainManager);
+            var group = p.PanelModeSelect.AddComponent<ToggleGroup>();
+            EditTerrainType[] notTerrain = { EditTerrainType.undefined, EditTerrainType.StoneBuilding, EditTerrainType.WooddenBuilding, EditTerrainType.Bridge,
+                EditTerrainType.Railway, EditTerrainType.ElevationUp, EditTerrainType.ElevationDown, EditTerrainType.Hill_1, EditTerrainType.Hill_2,
+                EditTerrainType.Hill_3, EditTerrainType.Hill_4, EditTerrainType.Depression };
+            foreach (var t in Enum.GetValues<EditTerrainType>().Except(notTerrain))
+                Tool(p.PanelTerrain, t.ToString(), group, e => { e.TerrainType = t; e.HexRange = 1; });
+            Tool(p.PanelTerrain, "Woods_3", group, e => { e.TerrainType = EditTerrainType.Woods; e.HexRange = 3; });
+            foreach (var (name, t, range) in new[] { ("ElevationUp", EditTerrainType.ElevationUp, 1), ("ElevationUp_3", EditTerrainType.ElevationUp, 3), ("ElevationDown", EditTerrainType.ElevationDown, 1) })
+                Tool(p.PanelElevation, name, group, e => { e.EditContentType = EditContentType.Elevation; e.TerrainType = t; e.HexRange = range; });
+            foreach (var t in Enum.GetValues<EditWallsHedgesType>().Skip(1))
+                Tool(p.PanelWallsHedges, t.ToString(), group, e => { e.EditContentType = EditContentType.WallsHedges; e.WallsHedgesType = t; });
+            foreach (var t in Enum.GetValues<EditRoadsType>().Skip(1))
+                Tool(p.PanelRoadBridges, t.ToString(), group, e => { e.EditContentType = EditContentType.Road; e.RoadsType = t; });
+            foreach (var b in w.MapLoader.TerrainManager.aBuildingRoot_Prefabs)
+                Tool(p.PanelBuildingSelect, b.name, group, e =>
+                {
+                    e.EditContentType = EditContentType.Buildings; e.buildingRoot = b;
+                    e.EditBuildingType = b.terrainType == TerrainType.StoneBuilding ? EditBuildingType.Stone : EditBuildingType.Wodden;
+                });
+            w.Default_Terrain_ActiveEditScrollToggle = First(p.PanelTerrain);
+            w.Default_Elevation_ActiveEditScrollToggle = First(p.PanelElevation);
+            w.Default_WallHedge_ActiveEditScrollToggle = First(p.PanelWallsHedges);
+            w.Default_Road_ActiveEditScrollToggle = First(p.PanelRoadBridges);
+            w.Default_Building_ActiveEditScrollToggle = First(p.PanelBuildingSelect);
+        }
+
+        static EditScrollToggle First(GameObject panel) => panel.GetComponentsInChildren<EditScrollToggle>(true).First();
+
+        // One palette entry "EditScrollToggle_<name>": European tools are not offered in the desert, desert ones not in Europe.
+        static void Tool(GameObject panel, string name, ToggleGroup group, Action<EditScrollToggle> set)
+        {
+            var g = new GameObject("EditScrollToggle_" + name);
+            g.AddComponent<RectTransform>();
+            g.transform.SetParent(panel.transform, false);
+            var toggle = g.AddComponent<Toggle>();
+            toggle.group = group;
+            var e = g.AddComponent<EditScrollToggle>();
+            e.ButtonImage = g.AddComponent<Image>();
+            e.bNotInDesert = new[] { "Woods", "Birchs", "Orchard", "Grain", "PlowedField", "Marsh", "Shore", "Hedge", "Bocage", "Stream" }.Any(name.StartsWith);
+            e.bNotInEuropean = new[] { "Hamada", "Cactus", "Dune" }.Contains(name);
+            set(e);
+            toggle.onValueChanged.AddListener(_ => e.ToggleClick());
+        }
+    }
+}
