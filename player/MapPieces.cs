@@ -29,6 +29,9 @@ namespace Player
                 case HillManager or TerrainManager: Patterns(c); break;
                 case TreeManager: Trees(c); break;
                 case WorldMapEdit w: Palette(w); break;
+                case DebugCross d when d.HexSideTriangles.Count == 0:
+                    for (int i = 0; i < 6; i++) d.HexSideTriangles.Add(Child(d.transform, "HexSideTriangle" + i).AddComponent<SpriteRenderer>());
+                    break;
             }
             if (c is TerrainManager tm && tm.aBuildingRoot_Prefabs.Count == 0)
                 foreach (var b in buildings)
@@ -38,8 +41,7 @@ namespace Player
                     root.BuildingElevation = b.height;
                     for (int level = 0; level <= b.storeys + 1; level++)
                     {
-                        var part = new GameObject(level > b.storeys ? "Roof" : "Level" + level);
-                        part.transform.SetParent(root.transform, false);
+                        var part = Child(root.transform, level > b.storeys ? "Roof" : "Level" + level);
                         part.AddComponent<MeshRenderer>();
                         var building = part.AddComponent<Building>();
                         building.BuildingLevel = level > b.storeys ? BuildingLevelType.Roof : (BuildingLevelType)(level + 1);
@@ -86,6 +88,13 @@ namespace Player
                     list.Add(tree);
                 }
             }
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var g = new GameObject(name);
+            g.transform.SetParent(parent, false);
+            return g;
         }
 
         static T Template<T>(string name) where T : Component => (T)Template(typeof(T), name);

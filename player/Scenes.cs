@@ -44,7 +44,6 @@ namespace Player
         {
             ["MapStraHexCursor.aBalls"] = 6,
             ["MapBuildingHexCursor.aBalls"] = 6,
-            ["DebugCross.HexSideTriangles"] = 6,
         };
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
