@@ -16,8 +16,8 @@ namespace Player
         // The building templates: name (leading number = BuildingID), terrain, height, storeys above the ground floor.
         static readonly (string name, TerrainType terrain, BuildingElevationType height, int storeys)[] buildings =
         {
-            ("1 Wooden House", TerrainType.WooddenBuilding, BuildingElevationType.Building_1, 0),
-            ("2 Stone House", TerrainType.StoneBuilding, BuildingElevationType.Building_2, 1),
+            ("1_Wooden House", TerrainType.WooddenBuilding, BuildingElevationType.Building_1, 0),
+            ("2_Stone House", TerrainType.StoneBuilding, BuildingElevationType.Building_2, 1),
         };
 
         /// <summary>Fills the catalogues of a HillManager, TerrainManager or TreeManager; for the map editor's WorldMapEdit
@@ -31,6 +31,15 @@ namespace Player
                 case WorldMapEdit w: Palette(w); break;
                 case DebugCross d when d.HexSideTriangles.Count == 0:
                     for (int i = 0; i < 6; i++) d.HexSideTriangles.Add(Child(d.transform, "HexSideTriangle" + i).AddComponent<SpriteRenderer>());
+                    break;
+                case PosGrid g when g.aPositions.Count == 0: Spots(g); break;
+                case PosGridFlag f when f.aPositions.Count == 0:
+                    for (int i = 0; i < 10; i++)
+                    {
+                        var slot = Child(f.transform, "PosFlag" + i).AddComponent<PosFlag>();
+                        slot.transform.localPosition = new Vector3(-1.6f + 0.8f * (i % 5), 2f, 1.2f - 0.8f * (i / 5));
+                        f.aPositions.Add(slot);
+                    }
                     break;
             }
             if (c is TerrainManager tm && tm.aBuildingRoot_Prefabs.Count == 0)
@@ -87,6 +96,23 @@ namespace Player
                     tree.gameObject.layer = LayerMask.NameToLayer("Tree");
                     list.Add(tree);
                 }
+            }
+        }
+
+        // A hex's soldier spots: 7 rows of 7 across the hex (side 3.42), numbered row by row; each row lists its spots.
+        static void Spots(PosGrid g)
+        {
+            for (int r = 0; r < 7; r++)
+            {
+                var row = Child(g.transform, "PosRow" + r).AddComponent<PosRow>();
+                for (int i = 0; i < 7; i++)
+                {
+                    var pos = Child(g.transform, "Pos" + (r * 7 + i)).AddComponent<Pos>();
+                    pos.transform.localPosition = new Vector3(-2.1f + 0.7f * i, 0f, 2.1f - 0.7f * r);
+                    row.aPositions.Add(pos);
+                    g.aPositions.Add(pos);
+                }
+                g.aPosRows.Add(row);
             }
         }
 

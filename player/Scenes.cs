@@ -30,7 +30,8 @@ namespace Player
                 R("CameraManager"), R("MusicAndAmbient"), R("GetPicture") },
             // The editor's World has no prefab folder, game UI or strategic map (World.Start then leaves the game's own setup out).
             ["ScenarioCreator"] = new[] { new Root { Type = "World", Set = new[] { ("PrefabFolder", (object)null), ("GameUI", null), ("MapStrategic", null) } }, R("WorldScenarioEdit"), R("ScenarioEdit"), R("PanelMainEditScenario", true) },
-            ["MapCreator"] = new[] { R("WorldMapEdit"), R("MapEdit"), R("PanelMainEditMap", true) },
+            // WorldMapEdit's ground mask for trees is named GroundayerMask (the Ground layer).
+            ["MapCreator"] = new[] { new Root { Type = "WorldMapEdit", Set = new[] { ("GroundayerMask", (object)(LayerMask)LayerMask.GetMask("Ground")) } }, R("MapEdit"), R("PanelMainEditMap", true) },
             ["Garage"] = new[] { R("PanelMainGarage", true) },
             ["LoadingScene"] = new[] { Loading("main") },
             ["LoadingSceneMapCreator"] = new[] { Loading("MapCreator") },
@@ -39,11 +40,13 @@ namespace Player
             ["LoadingSceneExitGame"] = new[] { Loading("") },
         };
 
-        // The few lists of scene objects the code indexes (one ball per hex side): how many entries the scene holds.
+        // The few lists of scene objects the code indexes (one ball per hex side, one flag symbol per type ...): how many entries the scene holds.
         static readonly Dictionary<string, int> arrays = new()
         {
             ["MapStraHexCursor.aBalls"] = 6,
             ["MapBuildingHexCursor.aBalls"] = 6,
+            ["FlagSymbols.aFlagSymbols"] = 11,                  // one per FlagSymbolType (undefined = 10)
+            ["FlagSymbols.aNationalFlagSymbolsTexture"] = 139,  // Functions.getNationalFlagSymbolsNumber: 0..138
         };
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
@@ -187,6 +190,7 @@ namespace Player
                 // What the script takes from its own object and its named children is there, as in the scene.
                 foreach (var k in CodeScan.OwnComponents(t).Select(Concrete))
                     if (k != null && g.GetComponent(k) == null) g.AddComponent(k);
+                if (g.GetComponent<Toggle>() != null && ToggleWiring.Handler(t) != null && g.GetComponent<ToggleWiring>() == null) g.AddComponent<ToggleWiring>();
                 foreach (var (name, ct) in CodeScan.Children(t))
                 {
                     if (name == null && g.GetComponentInChildren(ct, true) != null) continue;
@@ -198,6 +202,7 @@ namespace Player
                 return c;
             }
 
+            static bool IsArt(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
             static bool IsScript(Type t) => typeof(MonoBehaviour).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("UnityEngine") && t.Namespace != "TMPro";
 
             static IEnumerable<FieldInfo> SerializedFields(Type t)
@@ -223,6 +228,9 @@ namespace Player
                     // An array the code sizes (new T[6]) is one the scene fills, entry by entry.
                     if (v is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && a.Cast<object>().All(e => e == null))
                     { f.SetValue(owner, Entries(f, owner, a.Length)); continue; }
+                    // An art list the code starts empty (new List<Sprite>()) is one the scene fills too.
+                    if (v is IList l && l.Count == 0 && ft.IsGenericType && IsArt(ft.GetGenericArguments()[0]) && !f.IsDefined(typeof(HideInInspector), true))
+                    { f.SetValue(owner, Entries(f, owner, ArtEntries)); continue; }
                     // A layer mask named after a layer (GroundLayerMask ...) holds that layer, as the scene sets it.
                     if (v is LayerMask lm && lm.value == 0 && f.Name.EndsWith("LayerMask")) { f.SetValue(owner, (LayerMask)LayerMask.GetMask(f.Name[..^9])); continue; }
                     if (v != null && !(v is UnityEngine.Object o && o == null)) continue;
@@ -230,8 +238,7 @@ namespace Player
                     if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType()))
                     {
                         var et = ft.GetElementType();
-                        bool art = typeof(UnityEngine.Object).IsAssignableFrom(et) && !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
-                        f.SetValue(owner, art ? Entries(f, owner, ArtEntries) : Array.CreateInstance(et, 0));
+                        f.SetValue(owner, IsArt(et) ? Entries(f, owner, ArtEntries) : Array.CreateInstance(et, 0));
                         continue;
                     }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
@@ -385,6 +392,25 @@ namespace Player
                     catch (ReflectionTypeLoadException) { }
                 return concrete[t] = c;
             }
+        }
+    }
+
+    // The scene's wiring of a script's own Toggle to its public Toggle…Click handler (onValueChanged), as Unity keeps it in
+    // the scene or prefab: a component, so each copy the game makes of a prefab wires its own toggle when it wakes.
+    sealed class ToggleWiring : MonoBehaviour
+    {
+        public static MethodInfo Handler(Type t) => t.GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name.StartsWith("Toggle")
+            && m.Name.EndsWith("Click") && m.ReturnType == typeof(void) && m.GetParameters().Length <= 1 && m.GetParameters().All(p => p.ParameterType == typeof(bool)));
+
+        void Awake()
+        {
+            var toggle = GetComponent<Toggle>();
+            foreach (var c in GetComponents<MonoBehaviour>())
+                if (Handler(c.GetType()) is MethodInfo m)
+                {
+                    if (m.GetParameters().Length == 1) toggle.onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), c, m));
+                    else { var a = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m); toggle.onValueChanged.AddListener(_ => a()); }
+                }
         }
     }
 }

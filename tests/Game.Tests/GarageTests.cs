@@ -1,6 +1,4 @@
-using System.Linq;
 using Player;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -8,27 +6,25 @@ namespace Game.Tests
     [Collection("StubEngine")]
     public class GarageTests
     {
-        // A vehicle picked in the garage's list takes its side's spot, and the info panel shows its values
-        // (T34_M43 in Assets/Units.txt: 17 MPs, in service January 1943 to May 1945).
+        // A list entry switched on puts its vehicle on its side's spot and the info panel shows its values
+        // (PaK_40 in Assets/Units.txt: January 1942 to May 1945); the opened compare tool sets it against the Allied one.
         [Fact]
-        public void SelectedUnitIsShownInUnitInfo()
+        public void PickedUnitIsShownAndCompared()
         {
             using var game = new TestGame(steam: false);
             Assert.True(Scenes.Load("Garage"));
             var garage = (PanelMainGarage)Commands.Live("PanelMainGarage");
-            // The scene builder leaves scene fields of run-time-made classes empty; the info entry is one of the scene's own.
-            if (garage.PanelUnitInfo.InfoUnitScrollContentToggle == null)
-                garage.PanelUnitInfo.InfoUnitScrollContentToggle = Object.Instantiate(garage.VehicleScrollContentTogglePrefab);
-            var entry = Object.FindObjectsOfType<UnitScrollContentToggle>(true)
-                .Single(u => u.pEditTank != null && u.pEditTank.name == "T34_M43(Clone)" && u.theToggle.group != null);
+            var entry = (UnitScrollContentToggle)Commands.Live("UnitScrollContentToggle[PaK 40]");
 
             entry.SetOn();
-            garage.SetVehicleInGarage(entry);
 
-            Assert.Same(entry.pEditTank, garage.DisplayTank_Allied);
+            Assert.Same(entry.pEditTank, garage.DisplayTank_Axis);
             Assert.True(entry.pEditTank.gameObject.activeSelf);
-            Assert.Equal("Jan 1943 - May 1945", garage.PanelUnitInfo.TextDate.text);
-            Assert.Equal("17", garage.PanelUnitInfo.InfoUnitScrollContentToggle.VehicleValuesDisplay.TMP_MPs.text);
+            Assert.Equal("Jan 1942 - May 1945", garage.PanelUnitInfo.TextDate.text);
+            Assert.Equal("PaK 40", garage.PanelUnitInfo.InfoUnitScrollContentToggle.VehicleValuesDisplay.TMP_Name.text);
+            garage.PanelSliderRange.ButtonDownClick();
+            Assert.Contains("%", garage.PanelCompareTool.TextRightTank.text);
+            Assert.Contains("%", garage.PanelCompareTool.TextLeftTank.text);
         }
     }
 }
