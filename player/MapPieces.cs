@@ -29,10 +29,20 @@ namespace Player
                 case HillManager or TerrainManager: Patterns(c); break;
                 case TreeManager: Trees(c); break;
                 case WorldMapEdit w: Palette(w); break;
+                // The loader's own tiles cover the whole hex: flat ground and the full level 1 and 2 hills.
+                case MapLoader m:
+                    foreach (var f in typeof(MapLoader).GetFields().Where(f => f.FieldType == typeof(Hill_Tile)))
+                        if (f.GetValue(m) is Hill_Tile h && h != null)
+                        {
+                            foreach (var side in sides) typeof(Hill_Tile).GetField(side).SetValue(h, true);
+                            h.ElevationType = f.Name.Contains("Level_2") ? ElevationType.Hill_2 : f.Name.Contains("Level_1") ? ElevationType.Hill_1 : ElevationType.Zero;
+                        }
+                    break;
                 case DebugCross d when d.HexSideTriangles.Count == 0:
                     for (int i = 0; i < 6; i++) d.HexSideTriangles.Add(Child(d.transform, "HexSideTriangle" + i).AddComponent<SpriteRenderer>());
                     break;
                 case PosGrid g when g.aPositions.Count == 0: Spots(g); break;
+                case Hill_Tile t: GroundTop(t); break;
                 case PosGridFlag f when f.aPositions.Count == 0:
                     for (int i = 0; i < 10; i++)
                     {
@@ -52,6 +62,8 @@ namespace Player
                     {
                         var part = Child(root.transform, level > b.storeys ? "Roof" : "Level" + level);
                         part.AddComponent<MeshRenderer>();
+                        // Its ruin: a renderer of the same name elsewhere in the building.
+                        Child((root.transform.Find("Ruin") ?? Child(root.transform, "Ruin").transform), part.name).AddComponent<MeshRenderer>();
                         var building = part.AddComponent<Building>();
                         building.BuildingLevel = level > b.storeys ? BuildingLevelType.Roof : (BuildingLevelType)(level + 1);
                         building.BuildingElevation = b.height;
@@ -76,6 +88,7 @@ namespace Player
                     for (int i = 0; i < 6; i++) t.GetField(sides[i]).SetValue(tile, (p & (32 >> i)) != 0);
                     if (tile is Hill_Tile h && f.Name.StartsWith("aHillLevel_"))
                         h.ElevationType = f.Name[11] == '0' ? ElevationType.Depression : (ElevationType)Enum.Parse(typeof(ElevationType), "Hill_" + f.Name[11]);
+                    if (tile is Hill_Tile ground) GroundTop(ground);
                     list.Add(tile);
                 }
             }
@@ -97,6 +110,33 @@ namespace Player
                     list.Add(tree);
                 }
             }
+        }
+
+        // A ground tile's top, as its model has it: a flat hexagon (corner radius 2 x 3.42, as HexField lays the hexes) at its
+        // level's height (2.435 a level, as Hex lifts its centre; a valley 2.435 down), on the Ground layer, which the
+        // navigation bake and mouse rays meet. Single templates tell their level by name (Hex_Tile_Level_1_Prefab ...).
+        static readonly System.Collections.Generic.Dictionary<float, Mesh> tops = new();
+        static void GroundTop(Hill_Tile t)
+        {
+            var mc = t.GetComponent<MeshCollider>() ?? t.gameObject.AddComponent<MeshCollider>();
+            if (mc.sharedMesh != null) return;
+            var e = t.name.StartsWith("aHillLevel_") ? t.ElevationType : t.name.Contains("Level_") ? (ElevationType)(t.name[t.name.IndexOf("Level_") + 6] - '0') : ElevationType.Zero;
+            float y = e == ElevationType.Depression ? -2.435f : e == ElevationType.Hill_4 ? 9.74f : 2.435f * (int)e;
+            if (!tops.TryGetValue(y, out var top))
+            {
+                var v = new Vector3[7];
+                var tri = new int[18];
+                v[0] = new Vector3(0f, y, 0f);
+                for (int i = 0; i < 6; i++)
+                {
+                    float a = i * Mathf.PI / 3f;
+                    v[i + 1] = new Vector3(6.84f * Mathf.Cos(a), y, 6.84f * Mathf.Sin(a));
+                    tri[3 * i + 1] = i + 1; tri[3 * i + 2] = i == 5 ? 1 : i + 2;
+                }
+                tops[y] = top = new Mesh { name = "HexTop" + y, vertices = v, triangles = tri };
+            }
+            mc.sharedMesh = top;
+            t.gameObject.layer = LayerMask.NameToLayer("Ground");
         }
 
         // A hex's soldier spots: 7 rows of 7 across the hex (side 3.42), numbered row by row; each row lists its spots.
@@ -158,6 +198,13 @@ namespace Player
                     e.EditContentType = EditContentType.Buildings; e.buildingRoot = b;
                     e.EditBuildingType = b.terrainType == TerrainType.StoneBuilding ? EditBuildingType.Stone : EditBuildingType.Wodden;
                 });
+            // The panel's own references to palette entries (shown or hidden with water and ocean) are those entries.
+            foreach (var (field, tool) in new[] { ("EditScrollToggle_Woods", "Woods"), ("EditScrollToggleShore", "Shore"), ("EditScrollToggleSqaure", "Beach") })
+            {
+                var f = typeof(PanelMainEditMap).GetField(field);
+                if (f.GetValue(p) is EditScrollToggle old && old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
+                f.SetValue(p, p.PanelTerrain.transform.Find("EditScrollToggle_" + tool).GetComponent<EditScrollToggle>());
+            }
             w.Default_Terrain_ActiveEditScrollToggle = First(p.PanelTerrain);
             w.Default_Elevation_ActiveEditScrollToggle = First(p.PanelElevation);
             w.Default_WallHedge_ActiveEditScrollToggle = First(p.PanelWallsHedges);

@@ -51,7 +51,7 @@ namespace Player
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
         // Art arrays (sprites, materials, clips ...) hold this many blank entries: more than any index the code uses.
-        const int ArtEntries = 16;
+        const int ArtEntries = 64;
 
         public static IEnumerable<string> Names => table.Keys;
         public static string Current { get; private set; }
@@ -94,7 +94,13 @@ namespace Player
 
         /// <summary>Hook for the data step: fills a component's unit-prefab lists (aTankPrefabs ...). Called for every game
         /// component of a scene after its fields are set and before Awake. Make the prefabs with NewPrefab.</summary>
-        public static void FillPrefabLists(Component component) { UnitPrefabs.Fill(component); MapPieces.Fill(component); }
+        public static void FillPrefabLists(Component component) { UnitPrefabs.Fill(component); MapPieces.Fill(component); Wire(component); }
+
+        // References the scene sets between package parts: the AI camera's virtual camera follows its target group.
+        static void Wire(Component c)
+        {
+            if (c is AICam a && a.VirtualCamera != null && a.TargetGroup != null && a.VirtualCamera.m_Follow == null) a.VirtualCamera.m_Follow = a.TargetGroup.transform;
+        }
 
         static readonly List<GameObject> prefabs = new();
         /// <summary>An empty template under the engine's inactive prefab holder; it goes when the scene goes.</summary>
@@ -214,7 +220,7 @@ namespace Player
             }
 
             static bool Serializable(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)
-                || t.IsValueType && t.Assembly == typeof(Vector3).Assembly || t.IsClass && t.Assembly == GameAssembly && t.IsDefined(typeof(SerializableAttribute), false);
+                || t.Assembly == typeof(Vector3).Assembly && (t.IsValueType || t == typeof(AnimationCurve) || t == typeof(Gradient)) || t.IsClass && t.Assembly == GameAssembly && t.IsDefined(typeof(SerializableAttribute), false);
 
             // Sets the fields of a game component as the scene holds them. In a prefab, other game scripts stay empty.
             void Fill(Component owner, int prefabLevel)
@@ -224,7 +230,7 @@ namespace Player
                     if (unset.Contains(f.DeclaringType.FullName + "." + f.Name)) continue;
                     var ft = f.FieldType;
                     var v = f.GetValue(owner);
-                    if (arrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n)) { f.SetValue(owner, Balls(Entries(f, owner, n))); continue; }
+                    if (arrays.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var n)) { var e = Entries(f, owner, n); f.SetValue(owner, f.Name == "aBalls" ? Balls(e) : e); continue; }
                     // An array the code sizes (new T[6]) is one the scene fills, entry by entry.
                     if (v is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && a.Cast<object>().All(e => e == null))
                     { f.SetValue(owner, Entries(f, owner, a.Length)); continue; }
@@ -302,6 +308,17 @@ namespace Player
                     if (typeof(Graphic).IsAssignableFrom(t) && Partner(f, owner, prefabLevel) is Component p && p.GetComponent<Graphic>() == null)
                         return p.gameObject.AddComponent(t);
                     if (t == typeof(Camera) && (f.Name.Contains("Main") || owner.GetType().Name == "StrategyCam")) return MainCam();
+                    // A list's toggle group is on its panel (ToggleGroupGermanSquads on PanelGermanSquad), which the code asks for it;
+                    // it lets its entry be switched off (the panel switches it off and on to re-run the entry's handler).
+                    var pf = !(t == typeof(ToggleGroup) && f.Name.StartsWith("ToggleGroup")) ? null
+                        : owner.GetType().GetField("Panel" + f.Name[11..]) ?? owner.GetType().GetField("Panel" + f.Name[11..].TrimEnd('s'));
+                    if (pf != null && pf.FieldType == typeof(GameObject))
+                    {
+                        if (!(pf.GetValue(owner) is GameObject panel) || panel == null) pf.SetValue(owner, panel = NewObject(pf.Name, owner.transform, false));
+                        var g = panel.GetComponent<ToggleGroup>() ?? panel.AddComponent<ToggleGroup>();
+                        g.allowSwitchOff = true;
+                        return g;
+                    }
                     return Add(NewObject(f.Name, owner.transform, false), t);
                 }
                 // A game script: one object per class in the scene (none of another scene's classes); a class the scene holds

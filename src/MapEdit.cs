@@ -99,7 +99,7 @@ public class MapEdit : MonoBehaviour
 
     void Update()
     {
-        Debug.Log("DBG mapedit " + bStarted); if (bStarted == false) return;
+        if (bStarted == false) return;
 
         m_bLeftClick = false;
         m_bRightClick = false;
@@ -184,7 +184,6 @@ public class MapEdit : MonoBehaviour
             }
         }
 
-        Debug.Log("DBG update mouse=" + Input.mousePosition + " hit=" + hit_hex.point + " col=" + (hit_hex.collider==null?"none":hit_hex.collider.name) + " hex=" + (hex==null?"null":hex.sName));
         if (hex != null)
         {
             if (hex != lastHex)

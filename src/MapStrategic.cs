@@ -1189,10 +1189,6 @@ public class MapStrategic : MonoBehaviour
         // keyboard. SetPlaneIsFlyingOff is the only place that clears this flag.
         if (bPlaneIsFlying) return;
 
-        // The Rally phase is skipped entirely here, including the pending phase change below.
-        // Nothing in this method can advance out of Rally.
-        if (m_Phase == Types.Phase.RallyPhase) return;
-
         if (!world.bStarted) return;
         if (world.activeCounter.bBusyOnDescription) { Debug.Log(" bBusyOnDescription "); return; }
 

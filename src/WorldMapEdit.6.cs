@@ -221,7 +221,6 @@ public partial class WorldMapEdit : MonoBehaviour
         // getHexside can replace h through the ref parameter and returns the second hex of the
         // edge.
         Types.SelectedHexside SelSide = getHexside(ref h, worldpos, ref HoverHex1);
-        Debug.Log("DBG hover " + worldpos + " " + (h==null?"null":h.sName) + " " + (HoverHex1==null?"null":HoverHex1.sName) + " " + SelSide);
 
 
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AI (navigation module) and Unity.AI.Navigation.NavMeshSurface. A plain stand-in: the walkable
-// surface is the ground plane y = 0 everywhere (no obstacles, no areas). NavMesh.SamplePosition succeeds with the point
+// surface is what NavMeshSurface.BuildNavMesh baked from the Ground-layer colliders, else the plane y = 0 (no obstacles, no areas). NavMesh.SamplePosition succeeds with the point
 // straight below/above when it lies within range. A NavMeshAgent (a MonoBehaviour here, so it gets Update/OnEnable) is
 // placed on the plane when enabled or warped, and each Update walks straight toward its destination at its speed, stopping
 // at stoppingDistance; the path is found at once (pathPending false, PathComplete). NavMeshSurface keeps a built flag.
@@ -24,10 +24,69 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
+            // A baked surface: the nearest baked ground within reach straight below/above the point.
+            if (bakedBy != null)
+            {
+                float best = float.MaxValue;
+                hit = default;
+                foreach (var t in baked)
+                    if (HeightAt(t, sourcePosition.x, sourcePosition.z, out float y) && Mathf.Abs(y - sourcePosition.y) <= maxDistance && Mathf.Abs(y - sourcePosition.y) < best)
+                    {
+                        best = Mathf.Abs(y - sourcePosition.y);
+                        hit = new NavMeshHit { position = new Vector3(sourcePosition.x, y, sourcePosition.z), distance = best };
+                    }
+                return best < float.MaxValue;
+            }
             float d = Mathf.Abs(sourcePosition.y);
             hit = default;
             if (d > maxDistance) return false;
             hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z), distance = d };
+            return true;
+        }
+
+        // The surface NavMeshSurface.BuildNavMesh baked: world triangles of the tops of the Ground-layer colliders then present
+        // (mesh colliders' triangles, box colliders' top faces); it lasts while the surface that baked it does.
+        static readonly System.Collections.Generic.List<Vector3[]> baked = new();
+        static Object bakedBy;
+
+        internal static void Bake(Object surface)
+        {
+            baked.Clear();
+            bakedBy = surface;
+            int ground = LayerMask.GetMask("Ground");
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (ground & (1 << c.gameObject.layer)) == 0) continue;
+                var tr = c.transform;
+                if (c is MeshCollider mc && mc.sharedMesh != null)
+                {
+                    var v = mc.sharedMesh.vertices; var tri = mc.sharedMesh.triangles;
+                    for (int i = 0; i + 2 < tri.Length; i += 3)
+                        baked.Add(new[] { tr.TransformPoint(v[tri[i]]), tr.TransformPoint(v[tri[i + 1]]), tr.TransformPoint(v[tri[i + 2]]) });
+                }
+                else if (c is BoxCollider b)
+                {
+                    Vector3 e = b.size * 0.5f, top = b.center + new Vector3(0f, e.y, 0f);
+                    Vector3 p0 = tr.TransformPoint(top + new Vector3(-e.x, 0f, -e.z)), p1 = tr.TransformPoint(top + new Vector3(e.x, 0f, -e.z)),
+                            p2 = tr.TransformPoint(top + new Vector3(e.x, 0f, e.z)), p3 = tr.TransformPoint(top + new Vector3(-e.x, 0f, e.z));
+                    baked.Add(new[] { p0, p1, p2 }); baked.Add(new[] { p0, p2, p3 });
+                }
+            }
+        }
+
+        internal static void Clear(Object surface) { if (bakedBy == surface) { baked.Clear(); bakedBy = null; } }
+
+        // The triangle's height over (x, z) when the point lies inside it seen from above.
+        static bool HeightAt(Vector3[] t, float x, float z, out float y)
+        {
+            y = 0f;
+            float d = (t[1].z - t[2].z) * (t[0].x - t[2].x) + (t[2].x - t[1].x) * (t[0].z - t[2].z);
+            if (Mathf.Abs(d) < 1e-9f) return false;
+            float a = ((t[1].z - t[2].z) * (x - t[2].x) + (t[2].x - t[1].x) * (z - t[2].z)) / d;
+            float b = ((t[2].z - t[0].z) * (x - t[2].x) + (t[0].x - t[2].x) * (z - t[2].z)) / d;
+            float c = 1f - a - b;
+            if (a < -1e-5f || b < -1e-5f || c < -1e-5f) return false;
+            y = a * t[0].y + b * t[1].y + c * t[2].y;
             return true;
         }
     }
@@ -116,7 +175,7 @@ namespace Unity.AI.Navigation
     {
         public UnityEngine.AI.NavMeshData navMeshData;
 
-        public void BuildNavMesh() { navMeshData = new UnityEngine.AI.NavMeshData(); }
-        public void RemoveData() { navMeshData = null; }
+        public void BuildNavMesh() { navMeshData = new UnityEngine.AI.NavMeshData(); UnityEngine.AI.NavMesh.Bake(this); }
+        public void RemoveData() { navMeshData = null; UnityEngine.AI.NavMesh.Clear(this); }
     }
 }
