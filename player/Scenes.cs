@@ -47,6 +47,7 @@ namespace Player
             ["MapBuildingHexCursor.aBalls"] = 6,
             ["FlagSymbols.aFlagSymbols"] = 11,                  // one per FlagSymbolType (undefined = 10)
             ["FlagSymbols.aNationalFlagSymbolsTexture"] = 139,  // Functions.getNationalFlagSymbolsNumber: 0..138
+            ["FireResultDescription.aResultsList"] = 12,        // the pooled result lines of the fire result panel
         };
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
@@ -159,7 +160,15 @@ namespace Player
                 }
                 foreach (var (r, c) in rs)
                 {
-                    foreach (var (f, v) in r.Set) { c.GetType().GetField(f)?.SetValue(c, v); if (v == null) unset.Add(c.GetType().GetField(f)?.DeclaringType.FullName + "." + f); }
+                    foreach (var (f, v) in r.Set)
+                    {
+                        var fi = c.GetType().GetField(f);
+                        fi?.SetValue(c, v);
+                        if (v != null || fi == null) continue;
+                        // Left empty: the field, and a script class so named is not in this scene at all.
+                        unset.Add(fi.DeclaringType.FullName + "." + f);
+                        if (IsScript(fi.FieldType)) absent.Add(fi.FieldType);
+                    }
                     Fill(c, 0);
                 }
                 foreach (var c in made.ToArray()) FillPrefabLists(c);
@@ -201,7 +210,7 @@ namespace Player
                 {
                     if (name == null && g.GetComponentInChildren(ct, true) != null) continue;
                     var ch = g.transform.Find(name ?? "")?.gameObject ?? NewObject(name ?? Concrete(ct)?.Name ?? ct.Name, g.transform, false);
-                    if (ct == null || !(Concrete(ct) is Type k) || ch.GetComponent(k) != null) continue;
+                    if (ct == null || !(Concrete(ct, ch.transform) is Type k) || ch.GetComponent(k) != null) continue;
                     if (k.Assembly != GameAssembly) ch.AddComponent(k);
                     else if (filling.Add(k)) { Fill(Add(ch, k, prefabLevel), prefabLevel); filling.Remove(k); }
                 }
@@ -297,11 +306,13 @@ namespace Player
                 bool prefab = CodeScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase) || CodeScan.Transient.Contains(ft);
                 if (ft == typeof(GameObject))
                     return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : Partner(f, owner, prefabLevel)?.gameObject ?? NewObject(f.Name, owner.transform, false);
-                var t = Concrete(ft);
+                var t = Concrete(ft, owner.transform);
                 if (t != null && !typeof(Component).IsAssignableFrom(t)) return Asset(t, f.Name);
                 if (t == null) return null;
                 if (prefab) return MakePrefab(f, t, owner, prefabLevel + 1);
-                if (typeof(Transform).IsAssignableFrom(t)) return NewObject(f.Name, owner.transform, t == typeof(RectTransform)).transform;
+                // A list's content (ContentGermanSquads) is inside its panel, so hiding the panel hides the entries.
+                if (typeof(Transform).IsAssignableFrom(t))
+                    return NewObject(f.Name, (f.Name.StartsWith("Content") ? ListPanel(owner, f.Name[7..])?.transform : null) ?? owner.transform, t == typeof(RectTransform)).transform;
                 if (!IsScript(t))
                 {
                     // A panel's image is on the panel script's own object, so showing or hiding the one does the other.
@@ -310,11 +321,8 @@ namespace Player
                     if (t == typeof(Camera) && (f.Name.Contains("Main") || owner.GetType().Name == "StrategyCam")) return MainCam();
                     // A list's toggle group is on its panel (ToggleGroupGermanSquads on PanelGermanSquad), which the code asks for it;
                     // it lets its entry be switched off (the panel switches it off and on to re-run the entry's handler).
-                    var pf = !(t == typeof(ToggleGroup) && f.Name.StartsWith("ToggleGroup")) ? null
-                        : owner.GetType().GetField("Panel" + f.Name[11..]) ?? owner.GetType().GetField("Panel" + f.Name[11..].TrimEnd('s'));
-                    if (pf != null && pf.FieldType == typeof(GameObject))
+                    if (t == typeof(ToggleGroup) && f.Name.StartsWith("ToggleGroup") && ListPanel(owner, f.Name[11..]) is GameObject panel)
                     {
-                        if (!(pf.GetValue(owner) is GameObject panel) || panel == null) pf.SetValue(owner, panel = NewObject(pf.Name, owner.transform, false));
                         var g = panel.GetComponent<ToggleGroup>() ?? panel.AddComponent<ToggleGroup>();
                         g.allowSwitchOff = true;
                         return g;
@@ -332,6 +340,16 @@ namespace Player
                 shared[t] = c;
                 Fill(c, 0);
                 return c;
+            }
+
+            // The panel of a unit list named by its suffix (GermanSquads: PanelGermanSquad; AIGuns: PanelAIGunsSelect), or null.
+            GameObject ListPanel(Component owner, string suffix)
+            {
+                var pf = new[] { suffix, suffix.TrimEnd('s'), suffix + "Select", suffix + "_Select" }.Select(n => owner.GetType().GetField("Panel" + n))
+                    .FirstOrDefault(x => x != null && x.FieldType == typeof(GameObject));
+                if (pf == null) return null;
+                if (!(pf.GetValue(owner) is GameObject panel) || panel == null) pf.SetValue(owner, panel = NewObject(pf.Name, owner.transform, false));
+                return panel;
             }
 
             // The scene's main camera (tag MainCamera): one object, which also carries the strategy camera that moves it.
@@ -396,6 +414,9 @@ namespace Player
                 if (a != null) a.name = name;
                 return a;
             }
+
+            // Text on a world object (no RectTransform) is the 3D TextMeshPro, which carries its MeshRenderer.
+            static Type Concrete(Type t, Transform at) => t == typeof(TMPro.TMP_Text) && !(at is RectTransform) ? typeof(TMPro.TextMeshPro) : Concrete(t);
 
             // The class itself, or for an abstract one the first concrete class derived from it.
             static readonly Dictionary<Type, Type> concrete = new();

@@ -34,5 +34,6 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMeshPro : TMP_Text { }
 }

@@ -1,0 +1,63 @@
+using System.IO;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("StubEngine")]
+    public class ScenarioEditorTests
+    {
+        // The shipped sample (made in the editor) is loaded in the editor, two units get a status there, it is saved through
+        // ScenarioLoader.SaveScenarioToFile and loaded back through LoadScenarioFromFile: every unit, its hex and status and
+        // every victory location come back the same.
+        [Fact]
+        public void SavedScenarioLoadsBackWithTheSameUnitsAndVictoryLocations()
+        {
+            using var game = new TestGame(steam: false);
+            string project = Application.streamingAssetsPath;
+            var sa = game.OwnStreamingAssets();
+            foreach (var file in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen" })
+                File.Copy(Path.Combine(project, file), Path.Combine(sa, file));
+            TestGame.Load("ScenarioCreator");
+            var edit = (WorldScenarioEdit)Commands.Live("WorldScenarioEdit");
+            edit.StartLoadingTheScenario("Sample Clash.scen", Types.ScenarioTypeToLoad.SingleScenario);
+            StubEngine.RunFrames(20);
+            var broken = edit.MapLoader.HexField.getHex(4, 7);
+            edit.EditScenarioUnitSpecialMode = Types.EditScenarioUnitSpecialMode.Broken;
+            edit.SetContent(broken, broken.centerFlat, Types.VehicleDirection.undefined);
+            var immobile = edit.MapLoader.HexField.getHex(8, 3);
+            edit.EditScenarioUnitSpecialMode = Types.EditScenarioUnitSpecialMode.Immobilized;
+            edit.SetContent(immobile, immobile.centerFlat, Types.VehicleDirection.undefined);
+            var before = Content(edit);
+            Assert.Contains(before, l => l.Contains("broken=True"));
+            Assert.Contains(before, l => l.Contains("immobilized=True"));
+            Assert.Contains(before, l => l.StartsWith("VL"));
+
+            edit.ScenarioLoader.SaveScenarioToFile("Round Trip.scen", edit.MapLoader.sMapFileName, false);
+            edit.StartLoadingTheScenario("Round Trip.scen", Types.ScenarioTypeToLoad.SingleScenario);
+            StubEngine.RunFrames(20);
+
+            Assert.Equal("Round Trip", edit.ScenarioLoader.sScenarioName);
+            Assert.Equal(before, Content(edit));
+        }
+
+        // One line a unit on the map and a victory location, sorted.
+        static string[] Content(WorldScenarioEdit edit)
+        {
+            var units = edit.World.aCounterList.Select(c =>
+            {
+                var h = c.actualCounterHex;
+                string s = $"{c.name.Split('(')[0]} at {h.S},{h.Z},{h.StoryLevel}";
+                if (c.bIsVehicle) s += $" dir={c.VCA_Direction} immobilized={c.bIsImmobilized}";
+                if (c.bIsInfantry) s += $" broken={c.bIsBroken} fanatic={c.bIsFanatic} leader={c.pInfantry.sLeaderName}"
+                    + " sw=" + string.Join(",", c.pInfantry.GetSmallWeapons().Select(w => w.name));
+                return s;
+            });
+            var locations = edit.ScenarioLoader.FlagSymbols.aVictoryLocation.Select(v =>
+                $"VL at {v.hSetupHex.S},{v.hSetupHex.Z} {v.Nationality} at start {v.At_Start_Nationality} vp={v.nVictoryPoints}");
+            return units.Concat(locations).OrderBy(x => x).ToArray();
+        }
+    }
+}
