@@ -39,6 +39,7 @@ public class MapLoader : MonoBehaviour
     public Deko TrenchConectorPrefab;
     [SerializeField] private PosGrid PosGridPrefab;
     [SerializeField] private PosGridFlag PosGridFlagPrefab;
+    [SerializeField] private PositionHex InfantryPositionHexPrefab;
 
     [Header("Layers")]
     public LayerMask HillLayerMask;
@@ -491,6 +492,14 @@ public class MapLoader : MonoBehaviour
             p.Init(h, BuildingLayerMask, VehicleLayerMask, GroundLayerMask, bDebug);
             pf.Init(h);
             aPosGrids.Add(p);
+            // Woods and building hexes carry the marker shown while infantry holds a position there.
+            if (h.bWoodsOrBuildingForPositionHex && InfantryPositionHexPrefab != null)
+            {
+                h.InfantryPositionHex = Instantiate(InfantryPositionHexPrefab, h.center, Quaternion.identity);
+                h.InfantryPositionHex.transform.parent = p.transform;
+                h.InfantryPositionHex.SetHex(h);
+                h.InfantryPositionHex.Hide();
+            }
         }
         foreach (BuildingRoot b in aBuildingRoots)
         {
