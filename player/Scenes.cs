@@ -95,7 +95,7 @@ namespace Player
 
         /// <summary>Hook for the data step: fills a component's unit-prefab lists (aTankPrefabs ...). Called for every game
         /// component of a scene after its fields are set and before Awake. Make the prefabs with NewPrefab.</summary>
-        public static void FillPrefabLists(Component component) { UnitPrefabs.Fill(component); MapPieces.Fill(component); Wire(component); }
+        public static void FillPrefabLists(Component component) { UnitPrefabs.Fill(component); MapPieces.Fill(component); PlayScreen.Fill(component); Wire(component); }
 
         // References the scene sets between package parts: the AI camera's virtual camera follows its target group.
         static void Wire(Component c)

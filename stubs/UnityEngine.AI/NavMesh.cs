@@ -158,7 +158,8 @@ namespace UnityEngine.AI
                 if (left <= 1e-4f) path = false;
                 return;
             }
-            float step = Mathf.Min(speed * Time.deltaTime, stoppingDistance > 0f ? left - stoppingDistance : left);
+            // It stops a millimetre inside the stopping distance, so the distance read back says it has arrived.
+            float step = Mathf.Min(speed * Time.deltaTime, stoppingDistance > 0f ? left - stoppingDistance + 1e-3f : left);
             Vector3 dir = to / left;
             transform.position = pos + dir * step;
             vel = dir * (step / Time.deltaTime);
