@@ -97,10 +97,17 @@ namespace Player
         /// component of a scene after its fields are set and before Awake. Make the prefabs with NewPrefab.</summary>
         public static void FillPrefabLists(Component component) { UnitPrefabs.Fill(component); MapPieces.Fill(component); PlayScreen.Fill(component); Wire(component); }
 
-        // References the scene sets between package parts: the AI camera's virtual camera follows its target group.
+        // References the scene sets between package parts: the AI camera's virtual camera follows its target group. A tracer
+        // (MGBullet) flies along its facing, as its physics body does in the scene; no script of the game moves it.
         static void Wire(Component c)
         {
             if (c is AICam a && a.VirtualCamera != null && a.TargetGroup != null && a.VirtualCamera.m_Follow == null) a.VirtualCamera.m_Follow = a.TargetGroup.transform;
+            if (c is MGBullet b && b.GetComponent<Flight>() == null) b.gameObject.AddComponent<Flight>();
+        }
+
+        sealed class Flight : MonoBehaviour
+        {
+            void Update() => transform.position += transform.forward * (120f * Time.deltaTime);
         }
 
         static readonly List<GameObject> prefabs = new();
@@ -306,7 +313,7 @@ namespace Player
                 bool prefab = CodeScan.IsPrefab(f) || f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase) || CodeScan.Transient.Contains(ft);
                 if (ft == typeof(GameObject))
                     return prefab ? MakePrefab(f, null, owner, prefabLevel + 1) : Partner(f, owner, prefabLevel)?.gameObject ?? NewObject(f.Name, owner.transform, false);
-                var t = Concrete(ft, owner.transform);
+                var t = Concrete(ft);
                 if (t != null && !typeof(Component).IsAssignableFrom(t)) return Asset(t, f.Name);
                 if (t == null) return null;
                 if (prefab) return MakePrefab(f, t, owner, prefabLevel + 1);
@@ -415,8 +422,9 @@ namespace Player
                 return a;
             }
 
-            // Text on a world object (no RectTransform) is the 3D TextMeshPro, which carries its MeshRenderer.
-            static Type Concrete(Type t, Transform at) => t == typeof(TMPro.TMP_Text) && !(at is RectTransform) ? typeof(TMPro.TextMeshPro) : Concrete(t);
+            // Text inside a world-object prefab (no RectTransform: a result flyer, a VP bubble) is the 3D TextMeshPro, which
+            // carries its MeshRenderer.
+            static Type Concrete(Type t, Transform at) => t == typeof(TMPro.TMP_Text) && !(at is RectTransform) && at.root == StubEngine.PrefabRoot ? typeof(TMPro.TextMeshPro) : Concrete(t);
 
             // The class itself, or for an abstract one the first concrete class derived from it.
             static readonly Dictionary<Type, Type> concrete = new();

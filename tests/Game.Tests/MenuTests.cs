@@ -68,6 +68,33 @@ namespace Game.Tests
             Assert.Equal("70 Meter", world.GameUI.PanelOptionsDialog.ThemaGraphicOptions.Text_DistanceValue.text);
         }
 
+        // The shipped bootcamp, chosen on the Play screen's tutorial tab: its advisor panel opens at the start and the end panel
+        // after the first movement phase, as its Tutorial line says.
+        [Fact]
+        public void BootcampFromPlayScreenShowsAdvisorAndEnds()
+        {
+            using var game = new TestGame(steam: false);
+            game.OwnStreamingAssets();
+            var world = TestGame.Load("main");
+            var ui = world.GameUI;
+            ui.PanelMainMenuUI.ButtonPlayPreviewClick();
+            ui.PanelPlayGame.Button_Tutorial_Infantry_Click();
+            Assert.Equal("Bootcamp - Advancing", ui.PanelPlayGame.TMP_Scenario_Name.text);
+            ui.PanelPlayGame.Button_Play_Click();
+            StubEngine.RunFrames(300);
+            ui.PanelLoadVictoryDialog.ButtonContinueNextScenario();
+            StubEngine.RunFrames(1500);
+            Assert.True(world.ScenarioLoader.bIsTutorial);
+            Assert.True(ui.PanelAdvisor.gameObject.activeSelf);
+            Assert.Equal("Advancing", ui.PanelAdvisor.TitelText.text);
+            ui.PanelAdvisor.ButtonContinueClick();
+            Assert.False(ui.PanelTutorialEnd.gameObject.activeSelf);
+            ui.ButtonEndTurnClick();
+            StubEngine.RunFrames(200);
+            Assert.True(ui.PanelTutorialEnd.gameObject.activeSelf);
+            Assert.Equal("Well done. You moved your squad.", ui.PanelTutorialEnd.TMP_Description.text);
+        }
+
         // A translation typed into the translator and saved is written to the file Localization reads, and is there at the next start.
         [Fact]
         public void TranslatorSaveIsReadAtNextStart()
