@@ -67,6 +67,12 @@ namespace Player
                         var building = part.AddComponent<Building>();
                         building.BuildingLevel = level > b.storeys ? BuildingLevelType.Roof : (BuildingLevelType)(level + 1);
                         building.BuildingElevation = b.height;
+                        // A storey (not the roof) carries its cage hex, shown where a unit may enter that storey.
+                        if (level > b.storeys) continue;
+                        var cage = Child(part.transform, "Cage");
+                        cage.AddComponent<MeshRenderer>();
+                        cage.AddComponent<MeshCollider>();
+                        cage.AddComponent<PositionHex>().positionHex_Type = PositionHex_Type.CageHex;
                     }
                     tm.aBuildingRoot_Prefabs.Add(root);
                 }

@@ -505,6 +505,13 @@ public class MapLoader : MonoBehaviour
         {
             b.RotatePosGrids(this);
         }
+        // Each storey's hex takes the cage hex its building part carries.
+        foreach (Building b in aBuildings)
+        {
+            if (b.LevelHex == null || b.LevelHex.PositionHex != null) continue;
+            b.LevelHex.PositionHex = b.GetComponentInChildren<PositionHex>(true);
+            if (b.LevelHex.PositionHex != null) b.LevelHex.PositionHex.SetHex(b.LevelHex);
+        }
     }
 
     private MusicClip.AmbientMapType GetAmbientMapType(List<Hex> aGround)
