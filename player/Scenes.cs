@@ -301,7 +301,7 @@ namespace Player
                         : t == null ? null
                         : !typeof(Component).IsAssignableFrom(t) ? Asset(t, name)
                         : typeof(Transform).IsAssignableFrom(t) ? NewObject(name, owner.transform, t == typeof(RectTransform)).transform
-                        : IsScript(t) ? Fresh(name, t, owner) : Add(NewObject(name, owner.transform, false), t);
+                        : IsScript(t) ? Fresh(name, t, owner) ?? Add(NewObject(name, owner.transform, false), t) : Add(NewObject(name, owner.transform, false), t);
                     if (ft.IsArray) list[i] = e; else list.Add(e);
                 }
                 return list;
@@ -416,7 +416,9 @@ namespace Player
             // A blank asset (material, sprite, clip, mixer, font ...), one per field.
             static UnityEngine.Object Asset(Type t, string name)
             {
-                var a = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
+                // A sprite is always cut from a texture (a blank 1x1 one here).
+                var a = t == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)
+                    : typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
                     : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(null) as UnityEngine.Object;
                 if (a != null) a.name = name;
                 return a;

@@ -112,9 +112,11 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        // The object itself is always searched, active or not; its children only when active unless includeInactive.
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
-            foreach (var g in Tree(includeInactive)) { var c = g.GetComponent(type); if (c != null) return c; }
+            if (GetComponent(type) is Component own) return own;
+            foreach (var g in Tree(true).Skip(1)) if ((includeInactive || g.activeInHierarchy) && g.GetComponent(type) is Component c) return c;
             return null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
