@@ -48,6 +48,7 @@ namespace Player
             ["FlagSymbols.aFlagSymbols"] = 11,                  // one per FlagSymbolType (undefined = 10)
             ["FlagSymbols.aNationalFlagSymbolsTexture"] = 139,  // Functions.getNationalFlagSymbolsNumber: 0..138
             ["FireResultDescription.aResultsList"] = 12,        // the pooled result lines of the fire result panel
+            ["ButtonEndTurn.aNextPhaseAnimationSprites"] = 8,   // the end-turn button's short next-phase animation
         };
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
@@ -263,7 +264,8 @@ namespace Player
                         f.SetValue(owner, IsArt(et) ? Entries(f, owner, ArtEntries) : Array.CreateInstance(et, 0));
                         continue;
                     }
-                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0]))
+                    { f.SetValue(owner, IsArt(ft.GetGenericArguments()[0]) ? Entries(f, owner, ArtEntries) : Activator.CreateInstance(ft)); continue; }
                     if (ft.IsClass && !ft.IsAbstract && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     { f.SetValue(owner, Activator.CreateInstance(ft)); continue; }
                     if (f.IsDefined(typeof(HideInInspector), true)) continue;
