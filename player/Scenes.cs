@@ -52,6 +52,8 @@ namespace Player
         };
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
+        // Scripts the scene holds switched off: their code switches them on when shown (GameUI.StartWorkshop, PanelExitDuringGame.Init).
+        static readonly string[] startOff = { "WorkshopScenarioStarter", "PanelExitDuringGame" };
         // Art arrays (sprites, materials, clips ...) hold this many blank entries: more than any index the code uses.
         const int ArtEntries = 64;
 
@@ -180,6 +182,7 @@ namespace Player
                     Fill(c, 0);
                 }
                 foreach (var c in made.ToArray()) FillPrefabLists(c);
+                foreach (var c in made.Where(c => startOff.Contains(c.GetType().Name) && !tops.Contains(c.gameObject))) c.gameObject.SetActive(false);
                 // A scene with a map has its terrain: the ground the map lies on (top at y 0), which mouse rays hit.
                 if (shared.Keys.Any(k => k.Name == "MapLoader"))
                 {
