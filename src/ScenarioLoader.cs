@@ -5537,6 +5537,7 @@ public class ScenarioLoader : MonoBehaviour
             {
                 foreach (SetupPosition sp in ra.aSetupPosition)
                 {
+                    sp.SetupHex = null;
                     Add_Player_Units_To_ReinForcements(sp, 2, m_TransitionToNextScenarioType, "Player units still in reinforcement Arrows");
                 }
             }
