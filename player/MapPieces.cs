@@ -1,6 +1,7 @@
 // The map scenes' pieces, as the Unity scenes hold them: the tile catalogues (one template per six-side pattern in each
-// hill, trench and road list), tree and building templates, and the map editor's palette (one EditScrollToggle per tool
-// under its panel, its Toggle wired to EditScrollToggle.ToggleClick as in the scene). Art is blank parts.
+// hill, trench and road list), the railway pieces, tree, building and deco templates, and the map editor's palette (one
+// EditScrollToggle per tool under its panel, its Toggle wired to EditScrollToggle.ToggleClick as in the scene). Art is
+// blank parts.
 using System;
 using System.Collections;
 using System.Linq;
@@ -26,8 +27,10 @@ namespace Player
         {
             switch (c)
             {
-                case HillManager or TerrainManager: Patterns(c); break;
+                case HillManager: Patterns(c); break;
+                case TerrainManager terrain: Patterns(c); Rails(terrain); break;
                 case TreeManager: Trees(c); break;
+                case DekoManager dm when dm.aMastsDeko_Prefabs.Count == 0: Decos(dm); break;
                 case WorldMapEdit w: Palette(w); break;
                 // The loader's own tiles cover the whole hex: flat ground and the full level 1 and 2 hills.
                 case MapLoader m:
@@ -43,6 +46,12 @@ namespace Player
                     break;
                 case PosGrid g when g.aPositions.Count == 0: Spots(g); break;
                 case Hill_Tile t: GroundTop(t); break;
+                // A single terrain tile (WaterHexFog_TilePrefab, GraveYardHex_TilePrefab ...) is its model, of the type its name tells
+                // (a town square is kept as a beach, in the hex's second tile).
+                case Hex_Tile t when t.GetComponentInChildren<MeshRenderer>(true) == null:
+                    t.gameObject.AddComponent<MeshRenderer>();
+                    Enum.TryParse(t.name.Replace("Edit", "").Replace("Square", "Beach").Split("Hex")[0], true, out t.Hex_Tile_Type);
+                    break;
                 case PosGridFlag f when f.aPositions.Count == 0:
                     for (int i = 0; i < 10; i++)
                     {
@@ -97,6 +106,47 @@ namespace Player
                     if (tile is Hill_Tile ground) GroundTop(ground);
                     list.Add(tile);
                 }
+            }
+        }
+
+        // The railway pieces, one per variant (a rail tool's HexRange): the track and its ruin are the tile's children named after
+        // it, as Hex_Tile finds them. The editor's preview pieces are objects of the scene, off until a rail tool shows one.
+        static readonly string[] rails = { "RailRoad Straight", "RailRoad Curve" };
+        static void Rails(TerrainManager tm)
+        {
+            if (tm.aRailRoad_Prefabs.Count > 0) return;
+            for (int i = 0; i < rails.Length; i++)
+            {
+                tm.aRailRoad_Prefabs.Add(Rail(Scenes.NewPrefab(i + "_" + rails[i]), rails[i]));
+                var preview = Child(tm.transform, i + "_" + rails[i]);
+                preview.SetActive(false);
+                tm.aRailRoad_Edit_Prefabs.Add(Rail(preview, rails[i]));
+            }
+        }
+
+        static Hex_Tile Rail(GameObject g, string track)
+        {
+            foreach (var part in new[] { track, track + "_R" }) Child(g.transform, part).AddComponent<MeshRenderer>();
+            var t = g.AddComponent<Hex_Tile>();
+            t.Hex_Tile_Type = Hex_Tile_Type.Railroad;
+            foreach (var k in CodeScan.OwnComponents(typeof(Hex_Tile)).Where(k => !k.IsAbstract && g.GetComponent(k) == null)) g.AddComponent(k);
+            return t;
+        }
+
+        // The deco templates (leading number = its ID, which a Deko reads from its name when it wakes and the manager looks it
+        // up by): objects of the scene, parked off the map where the editor parks its previews. A mast stands where it is put,
+        // a centre piece in the middle of its hex.
+        static readonly (string name, DekoType type)[] decos = { ("0_Telegraph Pole", DekoType.Mast), ("1_Haystack", DekoType.Mast), ("2_Well", DekoType.Center) };
+        static void Decos(DekoManager dm)
+        {
+            foreach (var (name, type) in decos)
+            {
+                var g = Child(dm.transform, name);
+                g.transform.position = new Vector3(-100f, -300f, 0f);
+                g.AddComponent<MeshRenderer>();
+                var d = g.AddComponent<Deko>();
+                d.dekoType = type;
+                dm.aMastsDeko_Prefabs.Add(d);
             }
         }
 
@@ -179,12 +229,14 @@ namespace Player
             return c;
         }
 
-        // The palette: terrain, elevation, walls and hedges, roads and the buildings; the first tool of each panel is its default.
+        // The palette: terrain, elevation, walls and hedges, roads and railways, decos and the buildings; the first tool of each
+        // panel is its default.
         static void Palette(WorldMapEdit w)
         {
             var p = w.panelMainEditMap;
             if (p == null || p.PanelTerrain == null) return;
             Fill(w.MapLoader.TerrainManager);
+            Fill(w.MapLoader.DekoManager);
             var group = p.PanelModeSelect.AddComponent<ToggleGroup>();
             EditTerrainType[] notTerrain = { EditTerrainType.undefined, EditTerrainType.StoneBuilding, EditTerrainType.WooddenBuilding, EditTerrainType.Bridge,
                 EditTerrainType.Railway, EditTerrainType.ElevationUp, EditTerrainType.ElevationDown, EditTerrainType.Hill_1, EditTerrainType.Hill_2,
@@ -198,6 +250,19 @@ namespace Player
                 Tool(p.PanelWallsHedges, t.ToString(), group, e => { e.EditContentType = EditContentType.WallsHedges; e.WallsHedgesType = t; });
             foreach (var t in Enum.GetValues<EditRoadsType>().Skip(1))
                 Tool(p.PanelRoadBridges, t.ToString(), group, e => { e.EditContentType = EditContentType.Road; e.RoadsType = t; });
+            for (int i = 0; i < rails.Length; i++)
+            {
+                int variant = i;
+                Tool(p.PanelRoadBridges, rails[i].Replace("RailRoad", "Railway").Replace(' ', '_'), group, e => { e.EditContentType = EditContentType.Railway; e.HexRange = variant; });
+            }
+            // A deco entry shows its picture (child 0) and its ID (child 1).
+            foreach (var d in w.MapLoader.DekoManager.aMastsDeko_Prefabs)
+                Tool(p.PanelDekoSelect, d.name, group, e =>
+                {
+                    e.EditContentType = EditContentType.Deko; e.DekoType = d.dekoType; e.DekoID = myFunctions.Functions.ParseLeadingNumber(d.name);
+                    Child(e.transform, "Image").AddComponent<Image>();
+                    Child(e.transform, "Text").AddComponent<Text>();
+                });
             foreach (var b in w.MapLoader.TerrainManager.aBuildingRoot_Prefabs)
                 Tool(p.PanelBuildingSelect, b.name, group, e =>
                 {
@@ -216,6 +281,7 @@ namespace Player
             w.Default_WallHedge_ActiveEditScrollToggle = First(p.PanelWallsHedges);
             w.Default_Road_ActiveEditScrollToggle = First(p.PanelRoadBridges);
             w.Default_Building_ActiveEditScrollToggle = First(p.PanelBuildingSelect);
+            w.Default_Deko_ActiveEditScrollToggle = First(p.PanelDekoSelect);
         }
 
         static EditScrollToggle First(GameObject panel) => panel.GetComponentsInChildren<EditScrollToggle>(true).First();

@@ -53,7 +53,7 @@ namespace Player
         // Panel images on their panel script's object that the names do not pair (see Builder.Partner).
         static readonly Dictionary<string, string> partners = new() { ["GameUI.PanelPlayPreview"] = "PanelPlayGame" };
         // Scripts the scene holds switched off: their code switches them on when shown (GameUI.StartWorkshop, PanelExitDuringGame.Init).
-        static readonly string[] startOff = { "WorkshopScenarioStarter", "PanelExitDuringGame" };
+        static readonly string[] startOff = { "WorkshopScenarioStarter", "PanelExitDuringGame", "PanelTranslate" };
         // Art arrays (sprites, materials, clips ...) hold this many blank entries: more than any index the code uses.
         const int ArtEntries = 64;
 

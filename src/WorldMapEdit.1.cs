@@ -266,7 +266,10 @@ public partial class WorldMapEdit : MonoBehaviour
             if (!h.bIsBorder) h.Elevation = Types.ElevationType.Zero;
         }
         hf.createUpperLevels(true);
+        // The ground is levelled as the elevation tool levels it (beach removal reads the tool).
+        ActiveEditScrollToggle = Default_Elevation_ActiveEditScrollToggle;
         LevelAllSame();
+        ActiveEditScrollToggle = null;
         MapLoader.bMapIsLoaded = true;
         if (bRandom)
         {
@@ -413,7 +416,9 @@ public partial class WorldMapEdit : MonoBehaviour
         File.WriteAllLines(Functions.MakePathToDraft(sNewFile), aNew);
 
         MapLoader.LoadFromTextFile(hf, sNewFile, null, null, true);
+        ActiveEditScrollToggle = Default_Elevation_ActiveEditScrollToggle;
         LevelAllSame();
+        ActiveEditScrollToggle = null;
         MapLoader.SaveFromHexField(hf, MapLoader.sMapFileName);
         PlayerPrefs.SetString(sLastMapKey, MapLoader.sMapFileName);
         AfterMapLoaded(true, true);

@@ -1,0 +1,105 @@
+using System.IO;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The map editor as a person uses it from the main menu: clicks, keys and the mouse over hexes.
+    [Collection("StubEngine")]
+    public class MapEditorTests
+    {
+        // A new ocean map is made and grain put on two of its hexes, then saved: the draft is an ocean map holding the grain.
+        // A new desert map is made (its ground in the desert look) and shifted: the follow-up map holds its sand moved.
+        [Fact]
+        public void OceanAndDesertMapsAreMadeEditedAndShifted()
+        {
+            using var game = new TestGame(steam: true);
+            var sa = game.OwnStreamingAssets();
+            TestGame.Load("main");
+            Run("click PanelMainMenuUI.EditMap", "frames 10");
+            NewMap("Coast", "type PanelNewMapDialog.SliderWaterOnOff 2", "click PanelNewMapDialog.SliderWaterOnOffChange");
+            Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Grain].SetOn",
+                "hex 6 6 1", "key Mouse0", "hex 6 7 1", "key Mouse0", "click PanelMainEditMap.SaveMap");
+            var coast = File.ReadAllLines(Path.Combine(sa, "Maps/Draft/Coast.map"));
+            Assert.Equal("1", coast[0].Split(';')[6]);
+            Assert.Equal(new[] { "Hex;6;6", "Hex;6;7" }, Hexes(coast, Types.TerrainType.Grain));
+
+            // The desert theatre sets the water slider back to none (the scene calls its handler then).
+            NewMap("Dunes", "type PanelNewMapDialog.SliderTheater 1", "click PanelNewMapDialog.SliderTheaterChange", "click PanelNewMapDialog.SliderWaterOnOffChange");
+            var edit = (WorldMapEdit)Commands.Live("WorldMapEdit");
+            Assert.Equal(1f, edit.MapLoader.HexField.getHex(5, 5).Hill_Tile.GetComponent<MeshRenderer>().material.GetVector("_Variation").z);
+            Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Beach].SetOn", "hex 5 5", "key Mouse0",
+                "click PanelMainEditMap.SaveMap", "click PanelMainEditMap.ShiftMap", "type PanelShiftMapDialog.ToggleRight true",
+                "click PanelShiftMapDialog.ToggleRightClick", "type PanelShiftMapDialog.MapShiftBy_Slider 2",
+                "click PanelShiftMapDialog.MapShiftBy_Slider_Change", "click PanelShiftMapDialog.ButtonShiftMapClick");
+            Assert.Equal(new[] { "Hex;5;3" }, Hexes(File.ReadAllLines(Path.Combine(sa, "Maps/Draft/Dunes_1.map")), Types.TerrainType.Beach));
+        }
+
+        // A railway over three hexes and two deco pieces (a mast where it is put, a centre piece) are placed, saved and load back.
+        [Fact]
+        public void RailwayAndDecoAreSavedAndLoadBack()
+        {
+            using var game = new TestGame(steam: true);
+            game.OwnStreamingAssets();
+            TestGame.Load("main");
+            Run("click PanelMainMenuUI.EditMap", "frames 10");
+            NewMap("Junction");
+            Run("type PanelMainEditMap.mToggleViewRoadBridges true", "click PanelMainEditMap.ToggleRoadBridges", "click EditScrollToggle[EditScrollToggle_Railway_Straight].SetOn",
+                "hex 4 5 0", "key Mouse0", "hex 5 5 0", "key Mouse0", "hex 6 5 0", "key Mouse0",
+                "type PanelMainEditMap.mToggleViewDeco true", "click PanelMainEditMap.ToggleDeco", "hex 8 8", "key Mouse0",
+                "click \"EditScrollToggle[EditScrollToggle_2_Well].SetOn\"", "hex 9 8", "key Mouse0", "click PanelMainEditMap.SaveMap",
+                "click PanelMainEditMap.LoadMap", "click TextScrollContentToggle[Junction].SetOn", "click PanelLoadMapDialog.LoadMap");
+            var field = ((WorldMapEdit)Commands.Live("WorldMapEdit")).MapLoader.HexField;
+            Assert.All(new[] { 4, 5, 6 }, s => Assert.True(field.getHex(s, 5).bHasRailroad));
+            Assert.Equal(new[] { "0 Mast", "2 Center" }, new[] { field.getHex(8, 8), field.getHex(9, 8) }.SelectMany(h => h.aDekos).Select(d => d.nID + " " + d.dekoType));
+        }
+
+        // The editor's keys: R turns the building about to be placed, Tab takes the roofs off, H twice writes the map's picture,
+        // which the load dialog shows.
+        [Fact]
+        public void EditorKeysTurnBuildingsShowLevelsAndTakeThePicture()
+        {
+            using var game = new TestGame(steam: true);
+            var sa = game.OwnStreamingAssets();
+            TestGame.Load("main");
+            Run("click PanelMainMenuUI.EditMap", "frames 10");
+            NewMap("Village");
+            Run("type PanelMainEditMap.mToggleBuildings true", "click PanelMainEditMap.ToggleBuildings",
+                "click \"EditScrollToggle[EditScrollToggle_2_Stone House].SetOn\"", "hex 5 5", "key Mouse0");
+            var loader = ((WorldMapEdit)Commands.Live("WorldMapEdit")).MapLoader;
+            int facing = loader.aBuildingRoots.Single().nBuidlingDirection;
+            Run("key R", "key Mouse0");
+            Assert.Equal((facing + 1) % 6, loader.aBuildingRoots.Single().nBuidlingDirection);
+            Run("key Tab");
+            Assert.All(loader.aBuildings, b => Assert.Equal(b.BuildingLevel != Types.BuildingLevelType.Roof, b.MeshRenderer.enabled));
+            Run("key H", "frames 1", "key H", "frames 5", "click PanelMainEditMap.SaveMap");
+            Assert.True(File.Exists(Path.Combine(sa, "Pictures/Village MAP.png")));
+            Run("click PanelMainEditMap.LoadMap", "click TextScrollContentToggle[Village].SetOn");
+            Assert.True(((PanelLoadMapDialog)Commands.Live("PanelLoadMapDialog")).MapImage.enabled);
+        }
+
+        // The hexes of a draft's lines with that terrain, as "Hex;S;Z".
+        static string[] Hexes(string[] lines, Types.TerrainType t) =>
+            lines.Where(l => l.StartsWith("Hex;") && l.Split(';')[3] == ((int)t).ToString()).Select(l => string.Join(";", l.Split(';').Take(3))).ToArray();
+
+        static void NewMap(string name, params string[] options)
+        {
+            Run("click PanelMainEditMap.NewMap", "type PanelNewMapDialog.MapNameInput " + name, "click PanelNewMapDialog.MapNameCheck");
+            Run(options);
+            Run("click PanelNewMapDialog.ButtonNewMapClick", "frames 3");
+        }
+
+        // Runs the commands; none may answer with an error.
+        static void Run(params string[] lines)
+        {
+            foreach (var line in lines)
+            {
+                var output = new StringWriter();
+                Commands.Execute(line, output);
+                Assert.DoesNotContain("error", output.ToString());
+            }
+        }
+    }
+}
