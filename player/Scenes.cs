@@ -25,7 +25,7 @@ namespace Player
         // Scene names are the ones the game loads (the editors' and garage's from their loading scenes' names).
         static readonly Dictionary<string, Root[]> table = new(StringComparer.OrdinalIgnoreCase)
         {
-            // Steam's object first: when it is on, World.Awake finds it so (roots wake in this order).
+            // Steam's object first: it has woken (Steam runs) when World.Awake asks for it (roots wake in this order).
             ["main"] = new[] { R("SteamManager"), R("World"), R("GameUI"), R("MapStrategic"), R("ScenarioLoader"), R("CampaignLoader"), R("MapLoader"),
                 R("CameraManager"), R("MusicAndAmbient"), R("GetPicture") },
             // The editor's World has no prefab folder, game UI or strategic map (World.Start then leaves the game's own setup out).
@@ -193,10 +193,8 @@ namespace Player
                     box.size = new Vector3(100000f, 1f, 100000f);
                     tops.Add(ground);
                 }
-                // Everything is wired: wake the scene (Awake + OnEnable), roots in table order. Steam's object stays
-                // off unless the stand-in says Steam is running.
-                foreach (var g in tops)
-                    if (g.GetComponent<SteamManager>() == null || SteamManager.StandInRunning) g.SetActive(true);
+                // Everything is wired: wake the scene (Awake + OnEnable), roots in table order.
+                foreach (var g in tops) g.SetActive(true);
             }
 
             static GameObject NewObject(string name, Transform parent, bool rect)

@@ -1,19 +1,20 @@
 // Stand-in for the SteamManager script (Steamworks.NET's scene component that starts Steam); Steam itself is not rebuilt.
-// Steam counts as running (Initialized) only while an active SteamManager has woken up and env GAME_STEAM=1 is set;
-// by default it is not running and the scenes hold no active SteamManager (the player creates one when StandInRunning).
+// The main scene holds an active SteamManager; Steam counts as running (Initialized) once it has woken up, as when the
+// Steam client answers SteamAPI.Init. Only a test's own call (StandInSetClientRunning(false)) has a SteamManager wake
+// with no Steam client, which leaves it uninitialized.
 // Like the script it stands in for, the first one lives across scene loads and later ones remove themselves.
-using System;
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour
 {
     static SteamManager s_instance;
+    static bool s_clientRunning = true;
     bool m_bInitialized;
 
-    /// <summary>The player's option: env GAME_STEAM=1 means "Steam is running".</summary>
-    public static bool StandInRunning { get { return Environment.GetEnvironmentVariable("GAME_STEAM") == "1"; } }
-
     public static bool Initialized { get { return s_instance != null && s_instance.m_bInitialized; } }
+
+    /// <summary>Tests only: whether the Steam client runs when a SteamManager wakes (it does unless a test says otherwise).</summary>
+    public static void StandInSetClientRunning(bool running) { s_clientRunning = running; }
 
     void Awake()
     {
@@ -24,7 +25,7 @@ public class SteamManager : MonoBehaviour
         }
         s_instance = this;
         DontDestroyOnLoad(gameObject);
-        m_bInitialized = StandInRunning;
+        m_bInitialized = s_clientRunning;
     }
 
     void OnDestroy()

@@ -1,8 +1,8 @@
 // Stand-in for the Steam API binding (namespace Steamworks, Steamworks.NET): only the members the game's scripts call.
-// Steam (a sign-in service and server) is not rebuilt. Steam "runs" only when SteamManager.Initialized is true
-// (an active SteamManager awoke while env GAME_STEAM=1). The running user is an ordinary buyer: ID DefaultUserId
-// (in no tester list of World.SetupPlaytsters) and app ID StandInAppId (not the playtest app).
-// SteamUser.StandInSetUser is for tests only: no start, setting or stand-in code calls it.
+// Steam (a sign-in service and server) is not rebuilt. Steam "runs" when SteamManager.Initialized is true (the scene's
+// active SteamManager has woken up). The running user is an ordinary buyer: ID DefaultUserId (in no tester list of
+// World.SetupPlaytsters) and app ID StandInAppId (not the playtest app).
+// SteamUser.StandInSetUser and SteamManager.StandInSetClientRunning are for tests only: no start, setting or stand-in code calls them.
 // Leaderboard boards live as files under StubEngine.PersistentDataPath/steam-leaderboards, remote-storage files under
 // .../steam-remote; call results are answered on the next frame (StubEngine.FrameHook).
 using System;

@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void SavedCampaignLoadsBackWithTheSameScenarios()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             var sa = game.OwnStreamingAssets();
             var world = TestGame.Load("main");
             world.GameUI.PanelMainMenuUI.ButtonEditCampaignClick();

@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void PickedUnitIsShownAndCompared()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             Assert.True(Scenes.Load("Garage"));
             var garage = (PanelMainGarage)Commands.Live("PanelMainGarage");
             var entry = (UnitScrollContentToggle)Commands.Live("UnitScrollContentToggle[PaK 40]");

@@ -14,7 +14,7 @@ namespace Game.Tests
         [Fact]
         public void SavedMapLoadsBackTheSame()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             game.OwnStreamingAssets();
             Assert.True(Scenes.Load("MapCreator"));
             var edit = (WorldMapEdit)Commands.Live("WorldMapEdit");

@@ -32,7 +32,7 @@ namespace Game.Tests
         [Fact]
         public void OptionsLeftWithContinueAreAppliedAtNextStart()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             var world = TestGame.Load("main");
             var options = world.GameUI.PanelOptionsDialog;
             world.GameUI.PanelMainMenuUI.ButtonOptionsClick();
@@ -58,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void GermanFileTranslatesAtStart()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             OwnLocalizationFolder();
             PlayerPrefs.SetInt("Language", (int)Types.Language.German);
             PlayerPrefs.Save();
@@ -73,7 +73,7 @@ namespace Game.Tests
         [Fact]
         public void BootcampFromPlayScreenShowsAdvisorAndEnds()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             game.OwnStreamingAssets();
             var world = TestGame.Load("main");
             var ui = world.GameUI;
@@ -99,7 +99,7 @@ namespace Game.Tests
         [Fact]
         public void TranslatorSaveIsReadAtNextStart()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             OwnLocalizationFolder();
             PlayerPrefs.SetInt("Language", (int)Types.Language.German);
             PlayerPrefs.Save();

@@ -12,7 +12,7 @@ namespace Game.Tests
         [Fact]
         public void ShellFliesItsSplineToTheTarget()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             var held = new GameObject("World");
             held.SetActive(false);
             var world = held.AddComponent<World>();

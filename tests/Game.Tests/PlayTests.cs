@@ -15,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void SampleScenarioLoadsItsCountersOnTheirHexes()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             var world = LoadSample(game);
 
             Assert.Equal(Types.Phase.PrepMovementPhase, world.Phase);
@@ -41,7 +41,7 @@ namespace Game.Tests
         [Fact]
         public void EndTurnRunsThePhasesInOrder()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             var world = LoadSample(game);
             var seen = new List<Types.Phase> { world.Phase };
             for (int i = 0; i < 3000 && !(world.Phase == Types.Phase.RallyPhase && world.activePlayer.bCPU); i++)

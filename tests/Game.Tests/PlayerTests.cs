@@ -10,7 +10,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerLoadsASceneShowsItAndQuits()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             Assert.True(Scenes.Load("LoadingSceneExitGame"));
             var output = new StringWriter();
             Assert.True(Commands.Execute("show PanelLoading", output));

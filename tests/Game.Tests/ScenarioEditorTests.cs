@@ -15,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void SavedScenarioLoadsBackWithTheSameUnitsAndVictoryLocations()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             string project = Application.streamingAssetsPath;
             var sa = game.OwnStreamingAssets();
             foreach (var file in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen" })

@@ -8,7 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>One test's engine: a fresh state, its own data folder, Steam on or off (GAME_STEAM); undone on Dispose.</summary>
+    /// <summary>One test's engine: a fresh state, its own data folder; steam: the scene's SteamManager finds Steam running
+    /// (the ordinary buyer) or, false, no Steam client (SteamManager.StandInSetClientRunning); undone on Dispose.</summary>
     sealed class TestGame : IDisposable
     {
         readonly string data, oldRoot;
@@ -18,7 +19,7 @@ namespace Game.Tests
             oldRoot = StubEngine.ProjectRoot;
             data = Directory.CreateTempSubdirectory("gamedata").FullName;
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-            Environment.SetEnvironmentVariable("GAME_STEAM", steam ? "1" : null);
+            SteamManager.StandInSetClientRunning(steam);
             StubEngine.PersistentDataPath = data;
             StubEngine.Reset();
         }
@@ -51,7 +52,7 @@ namespace Game.Tests
         {
             StubEngine.Reset();
             StubEngine.ProjectRoot = oldRoot;
-            Environment.SetEnvironmentVariable("GAME_STEAM", null);
+            SteamManager.StandInSetClientRunning(true);
             SteamUser.StandInSetUser(SteamUser.DefaultUserId);
             Directory.Delete(data, true);
         }

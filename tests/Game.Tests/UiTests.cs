@@ -10,7 +10,7 @@ namespace Game.Tests
         [Fact]
         public void OptionsScreenKeepsWidgetStateAcrossStarts()
         {
-            using var game = new TestGame(steam: false);
+            using var game = new TestGame(steam: true);
             var world = TestGame.Load("main");
             var options = world.GameUI.PanelOptionsDialog;
             options.Init(world, true);
