@@ -42,6 +42,7 @@ namespace Player
                     for (int i = 0; i < 6; i++) d.HexSideTriangles.Add(Child(d.transform, "HexSideTriangle" + i).AddComponent<SpriteRenderer>());
                     break;
                 case PosGrid g when g.aPositions.Count == 0: Spots(g); break;
+                case ReinForcementArrow a when a.MeshCollider != null && a.MeshCollider.sharedMesh == null: ArrowModel(a.MeshCollider); break;
                 case Hill_Tile t: GroundTop(t); break;
                 case PosGridFlag f when f.aPositions.Count == 0:
                     for (int i = 0; i < 10; i++)
@@ -143,6 +144,16 @@ namespace Player
             }
             mc.sharedMesh = top;
             t.gameObject.layer = LayerMask.NameToLayer("Ground");
+        }
+
+        // A reinforcement arrow's model, which the mouse finds on the ReinforcementsArrow layer: a flat strip 5 wide lying from
+        // near its hex's centre out over the border hex it faces (the arrow turns to the border, its forward z; hexes are 11.85
+        // apart), where the map has no usable hex. Its collider is on a child, as MapStrategic expects.
+        static void ArrowModel(MeshCollider mc)
+        {
+            var v = new[] { new Vector3(-2.5f, 0.5f, 3f), new Vector3(2.5f, 0.5f, 3f), new Vector3(2.5f, 0.5f, 15f), new Vector3(-2.5f, 0.5f, 15f) };
+            mc.sharedMesh = new Mesh { name = "ReinforcementArrow", vertices = v, triangles = new[] { 0, 2, 1, 0, 3, 2 } };
+            mc.gameObject.layer = LayerMask.NameToLayer("ReinforcementsArrow");
         }
 
         // A hex's soldier spots: 7 rows of 7 across the hex (side 3.42), numbered row by row; each row lists its spots.

@@ -90,7 +90,7 @@ public class AudioOptions : MonoBehaviour
     {
         try
         {
-            Process.Start(Application.persistentDataPath);
+            Process.Start(new ProcessStartInfo(Application.persistentDataPath) { UseShellExecute = true });
         }
         catch (System.Exception ex)
         {

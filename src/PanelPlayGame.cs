@@ -390,6 +390,7 @@ public class PanelPlayGame : MonoBehaviour
 		if (!world.bIsMe) { Button_Play.interactable = false; }
 		else { Button_Play.interactable = false; }
 		TMP_Scenario_Name.text = "";
+		m_ButtonPlayScenarioSelected = null;
 		Button_Picture_Click();
 		List<ButtonPlayScenario> aButtonPlayScenariosTemp = new List<ButtonPlayScenario>();
 		//----------------------------Panel_American_Scenarios

@@ -57,8 +57,6 @@ public class PanelUI_Options : MonoBehaviour
         PlayerPrefs.SetString("ScreenDimensions", this.sScreenDimensions);
 
         PlayerPrefs.SetFloat("UI_Size", SliderUI_Size.value);
-        // The master volume key is filled with the UI size slider value.
-        PlayerPrefs.SetFloat("SliderMasterVolume", SliderUI_Size.value);
         PlayerPrefs.SetInt("AIMIngDialogStyle", (int)Slider_AimingDialog_Style.value);
 
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI.Toggle and ToggleGroup (Unity UI package). Setting isOn fires onValueChanged when it
-// changes; a group turns its other toggles off when one goes on, and keeps one on unless allowSwitchOff.
+// changes; a group turns its other toggles off when one goes on, and keeps one on unless allowSwitchOff. As in Unity, only an
+// enabled toggle is a member of its group: it leaves the group when disabled or destroyed and comes back when enabled.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -25,11 +26,14 @@ namespace UnityEngine.UI
             {
                 if (m_Group != null) m_Group.UnregisterToggle(this);
                 m_Group = value;
-                if (m_Group == null) return;
+                if (m_Group == null || !IsActive()) return;
                 m_Group.RegisterToggle(this);
                 if (m_IsOn) m_Group.NotifyToggleOn(this);
             }
         }
+
+        void OnEnable() { if (m_Group != null) m_Group.RegisterToggle(this); }
+        void OnDisable() { if (m_Group != null) m_Group.UnregisterToggle(this); }
 
         void Set(bool value, bool sendCallback)
         {

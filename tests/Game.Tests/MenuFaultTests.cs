@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("StubEngine")]
+    public class MenuFaultTests
+    {
+        // Commands as a person gives them; none may fail.
+        static void Run(params string[] lines)
+        {
+            foreach (var line in lines)
+            {
+                var output = new StringWriter();
+                Commands.Execute(line, output);
+                Assert.DoesNotContain("error:", output.ToString());
+            }
+        }
+
+        static void UntilStarted(World world)
+        {
+            for (int i = 0; i < 600 && !world.bStarted; i++) StubEngine.RunFrame();
+            Assert.True(world.bStarted);
+        }
+
+        // A bootcamp played from the Play screen and quit brings the Play screen back with that tile shown and Play on,
+        // and Play starts it again.
+        [Fact]
+        public void PlayScreenAfterAGameShowsTheLastTileAndPlaysItAgain()
+        {
+            using var game = new TestGame(steam: true);
+            game.OwnStreamingAssets();
+            var world = TestGame.Load("main");
+            var play = world.GameUI.PanelPlayGame;
+            Run("click PanelMainMenuUI.ButtonPlayPreviewClick", "click PanelPlayGame.Button_Tutorial_Infantry_Click", "click PanelPlayGame.Button_Play_Click");
+            UntilStarted(world);
+            Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonQuitClick");
+
+            Assert.True(play.gameObject.activeInHierarchy);
+            Assert.Equal("Bootcamp - Advancing", play.TMP_Scenario_Name.text);
+            Assert.True(play.Button_Play.interactable);
+            Run("click PanelPlayGame.Button_Play_Click");
+            UntilStarted(world);
+            Assert.Equal("Bootcamp - Advancing", world.ScenarioLoader.sScenarioName);
+        }
+
+        // After the load dialog's list was shown and a scenario played, the saved-turn list picks its autosave and loads it:
+        // the earlier list's entry, gone, no longer answers (it named a file not in AutoSave and sent the player to the menu).
+        [Fact]
+        public void SavedTurnPickedAfterTheLoadDialogLoadsThatTurn()
+        {
+            using var game = new TestGame(steam: true);
+            var project = Application.streamingAssetsPath;
+            var sa = game.OwnStreamingAssets();
+            foreach (var f in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen" })
+                File.Copy(Path.Combine(project, f), Path.Combine(sa, f));
+            var world = TestGame.Load("main");
+            Run("click PanelMainMenuUI.ButtonPlaySoloClick", "click \"TextScrollContentToggle[Sample Clash].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
+            UntilStarted(world);
+            Run("click PanelLoadVictoryDialog.ButtonContinueNextScenario", "frames 100");
+            Assert.True(File.Exists(Path.Combine(sa, "AutoSave", "Auto Save 1 Sample Clash.scen")));
+            Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonQuitClick",
+                "click PanelMainMenuUI.ButtonPlaySaveGameClick", "click \"TextScrollContentToggle[1 Sample Clash].SetOn\"");
+
+            var dialog = world.GameUI.PanelLoadScenarioDialog;
+            Assert.True(dialog.gameObject.activeInHierarchy);
+            Assert.False(world.GameUI.PanelMainMenu.gameObject.activeSelf);
+            Assert.True(dialog.ButtonOk.interactable);
+            Run("click PanelLoadScenarioDialog.LoadScenario");
+            UntilStarted(world);
+            Assert.Equal("Auto Save 1 Sample Clash.scen", PlayerPrefs.GetString("LastScenarioLoad"));
+        }
+
+        // The options screen: the master volume set there is the one the slider shows after a restart (with the UI size set
+        // too), and "show in explorer" opens the save folder through the desktop's opener (here a stand-in xdg-open).
+        [Fact]
+        public void OptionsKeepTheMasterVolumeAndOpenTheSaveFolder()
+        {
+            using var game = new TestGame(steam: true);
+            TestGame.Load("main");
+            Run("click PanelMainMenuUI.ButtonOptionsClick", "click PanelOptionsDialog.ButtonAudioClick",
+                "type AudioOptions.SliderMasterVolume -12", "click AudioOptions.SliderMasterVolumeChange",
+                "click PanelOptionsDialog.ButtonUIClick", "type PanelUI_Options.SliderUI_Size 1.25", "click PanelUI_Options.SliderUI_Size_Change",
+                "click PanelOptionsDialog.ButtonContinueClick");
+            StubEngine.Reset();
+            var world = TestGame.Load("main");
+            Assert.Equal(-12f, world.GameUI.PanelOptionsDialog.ParagraphAudioOptions.SliderMasterVolume.value);
+            Assert.Equal(1.25f, world.GameUI.PanelOptionsDialog.panelUI_Options.SliderUI_Size.value);
+
+            var bin = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "bin")).FullName;
+            var opened = Path.Combine(bin, "opened.txt");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + opened + "\"\n");
+            File.SetUnixFileMode(Path.Combine(bin, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                Run("click PanelMainMenuUI.ButtonOptionsClick", "click PanelOptionsDialog.ButtonAudioClick", "click AudioOptions.ButtonShowInExplorerClick");
+                for (int i = 0; i < 100 && !(File.Exists(opened) && new FileInfo(opened).Length > 0); i++) Thread.Sleep(50);
+                Assert.True(File.Exists(opened), "no folder opened");
+                Assert.Equal(Application.persistentDataPath, File.ReadAllText(opened).Trim());
+            }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
+        }
+    }
+}
