@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -36,6 +38,38 @@ namespace Game.Tests
                 loader.aScenarios.Select(s => (s.sScenarioName, s.sFileName, s.TransitionToNextScenarioType, s.sDate, s.bIsShiftedMap, s.sMapFileName, s.sShiftedFromMapFileName)));
             loader.SaveCampaignToFile();
             Assert.Equal(lines, File.ReadAllLines(file).Where(l => l.StartsWith("SE;")));
+        }
+
+        // The sample campaign, chosen in the load dialog, starts with Sample Clash 2; resigned there, Sample Clash follows. The
+        // Russians of the first (two T-34s and a squad with its leader on the map, two squads still waiting at the turn-2
+        // arrow) come into the second besides its own (seven on the map, a T-34 at its arrow for turn 2): those off the new
+        // map by its arrow, the waiting squads again for turn 2.
+        [Fact]
+        public void CampaignScenarioEndedBringsItsSurvivorsIntoTheNext()
+        {
+            using var game = new TestGame(steam: true);
+            var world = PlayTests.LoadSample(game, "Sample Campaign", bCampaign: true);
+            Assert.Equal("Sample Clash 2", world.ScenarioLoader.sScenarioName);
+            var survivors = Russians(world, 0);
+            Assert.Equal(new[] { "T34_M43", "T34_M43", "pLeaderRussian", "pSquadRussian", "pSquadRussian", "pSquadRussian" }, survivors);
+            Assert.Equal(new[] { "pSquadRussian", "pSquadRussian" }, Russians(world, 2));
+
+            PlayTests.Do("click GameUI.ButtonResignClick", "click PanelResignDialog.ButtonResignClick");
+            for (int i = 0; i < 300 && world.ScenarioLoader.sScenarioName == "Sample Clash 2"; i++) StubEngine.RunFrame();
+            PlayTests.WaitForStart(world);
+            Assert.Equal("Sample Clash", world.ScenarioLoader.sScenarioName);
+            var own = new[] { "45mm_PTP_obr_42", "T34_M43", "T34_M43", "pHalfSquadRussian", "pHalfSquadRussian", "pLeaderRussian", "pSquadRussian", "pSquadRussian" };
+            Assert.Equal(own.Concat(survivors).OrderBy(s => s, System.StringComparer.Ordinal), Russians(world, 0));
+            Assert.Equal(new[] { "T34_M43", "pSquadRussian", "pSquadRussian" }, Russians(world, 2));
+        }
+
+        // The Russians on the map and waiting at an arrow (nTurn 0), or those waiting for turn nTurn, by name.
+        static List<string> Russians(World world, int nTurn)
+        {
+            var waiting = world.ScenarioLoader.aReinForcementArrow.SelectMany(a => a.aSetupPosition)
+                .Where(p => p.Nationality == Types.Nationality.Russian && (nTurn == 0 || p.nTurnETA == nTurn)).Select(p => p.sInfantryPrefabName + p.sTankPrefabName);
+            var onMap = world.aCounterList.Where(c => nTurn == 0 && c.m_Nationality == Types.Nationality.Russian).Select(c => c.name.Split('(')[0].Replace("Allied ", ""));
+            return onMap.Concat(waiting).OrderBy(s => s, System.StringComparer.Ordinal).ToList();
         }
     }
 }

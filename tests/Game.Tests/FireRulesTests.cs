@@ -5,8 +5,9 @@ using Xunit;
 namespace Game.Tests
 {
     // Fire rules through theTable, World.AllNotPinPercent and ResultReader with the shipped result
-    // tables. Counters need the scene's prefabs, so hexes, the world and vehicle values are built
-    // here directly with the engine stand-in.
+    // tables, for what the fire in the sample scenario (PlayTests.StackFiresAtAnEnemyInSightAsForecast…,
+    // led squads on open ground) does not reach: cover, first fire at movers, cowering, a tank's main
+    // gun, and the table's bounds. Hexes, the world and vehicle values are built here directly.
     [Collection("StubEngine")]
     public class FireRulesTests
     {

@@ -10,13 +10,13 @@ namespace Game.Tests
     [Collection("StubEngine")]
     public class PlayTests
     {
-        // The sample scenario (made by the scenario editor on the sample map), loaded as the load dialog's OK does through
-        // World.StartLoadingTheScenario, stands on the map as the file places it and is in the human's movement phase.
+        // The sample scenario (made by the scenario editor on the sample map), loaded from the load dialog, stands on the map as
+        // the file places it and is in the human's movement phase.
         [Fact]
         public void SampleScenarioLoadsItsCountersOnTheirHexes()
         {
-            using var game = new TestGame(steam: false);
-            var world = LoadSample(game);
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
 
             Assert.Equal(Types.Phase.PrepMovementPhase, world.Phase);
             Assert.Equal(1, world.nAktuelTurn);
@@ -36,39 +36,135 @@ namespace Game.Tests
             Assert.Equal("1.6.0", world.ScenarioLoader.aReinForcementArrow[0].setupHex.sName);
         }
 
-        // End turn pressed in the human's movement phase runs the half turn in the game's order (the computer's defensive
-        // fire in between) and hands the turn to the computer.
+        // The Russian half squad at 4.7 is selected with a click. 9.8, five hexes away in the woods, is past its MPs: no order.
+        // 7.8, two open hexes and one of woods away, leaves it 2 MPs; ordered there, it walks its path hex by adjacent hex.
         [Fact]
-        public void EndTurnRunsThePhasesInOrder()
+        public void SelectedUnitMovesAlongItsPathButNotPastItsMPs()
         {
-            using var game = new TestGame(steam: false);
-            var world = LoadSample(game);
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
+            Hex start = world.HexFieldStra.getHex(4, 7), target = world.HexFieldStra.getHex(7, 8);
+            var unit = start.aAlliedCounter.Single();
+
+            Do("hex 4 7", "key Mouse0", "hex 9 8", "key Mouse1", "frames 2");
+            Assert.True(world.activeCounter.bHasActives);
+            Assert.True(world.GameUI.OrderPopUp.bHidden);
+            Do("hex 7 8");
+            Assert.Equal("2", world.GameUI.InfoPopUp.TMP_MPsPercent.text);
+            Do("key Mouse1", "frames 2");
+            Assert.Equal("2", world.GameUI.OrderPopUp.TMP_MPsPercent.text);
+            Assert.Equal(start.sName, unit.actualCounterHex.sName);
+
+            Do("click OrderPopUp.GetButtonClick MoveInfantry");
+            var path = new List<Hex> { start };
+            for (int i = 0; i < 150 && (world.activeCounter.bMoving || path[^1] != target); i++)
+            {
+                StubEngine.RunFrame();
+                if (unit.pInfantry.Flag.lastHex is Hex h && h != path[^1]) path.Add(h);
+            }
+            string walked = string.Join(" ", path.Select(h => h.sName));
+            Assert.Equal(target.sName, unit.actualCounterHex.sName);
+            Assert.EndsWith(target.sName, walked);
+            Assert.Equal(myFunctions.Functions.hexDistance(start, target), path.Count - 1);
+            for (int i = 1; i < path.Count; i++)
+                Assert.True(path[i].bIsAdjacent(path[i - 1]), walked);
+        }
+
+        // The Russian stack at 3.3 (two 4-4-7 squads with an LMG, a 9-1 leader) aims at the German 4-6-7 squad and its 9-1 leader
+        // three open hexes away at 6.2: 10 FP (4 + 4 + 2), DRM -1 (the leader; open ground 0), and led fire does not cower, so
+        // each target's line is the row of the immune table for its morale (the leader's 9; the squad's 7, 8 with its leader).
+        // The fire result panel then shows that aiming and each target's results (a squad reduced, broken, pinned, eliminated),
+        // as the target now stands.
+        [Fact]
+        public void StackFiresAtAnEnemyInSightAsForecastAndTheResultIsShown()
+        {
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
+            var targets = world.HexFieldStra.getHex(6, 2).aAxisCounter.ToList();
+            var table = Resources.Load<TextAsset>("Calc_immune").text.Split('\n').Select(l => l.Trim().Split(';')).ToList();
+            string Row(Counter c)
+            {
+                var f = table.Single(f => f.Length == 15 && string.Join(";", f[1..10]) == "10;-1;" + (c.bIsLeader ? "1;0;0;0;9" : "0;0;0;0;8") + ";0;0");
+                int[] n = f[10..].Select(int.Parse).ToArray();   // KIA, K, broken, pinned, wounded
+                return $"{n[0] + n[1] + n[2] + n[3]}%\tFP 10 Broken: {n[2]}% K: {n[1]}% KIA: {n[0]}% Pin: {n[3]}% Wounded: {n[4]}% {myFunctions.Functions.sGetFlagSymbol(c)}";
+            }
+
+            Do("hex 3 3", "key Mouse0", "hex 6 2");
+            string forecast = world.GameUI.InfoPopUp.TMP_FireDescription.text;
+            Assert.Equal(2, targets.Count);
+            Assert.All(targets, c => Assert.Contains(Row(c), forecast));
+
+            Do("key Mouse1", "frames 2", "click OrderPopUp.GetButtonClick FireInfantryNormalRange");
+            for (int i = 0; i < 300 && world.activeCounter.bHasUnAnimatedDisplayContainers(); i++) StubEngine.RunFrame();
+            var panel = world.GameUI.FireResultDescription;
+            Assert.Equal(forecast, panel.TMP_FireDescription.text);
+            var shown = panel.aResultsList.Where(r => r.gameObject.activeSelf).Select(r => r.GetComponentInChildren<TMPro.TMP_Text>(true).text).ToList();
+            foreach (var c in targets)
+            {
+                string result = string.Join(" ", shown.Where(s => s.StartsWith(myFunctions.Functions.sGetFlagSymbol(c))));
+                Assert.NotEmpty(result);
+                Assert.Equal((result.Contains("KIA"), result.Contains("Kill"), result.Contains("Broken"), result.Contains("Pinned")),
+                    (c.bIsKIAed, c.pInfantry.bIsHalfSquadCrew, c.bIsBroken_OR_Desperate_OR_StunShock, c.bIsPinned));
+            }
+        }
+
+        // End Turn through the human's half runs the phases in the game's order (the computer's defensive fire in between); the
+        // computer then plays its half, moving its units, and the next turn comes back to the human.
+        [Fact]
+        public void ComputerPlaysItsHalfTurnAndTheTurnComesBack()
+        {
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
+            var axis = world.aCounterList.Where(c => c.Fraction == Types.Fraction.Axis).Select(c => (c, c.actualCounterHex)).ToList();
             var seen = new List<Types.Phase> { world.Phase };
-            for (int i = 0; i < 3000 && !(world.Phase == Types.Phase.RallyPhase && world.activePlayer.bCPU); i++)
+            Time.timeScale = 4;   // the game at four times its speed: the same play in fewer frames
+            for (int i = 0; i < 1200 && !(world.nAktuelTurn == 2 && world.Phase == Types.Phase.PrepMovementPhase); i++)
             {
                 if (world.activePlayer.bHuman && world.GameUI.ButtonEndTurn.bInteractabel && i % 10 == 0)
-                    Commands.Execute("click GameUI.ButtonEndTurnClick", TextWriter.Null);
+                    Do("click GameUI.ButtonEndTurnClick");
                 else StubEngine.RunFrame();
                 if (world.Phase != seen[^1]) seen.Add(world.Phase);
             }
-            Assert.Equal(new[] { Types.Phase.PrepMovementPhase, Types.Phase.DefensiveFirePhase, Types.Phase.RoutPhase, Types.Phase.AdvancePhase,
-                Types.Phase.CloseCombatPhase, Types.Phase.EndTurnPhase, Types.Phase.RallyPhase }, seen);
-            Assert.True(world.activePlayer.bCPU);
+            var half = new[] { Types.Phase.PrepMovementPhase, Types.Phase.DefensiveFirePhase, Types.Phase.RoutPhase, Types.Phase.AdvancePhase,
+                Types.Phase.CloseCombatPhase, Types.Phase.EndTurnPhase, Types.Phase.RallyPhase };
+            Assert.Equal(half.Concat(half).Append(Types.Phase.PrepMovementPhase), seen);
+            Assert.Equal(2, world.nAktuelTurn);
+            Assert.True(world.activeTurnPlayer.bHuman);
+            Assert.Contains(axis, a => a.c.actualCounterHex != a.actualCounterHex);
         }
 
-        // The project's sample map and scenario in a data folder of the test's own, loaded from the main menu's scene.
-        static World LoadSample(TestGame game)
+        // The project's sample map, scenarios and campaign in a data folder of the test's own; the main scene's load dialog
+        // (Play Solo) lists them and loads the entry named, from its campaign list when bCampaign.
+        internal static World LoadSample(TestGame game, string entry, bool bCampaign = false)
         {
             var projectSA = Application.streamingAssetsPath;
             var sa = game.OwnStreamingAssets();
-            foreach (var f in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen" })
+            foreach (var f in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen", "Scenarios/Single/Sample Clash 2.scen", "Scenarios/Campaign/Sample Campaign.camp" })
                 File.Copy(Path.Combine(projectSA, f), Path.Combine(sa, f));
             var world = TestGame.Load("main");
-            world.StartLoadingTheScenario("Sample Clash.scen", false, Types.LoadScenarioDialogType.Load_Scenario, Types.ScenarioTypeToLoad.SingleScenario, false, false);
+            Do("click PanelMainMenuUI.ButtonPlaySoloClick");
+            if (bCampaign) Do("click PanelLoadScenarioDialog.ButtonCampaignScenarioClick", "click PanelLoadScenarioDialog.SliderScenarioTypeChanged");
+            Do($"click \"TextScrollContentToggle[{entry}].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
+            WaitForStart(world);
+            return world;
+        }
+
+        internal static void WaitForStart(World world)
+        {
             for (int i = 0; i < 400 && !world.bStarted; i++) StubEngine.RunFrame();
             StubEngine.RunFrames(30);
             Assert.True(world.bStarted);
-            return world;
+        }
+
+        /// <summary>Runs the player's commands; none may fail.</summary>
+        internal static void Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                var output = new StringWriter();
+                Commands.Execute(command, output);
+                Assert.DoesNotContain("error", output.ToString());
+            }
         }
     }
 }
