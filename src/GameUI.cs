@@ -784,7 +784,6 @@ public class GameUI : MonoBehaviour {
   /// </summary>
   public void SetScenario(Nationality _HumanPlayerNation, Nationality _CPUPlayerNation, int _ScenarioToWinPoints, ScenarioEC _nScenarioEC) {
     PhaseDisplay.Init(world);
-    FireResultDescription.Init(world);
     this.nFightForVictoryMode = world.ScenarioLoader.nFightForVictoryMode;
     switch (this.nFightForVictoryMode) {
       case FightForVictoryMode.BreakThrough: {

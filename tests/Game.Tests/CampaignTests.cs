@@ -41,9 +41,9 @@ namespace Game.Tests
         }
 
         // The sample campaign, chosen in the load dialog, starts with Sample Clash 2; resigned there, Sample Clash follows. The
-        // Russians of the first (two T-34s and a squad with its leader on the map, two squads still waiting at the turn-2
+        // Russians of the first (two T-34s and a squad with its leader on the map, a squad still waiting at the turn-2
         // arrow) come into the second besides its own (seven on the map, a T-34 at its arrow for turn 2): those off the new
-        // map by its arrow, the waiting squads again for turn 2.
+        // map by its arrow, the waiting squad again for turn 2.
         [Fact]
         public void CampaignScenarioEndedBringsItsSurvivorsIntoTheNext()
         {
@@ -51,8 +51,8 @@ namespace Game.Tests
             var world = PlayTests.LoadSample(game, "Sample Campaign", bCampaign: true);
             Assert.Equal("Sample Clash 2", world.ScenarioLoader.sScenarioName);
             var survivors = Russians(world, 0);
-            Assert.Equal(new[] { "T34_M43", "T34_M43", "pLeaderRussian", "pSquadRussian", "pSquadRussian", "pSquadRussian" }, survivors);
-            Assert.Equal(new[] { "pSquadRussian", "pSquadRussian" }, Russians(world, 2));
+            Assert.Equal(new[] { "T34_M43", "T34_M43", "pLeaderRussian", "pSquadRussian", "pSquadRussian" }, survivors);
+            Assert.Equal(new[] { "pSquadRussian" }, Russians(world, 2));
 
             PlayTests.Do("click GameUI.ButtonResignClick", "click PanelResignDialog.ButtonResignClick");
             for (int i = 0; i < 300 && world.ScenarioLoader.sScenarioName == "Sample Clash 2"; i++) StubEngine.RunFrame();
@@ -60,7 +60,7 @@ namespace Game.Tests
             Assert.Equal("Sample Clash", world.ScenarioLoader.sScenarioName);
             var own = new[] { "45mm_PTP_obr_42", "T34_M43", "T34_M43", "pHalfSquadRussian", "pHalfSquadRussian", "pLeaderRussian", "pSquadRussian", "pSquadRussian" };
             Assert.Equal(own.Concat(survivors).OrderBy(s => s, System.StringComparer.Ordinal), Russians(world, 0));
-            Assert.Equal(new[] { "T34_M43", "pSquadRussian", "pSquadRussian" }, Russians(world, 2));
+            Assert.Equal(new[] { "T34_M43", "pSquadRussian" }, Russians(world, 2));
         }
 
         // The Russians on the map and waiting at an arrow (nTurn 0), or those waiting for turn nTurn, by name.

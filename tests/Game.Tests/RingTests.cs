@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void InfantryRingFollowsTerrainAndFindsPaths()
         {
-            using var game = new TestGame(false);
+            using var game = new TestGame(steam: true);
             Hex c = null, woods = null, walled = null, cliffed = null;
             HexField hf = NewField(f =>
             {
@@ -85,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void VehicleRingDoesNotCrossWalls()
         {
-            using var game = new TestGame(false);
+            using var game = new TestGame(steam: true);
             Hex c = null, walled = null;
             HexField hf = NewField(f => { c = f.getHex(10, 10); walled = c.hO.hO; Fence(walled, HexSideType.Wall); });
 
@@ -106,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void LosLinesAreReadBackWithWoodsHidingTheHexBehind()
         {
-            using var game = new TestGame(false);
+            using var game = new TestGame(steam: true);
             Hex c = null, woods = null;
             HexField hf = NewField(f => { c = f.getHex(10, 10); woods = c.hO.hO; woods.terrainType = TerrainType.Woods; });
             World world = new GameObject("World").AddComponent<World>();
