@@ -54,7 +54,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "T34_M43", "T34_M43", "pLeaderRussian", "pSquadRussian", "pSquadRussian" }, survivors);
             Assert.Equal(new[] { "pSquadRussian" }, Russians(world, 2));
 
-            PlayTests.Do("click GameUI.ButtonResignClick", "click PanelResignDialog.ButtonResignClick");
+            TestGame.Run("click GameUI.ButtonResignClick", "click PanelResignDialog.ButtonResignClick");
             for (int i = 0; i < 300 && world.ScenarioLoader.sScenarioName == "Sample Clash 2"; i++) StubEngine.RunFrame();
             PlayTests.WaitForStart(world);
             Assert.Equal("Sample Clash", world.ScenarioLoader.sScenarioName);

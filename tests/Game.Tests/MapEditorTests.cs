@@ -18,9 +18,9 @@ namespace Game.Tests
             using var game = new TestGame(steam: true);
             var sa = game.OwnStreamingAssets();
             TestGame.Load("main");
-            Run("click PanelMainMenuUI.EditMap", "frames 10");
+            TestGame.Run("click PanelMainMenuUI.EditMap", "frames 10");
             NewMap("Coast", "type PanelNewMapDialog.SliderWaterOnOff 2", "click PanelNewMapDialog.SliderWaterOnOffChange");
-            Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Grain].SetOn",
+            TestGame.Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Grain].SetOn",
                 "hex 6 6 1", "key Mouse0", "hex 6 7 1", "key Mouse0", "click PanelMainEditMap.SaveMap");
             var coast = File.ReadAllLines(Path.Combine(sa, "Maps/Draft/Coast.map"));
             Assert.Equal("1", coast[0].Split(';')[6]);
@@ -30,7 +30,7 @@ namespace Game.Tests
             NewMap("Dunes", "type PanelNewMapDialog.SliderTheater 1", "click PanelNewMapDialog.SliderTheaterChange", "click PanelNewMapDialog.SliderWaterOnOffChange");
             var edit = (WorldMapEdit)Commands.Live("WorldMapEdit");
             Assert.Equal(1f, edit.MapLoader.HexField.getHex(5, 5).Hill_Tile.GetComponent<MeshRenderer>().material.GetVector("_Variation").z);
-            Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Beach].SetOn", "hex 5 5", "key Mouse0",
+            TestGame.Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Beach].SetOn", "hex 5 5", "key Mouse0",
                 "click PanelMainEditMap.SaveMap", "click PanelMainEditMap.ShiftMap", "type PanelShiftMapDialog.ToggleRight true",
                 "click PanelShiftMapDialog.ToggleRightClick", "type PanelShiftMapDialog.MapShiftBy_Slider 2",
                 "click PanelShiftMapDialog.MapShiftBy_Slider_Change", "click PanelShiftMapDialog.ButtonShiftMapClick");
@@ -44,9 +44,9 @@ namespace Game.Tests
             using var game = new TestGame(steam: true);
             game.OwnStreamingAssets();
             TestGame.Load("main");
-            Run("click PanelMainMenuUI.EditMap", "frames 10");
+            TestGame.Run("click PanelMainMenuUI.EditMap", "frames 10");
             NewMap("Junction");
-            Run("type PanelMainEditMap.mToggleViewRoadBridges true", "click PanelMainEditMap.ToggleRoadBridges", "click EditScrollToggle[EditScrollToggle_Railway_Straight].SetOn",
+            TestGame.Run("type PanelMainEditMap.mToggleViewRoadBridges true", "click PanelMainEditMap.ToggleRoadBridges", "click EditScrollToggle[EditScrollToggle_Railway_Straight].SetOn",
                 "hex 4 5 0", "key Mouse0", "hex 5 5 0", "key Mouse0", "hex 6 5 0", "key Mouse0",
                 "type PanelMainEditMap.mToggleViewDeco true", "click PanelMainEditMap.ToggleDeco", "hex 8 8", "key Mouse0",
                 "click \"EditScrollToggle[EditScrollToggle_2_Well].SetOn\"", "hex 9 8", "key Mouse0", "click PanelMainEditMap.SaveMap",
@@ -64,19 +64,19 @@ namespace Game.Tests
             using var game = new TestGame(steam: true);
             var sa = game.OwnStreamingAssets();
             TestGame.Load("main");
-            Run("click PanelMainMenuUI.EditMap", "frames 10");
+            TestGame.Run("click PanelMainMenuUI.EditMap", "frames 10");
             NewMap("Village");
-            Run("type PanelMainEditMap.mToggleBuildings true", "click PanelMainEditMap.ToggleBuildings",
+            TestGame.Run("type PanelMainEditMap.mToggleBuildings true", "click PanelMainEditMap.ToggleBuildings",
                 "click \"EditScrollToggle[EditScrollToggle_2_Stone House].SetOn\"", "hex 5 5", "key Mouse0");
             var loader = ((WorldMapEdit)Commands.Live("WorldMapEdit")).MapLoader;
             int facing = loader.aBuildingRoots.Single().nBuidlingDirection;
-            Run("key R", "key Mouse0");
+            TestGame.Run("key R", "key Mouse0");
             Assert.Equal((facing + 1) % 6, loader.aBuildingRoots.Single().nBuidlingDirection);
-            Run("key Tab");
+            TestGame.Run("key Tab");
             Assert.All(loader.aBuildings, b => Assert.Equal(b.BuildingLevel != Types.BuildingLevelType.Roof, b.MeshRenderer.enabled));
-            Run("key H", "frames 1", "key H", "frames 5", "click PanelMainEditMap.SaveMap");
+            TestGame.Run("key H", "frames 1", "key H", "frames 5", "click PanelMainEditMap.SaveMap");
             Assert.True(File.Exists(Path.Combine(sa, "Pictures/Village MAP.png")));
-            Run("click PanelMainEditMap.LoadMap", "click TextScrollContentToggle[Village].SetOn");
+            TestGame.Run("click PanelMainEditMap.LoadMap", "click TextScrollContentToggle[Village].SetOn");
             Assert.True(((PanelLoadMapDialog)Commands.Live("PanelLoadMapDialog")).MapImage.enabled);
         }
 
@@ -86,20 +86,10 @@ namespace Game.Tests
 
         static void NewMap(string name, params string[] options)
         {
-            Run("click PanelMainEditMap.NewMap", "type PanelNewMapDialog.MapNameInput " + name, "click PanelNewMapDialog.MapNameCheck");
-            Run(options);
-            Run("click PanelNewMapDialog.ButtonNewMapClick", "frames 3");
+            TestGame.Run("click PanelMainEditMap.NewMap", "type PanelNewMapDialog.MapNameInput " + name, "click PanelNewMapDialog.MapNameCheck");
+            TestGame.Run(options);
+            TestGame.Run("click PanelNewMapDialog.ButtonNewMapClick", "frames 3");
         }
 
-        // Runs the commands; none may answer with an error.
-        static void Run(params string[] lines)
-        {
-            foreach (var line in lines)
-            {
-                var output = new StringWriter();
-                Commands.Execute(line, output);
-                Assert.DoesNotContain("error", output.ToString());
-            }
-        }
     }
 }

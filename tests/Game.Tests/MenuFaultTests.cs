@@ -11,23 +11,6 @@ namespace Game.Tests
     [Collection("StubEngine")]
     public class MenuFaultTests
     {
-        // Commands as a person gives them; none may fail.
-        static void Run(params string[] lines)
-        {
-            foreach (var line in lines)
-            {
-                var output = new StringWriter();
-                Commands.Execute(line, output);
-                Assert.DoesNotContain("error:", output.ToString());
-            }
-        }
-
-        static void UntilStarted(World world)
-        {
-            for (int i = 0; i < 600 && !world.bStarted; i++) StubEngine.RunFrame();
-            Assert.True(world.bStarted);
-        }
-
         // A bootcamp played from the Play screen and quit brings the Play screen back with that tile shown and Play on,
         // and Play starts it again.
         [Fact]
@@ -37,15 +20,15 @@ namespace Game.Tests
             game.OwnStreamingAssets();
             var world = TestGame.Load("main");
             var play = world.GameUI.PanelPlayGame;
-            Run("click PanelMainMenuUI.ButtonPlayPreviewClick", "click PanelPlayGame.Button_Tutorial_Infantry_Click", "click PanelPlayGame.Button_Play_Click");
-            UntilStarted(world);
-            Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonQuitClick");
+            TestGame.Run("click PanelMainMenuUI.ButtonPlayPreviewClick", "click PanelPlayGame.Button_Tutorial_Infantry_Click", "click PanelPlayGame.Button_Play_Click");
+            PlayTests.WaitForStart(world);
+            TestGame.Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonQuitClick");
 
             Assert.True(play.gameObject.activeInHierarchy);
             Assert.Equal("Bootcamp - Advancing", play.TMP_Scenario_Name.text);
             Assert.True(play.Button_Play.interactable);
-            Run("click PanelPlayGame.Button_Play_Click");
-            UntilStarted(world);
+            TestGame.Run("click PanelPlayGame.Button_Play_Click");
+            PlayTests.WaitForStart(world);
             Assert.Equal("Bootcamp - Advancing", world.ScenarioLoader.sScenarioName);
         }
 
@@ -60,19 +43,19 @@ namespace Game.Tests
             foreach (var f in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen" })
                 File.Copy(Path.Combine(project, f), Path.Combine(sa, f));
             var world = TestGame.Load("main");
-            Run("click PanelMainMenuUI.ButtonPlaySoloClick", "click \"TextScrollContentToggle[Sample Clash].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
-            UntilStarted(world);
-            Run("click PanelLoadVictoryDialog.ButtonContinueNextScenario", "frames 100");
+            TestGame.Run("click PanelMainMenuUI.ButtonPlaySoloClick", "click \"TextScrollContentToggle[Sample Clash].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
+            PlayTests.WaitForStart(world);
+            TestGame.Run("click PanelLoadVictoryDialog.ButtonContinueNextScenario", "frames 100");
             Assert.True(File.Exists(Path.Combine(sa, "AutoSave", "Auto Save 1 Sample Clash.scen")));
-            Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonQuitClick",
+            TestGame.Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonQuitClick",
                 "click PanelMainMenuUI.ButtonPlaySaveGameClick", "click \"TextScrollContentToggle[1 Sample Clash].SetOn\"");
 
             var dialog = world.GameUI.PanelLoadScenarioDialog;
             Assert.True(dialog.gameObject.activeInHierarchy);
             Assert.False(world.GameUI.PanelMainMenu.gameObject.activeSelf);
             Assert.True(dialog.ButtonOk.interactable);
-            Run("click PanelLoadScenarioDialog.LoadScenario");
-            UntilStarted(world);
+            TestGame.Run("click PanelLoadScenarioDialog.LoadScenario");
+            PlayTests.WaitForStart(world);
             Assert.Equal("Auto Save 1 Sample Clash.scen", PlayerPrefs.GetString("LastScenarioLoad"));
         }
 
@@ -83,7 +66,7 @@ namespace Game.Tests
         {
             using var game = new TestGame(steam: true);
             TestGame.Load("main");
-            Run("click PanelMainMenuUI.ButtonOptionsClick", "click PanelOptionsDialog.ButtonAudioClick",
+            TestGame.Run("click PanelMainMenuUI.ButtonOptionsClick", "click PanelOptionsDialog.ButtonAudioClick",
                 "type AudioOptions.SliderMasterVolume -12", "click AudioOptions.SliderMasterVolumeChange",
                 "click PanelOptionsDialog.ButtonUIClick", "type PanelUI_Options.SliderUI_Size 1.25", "click PanelUI_Options.SliderUI_Size_Change",
                 "click PanelOptionsDialog.ButtonContinueClick");
@@ -100,7 +83,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
             try
             {
-                Run("click PanelMainMenuUI.ButtonOptionsClick", "click PanelOptionsDialog.ButtonAudioClick", "click AudioOptions.ButtonShowInExplorerClick");
+                TestGame.Run("click PanelMainMenuUI.ButtonOptionsClick", "click PanelOptionsDialog.ButtonAudioClick", "click AudioOptions.ButtonShowInExplorerClick");
                 for (int i = 0; i < 100 && !(File.Exists(opened) && new FileInfo(opened).Length > 0); i++) Thread.Sleep(50);
                 Assert.True(File.Exists(opened), "no folder opened");
                 Assert.Equal(Application.persistentDataPath, File.ReadAllText(opened).Trim());

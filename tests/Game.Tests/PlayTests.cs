@@ -46,16 +46,16 @@ namespace Game.Tests
             Hex start = world.HexFieldStra.getHex(4, 7), target = world.HexFieldStra.getHex(7, 8);
             var unit = start.aAlliedCounter.Single();
 
-            Do("hex 4 7", "key Mouse0", "hex 9 8", "key Mouse1", "frames 2");
+            TestGame.Run("hex 4 7", "key Mouse0", "hex 9 8", "key Mouse1", "frames 2");
             Assert.True(world.activeCounter.bHasActives);
             Assert.True(world.GameUI.OrderPopUp.bHidden);
-            Do("hex 7 8");
+            TestGame.Run("hex 7 8");
             Assert.Equal("2", world.GameUI.InfoPopUp.TMP_MPsPercent.text);
-            Do("key Mouse1", "frames 2");
+            TestGame.Run("key Mouse1", "frames 2");
             Assert.Equal("2", world.GameUI.OrderPopUp.TMP_MPsPercent.text);
             Assert.Equal(start.sName, unit.actualCounterHex.sName);
 
-            Do("click OrderPopUp.GetButtonClick MoveInfantry");
+            TestGame.Run("click OrderPopUp.GetButtonClick MoveInfantry");
             var path = new List<Hex> { start };
             for (int i = 0; i < 150 && (world.activeCounter.bMoving || path[^1] != target); i++)
             {
@@ -89,12 +89,12 @@ namespace Game.Tests
                 return $"{n[0] + n[1] + n[2] + n[3]}%\tFP 10 Broken: {n[2]}% K: {n[1]}% KIA: {n[0]}% Pin: {n[3]}% Wounded: {n[4]}% {myFunctions.Functions.sGetFlagSymbol(c)}";
             }
 
-            Do("hex 3 3", "key Mouse0", "hex 6 2");
+            TestGame.Run("hex 3 3", "key Mouse0", "hex 6 2");
             string forecast = world.GameUI.InfoPopUp.TMP_FireDescription.text;
             Assert.Equal(2, targets.Count);
             Assert.All(targets, c => Assert.Contains(Row(c), forecast));
 
-            Do("key Mouse1", "frames 2", "click OrderPopUp.GetButtonClick FireInfantryNormalRange");
+            TestGame.Run("key Mouse1", "frames 2", "click OrderPopUp.GetButtonClick FireInfantryNormalRange");
             for (int i = 0; i < 300 && world.activeCounter.bHasUnAnimatedDisplayContainers(); i++) StubEngine.RunFrame();
             var panel = world.GameUI.FireResultDescription;
             Assert.Equal(forecast, panel.TMP_FireDescription.text);
@@ -121,7 +121,7 @@ namespace Game.Tests
             for (int i = 0; i < 1200 && !(world.nAktuelTurn == 2 && world.Phase == Types.Phase.PrepMovementPhase); i++)
             {
                 if (world.activePlayer.bHuman && world.GameUI.ButtonEndTurn.bInteractabel && i % 10 == 0)
-                    Do("click GameUI.ButtonEndTurnClick");
+                    TestGame.Run("click GameUI.ButtonEndTurnClick");
                 else StubEngine.RunFrame();
                 if (world.Phase != seen[^1]) seen.Add(world.Phase);
             }
@@ -142,9 +142,9 @@ namespace Game.Tests
             foreach (var f in new[] { "Maps/Final/Sample Fields.final", "Scenarios/Single/Sample Clash.scen", "Scenarios/Single/Sample Clash 2.scen", "Scenarios/Campaign/Sample Campaign.camp" })
                 File.Copy(Path.Combine(projectSA, f), Path.Combine(sa, f));
             var world = TestGame.Load("main");
-            Do("click PanelMainMenuUI.ButtonPlaySoloClick");
-            if (bCampaign) Do("click PanelLoadScenarioDialog.ButtonCampaignScenarioClick", "click PanelLoadScenarioDialog.SliderScenarioTypeChanged");
-            Do($"click \"TextScrollContentToggle[{entry}].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
+            TestGame.Run("click PanelMainMenuUI.ButtonPlaySoloClick");
+            if (bCampaign) TestGame.Run("click PanelLoadScenarioDialog.ButtonCampaignScenarioClick", "click PanelLoadScenarioDialog.SliderScenarioTypeChanged");
+            TestGame.Run($"click \"TextScrollContentToggle[{entry}].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
             WaitForStart(world);
             return world;
         }
@@ -156,15 +156,5 @@ namespace Game.Tests
             Assert.True(world.bStarted);
         }
 
-        /// <summary>Runs the player's commands; none may fail.</summary>
-        internal static void Do(params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                var output = new StringWriter();
-                Commands.Execute(command, output);
-                Assert.DoesNotContain("error", output.ToString());
-            }
-        }
     }
 }

@@ -48,6 +48,17 @@ namespace Game.Tests
             return (World)Commands.Live("World");
         }
 
+        /// <summary>Runs the player's commands; none may fail.</summary>
+        public static void Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                var output = new StringWriter();
+                Commands.Execute(command, output);
+                Assert.DoesNotContain("error:", output.ToString());
+            }
+        }
+
         public void Dispose()
         {
             StubEngine.Reset();
