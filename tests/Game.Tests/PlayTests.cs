@@ -73,8 +73,9 @@ namespace Game.Tests
         // The Russian stack at 3.3 (two 4-4-7 squads with an LMG, a 9-1 leader) aims at the German 4-6-7 squad and its 9-1 leader
         // three open hexes away at 6.2: 10 FP (4 + 4 + 2), DRM -1 (the leader; open ground 0), and led fire does not cower, so
         // each target's line is the row of the immune table for its morale (the leader's 9; the squad's 7, 8 with its leader).
-        // The fire result panel then shows that aiming and each target's results (a squad reduced, broken, pinned, eliminated),
-        // as the target now stands.
+        // The fire result panel then shows that aiming and the results as the targets now stand: a whole-stack miss is one Miss
+        // line, on the stack's first counter, for all of them (none broken, pinned, reduced or eliminated); otherwise each target's
+        // lines (a squad reduced, eliminated), the last of its morale results (broken, pinned, Ok after heat of battle) as it stands.
         [Fact]
         public void StackFiresAtAnEnemyInSightAsForecastAndTheResultIsShown()
         {
@@ -99,11 +100,13 @@ namespace Game.Tests
             var panel = world.GameUI.FireResultDescription;
             Assert.Equal(forecast, panel.TMP_FireDescription.text);
             var shown = panel.aResultsList.Where(r => r.gameObject.activeSelf).Select(r => r.GetComponentInChildren<TMPro.TMP_Text>(true).text).ToList();
+            string miss = shown.FirstOrDefault(s => s.EndsWith(" Miss"));
             foreach (var c in targets)
             {
-                string result = string.Join(" ", shown.Where(s => s.StartsWith(myFunctions.Functions.sGetFlagSymbol(c))));
-                Assert.NotEmpty(result);
-                Assert.Equal((result.Contains("KIA"), result.Contains("Kill"), result.Contains("Broken"), result.Contains("Pinned")),
+                var lines = miss != null ? new List<string> { miss } : shown.Where(s => s.StartsWith(myFunctions.Functions.sGetFlagSymbol(c))).ToList();
+                Assert.NotEmpty(lines);
+                string result = string.Join(" ", lines), status = lines.LastOrDefault(s => new[] { "KIA", "Broken", "Pinned", "Ok" }.Any(s.Contains)) ?? "";
+                Assert.Equal((result.Contains("KIA"), result.Contains("Kill"), status.Contains("Broken"), status.Contains("Pinned")),
                     (c.bIsKIAed, c.pInfantry.bIsHalfSquadCrew, c.bIsBroken_OR_Desperate_OR_StunShock, c.bIsPinned));
             }
         }
