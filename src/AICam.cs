@@ -289,9 +289,8 @@ public class AICam : MonoBehaviour
                     // is already tracked only re-weights the group and is not added again.
                     if (cc.actualCounterHex == c.actualCounterHex)
                     {
-                        // This weights the new counter c, not the tracked cc. If c was never added
-                        // to the group, FindMember finds nothing and no weight changes.
-                        SetWeight(c, 1);
+                        // This re-weights the tracked counter cc that is already in the group.
+                        SetWeight(cc, 1);
                         b = true;
                         break;
                     }
@@ -460,6 +459,7 @@ public class AICam : MonoBehaviour
             if (c.Hunter.Front != fMovingFront)
             {
                 fMovingFront = c.Hunter.Front;
+                if (fMovingFront != null)
                 foreach (Hunter h in fMovingFront.aHunter)
                 {
                     SetMoveToHunter(h.theCounter);
