@@ -2173,6 +2173,7 @@ public class ActivCounterSet
 				m_bBusy = false;
 				return null;
 			}
+			getLeadCounter();
 		}
 		if (MapStrategic.Phase == Types.Phase.PrepMovementPhase)
 		{
@@ -2783,7 +2784,12 @@ public class ActivCounterSet
 				break;
 			case Types.ActionType.Fire_Smoke:
 				counter = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_Smoke, range);
-				// Unlike the mortar case, the smoke firer is not checked for null.
+				// As in the mortar case, nothing is fired when no smoke firer qualifies.
+				if ((UnityEngine.Object)counter == (UnityEngine.Object)null)
+				{
+					Debug.LogWarning((object)("the_Smoke_Firer == null " + range.ToString() + " " + h.sName));
+					break;
+				}
 				theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, range, counter, ref pSmallWeaponUsed, Types.ActionType.undefinded, ref bToHitFlag, ref nDiceC_TH, ref sResultDescription, true);
 				SetFireDescription(sResultDescription, hex2, h, counter);
 				Calc_FirePower = theTable.Calc_MainGun_FirePower(h, range, counter, counter.actualCounterHex, ref pSmallWeaponUsed, FireActionType, Types.ActionType.undefinded, false, nDiceC, nDiceD, ref DRM, ref TH_DRM, ref IsKillTheCrew, ref nDRM, ref AreaLength);
@@ -2800,11 +2806,10 @@ public class ActivCounterSet
 				break;
 			case Types.ActionType.Fire_LATW:
 			case Types.ActionType.Fire_LATW_OutDoor:
-				// The description runs before the null check below, so a missing LATW firer throws
-				// here.
-				theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, range, m_the_LATWFirer, m_the_LATWFirer.actualCounterHex, FireActionType, ref nDiceC_TH, ref sResultDescription, true, ref adjusterBraveHeroFirer, false);
+				// The description is built only once an LATW firer is known.
 				if ((UnityEngine.Object)m_the_LATWFirer != (UnityEngine.Object)null)
 				{
+					theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, range, m_the_LATWFirer, m_the_LATWFirer.actualCounterHex, FireActionType, ref nDiceC_TH, ref sResultDescription, true, ref adjusterBraveHeroFirer, false);
 					SetFireDescription(sResultDescription, hex2, h, m_the_LATWFirer);
 					vehicleStatusResult = theTable.Calc_AP_HE_Hit(m_the_LATWFirer, m_the_LATWFirer.actualCounterHex, ref pSWUsed, h, range, FireActionType, nDiceA, nDiceB, nDiceC, nDiceD, ref IsMalfunctionGun, ref IsKillTheCrew, Types.ActionType.undefinded, ref TK);
 					h.TheVehicleInHex.TakeVehicleDamage(FireActionType, vehicleStatusResult, IsMalfunctionGun, IsKillTheCrew, Types.VehicleSource.LATW);
@@ -3550,8 +3555,8 @@ public class ActivCounterSet
 				List<Counter> list = new List<Counter>();
 				foreach (Counter item in aActiveCounter)
 				{
-					// This uses ||, so only units that are both pinned and broken are dropped.
-					if (!item.bIsPinned || !item.bIsBroken_OR_Desperate_OR_StunShock)
+					// Units that are pinned or broken are dropped.
+					if (!item.bIsPinned && !item.bIsBroken_OR_Desperate_OR_StunShock)
 					{
 						if (!item.bIsUnMannedGun)
 						{

@@ -111,6 +111,25 @@ namespace Game.Tests
             }
         }
 
+        // The Russian stack at 3.3 is selected and fire pins one of its squads, not breaking it: when the selection is rebuilt
+        // after the fire, the pinned squad drops out and the others stay selected.
+        [Fact]
+        public void PinnedUnitLeavesTheSelectionAfterFire()
+        {
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
+            var stack = world.HexFieldStra.getHex(3, 3).aAlliedCounter.ToList();
+            TestGame.Run("hex 3 3", "key Mouse0");
+            Assert.All(stack, c => Assert.True(c.bIsActiv));
+            var squad = stack.First(c => c.bIsSquad);
+
+            squad.TakeInfantryDamage(Types.IFTResult.Pins, Types.HeadOfBattleResult.NoEffect, Types.IFT_Source.IFT, false);
+            world.activeCounter.ReActivate();
+            Assert.True(squad.bIsPinned && !squad.bIsBroken_OR_Desperate_OR_StunShock);
+            Assert.False(squad.bIsActiv);
+            Assert.All(stack.Where(c => c != squad), c => Assert.True(c.bIsActiv));
+        }
+
         // End Turn through the human's half runs the phases in the game's order (the computer's defensive fire in between); the
         // computer then plays its half, moving its units, and the next turn comes back to the human.
         [Fact]
