@@ -568,7 +568,9 @@ public class Building : MonoBehaviour {
             Debug.Log( "Not found in show " + e.Message );
               if( ( BuildingLevel != Types.BuildingLevelType.Roof ) && ( ( _CursorActionType != Types.HexCursorActionType.CanAttack )
                                                                      && ( _CursorActionType != Types.HexCursorActionType.MapEdit ) ) ) {
-                    m_LevelHex.PositionHex.ShowLevel();
+                    if( ( m_LevelHex != null ) && ( m_LevelHex.PositionHex != null ) ) {
+                        m_LevelHex.PositionHex.ShowLevel();
+                    }
                     ColliderOn( true );
                 }
             if( ( BuildingLevel == Types.BuildingLevelType.Roof ) && ( WindMillWings != null ) ) {
