@@ -128,6 +128,7 @@ public class ButtonEndTurn : MonoBehaviour
         {
             if (world.bDebugPhases)
                 Debug.Log("Button double Rout Phase");
+            NextPhaseButton.interactable = false;
             return;
         }
         m_Phase = _Phase;
