@@ -455,7 +455,7 @@ public class CampaignLoader : MonoBehaviour
     }
     else
     { 
-      TextAsset tbin = Resources.Load<TextAsset>("Campaign\\" + m_sCampaignName);
+      TextAsset tbin = Resources.Load<TextAsset>("Campaign/" + m_sCampaignName);
       if (tbin != null)
       { 
         foreach (string sLine in tbin.text.Split('\n'))
@@ -570,7 +570,7 @@ public class CampaignLoader : MonoBehaviour
     if (Application.isEditor == true)
     { 
       string fileName = m_sCampaignName + ".txt";
-      string ResourcesPath = Application.dataPath + @"\Resources\Campaigns\" + fileName;
+      string ResourcesPath = Application.dataPath + @"\Resources\Campaign\" + fileName;
       bool bExts = false;
       if (System.IO.File.Exists(ResourcesPath) == true)
       {
