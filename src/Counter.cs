@@ -2157,6 +2157,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
 
 
             m_bFiredThisTurn = true;
+            bool bHadFirstFired = m_bHas_FirstFired;
             if (bFireInherentFP)
             {
                 if (m_bHas_FirstFired)
@@ -2215,7 +2216,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
                 case Types.ActionType.Fire_Sniper:
                     break;
                 default:
-                    if (!m_bHas_FirstFired)
+                    if (!bHadFirstFired)
                     {
                         m_bHas_FirstFired = true;
                         getClosestKnownEnemyRange();
@@ -3494,6 +3495,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
             if (bCanRun)
             {
                 nLargestCarry += 1;
+                calcbaseNumber = 0;
 
                 if (nLargestCarry < nCarry)
                 {
@@ -5934,7 +5936,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
                                                 bIsAssaultFire = true;
                                                 _FirePower = Mathf.Ceil(_FirePower) + 1;
 
-                                                FirePowerVsConcealed = Mathf.Ceil(_FirePower) + 1;
+                                                FirePowerVsConcealed = _FirePower / 2;
                                             }
                                         }
                                     }
@@ -6607,7 +6609,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
                 
             case Types.ActionType.Fire_HE_Vehicle:
 
-                fad = world.THETable.Desc_MainGun_VehicleAPHEToHit(hTarget, null, Types.VehicleDirection.undefined, nRange, this, actualCounterHex, Types.ActionType.Fire_HE_Vehicle, ref nLeaderDRM, ref sDRMDescription, false, ref cFiringLeader, false);
+                fad = world.THETable.Desc_MainGun_VehicleAPHEToHit(hTarget, null, Types.VehicleDirection.undefined, nRange, this, actualCounterHex, Types.ActionType.Fire_HE_Vehicle, ref nGunDRM, ref sDRMDescription, false, ref cFiringLeader, false);
                 return fad.fPercent;
                 
             case Types.ActionType.Fire_LATW:
