@@ -212,11 +212,11 @@ public class Deko : MonoBehaviour
         return sValue;
     }
     /// <summary>
-    /// Shows or hides building floors. Objects without level renderers ignore the call.
+    /// Shows or hides building floors. Objects without level renderers, and ruins, ignore the call.
     /// </summary>
     public void Adjust(Types.BuildingLevelState eBuildingLevelState)
     {
-        if (!m_bHasLevels) return;
+        if (!m_bHasLevels || m_bIsRuin) return;
         switch (eBuildingLevelState)
         {
             case Types.BuildingLevelState.allOn:
@@ -350,7 +350,7 @@ public class Deko : MonoBehaviour
     public void Hide()
     {
         // Collects the renderers lazily in case Hide runs before Init.
-        if (m_MeshRenderer == null)
+        if (aRenderer == null)
         {
             GetRuin();
         }
@@ -373,6 +373,7 @@ public class Deko : MonoBehaviour
             {
                 if (m_bHasLevels)
                 {
+                    if (m_bIsRuin) m_MeshRenderer_Ruin.enabled = false;
                     if (m_MeshRenderer_Level_1 != null) m_MeshRenderer_Level_1.enabled = false;
                     if (m_MeshRenderer_Level_2 != null) m_MeshRenderer_Level_2.enabled = false;
                     if (m_MeshRenderer_Level_3 != null) m_MeshRenderer_Level_3.enabled = false;
@@ -391,7 +392,7 @@ public class Deko : MonoBehaviour
     /// </summary>
     public void Show()
     {
-        if (m_MeshRenderer == null)
+        if (aRenderer == null)
         {
             GetRuin();
         }
@@ -412,10 +413,17 @@ public class Deko : MonoBehaviour
             {
                 if (m_bHasLevels)
                 {
-                    if (m_MeshRenderer_Level_1 != null) m_MeshRenderer_Level_1.enabled = true;
-                    if (m_MeshRenderer_Level_2 != null) m_MeshRenderer_Level_2.enabled = true;
-                    if (m_MeshRenderer_Level_3 != null) m_MeshRenderer_Level_3.enabled = true;
-                    if (m_MeshRenderer_Roof != null) m_MeshRenderer_Roof.enabled = true;
+                    if (m_bIsRuin)
+                    {
+                        m_MeshRenderer_Ruin.enabled = true;
+                    }
+                    else
+                    {
+                        if (m_MeshRenderer_Level_1 != null) m_MeshRenderer_Level_1.enabled = true;
+                        if (m_MeshRenderer_Level_2 != null) m_MeshRenderer_Level_2.enabled = true;
+                        if (m_MeshRenderer_Level_3 != null) m_MeshRenderer_Level_3.enabled = true;
+                        if (m_MeshRenderer_Roof != null) m_MeshRenderer_Roof.enabled = true;
+                    }
                 }
                 else
                 {
