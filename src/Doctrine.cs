@@ -104,6 +104,14 @@ public class Doctrine : MonoBehaviour, IPointerClickHandler
 		this.m_bIsWeapon = _bIsWeapon;
 		this.m_UnitElement = u;
 
+		if (this.m_bIsVehicle)
+		{
+			for (int i = 0; i < this.aDoctrine.Length; i++)
+			{
+				this.aDoctrine[i].nWeaponNumber = i;
+			}
+		}
+
 		this.Hide();
         
     }
