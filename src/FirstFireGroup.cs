@@ -717,7 +717,7 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                             m_bWantFire = true;
                         }
                     }
-                    else if (m_fRiskPercentResult <= 0.6f)
+                    else if (m_fRiskPercentResult >= 0.6f)
                     {
                         fRiskToFire_UI_Behind = 0.6f;
                         sReason = "fRiskToFire_MTR";
