@@ -157,6 +157,7 @@ public class FlameBlazeSmoke : MonoBehaviour
                 WhiteSmoke.SetActive(true);
                 DispenserSmoke.SetActive(false);
                 m_nSmokeLevel = 3;
+                m_bIsDispersed = false;
 
                 m_bIsDriftingBurningWreckSmoke = false;
                 m_bIsDriftingBlazeSmoke = false;
@@ -176,8 +177,8 @@ public class FlameBlazeSmoke : MonoBehaviour
                 return;
 
             case FireSmokeType.DriftingBurningWreckSmoke:
-                // Only drifting blaze smoke blocks this, so wreck smoke can be stacked repeatedly.
-                if (!bIsBlaze && !m_bIsDriftingBlazeSmoke)
+                // Only drifting blaze smoke and a smoke shell block this, so wreck smoke can be stacked repeatedly.
+                if (!bIsBlaze && !m_bIsDriftingBlazeSmoke && !m_bIsSmokeShell)
                 {
                     DispenserSmoke.SetActive(true);
                     m_bIsDispersed = false;
@@ -395,7 +396,9 @@ public class FlameBlazeSmoke : MonoBehaviour
         m_bIsBlaze = true;
         Blaze.SetActive(true);
         WhiteSmoke.SetActive(true);
+        DispenserSmoke.SetActive(false);
         m_nSmokeLevel = 3;
+        m_bIsDispersed = false;
 
         if (m_Hex.bIsBuilding)
             m_Hex.SwitchToRuin();
