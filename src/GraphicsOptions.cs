@@ -139,6 +139,8 @@ public class GraphicsOptions : MonoBehaviour
 
 			if (world.AICam != null)
 				world.AICam.SetAICameraType(m_AICameraType);
+
+			SaveOptions();
 		}
 		catch (Exception)
 		{
