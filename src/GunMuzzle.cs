@@ -236,7 +236,8 @@ public class GunMuzzle : MonoBehaviour
         AudioSource.pitch = Random.Range(0.8f, 1.2f);
 
         float	fPerc = 1.0f - (1.0f / (float)m_nGunCaliber);
-        AudioSource.volume = fPerc;
+        if (m_nGunCaliber > 0)
+            AudioSource.volume = fPerc;
 		
         AudioSource.Play();
 
