@@ -344,7 +344,7 @@ public partial class Hex : System.IComparable<Hex> {
 						// rated as 6 FP at DRM 0.
 						nDRM = 100;
 						foreach (AreaInfo ai in loh.m_LOSHex.aAreaAllied) {
-							if (hex == ai.fromHex && !ai.bIsVehicle && !ai.bIsFlameThrower && !ai.bIsSniper) {
+							if (hex == ai.fromHex && ai.bCanFireAt && !ai.bIsVehicle && !ai.bIsFlameThrower && !ai.bIsSniper) {
 								fFP += ai.nFP;
 								if (nDRM > ai.nFP_DRM) {
 									nDRM = ai.nFP_DRM;
@@ -406,7 +406,7 @@ public partial class Hex : System.IComparable<Hex> {
 						// the group takes its lowest.
 						nDRM = 100;
 						foreach (AreaInfo ai in loh.m_LOSHex.aAreaAxis) {
-							if (hex == ai.fromHex && !ai.bIsVehicle && !ai.bIsFlameThrower && !ai.bIsSniper) {
+							if (hex == ai.fromHex && ai.bCanFireAt && !ai.bIsVehicle && !ai.bIsFlameThrower && !ai.bIsSniper) {
 								fFP += ai.nFP;
 								if (nDRM > ai.nFP_DRM) {
 									nDRM = ai.nFP_DRM;
@@ -504,10 +504,9 @@ public partial class Hex : System.IComparable<Hex> {
 						ai.bCanInterdict = c.bInfantryCanInterdict(Range, bFFMO);
 						ai.bCanFireAt = true;
 						ai.bNormalRange = b12inch;
-						hexToHex.m_LOSHex.CanFire(fra, b12inch);
 					}
 					// A LATW is only checked for range above 0. Its result fills the vehicle-hit
-					// fields, and the counters counted above are left as they are.
+					// fields, and the counters are bumped once below after all weapons are tried.
 					if (c.bCanFirerLATW && Range > 0) {
 						FireAttackDescription LATW = null;
 						int nMTH = 0;
@@ -537,9 +536,11 @@ public partial class Hex : System.IComparable<Hex> {
 							ai.bNormalRange = Range <= 12;
 						}
 					}
-					// Hunter is used here without a null check, although the null case is logged
-					// above.
-					if (ai.bCanFireAt && c.owningPlayer.bCPU) {
+					if (ai.bCanFireAt) {
+						hexToHex.m_LOSHex.CanFire(fra, ai.bNormalRange);
+					}
+					// Hunter is used here only when set; the null case is logged above.
+					if (ai.bCanFireAt && c.owningPlayer.bCPU && c.Hunter != null) {
 						c.Hunter.aCanFireAtHex.Add(hexToHex);
 						hexToHex.bHasEnemies = hexToHex.m_LOSHex.bHasEnemyCounters(c.Fraction);
 					}
@@ -655,7 +656,7 @@ public partial class Hex : System.IComparable<Hex> {
 						// The counters are bumped only once per vehicle and hex, after all weapons
 						// have been tried.
 						hexToHex.m_LOSHex.CanFire(fra, ai.bNormalRange);
-						if (c.owningPlayer.bCPU) {
+						if (c.owningPlayer.bCPU && c.Hunter != null) {
 							c.Hunter.aCanFireAtHex.Add(hexToHex);
 						}
 					}
@@ -860,8 +861,8 @@ public partial class Hex : System.IComparable<Hex> {
 	}
 	/// <summary>
 	/// Clears this counter's slot in every hex it sees, and decrements the can-fire counters only
-	/// for slots that were able to fire. Normal range is judged again from the counter's current
-	/// normal range, so it must match the value used when the counters were raised.
+	/// for slots that were able to fire. Normal range is taken from the slot's stored flag, so it
+	/// matches the value used when the counters were raised.
 	/// </summary>
 	public void SetCanNotFire(Counter c) {
 		// Any exception is logged and swallowed. The loop stops part way through, leaving some
@@ -881,7 +882,7 @@ public partial class Hex : System.IComparable<Hex> {
 						ai = losHex.m_LOSHex.aAreaAxis[c.ID];
 					}
 					if (ai.bCanFireAt) {
-						losHex.m_LOSHex.CanNotFire(fra, b12Inch);
+						losHex.m_LOSHex.CanNotFire(fra, ai.bNormalRange);
 					}
 					ai.Reset();
 				}
