@@ -253,7 +253,9 @@ public partial class Hex : System.IComparable<Hex>
         }
     }
     public void HideForecast() {
-        FireForcast.Hide();
+        if (FireForcast != null){
+            FireForcast.Hide();
+        }
     }
 
     public void ShowCanFireAt() {
