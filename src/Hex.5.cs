@@ -706,7 +706,7 @@ public partial class Hex : IComparable<Hex>
     }
     /// <summary>
     /// A small unit (bIsSMC) is counted as one MMC, anything else as one SMC, for the stacking
-    /// test. A hex is kept when bOverstacked returns true for these counts.
+    /// test. A hex is kept when bOverstacked returns false for these counts.
     /// </summary>
     public List<Hex> getAdjacentMovableNotOverstackedHex(Counter c)
     {
@@ -730,7 +730,7 @@ public partial class Hex : IComparable<Hex>
 
         foreach (var item in aHex)
         {
-            if (item.bOverstacked(c.Fraction,nMMC, nSMC))
+            if (!item.bOverstacked(c.Fraction,nMMC, nSMC))
             {
                 aReturnHex.Add(item);
             }
