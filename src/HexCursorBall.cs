@@ -96,9 +96,9 @@ public class HexCursorBall : MonoBehaviour {
 
     public void hide() {
         if (ballRenderer.enabled) {
-            // The color is reset to plain blue, matching m_bIsBlue's default, but m_bIsBlue itself
-            // is left unchanged.
+            // The color is reset to plain blue, and m_bIsBlue is set to match it.
             m_Material.SetColor("_BaseColor", ColorBlue);
+            m_bIsBlue = true;
             m_bIsHighlighted = false;
 
             ballRenderer.enabled = false;
@@ -116,13 +116,12 @@ public class HexCursorBall : MonoBehaviour {
             }
         }
         m_bIsHighlighted = true;
-        // The shade is toggled and the color redrawn with the new highlight state. So each
-        // highlight or unhighlight flips blue and dark blue.
+        // The color is redrawn in the current shade with the new highlight state.
         if (ballRenderer.enabled) {
             if (m_bIsBlue)
-                showDarkBlue();
+                m_Material.SetColor("_BaseColor", ColorBlueHighLighted);
             else
-                showBlue();
+                m_Material.SetColor("_BaseColor", ColorDarkBlueHighLighted);
         }
     }
 
@@ -135,9 +134,9 @@ public class HexCursorBall : MonoBehaviour {
         m_bIsHighlighted = false;
         if (ballRenderer.enabled) {
             if (m_bIsBlue)
-                showDarkBlue();
+                m_Material.SetColor("_BaseColor", ColorBlue);
             else
-                showBlue();
+                m_Material.SetColor("_BaseColor", ColorDarkBlue);
         }
     }
 }
