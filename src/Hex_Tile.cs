@@ -545,9 +545,9 @@ public class Hex_Tile : MonoBehaviour
             {
                 getMaterial();
             }
-            NormalRenderer.enabled = true;
-            // Same ordering as Hide: for bridges only the normal renderer is re-enabled, and the
-            // ruin renderer is left off.
+            NormalRenderer.enabled = !bIsRuin();
+            // Same ordering as Hide: for bridges only the normal renderer is re-enabled, unless the
+            // ruin renderer is showing, and the ruin renderer is left as it is.
             bIsHidden = false;
         }
         if (m_Renderer == null)
