@@ -2407,11 +2407,11 @@ public class Hunter : IComparable<Hunter>
         {
             if (h.bIsBuilding == false)
             {
-                // Only hexes that leave the area behind the bridge are candidates. A mortar not
-                // behind the bridge gets no candidates and returns null.
+                // A mortar behind the bridge only considers hexes that are also behind the bridge.
+                // A mortar not behind the bridge may consider any hex.
                 if (bStartScenarioInAllamo == false || h.Sector.bIsAllamoOrBorderAllamo)
                 {
-                    if (actualCounterHex.Sector.bBehindTheBridge && !h.Sector.bBehindTheBridge)
+                    if (!actualCounterHex.Sector.bBehindTheBridge || h.Sector.bBehindTheBridge)
                         aReachable2.Add(h);
                 }
             }
