@@ -442,6 +442,7 @@ public class InfantryValuesDisplay : MonoBehaviour
 
                 case LeaderType.PlusOne:
                     Star_image1.sprite = StarNegativ;
+                    Star_image1.enabled = true;
 
                     Star_image2.enabled = false;
                     Star_image3.enabled = false;
