@@ -365,7 +365,7 @@ public class LOStoHex : System.IComparable<LOStoHex>
 
                                 case Types.TerrainType.WaterObstacle:
                                     strHin1 += "D";
-                                    nHindrance += 1;
+                                    numHindrance1 += 1;
                                     break;
 
                                 case Types.TerrainType.Cactus:
@@ -415,7 +415,7 @@ public class LOStoHex : System.IComparable<LOStoHex>
                                 strHin2 += "O";
                                 numHindrance2 += 1;
                             }
-                            else if ((i == 2 && oneHex.UnitLevel >= nLOSLVL_Orchard) || ((i == nBetweenHexesNum || nBetweenHexesNum == -1) && oneHex.UnitLevel >= n2Bottom_Orchard))
+                            else if (bOkFlat == false && ((i == 2 && oneHex.UnitLevel >= nLOSLVL_Orchard) || ((i == nBetweenHexesNum || nBetweenHexesNum == -1) && oneHex.UnitLevel >= n2Bottom_Orchard)))
                             {
                                 strHin2 += "O";
                                 numHindrance2 += 1;
@@ -458,7 +458,7 @@ public class LOStoHex : System.IComparable<LOStoHex>
 
                                 case Types.TerrainType.WaterObstacle:
                                     strHin2 += "D";
-                                    nHindrance += 1;
+                                    numHindrance2 += 1;
                                     break;
 
                                 case Types.TerrainType.Cactus:
@@ -610,7 +610,7 @@ public class LOStoHex : System.IComparable<LOStoHex>
 
                                 case Types.TerrainType.WaterObstacle:
                                     strHin1 += "D";
-                                    nHindrance += 1;
+                                    numHindrance1 += 1;
                                     break;
 
                                 case Types.TerrainType.Cactus:
@@ -704,7 +704,7 @@ public class LOStoHex : System.IComparable<LOStoHex>
 
                                 case Types.TerrainType.WaterObstacle:
                                     strHin2 += "D";
-                                    nHindrance += 1;
+                                    numHindrance2 += 1;
                                     break;
 
                                 case Types.TerrainType.Cactus:
@@ -757,9 +757,9 @@ public class LOStoHex : System.IComparable<LOStoHex>
                 if (hse == Types.HexSideType.Hedge) bHedge = true;
             }
         }
-        // The letter string is the authority. Terrain cases that add straight to nHindrance
-        // without keeping their letter are corrected here, so every letter counts one. This
-        // assumes the wreck and vehicle helpers return one letter per point.
+        // The letter string is the authority. The center path's early add of side one is
+        // corrected here, so every letter counts one. This assumes the wreck and vehicle helpers
+        // return one letter per point.
         if (nHindrance != sHindrance.Length)
         {
             nHindrance = sHindrance.Length;

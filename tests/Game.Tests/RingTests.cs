@@ -132,5 +132,30 @@ namespace Game.Tests
             Assert.True(Sees(Walk(c, h => h.hW, 8)));
             Assert.Equal(4, c.aLOStoHex.Find(l => l.m_LOSHex == Walk(c, h => h.hW, 4)).nRange);
         }
+
+        // The line from 10.10 to 12.10 runs along the hexside between 11.10 and 11.11; the worse
+        // side counts, here the water obstacle on side one.
+        [Fact]
+        public void HexsideLosLineCountsAWaterObstacleOnSideOne()
+        {
+            using var game = new TestGame(steam: true);
+            Hex c = null, target = null;
+            HexField hf = NewField(f => { c = f.getHex(10, 10); target = f.getHex(12, 10); f.getHex(11, 10).terrainType = TerrainType.WaterObstacle; });
+            World world = new GameObject("World").AddComponent<World>();
+            world.LoadLOSValuesFromResouceFile();
+            Ring ring = new Ring(hf, 8, RingUsageType.LoadSaveLos);
+            ring.loadLosValues(world.aLOSValues);
+            foreach (string s in ring.getLOSListOfLists(c, 2).Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] t = s.Split(';');
+                if (t[0] != "H")
+                    c.AddLOStoHex(t[0], t[1], t[2], t[3], t[4], t[5], hf);
+            }
+
+            bool wall = false, bocage = false, hedge = false;
+            string sHindrance = "";
+            Assert.Equal(1, c.aLOStoHex.Find(l => l.m_LOSHex == target).GetHindrance(c, ref wall, ref bocage, ref hedge, ref sHindrance));
+            Assert.Equal("D", sHindrance);
+        }
     }
 }
