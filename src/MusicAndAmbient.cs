@@ -122,6 +122,7 @@ public class MusicAndAmbient : MonoBehaviour
 
     public void Start_Music_LoadingDialog()
     {
+        bInGameMusicWasStarted = false;
         bIsMusicBeforeShot = false;
         if (m_bMasterOn && m_bMusicOn)
         {
@@ -166,7 +167,7 @@ public class MusicAndAmbient : MonoBehaviour
     {
         bIsMusicBeforeShot = false;
         bSetAmbient = false;
-        if (m_bMasterOn && m_bAmbientOn)
+        if (m_bMasterOn && m_bAmbientOn && ToPlayAmbientClip != null)
         {
             // ToPlayAmbientClip is only set by StartAmbient; if that was never called this field
             // is still null.
