@@ -111,7 +111,8 @@ public class MusicClip : MonoBehaviour {
     void Awake() {    
     }
     private void FadeToNextClip() {
-        // The volume is not reset here, so fading in starts from the faded-out level.
+        // The volume is only capped at nextClipVolume here, so fading in starts from the faded-out level.
+        audioSource.volume = Mathf.Min(audioSource.volume, nextClipVolume);
         audioSource.clip = nextClip;
         audioSource.loop = nextClipLoop;
         this.fadeState = FadeState.FadingIn;
