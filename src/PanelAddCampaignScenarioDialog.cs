@@ -279,7 +279,7 @@ public class PanelAddCampaignScenarioDialog : MonoBehaviour, IFileNameReceiver
     #region Map header
     /// <summary>
     /// Reads only the first line of the map file. The shift flag is set only when that line has
-    /// more than seven fields; otherwise the map counts as not shifted.
+    /// more than twelve fields; otherwise the map counts as not shifted.
     /// </summary>
     public void ReadMapHeader(string _sScenarioFileName, string _sPath, ref bool _bIsShifted, ref string _sShiftedFromMap)
     {
@@ -294,7 +294,7 @@ public class PanelAddCampaignScenarioDialog : MonoBehaviour, IFileNameReceiver
             string sFileName = fields[1]; // not Map File Name
 
             _sShiftedFromMap = "";
-            if (fields.Length > 7)
+            if (fields.Length > 12)
             {
                 ShiftMapDirectionType shiftMapDirectionType = Functions.StringToShiftMapDirectionType(fields[9]);
                 _bIsShifted = shiftMapDirectionType != ShiftMapDirectionType.none;

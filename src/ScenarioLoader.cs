@@ -5260,7 +5260,7 @@ public class ScenarioLoader : MonoBehaviour
                 srMap.Close();
 
                 // Older maps have a shorter first line and no shift fields.
-                if (s.Length > 7)
+                if (s.Length > 12)
                 {
                     _Counter_Shift_s = myFunctions.Functions.StringToInt(s[7]);
                     _Counter_Shift_z = myFunctions.Functions.StringToInt(s[8]);
@@ -5385,7 +5385,7 @@ public class ScenarioLoader : MonoBehaviour
             {
                 allLine = mapTextAsset2.text.Split('\n')[0].Split(';');
 
-                if (allLine.Length > 7)
+                if (allLine.Length > 12)
                 {
                     _Counter_Shift_s = myFunctions.Functions.StringToInt(allLine[7]);
                     _Counter_Shift_z = myFunctions.Functions.StringToInt(allLine[8]);
