@@ -175,7 +175,14 @@ public class PanelLOSProgressBar : MonoBehaviour
         // write LOS to file
         if (!this.bStop)
         {
-            this.WriteHexLOStoFile(sLOS, aMapLines);
+            try
+            {
+                this.WriteHexLOStoFile(sLOS, aMapLines);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         // redo water level
