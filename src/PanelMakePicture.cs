@@ -146,7 +146,7 @@ public class PanelMakePicture : MonoBehaviour
     }
 
     /// <summary>
-    /// Walks the American, German and Russian lists in turn; only the American loop skips a missing
+    /// Walks the American, German and Russian lists in turn; each loop skips a missing
     /// prefab.
     /// </summary>
     public IEnumerator SaveInfantryPictures()
@@ -177,6 +177,7 @@ public class PanelMakePicture : MonoBehaviour
 
             UnitScrollContentToggle uct = Instantiate(InfantryScrollContentTogglePrefab);
             pInfantry pi = WorldScenarioEdit.ScenarioLoader.GetInfantryPrefab(inf, Types.Nationality.German);
+            if (pi == null) continue;
             uct.Init(pi, inf);
             aScrollContentToggle.Add(uct);
             uct.transform.SetParent(this.Player_Panel_Vehicle, false);
@@ -193,6 +194,7 @@ public class PanelMakePicture : MonoBehaviour
 
             UnitScrollContentToggle uct = Instantiate(InfantryScrollContentTogglePrefab);
             pInfantry pi = WorldScenarioEdit.ScenarioLoader.GetInfantryPrefab(inf, Types.Nationality.Russian);
+            if (pi == null) continue;
             uct.Init(pi, inf);
             aScrollContentToggle.Add(uct);
             uct.transform.SetParent(this.Player_Panel_Vehicle, false);
