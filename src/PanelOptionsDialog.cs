@@ -129,12 +129,12 @@ public class PanelOptionsDialog : MonoBehaviour
 
     }
     /// <summary>
-    /// Unlike Update, this checks a held Escape key and does not check activeSelf, so
-    /// ButtonContinueClick can run again on each frame the key is held.
+    /// Like Update, this reacts only to the release of Escape while the screen is active, so
+    /// ButtonContinueClick runs at most once per release.
     /// </summary>
     private void LateUpdate()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (gameObject.activeSelf == true && Input.GetKeyUp(KeyCode.Escape))
         {
             ButtonContinueClick();
         }
