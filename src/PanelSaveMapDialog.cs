@@ -26,6 +26,7 @@ public class PanelSaveMapDialog : MonoBehaviour, IFileNameReceiver
     public void SetFileName(string sMapFileName)
     {
         sMapFileNameToSave = sMapFileName;
+        MapNameInput.text = sMapFileName.Replace(".map", "");
         ButtonOk.interactable = true;
     }
 
@@ -83,7 +84,7 @@ public class PanelSaveMapDialog : MonoBehaviour, IFileNameReceiver
 
     public void SaveMap()
     {
-        // The name saved is the input field text, not the name last chosen from the list.
+        // The name saved is the input field text, which a pick from the list also fills in.
         sMapFileNameToSave = MapNameInput.text;
         if (MapNameInput.text.Trim() == "") { return; }
 
