@@ -242,10 +242,10 @@ public class PanelShiftMapDialog : MonoBehaviour
                 MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
                 break;
             case Types.ShiftMapDirectionType.Up:
-                MapShiftBy_Slider.maxValue = this.m_nMaxZ - 2;
+                MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
                 break;
             case Types.ShiftMapDirectionType.Down:
-                MapShiftBy_Slider.maxValue = this.m_nMaxZ - 2;
+                MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
                 break;
         }
 
