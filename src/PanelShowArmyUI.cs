@@ -8,6 +8,7 @@ using UnityEngine;
 public class PanelShowArmyUI : MonoBehaviour
 {
     private List<UnitScrollContentToggle> aScrollContentToggle = new List<UnitScrollContentToggle>();
+    private List<pTank> aTankClones = new List<pTank>();
 
     private GameUI GameUI;
     private World world;
@@ -39,6 +40,12 @@ public class PanelShowArmyUI : MonoBehaviour
         // adds, and calling it twice without closing shows every row twice.
         this.aScrollContentToggle.Clear();
 
+        foreach (pTank pt in this.aTankClones)
+        {
+            Destroy(pt.gameObject);
+        }
+        this.aTankClones.Clear();
+
         // ButtonClose is the only place that destroys the rows, so hiding the panel any other way
         // leaves them in place.
         this.gameObject.SetActive(false);
@@ -65,10 +72,11 @@ public class PanelShowArmyUI : MonoBehaviour
                 if (vInput.militaryType != Types.MilitaryType.MTR)
                 {
                     // The toggle gets its own copy of the tank prefab, so the prefab in
-                    // ScenarioLoader is not changed; the copy is never destroyed in ButtonClose.
+                    // ScenarioLoader is not changed; the copy is destroyed in ButtonClose.
                     pTank pt = UnityEngine.Object.Instantiate<pTank>(Tank);
                     if (pt != null)
                     {
+                        this.aTankClones.Add(pt);
                         UnitScrollContentToggle t = UnityEngine.Object.Instantiate<UnitScrollContentToggle>(VehicleScrollContentTogglePrefab);
                         t.Init(pt);
 
