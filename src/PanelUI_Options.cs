@@ -131,7 +131,7 @@ public class PanelUI_Options : MonoBehaviour
 
         // ---------------------------------
         // set UI size slider ------------
-        if (!PlayerPrefs.HasKey("UI_Size"))
+        if (!PlayerPrefs.HasKey("UI_Size") || sSave != this.sScreenDimensions)
         {
             // set default value
             this.SliderUI_Size.value = 1;
