@@ -446,10 +446,10 @@ public class PanelVictoryGoal : MonoBehaviour
                     bFullOccupied = false;
                     bool bDefendTurns = false;
 
-                    // Only the first defended location with points is used, because of the break.
+                    // Only the first defended location is used, because of the break.
                     foreach (VictoryLocation victoryLocation in _world.flagSymbols.aVictoryLocation)
                     {
-                        if (victoryLocation.bDefend && victoryLocation.nVictoryPoints > 0 && (victoryLocation.bIsExitArrow == false))
+                        if (victoryLocation.bDefend && victoryLocation.nVictoryPoints >= 0 && (victoryLocation.bIsExitArrow == false))
                         {
                             // The value is points divided by 10. Example: 30 points gives 3, shown
                             // as "3".
@@ -458,8 +458,8 @@ public class PanelVictoryGoal : MonoBehaviour
                             {
                                 bFullOccupied = true;
                             }
-                            // nVictoryPoints is above zero inside this block, so bDefendTurns
-                            // never becomes true here.
+                            // The defend turns are met once the held location's points reach
+                            // zero.
                             if (bFullOccupied && victoryLocation.nVictoryPoints == 0)
                             {
                                 bDefendTurns = true;
