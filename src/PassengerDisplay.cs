@@ -454,10 +454,10 @@ public class PassengerDisplay : MonoBehaviour,IPointerClickHandler
                     Star_image2.enabled = true;
                     Star_image3.enabled = true;
                     break;
-                // The PlusOne case sets the sprite but never enables Star_image1, so the image
-                // keeps whatever enabled state it had before.
+                // The PlusOne case shows the negative star in Star_image1 alone.
                 case LeaderType.PlusOne:
                     Star_image1.sprite = StarNegativ;
+                    Star_image1.enabled = true;
                     Star_image2.enabled = false;
                     Star_image3.enabled = false;
                     break;
