@@ -110,7 +110,7 @@ public class PathFollowLine : MonoBehaviour
 
                 for (int i = 1; i < splinePoints.Length; i++)
                 {
-                    if (i < splinePoints.Length - 1)
+                    if (i < splinePoints.Length - 1 || i == 1)
                     {
                         tempPoint = aRingPathPointsList[i - 1] + vHeight;
                         splinePoints[i] = new SplinePoint(tempPoint);
