@@ -17,6 +17,9 @@ public class PositionHex : MonoBehaviour
     [HideInInspector]
     public bool bHiddenByCamera = false;
 
+    // What CameraShow restores: taken by CameraHide and kept current by Show and Hide.
+    bool m_bRendererEnabledBeforeCamera = false;
+
     public bool bShown => m_bShown;
 
     public void SetShown()
@@ -54,12 +57,14 @@ public class PositionHex : MonoBehaviour
     {
         GetMeshRenderer_GetMeshCollider();
         MeshRenderer.enabled = true;
+        m_bRendererEnabledBeforeCamera = true;
     }
 
     public void Hide()
     {
         GetMeshRenderer_GetMeshCollider();
         MeshRenderer.enabled = false;
+        m_bRendererEnabledBeforeCamera = false;
     }
 
     /// <summary>
@@ -111,6 +116,7 @@ public class PositionHex : MonoBehaviour
             return;
 
         bHiddenByCamera = true;
+        m_bRendererEnabledBeforeCamera = MeshRenderer.enabled;
         MeshRenderer.enabled = false;
     }
 
@@ -120,6 +126,6 @@ public class PositionHex : MonoBehaviour
             return;
 
         bHiddenByCamera = false;
-        MeshRenderer.enabled = true;
+        MeshRenderer.enabled = m_bRendererEnabledBeforeCamera;
     }
 }
