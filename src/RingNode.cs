@@ -1695,7 +1695,8 @@ public class RingNode : System.IComparable<RingNode>
                         {
                             nTempMp += 2;
                         }
-                        nTempMp += 4;
+                        else
+                            nTempMp += 4;
                         break;
                     case TerrainType.Debris:
                     case TerrainType.Hamada:
@@ -2412,6 +2413,7 @@ public class RingNode : System.IComparable<RingNode>
             case TerrainType.Clear:
             case TerrainType.Orchard:
             case TerrainType.Hamada:
+            case TerrainType.Sangar:
                 if (bAlreadyHasElevationCost)
                 {
                     nActualMps += 4;
@@ -2726,6 +2728,7 @@ public class RingNode : System.IComparable<RingNode>
             case TerrainType.Beach:
             case TerrainType.Trench:
             case TerrainType.Hamada:
+            case TerrainType.Sangar:
                 if (bAlreadyHasElevationCost)
                 {
                     nActualMps += 4;

@@ -81,6 +81,20 @@ namespace Game.Tests
             Assert.Empty(ring.aHexNodePath);
         }
 
+        // Entering a sangar costs as much as open ground.
+        [Fact]
+        public void InfantryPaysToEnterASangar()
+        {
+            using var game = new TestGame(steam: true);
+            Hex c = null, sangar = null;
+            HexField hf = NewField(f => { c = f.getHex(10, 10); sangar = c.hO; sangar.terrainType = TerrainType.Sangar; });
+
+            Ring ring = new Ring(hf, 9, RingUsageType.InfantryUsage);
+            ring.SetFraction(Fraction.Allied);
+            ring.spreadBig(c, 8, MovementType.InfantryType, false, false, 1, 0);
+            Assert.Equal(6, ring.getPathInfantry(sangar, c));
+        }
+
         // An armoured car (6 per open hex) may not cross a wall; it drives round the walled hex.
         [Fact]
         public void VehicleRingDoesNotCrossWalls()
