@@ -114,9 +114,9 @@ public class RoLoc : System.IComparable<RoLoc>
         {
             h1 = roForwardLeft.Hex;
         }
-        if (roFromForwardRightHex is not null)
+        if (roForwardRight is not null)
         {
-            h2 = roFromForwardRightHex.Hex;
+            h2 = roForwardRight.Hex;
         }
         foreach (Hex hex in this.Hex.getAdjacentHex())
         {
