@@ -147,7 +147,8 @@ public class RoutTarget
                     s += h.sName + " " + (n / 2).ToString() + System.Environment.NewLine;
                 }
             }
-            return null;
+            routPath.GetLastNotOverstacked(m_Fraction, nSMCs, nMMCs);
+            return routPath;
         }
         return null;
     }
