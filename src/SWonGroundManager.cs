@@ -51,9 +51,8 @@ public class SWonGroundManager : MonoBehaviour
         {
             foreach (var unManneGunDummy in h.GetUnmannedGuns())
             {
-                // Each pass calls GetUnmannedGun() and ignores the loop variable. So every row
-                // shows whatever that call returns, which is not necessarily the gun enumerated.
-                UnposessedGun = h.GetUnmannedGun();
+                // Each pass takes the gun being enumerated, so every row shows its own gun.
+                UnposessedGun = unManneGunDummy;
                 // Rows are a fixed pool; weapons past aSmallWeaponContent.Count are counted but
                 // neither shown nor added to the lists.
                 if (k < aSmallWeaponContent.Count)
