@@ -1931,6 +1931,8 @@ public class ScenarioLoader : MonoBehaviour
 
         // Must run after the arrows are created above: carried-over units are assigned to the
         // player's new arrows and added to the reinforcement list that the loop below matches.
+        if (!bForToShowContent)
+        {
         FindReinforcementArrow(aScenReinfSetupPosition);
         foreach (ReinForcementArrow ra in aReinForcementArrow)
         {
@@ -1962,6 +1964,7 @@ public class ScenarioLoader : MonoBehaviour
         // again.
         aSetupPositionForContinuation.Clear();
         aReinfSetupPositionForContinuation.Clear();
+        }
         if (m_world != null)
         {
             string sDescription = "";

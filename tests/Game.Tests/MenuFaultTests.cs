@@ -59,6 +59,19 @@ namespace Game.Tests
             Assert.Equal("Auto Save 1 Sample Clash.scen", PlayerPrefs.GetString("LastScenarioLoad"));
         }
 
+        // The scenario shown from the in-game menu is only a preview: the running game's arrow keeps its one waiting T-34.
+        [Fact]
+        public void ScenarioShownDuringTheGameLeavesItsReinforcements()
+        {
+            using var game = new TestGame(steam: true);
+            var world = PlayTests.LoadSample(game, "Sample Clash");
+            var arrow = world.ScenarioLoader.aReinForcementArrow.Single(a => a.aSetupPosition.Count > 0);
+            Assert.Single(arrow.aSetupPosition);
+            TestGame.Run("click GameUI.ButtonQuitDuringGame", "click PanelExitDuringGame.ButtonShowScenarioClick");
+            Assert.Equal("Sample Clash", world.GameUI.PaneShowScenarioDialog.TMP_Scenario_Name.text);
+            Assert.Single(arrow.aSetupPosition);
+        }
+
         // The options screen: the master volume set there is the one the slider shows after a restart (with the UI size set
         // too), and "show in explorer" opens the save folder through the desktop's opener (here a stand-in xdg-open).
         [Fact]
