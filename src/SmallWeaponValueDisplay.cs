@@ -1245,6 +1245,9 @@ public class SmallWeaponValueDisplay : MonoBehaviour, IPointerClickHandler
 
 
         TMP_Name.enabled = true;
+        TMP_Weight.enabled = true;
+        TMP_Pin.enabled = true;
+        TMP_FP.enabled = true;
         FP_image.enabled = true;
         FullFP_image.enabled = true;
         FPBackground.enabled = true;
