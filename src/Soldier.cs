@@ -2868,7 +2868,7 @@ public class Soldier : MonoBehaviour
                   }
                   break;
                case Types.PoseType.Crouching:
-                  m_PoseType = Types.PoseType.Crouching;
+                  m_PoseType = Types.PoseType.Proning;
                   m_anim.SetTrigger("CrouchToProne");
                   break;
             }
