@@ -44,8 +44,8 @@ public class StrafingRun : MonoBehaviour {
 		Vector3 vStuka = h.getCenterTop ();
 
 		if (h != hStuka) {
-			// The rotation is computed but not assigned, so the object keeps its previous facing.
-			Quaternion.LookRotation (hStuka.centerFlat - h.centerFlat, Vector3.up);
+			// The rotation is computed from the target hex toward the center hex and applied to the object.
+			gameObject.transform.rotation = Quaternion.LookRotation (hStuka.centerFlat - h.centerFlat, Vector3.up);
 		}
 		
 		gameObject.transform.position = vStuka;
