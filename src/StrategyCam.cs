@@ -542,6 +542,7 @@ public class StrategyCam : MonoBehaviour
         {
 			zoomRequest = Input.GetAxis("Mouse ScrollWheel");
 		}
+		else zoomRequest = 0f;
 		
 		zoomOutFromCursor = true;
 		// When the ground under the camera rises past the current zoom, a small zoom-out is
@@ -597,11 +598,14 @@ public class StrategyCam : MonoBehaviour
 			if ((zoomRequest > 0f && zoomInToCursor) || (zoomRequest < 0f && zoomOutFromCursor))
 			{
 				cursorPosition = Camera.ScreenPointToRay(Input.mousePosition).direction;
-				cursorPosition = transform.position + cursorPosition * (transform.position.y / -cursorPosition.y);
-				// cursorPosition is where the cursor ray meets the y = 0 plane. The look-at moves
-				// toward it by the fraction the zoom shrank, so the point under the cursor stays
-				// put. Example: zoom 10 to 8 moves the look-at 20% toward the cursor point.
-				targetLookAt -= (oldTargetZoom - targetZoom) / oldTargetZoom * (targetLookAt - cursorPosition);
+				if (cursorPosition.y < 0f)
+				{
+					cursorPosition = transform.position + cursorPosition * (transform.position.y / -cursorPosition.y);
+					// cursorPosition is where the cursor ray meets the y = 0 plane. The look-at moves
+					// toward it by the fraction the zoom shrank, so the point under the cursor stays
+					// put. Example: zoom 10 to 8 moves the look-at 20% toward the cursor point.
+					targetLookAt -= (oldTargetZoom - targetZoom) / oldTargetZoom * (targetLookAt - cursorPosition);
+				}
 			}
 		}
 		
