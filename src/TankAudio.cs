@@ -223,6 +223,8 @@ public class TankAudio : MonoBehaviour
     {
         if (!m_bSoundON)
         {
+            MovementAudioSource.Stop();
+            MovementAudioSource.enabled = false;
             return;
         }
             if (bDebugTankSound) Debug.Log("AudioStopMoving");
@@ -297,6 +299,8 @@ public class TankAudio : MonoBehaviour
     {
         if (!m_bSoundON)
         {
+            SFXAudioSource.loop = false;
+            SFXAudioSource.Stop();
             return;
         }
         if (bDebugTankSound) Debug.Log("AudioStopTurnTurret");
