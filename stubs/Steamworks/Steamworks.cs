@@ -52,6 +52,7 @@ namespace Steamworks
 
     public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodNone = 0, k_ELeaderboardSortMethodAscending = 1, k_ELeaderboardSortMethodDescending = 2 }
     public enum ELeaderboardDisplayType { k_ELeaderboardDisplayTypeNone = 0, k_ELeaderboardDisplayTypeNumeric = 1 }
+    public enum EUGCReadAction { k_EUGCRead_ContinueReading = 1 }
     public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal = 0, k_ELeaderboardDataRequestGlobalAroundUser = 1 }
 
     /// <summary>Answers one pending call with the result stored for it, on the next frame. A new Set replaces the pending one.</summary>
@@ -157,6 +158,17 @@ namespace Steamworks
                 fs.Write(data, 0, size);
             return true;
         }
+
+        /// <summary>Reads up to size bytes from offset of the downloaded content behind the handle; returns the count read (0 if unknown).</summary>
+        public static int UGCRead(UGCHandle_t content, byte[] data, int size, uint offset, EUGCReadAction action)
+        {
+            if (!SteamManager.Initialized || !StandInStore.TryUGCFile(content, out string path) || !File.Exists(path)) return 0;
+            using (FileStream fs = File.OpenRead(path))
+            {
+                fs.Seek(offset, SeekOrigin.Begin);
+                return fs.Read(data, 0, Math.Min(size, data.Length));
+            }
+        }
     }
 
     /// <summary>The stand-in's own local storage and pending call results (not part of the Steam API).</summary>
@@ -174,6 +186,18 @@ namespace Steamworks
 
         public static string BoardFile(string board) { return Path.Combine(Folder("steam-leaderboards"), SafeName(board) + ".json"); }
         public static string RemoteFile(string file) { return Path.Combine(Folder("steam-remote"), SafeName(file)); }
+
+        static readonly Dictionary<ulong, string> s_ugc = new Dictionary<ulong, string>();
+
+        /// <summary>The handle of a downloaded remote-storage file, for UGCRead.</summary>
+        public static UGCHandle_t UGCHandle(string file)
+        {
+            ulong h = Hash(file);
+            s_ugc[h] = RemoteFile(file);
+            return new UGCHandle_t(h);
+        }
+
+        public static bool TryUGCFile(UGCHandle_t content, out string path) { return s_ugc.TryGetValue(content.m_UGCHandle, out path); }
 
         public static string SafeName(string s)
         {

@@ -154,7 +154,7 @@ namespace TorsaNex.Steam
                     return;
                 }
                 var ugc = new DownloadedUGCDataEventArgs { Name = file, SizeInBytes = (int)new FileInfo(StandInStore.RemoteFile(file)).Length };
-                ugc.SteamNative = new DownloadedUGCDataEventArgs.SteamNativeData(new UGCHandle_t(StandInStore.Hash(file)), SteamUtils.GetAppID(), file, p_entry.SteamId);
+                ugc.SteamNative = new DownloadedUGCDataEventArgs.SteamNativeData(StandInStore.UGCHandle(file), SteamUtils.GetAppID(), file, p_entry.SteamId);
                 p_onDownloadedUGCData?.Invoke(new LeaderboardsDownloadedUGCDataEventArgs(p_entry, ugc));
             });
         }

@@ -33,7 +33,7 @@ namespace TorsaNex.Steam.Data
         public SteamNativeData SteamNative { get; set; }
 
         /// <summary>
-        /// Reads by file name, not by handle. A negative SizeInBytes throws when the buffer is
+        /// Reads by UGC handle, not by file name. A negative SizeInBytes throws when the buffer is
         /// created.
         /// </summary>
         public byte[] GetBytes()
@@ -41,7 +41,7 @@ namespace TorsaNex.Steam.Data
             var r = new byte[SizeInBytes];
             // On a short read the warning is logged, but the full-length buffer is still returned,
             // so its tail may stay zeroed.
-            if (SizeInBytes != SteamRemoteStorage.FileRead(SteamNative.m_pchFileName, r, SizeInBytes))
+            if (SizeInBytes != SteamRemoteStorage.UGCRead(SteamNative.m_hFile, r, SizeInBytes, 0, EUGCReadAction.k_EUGCRead_ContinueReading))
             {
                 Debug.LogWarning("DownloadedUGCDataEventArgs: GetBytes: inconsistent size of the UGC file. Returned data might be invalid!");
             }
