@@ -477,7 +477,7 @@ public class Tree : MonoBehaviour
 			{
 				foreach(MeshCollider col in aMeshCollider)
 				{
-					col.enabled = false;
+					col.enabled = true;
 				}
 			}
 		}
