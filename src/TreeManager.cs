@@ -329,8 +329,12 @@ public class TreeManager : MonoBehaviour
 
 				break;
 			case Types.TreeType.Debris:
-				// Debris, marsh and mud have no ID check: an ID past the end of the list throws
-				// ArgumentOutOfRangeException and nothing is placed.
+				// Debris, marsh and mud log and skip IDs beyond the normal list like the other kinds.
+				if (nID > aDebris_Prefabs.Count - 1)
+				{
+					Debug.Log(nID);
+					break;
+				}
 				if (!mapLoader.bIsMapOrScenarioEdit)
 				{
 					tree = aDebris_Prefabs[nID];
@@ -343,6 +347,11 @@ public class TreeManager : MonoBehaviour
 
 				break;
 			case Types.TreeType.Marsh:
+				if (nID > aReed_Prefabs.Count - 1)
+				{
+					Debug.Log(nID);
+					break;
+				}
 				if (!mapLoader.bIsMapOrScenarioEdit)
 				{
 					tree = aReed_Prefabs[nID];
@@ -355,6 +364,11 @@ public class TreeManager : MonoBehaviour
 
 				break;
 			case Types.TreeType.Mud:
+				if (nID > aMud_Prefabs.Count - 1)
+				{
+					Debug.Log(nID);
+					break;
+				}
 				if (!mapLoader.bIsMapOrScenarioEdit)
 				{
 					tree = aMud_Prefabs[nID];
