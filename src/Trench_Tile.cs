@@ -121,6 +121,7 @@ public class Trench_Tile : MonoBehaviour
         }
         m_Renderer.enabled = true;
         bIsHidden = false;
+        if (m_bFog) { ShowFog(); } else { HideFog(); }
     }
 
     public GPUInstancerPrefabPrototype GPUInstancerPrefabPrototype
