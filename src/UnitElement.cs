@@ -645,6 +645,7 @@ public class UnitElement : MonoBehaviour, IPointerClickHandler
                     ActivCounterSet.DeActivate(m_Counter.theGunManned);
 
                 }
+                ActiveImage.gameObject.SetActive(m_bIsOn);
             }
             else
             {
