@@ -335,9 +335,9 @@ public class VehicleValues : ScriptableObject, IComparable<VehicleValuesInput>{
 		if(nAf_Side_Turret > v && Af_Side_Turret != Types.ArmorFactorType.AF_unprotected)
 			v = nAf_Side_Turret;
 
-		if(v == 1)
-			n = 1;
-		else if(v > 1 && v <= 5)
+		if(v == 0)
+			n = 0;
+		else if(v >= 1 && v <= 5)
 			n = 1;
 		else if(v <= 10)
 			n = 2;
