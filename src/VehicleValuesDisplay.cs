@@ -653,7 +653,7 @@ public class VehicleValuesDisplay : MonoBehaviour
 
         if (pTank.bShocked){
             pTank.theCounter.world.Localization.CheckAsianFont(TMP_Shocked);
-            TMP_Shocked.text = pTank.theCounter.world.Localization.Translate(pTank.theCounter.world.gameObject, Types.Translation_Type.Label_Text, "unknown" );
+            TMP_Shocked.text = pTank.theCounter.world.Localization.Translate(pTank.theCounter.world.gameObject, Types.Translation_Type.Label_Text, "Shocked" );
         }
     }
 
