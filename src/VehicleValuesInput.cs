@@ -360,7 +360,8 @@ public int calc_CVP_Vehicle()
         if ((nAf_Side_Hull > nMax) && (Af_Side_Hull != Types.ArmorFactorType.AF_unprotected)) nMax = nAf_Side_Hull;
         if ((nAf_Side_Turret > nMax) && (Af_Side_Turret != Types.ArmorFactorType.AF_unprotected)) nMax = nAf_Side_Turret;
 
-        if (nMax == 1) nResult = 1;
+        if (nMax == 0) nResult = 0;
+        else if (nMax == 1) nResult = 1;
         else if ((nMax > 1) && (nMax <= 5)) nResult = 1;
         else if (nMax <= 10) nResult = 2;
         else if (nMax <= 15) nResult = 3;
