@@ -59,8 +59,10 @@ public class VictoryLocation : MonoBehaviour, IComparable<VictoryLocation>
         if (camTransform != null) {
             m_camTransform = camTransform;
             m_FlagSize = FlagSize;
-            m_SymbolToRotate.forward = camTransform.transform.forward;
-            m_SymbolToRotate.localScale = FlagSize;
+            if (m_SymbolToRotate != null) {
+                m_SymbolToRotate.forward = camTransform.transform.forward;
+                m_SymbolToRotate.localScale = FlagSize;
+            }
         }
     }
     [HeaderAttribute(" Nation ")]
@@ -219,7 +221,10 @@ public class VictoryLocation : MonoBehaviour, IComparable<VictoryLocation>
             }
             // Only the three nations above pick a label. Any other nationality leaves
             // TMPText_VPValue unset here.
-            TMPText_VPValue.text = m_nVictoryPoints.ToString();
+            if (TMPText_VPValue != null)
+            {
+                TMPText_VPValue.text = m_nVictoryPoints.ToString();
+            }
         }
         else
         {
@@ -921,7 +926,10 @@ public class VictoryLocation : MonoBehaviour, IComparable<VictoryLocation>
                         m_nVictoryPoints = 0;
                     }
                     if (world.bDebugVictory) Debug.Log("Player attacks this VP " + m_nVictoryPoints.ToString());
-                    TMPText_VPValue.text = m_nVictoryPoints.ToString();
+                    if (TMPText_VPValue != null)
+                    {
+                        TMPText_VPValue.text = m_nVictoryPoints.ToString();
+                    }
                     world.CreateVictoryPoint_CountDown_Bubble(hSetupHex, m_Fraction, m_Nationality, 10);
                 }
             }
@@ -931,14 +939,18 @@ public class VictoryLocation : MonoBehaviour, IComparable<VictoryLocation>
             {
                 if (m_At_Start_Fraction == m_Fraction)
                 {
+                    int nDrained = Math.Min(10, m_nVictoryPoints);
                     m_nVictoryPoints -= 10;
                     if (m_nVictoryPoints < 0)
                     {
                         m_nVictoryPoints = 0;
                     }
                     if (world.bDebugVictory) Debug.Log("Player defends this VP " + m_nVictoryPoints.ToString());
-                    TMPText_VPValue.text = m_nVictoryPoints.ToString();
-                    world.CountVictoryPoints(hSetupHex, m_Fraction, 10, true);
+                    if (TMPText_VPValue != null)
+                    {
+                        TMPText_VPValue.text = m_nVictoryPoints.ToString();
+                    }
+                    world.CountVictoryPoints(hSetupHex, m_Fraction, nDrained, true);
                 }
             }
         }

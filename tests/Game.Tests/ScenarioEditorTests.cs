@@ -43,6 +43,28 @@ namespace Game.Tests
             Assert.Equal(before, Content(edit));
         }
 
+        // A victory location the file holds for no side ("Neutral", read as Undefined) loads in the editor with the rest of the
+        // scenario: every unit and both locations.
+        [Fact]
+        public void NeutralVictoryLocationLoadsWithTheScenario()
+        {
+            using var game = new TestGame(steam: true);
+            string project = Application.streamingAssetsPath;
+            var sa = game.OwnStreamingAssets();
+            File.Copy(Path.Combine(project, "Maps/Final/Sample Fields.final"), Path.Combine(sa, "Maps/Final/Sample Fields.final"));
+            string scen = File.ReadAllText(Path.Combine(project, "Scenarios/Single/Sample Clash.scen"));
+            File.WriteAllText(Path.Combine(sa, "Scenarios/Single/Sample Clash.scen"), scen.Replace("OP;7;2;0;German;20;German;", "OP;7;2;0;Neutral;20;Neutral;"));
+            TestGame.Load("ScenarioCreator");
+            var edit = (WorldScenarioEdit)Commands.Live("WorldScenarioEdit");
+            edit.StartLoadingTheScenario("Sample Clash.scen", Types.ScenarioTypeToLoad.SingleScenario);
+            StubEngine.RunFrames(20);
+
+            var content = Content(edit);
+            Assert.Equal(11, content.Count(l => !l.StartsWith("VL")));
+            Assert.Contains("VL at 7,2 Undefined at start Undefined vp=20", content);
+            Assert.Contains("VL at 8,4 German at start German vp=20", content);
+        }
+
         // One line a unit on the map and a victory location, sorted.
         static string[] Content(WorldScenarioEdit edit)
         {
