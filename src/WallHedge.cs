@@ -77,12 +77,12 @@ public class WallHedge : MonoBehaviour
 			m_MeshCollider.convex = true;
 
 			Hex hex = GetHexInDirection(h, sh);
-			if (h.Elevation != hex.Elevation) m_bAtDepressionHex = true;
+			if (hex != null && h.Elevation != hex.Elevation) m_bAtDepressionHex = true;
 			if (h.terrainType == Types.TerrainType.Marsh ||
-				hex.terrainType == Types.TerrainType.Marsh)
+				(hex != null && hex.terrainType == Types.TerrainType.Marsh))
 				m_bAtDepressionHex = true;
 			if (h.terrainType == Types.TerrainType.ShallowWater ||
-				hex.terrainType == Types.TerrainType.ShallowWater)
+				(hex != null && hex.terrainType == Types.TerrainType.ShallowWater))
 				m_bAtDepressionHex = true;
 		}
 		else if (HexSideType == Types.HexSideType.Cliff)
@@ -90,7 +90,7 @@ public class WallHedge : MonoBehaviour
 			Hex hex = GetHexInDirection(h, sh);
 			// The cliff model is turned half round when the neighbour stands higher than this hex,
 			// or this hex's elevation is Undefined.
-			if (bIsHigherElevation(h.Elevation, hex.Elevation))
+			if (bIsHigherElevation(h.Elevation, hex != null ? hex.Elevation : Types.ElevationType.Undefined))
 			{
 				gameObject.transform.Rotate(Vector3.up, 180.0F);
 			}
