@@ -313,11 +313,12 @@ public class WorldCamera : MonoBehaviour
 	{
 		Vector3 desiredTranslation = new Vector3(c.actualCounterHex.center.x, c.actualCounterHex.center.y, this.transform.position.z);
 
-		// The check passes a world point to a method that treats it as a local offset, so whether
-		// it moves depends on the camera's current transform.
-		if (!isDesiredPositionOverBoundaries(desiredTranslation))
+		// The check takes the world point as is, and the eased target is reset so easing does
+		// not pull the camera back.
+		if (!isDesiredPositionOverBoundariesLerp(desiredTranslation))
 		{
 			this.transform.position = desiredTranslation;
+			desiredPosition = desiredTranslation;
 		}
 	}
 
