@@ -505,7 +505,7 @@ public partial class WorldMapEdit : MonoBehaviour
                 vTreePos.y = vTreePos.y + fHeightOffset + fHeightRange;
                 nCounter += 1;
             }
-            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.7f, TreeLayerMask) && !Physics.CheckSphere(vTreePos, fPathDistanceWoods, PathLayerMask));
+            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.7f, TreeLayerMask) || Physics.CheckSphere(vTreePos, fPathDistanceWoods, PathLayerMask));
 
 
 
@@ -547,7 +547,7 @@ public partial class WorldMapEdit : MonoBehaviour
                 vTreePos.y = vTreePos.y - fHeightOffset;
                 nCounter += 1;
             }
-            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.4f, TreeLayerMask) && !Physics.CheckSphere(vTreePos, fPathDistanceWoods, PathLayerMask));
+            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.4f, TreeLayerMask) || Physics.CheckSphere(vTreePos, fPathDistanceWoods, PathLayerMask));
 
             if (Tree != null)
             {
@@ -747,7 +747,7 @@ public partial class WorldMapEdit : MonoBehaviour
                 vTreePos.y = vTreePos.y + fHeightOffset + fHeightRange;
                 nCounter += 1;
             }
-            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.7f, TreeLayerMask) && !Physics.CheckSphere(vTreePos, 0.15f, PathLayerMask));
+            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.7f, TreeLayerMask) || Physics.CheckSphere(vTreePos, 0.15f, PathLayerMask));
 
 
 
@@ -788,7 +788,7 @@ public partial class WorldMapEdit : MonoBehaviour
                 vTreePos.y = vTreePos.y - fHeightOffset;
                 nCounter += 1;
             }
-            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.4f, TreeLayerMask) && !Physics.CheckSphere(vTreePos, 0.15f, PathLayerMask));
+            while (Physics.CheckSphere(vTreePos, Tree.Radius + 0.4f, TreeLayerMask) || Physics.CheckSphere(vTreePos, 0.15f, PathLayerMask));
 
             if (Tree != null)
             {
