@@ -56,14 +56,13 @@ public partial class WorldMapEdit : MonoBehaviour
                     {
                         Tree pTreeInstance = Instantiate(pPrefabTreeToInstantiate);
                         this.MapLoader.aTrees.Add(pTreeInstance);
-                        // Placement and tilt use the last raycast hit, not v3Pos. If the final
-                        // sample's ray missed, they fall back to whatever that hit struct last
-                        // held.
-                        pTreeInstance.transform.position = hit.point;
+                        // Placement uses the accepted v3Pos. Tilt uses the last raycast hit, or
+                        // stays upright if the final sample's ray missed.
+                        pTreeInstance.transform.position = v3Pos;
 
                         // Tilts the cactus to the surface normal. A flat hit gives an identity
                         // rotation, which takes the else branch.
-                        pTreeInstance.transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
+                        pTreeInstance.transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.collider != null ? hit.normal : Vector3.up);
                         // Only the quaternion's x component is tested. A tilt about z alone still
                         // counts as upright and gets the setRandomRotationY yaw instead.
                         if (pTreeInstance.transform.rotation.x != 0)
@@ -277,11 +276,10 @@ public partial class WorldMapEdit : MonoBehaviour
                     {
                         Tree pTreeInstance = Instantiate(pPrefabTreeToInstantiate);
                         this.MapLoader.aTrees.Add(pTreeInstance);
-                        // Position and tilt come from the last raycast hit, just as in the cactus
-                        // hill branch.
-                        pTreeInstance.transform.position = hit.point;
+                        // Position and tilt follow the same rules as in the cactus hill branch.
+                        pTreeInstance.transform.position = v3Pos;
 
-                        pTreeInstance.transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
+                        pTreeInstance.transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.collider != null ? hit.normal : Vector3.up);
                         if (pTreeInstance.transform.rotation.x != 0)
                         {
                             pTreeInstance.transform.Rotate(0f, UnityEngine.Random.Range(0f, 360f), 0f, Space.Self); // random rotation 
@@ -914,10 +912,9 @@ public partial class WorldMapEdit : MonoBehaviour
             {
                 Trench_Tile t = h.Trench_Tile;
                 // The tile reference is captured first because RemoveTrench_Tile may clear
-                // h.Trench_Tile. In that case the Remove on the next line receives the
-                // post-removal value, not t.
+                // h.Trench_Tile, so the Remove on the next line uses t.
                 h.RemoveTrench_Tile();
-                this.MapLoader.aTrenchTiles.Remove(h.Trench_Tile);
+                this.MapLoader.aTrenchTiles.Remove(t);
                 Destroy(t.gameObject);
                 h.terrainType = Types.TerrainType.Clear;
                 // Shows again the hill tile that a trench presumably hid.
