@@ -224,14 +224,16 @@ public partial class WorldMapEdit : MonoBehaviour
 
 
 
-        // When there is no valid edge, the cached side and position are still updated, so the next
-        // valid hover is not taken for the same edge.
+        // When there is no valid edge, the cached side, hexes and position are still updated, so
+        // the next valid hover is not taken for the same edge.
         if (h == null || HoverHex1 == null || h.terrainType == Types.TerrainType.Blocked || HoverHex1.terrainType == Types.TerrainType.Blocked ||
             SelSide == Types.SelectedHexside.none)
         {
             MapLoader.TerrainManager.HideEditWallHedgeCliff();
             EditSelectedHexside = SelSide;
             EditWallsHedgePos = CliffPos;
+            EditWallHedgeHex = h;
+            EditWallHedgeOtherHex = HoverHex1;
             bWallHedgeCanBePlaced = false;
 
             return;
@@ -249,6 +251,8 @@ public partial class WorldMapEdit : MonoBehaviour
                 MapLoader.TerrainManager.HideEditWallHedgeCliff();
                 EditSelectedHexside = SelSide;
                 EditWallsHedgePos = CliffPos;
+                EditWallHedgeHex = h;
+                EditWallHedgeOtherHex = HoverHex1;
                 bWallHedgeCanBePlaced = false;
 
                 return;
@@ -271,6 +275,8 @@ public partial class WorldMapEdit : MonoBehaviour
                 MapLoader.TerrainManager.HideEditWallHedgeCliff();
                 EditSelectedHexside = SelSide;
                 EditWallsHedgePos = CliffPos;
+                EditWallHedgeHex = h;
+                EditWallHedgeOtherHex = HoverHex1;
                 bWallHedgeCanBePlaced = false;
 
                 return;
@@ -308,16 +314,9 @@ public partial class WorldMapEdit : MonoBehaviour
         {
             bWallHedgeCanBePlaced = false;
         }
-        else if (hexside == Types.HexSideType.Cliff && wht != Types.EditWallsHedgesType.Wall)
+        else if (hexside == Types.HexSideType.Cliff && wht != Types.EditWallsHedgesType.Wall &&
+            wht != Types.EditWallsHedgesType.Bocage && wht != Types.EditWallsHedgesType.Hedge)
         {
-            bWallHedgeCanBePlaced = false;
-        }
-        else if (hexside == Types.HexSideType.Cliff && wht != Types.EditWallsHedgesType.Bocage)
-        {
-            bWallHedgeCanBePlaced = false;
-        }
-        else if (hexside == Types.HexSideType.Cliff && wht != Types.EditWallsHedgesType.Hedge)
-            {
             bWallHedgeCanBePlaced = false;
         }
         else if (hexside == Types.HexSideType.Road || hexside == Types.HexSideType.Path)
@@ -384,7 +383,7 @@ public partial class WorldMapEdit : MonoBehaviour
                 break;
         }
 
-        // Cached only after a full evaluation. RemoveWallHedgeCliff and placement read these
+        // Cached after a full evaluation too. RemoveWallHedgeCliff and placement read these
         // fields.
         EditSelectedHexside = SelSide;
         EditWallsHedgePos = CliffPos;

@@ -80,6 +80,22 @@ namespace Game.Tests
             Assert.True(((PanelLoadMapDialog)Commands.Live("PanelLoadMapDialog")).MapImage.enabled);
         }
 
+        // Two walls are put on a hex's sides; a right click over a side of a trench (no wall may stand there) takes neither off.
+        [Fact]
+        public void RightClickOverATrenchLeavesTheWallsElsewhere()
+        {
+            using var game = new TestGame(steam: true);
+            game.OwnStreamingAssets();
+            TestGame.Load("main");
+            TestGame.Run("click PanelMainMenuUI.EditMap", "frames 10");
+            NewMap("Walls");
+            TestGame.Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Trench].SetOn", "hex 8 8", "key Mouse0",
+                "type PanelMainEditMap.mToggleWallHedges true", "click PanelMainEditMap.ToggleWallHedges", "click EditScrollToggle[EditScrollToggle_Wall].SetOn",
+                "hex 5 5 0", "key Mouse0", "hex 5 5 1", "key Mouse0", "hex 5 5 0", "frames 1", "hex 8 8 1", "key Mouse1", "frames 1");
+            var hex = ((WorldMapEdit)Commands.Live("WorldMapEdit")).MapLoader.HexField.getHex(5, 5);
+            Assert.Equal(new[] { Types.HexSideType.Wall, Types.HexSideType.Wall }, new[] { hex.NOhexSide, hex.OhexSide });
+        }
+
         // The hexes of a draft's lines with that terrain, as "Hex;S;Z".
         static string[] Hexes(string[] lines, Types.TerrainType t) =>
             lines.Where(l => l.StartsWith("Hex;") && l.Split(';')[3] == ((int)t).ToString()).Select(l => string.Join(";", l.Split(';').Take(3))).ToArray();
