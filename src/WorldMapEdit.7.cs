@@ -112,6 +112,7 @@ public partial class WorldMapEdit : MonoBehaviour
         {
             MapLoader.TerrainManager.HideEditRoad();
             EditRoadHex = EditRoadSecondHex = null;
+            bPathCanBePlaced = false;
             EditSelectedHexside = nOldsel;
             return;
         }
@@ -437,6 +438,7 @@ public partial class WorldMapEdit : MonoBehaviour
         {
             MapLoader.TerrainManager.HideEditStream();
             EditRoadHex = EditRoadSecondHex = null;
+            bPathCanBePlaced = false;
             EditSelectedHexside = nOldsel;
             return;
         }
@@ -454,7 +456,7 @@ public partial class WorldMapEdit : MonoBehaviour
 
                 if (type == Types.HexSideType.Wall ||
                         type == Types.HexSideType.Bocage ||
-                        type == Types.HexSideType.Dune ||
+                        type == Types.HexSideType.Hedge ||
                         type == Types.HexSideType.Cliff ||
                         type == Types.HexSideType.Dune)
                 {

@@ -80,6 +80,24 @@ namespace Game.Tests
             Assert.True(((PanelLoadMapDialog)Commands.Live("PanelLoadMapDialog")).MapImage.enabled);
         }
 
+        // A path is put on a side; a right click over a trench (no side to take there) leaves the path's side to be taken off.
+        [Fact]
+        public void PathIsTakenOffAfterARightClickOverATrench()
+        {
+            using var game = new TestGame(steam: true);
+            game.OwnStreamingAssets();
+            TestGame.Load("main");
+            TestGame.Run("click PanelMainMenuUI.EditMap", "frames 10");
+            NewMap("Lanes");
+            TestGame.Run("click PanelMainEditMap.ToggleTerrain", "click EditScrollToggle[EditScrollToggle_Trench].SetOn", "hex 8 8", "key Mouse0",
+                "type PanelMainEditMap.mToggleViewRoadBridges true", "click PanelMainEditMap.ToggleRoadBridges",
+                "click EditScrollToggle[EditScrollToggle_Path].SetOn", "hex 5 5 1", "key Mouse0");
+            var hex = ((WorldMapEdit)Commands.Live("WorldMapEdit")).MapLoader.HexField.getHex(5, 5);
+            Assert.Equal(Types.HexSideType.Path, hex.OhexSide);
+            TestGame.Run("hex 8 8 1", "key Mouse1", "frames 1", "hex 5 5 1", "key Mouse1", "frames 1");
+            Assert.Equal(Types.HexSideType.none, hex.OhexSide);
+        }
+
         // Two walls are put on a hex's sides; a right click over a side of a trench (no wall may stand there) takes neither off.
         [Fact]
         public void RightClickOverATrenchLeavesTheWallsElsewhere()
