@@ -17,7 +17,7 @@ namespace myFunctions
 			// watch runs.
 			this.TimeSpan = TimeSpan.Zero;
 			this.Milliseconds = 0;
-			watch.Start();
+			watch.Restart();
 		}
 
 		public void Stop()
