@@ -2706,6 +2706,7 @@ public class pInfantry : MonoBehaviour
         {
             m_sLeaderNameInput = getRandomLeaderName(c.m_Nationality);
             SetLeaderName(m_sLeaderNameInput);
+            c.sDisplayName = m_sLeaderNameInput;
         }
         else
         {
@@ -3209,9 +3210,9 @@ public class pInfantry : MonoBehaviour
                         m_InfantryStatus = Types.InfantryStatus.KIA;
                         bKiaed = true;
                     }
-                    // This check runs after a possible KIA. A non-SMC unit that entered Broken
-                    // therefore ends up BrokenDesperate rather than KIA, while bKiaed stays true.
-                    if (EnterStatus == Types.InfantryStatus.Broken)
+                    // This check runs after a possible KIA. A killed unit stays KIA, and a
+                    // surviving unit that entered Broken ends up BrokenDesperate.
+                    if (!bKiaed && EnterStatus == Types.InfantryStatus.Broken)
                     {
                         m_InfantryStatus = Types.InfantryStatus.BrokenDesperate;
                     }

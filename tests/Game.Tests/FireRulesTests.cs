@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -101,6 +102,22 @@ namespace Game.Tests
             Assert.Equal(0.35f, small.AllNotPinPercent(2, 0, 7), 3);
             Assert.Equal(0.17f, small.AllNotPinPercent(2, 3, 7), 3);
             Assert.Equal(0, small.AllNotPinPercent(2.5f, 0, 7));
+        }
+
+        // The Russian half squad at 4.7 of the sample scenario, broken (desperation lost), takes a K result: it dies.
+        [Fact]
+        public void BrokenHalfSquadHitByAKResultIsKilled()
+        {
+            using var game = new TestGame(steam: true);
+            var world = PlayTests.LoadSample(game, "Sample Clash");
+            Counter half = world.HexFieldStra.getHex(4, 7).aAlliedCounter.Single();
+            Assert.True(half.bIsMMC && !half.bIsSquad);
+            half.TakeInfantryDamage(Types.IFTResult.Breaks, Types.HeadOfBattleResult.NoEffect, Types.IFT_Source.IFT, false);
+            half.pInfantry.LoseDesperation();
+            Assert.Equal(Types.InfantryStatus.Broken, half.pInfantry.InfantryStatus);
+
+            half.TakeInfantryDamage(Types.IFTResult.Ked, Types.HeadOfBattleResult.NoEffect, Types.IFT_Source.IFT, false);
+            Assert.True(half.bIsKIAed);
         }
     }
 }
