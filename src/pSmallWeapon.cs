@@ -720,11 +720,11 @@ public class pSmallWeapon : MonoBehaviour, IComparable<pSmallWeapon>
         {
             if (nRange <= 4)
             {
-                // The PSK kill value applies only from February 43 on. Note that the month check
-                // also applies in 44 and 45, so January of any later year gives 0.
+                // The PSK kill value applies only from February 43 on. The month check
+                // applies only in 43, so every month of a later year counts.
                 if (m_ScenarioYear >= 43)
                 {
-                    if (m_ScenarioMonth >= 2)
+                    if (m_ScenarioMonth >= 2 || m_ScenarioYear > 43)
                     {
                         nToKill = 26;
                     }
