@@ -897,7 +897,10 @@ public partial class pTank : MonoBehaviour
 				Base.SetActive(value: true);
 				GunWheels = getChildGameObject("Wheels");
 				// Guns start deployed; the wheeled model stays hidden until LimberUnlimber.
-				GunWheels.SetActive(value: false);
+				if ((bool)GunWheels)
+				{
+					GunWheels.SetActive(value: false);
+				}
 				GunNormal = getChildGameObject("Normal");
 				Center = getChildGameObject("Center_n");
 				// Guns without a separate traverse node rotate the whole deployed model instead.
