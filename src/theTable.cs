@@ -10,10 +10,9 @@ public partial class theTable
     public void ApplyIFTResult(List<Counter> _aCounter, Types.ActionType actionType, float FirePowerVsVehicle, int nDice, int finalDRM, Types.tIFT iftr_Result, Types.tIFT iftr_vs_Crew, Types.tIFT iftr_vs_Riders, bool bCriticalHit, int nEmplacedDRM)
     {
         List<Counter> aInfantryFilter = new List<Counter>();
-        Counter cVehicleFilter = null;
+        List<Counter> aVehicleFilter = new List<Counter>();
 
-        // Only one vehicle is kept: if several vehicles qualify, the last one in the list wins and
-        // the earlier ones get no result from this call.
+        // Every qualifying vehicle is kept and gets the result from this call.
         foreach (Counter C in _aCounter)
         {
             if (C.bIsInfantry && !C.bIsManningGun)
@@ -26,7 +25,7 @@ public partial class theTable
                 // nothing from this table.
                 if (C.bHatchIsOpen || C.bHasLoadedRiders || C.bUnArmored)
                 {
-                    cVehicleFilter = C;
+                    aVehicleFilter.Add(C);
                 }
             }
         }
@@ -38,7 +37,7 @@ public partial class theTable
 
         // Guns are checked before the unarmored flag, so a gun that is also flagged unarmored
         // always resolves as a gun.
-        if (cVehicleFilter != null)
+        foreach (Counter cVehicleFilter in aVehicleFilter)
         {
             if (cVehicleFilter.bIsGun)
             {
