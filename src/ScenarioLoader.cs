@@ -3053,51 +3053,51 @@ public class ScenarioLoader : MonoBehaviour
         // Shows the turn label once, on the first tile of each later turn. Turn 0 never gets a
         // label because the check uses a strict greater-than.
         int nTurn = 0;
-        foreach (PreviewUnit hpahai in aPreview_Units_Axis)
+        foreach (PreviewUnit previewUnit in aPreview_Units_Axis)
         {
-            if (hpahai.bIsVehicle)
+            if (previewUnit.bIsVehicle)
             {
-                if (hpahai.nTurnETA > nTurn)
+                if (previewUnit.nTurnETA > nTurn)
                 {
-                    hpahai.ShowTurn();
-                    nTurn = hpahai.nTurnETA;
+                    previewUnit.ShowTurn();
+                    nTurn = previewUnit.nTurnETA;
                 }
             }
         }
 
         nTurn = 0;
-        foreach (PreviewUnit hpahai in aPreview_Units_Axis)
+        foreach (PreviewUnit previewUnit in aPreview_Units_Axis)
         {
-            if (!hpahai.bIsVehicle)
+            if (!previewUnit.bIsVehicle)
             {
-                if (hpahai.nTurnETA > nTurn)
+                if (previewUnit.nTurnETA > nTurn)
                 {
-                    hpahai.ShowTurn();
-                    nTurn = hpahai.nTurnETA;
+                    previewUnit.ShowTurn();
+                    nTurn = previewUnit.nTurnETA;
                 }
             }
         }
         nTurn = 0;
-        foreach (PreviewUnit hpahai in aPreview_Units_Allied)
+        foreach (PreviewUnit previewUnit in aPreview_Units_Allied)
         {
-            if (hpahai.bIsVehicle)
+            if (previewUnit.bIsVehicle)
             {
-                if (hpahai.nTurnETA > nTurn)
+                if (previewUnit.nTurnETA > nTurn)
                 {
-                    hpahai.ShowTurn();
-                    nTurn = hpahai.nTurnETA;
+                    previewUnit.ShowTurn();
+                    nTurn = previewUnit.nTurnETA;
                 }
             }
         }
         nTurn = 0;
-        foreach (PreviewUnit hpahai in aPreview_Units_Allied)
+        foreach (PreviewUnit previewUnit in aPreview_Units_Allied)
         {
-            if (!hpahai.bIsVehicle)
+            if (!previewUnit.bIsVehicle)
             {
-                if (hpahai.nTurnETA > nTurn)
+                if (previewUnit.nTurnETA > nTurn)
                 {
-                    hpahai.ShowTurn();
-                    nTurn = hpahai.nTurnETA;
+                    previewUnit.ShowTurn();
+                    nTurn = previewUnit.nTurnETA;
                 }
             }
         }
@@ -3296,27 +3296,27 @@ public class ScenarioLoader : MonoBehaviour
             }
         }
         int nTurn = 0;
-        foreach (PreviewUnit hpahai in aPreview_Units)
+        foreach (PreviewUnit previewUnit in aPreview_Units)
         {
-            if (hpahai.bIsVehicle)
+            if (previewUnit.bIsVehicle)
             {
-                if (hpahai.nTurnETA > nTurn)
+                if (previewUnit.nTurnETA > nTurn)
                 {
-                    hpahai.ShowTurn();
-                    nTurn = hpahai.nTurnETA;
+                    previewUnit.ShowTurn();
+                    nTurn = previewUnit.nTurnETA;
                 }
             }
         }
 
         nTurn = 0;
-        foreach (PreviewUnit hpahai in aPreview_Units)
+        foreach (PreviewUnit previewUnit in aPreview_Units)
         {
-            if (!hpahai.bIsVehicle)
+            if (!previewUnit.bIsVehicle)
             {
-                if (hpahai.nTurnETA > nTurn)
+                if (previewUnit.nTurnETA > nTurn)
                 {
-                    hpahai.ShowTurn();
-                    nTurn = hpahai.nTurnETA;
+                    previewUnit.ShowTurn();
+                    nTurn = previewUnit.nTurnETA;
                 }
             }
         }
