@@ -5042,7 +5042,7 @@ public class ScenarioLoader : MonoBehaviour
         string[] s;
         s = sr.ReadLine().Split(';');
 
-        bool bSucuui = myFunctions.Functions.StringToBool(s[4]);
+        bool bContinueAfterVictory = myFunctions.Functions.StringToBool(s[4]);
 
         //Scen
         s = sr.ReadLine().Split(';');
