@@ -5418,20 +5418,20 @@ public class ScenarioLoader : MonoBehaviour
         {
             Debug.Log("GetSetupPositionsForContinuation  " + _Shift_s.ToString() + " z " + _Shift_z.ToString() + " " + _Counter_ShiftMapDirectionType.ToString());
         }
-        int LulID = 0;
+        int nLoadingID = 0;
         foreach (Counter c in m_world.aCounterList)
         {
             // IDs start at 100 here, while a normal save starts at 0. Passenger and weapon links
             // are rebuilt from these IDs, so they must be set before any record is made.
-            c.sLoadingID = (100 + LulID).ToString().Trim();
-            LulID++;
+            c.sLoadingID = (100 + nLoadingID).ToString().Trim();
+            nLoadingID++;
         }
         foreach (Counter c in m_world.aWrecks)
         {
             if (c.bIsVehicle)
             {
-                c.sLoadingID = (100 + LulID).ToString().Trim();
-                LulID++;
+                c.sLoadingID = (100 + nLoadingID).ToString().Trim();
+                nLoadingID++;
             }
         }
 
