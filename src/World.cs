@@ -2869,28 +2869,28 @@ public class World : MonoBehaviour
 
         Types.Fraction humanFraction = getHumanPlayerFraction();
 
-        Hex hetart2 = hPlane_ToolHex;
+        Hex hStart = hPlane_ToolHex;
         // Three MinusSix steps turn the forward direction into the reverse one (for example 1 -> 4
         // if MinusSix steps one of six directions). The walk uses that to go back to the map edge
         // or the first Blocked hex.
-        int iisback = Functions.MinusSix(nForward);
-        iisback = Functions.MinusSix(iisback);
-        iisback = Functions.MinusSix(iisback);
-        Hex hae = hetart2;
+        int nBackward = Functions.MinusSix(nForward);
+        nBackward = Functions.MinusSix(nBackward);
+        nBackward = Functions.MinusSix(nBackward);
+        Hex hBehind = hStart;
 
-        // Walks backwards until the next hex is off the map or Blocked, so hetart2 ends on the
+        // Walks backwards until the next hex is off the map or Blocked, so hStart ends on the
         // last open hex on that side.
-        while (hae != null && hae.terrainType != Types.TerrainType.Blocked)
+        while (hBehind != null && hBehind.terrainType != Types.TerrainType.Blocked)
         {
-            hae = hetart2.getHexByN(iisback);
-            if (hae == null || hae.terrainType == Types.TerrainType.Blocked)
+            hBehind = hStart.getHexByN(nBackward);
+            if (hBehind == null || hBehind.terrainType == Types.TerrainType.Blocked)
             {
                 break;
             }
-            hetart2 = hae;
+            hStart = hBehind;
         }
 
-        if (hetart2 != null)
+        if (hStart != null)
         {
             List<Hex> aPathHexes;
             aPathHexes = new List<Hex>();
@@ -2900,14 +2900,14 @@ public class World : MonoBehaviour
             // Collects the flight path forward from the back edge. If getHexByN returns null here,
             // reading terrainType on the next pass throws; the loop relies on the map ending in
             // Blocked hexes.
-            while (hetart2.terrainType != Types.TerrainType.Blocked)
+            while (hStart.terrainType != Types.TerrainType.Blocked)
             {
-                h3 = hetart2.getHexByN(nForward);
-                if (hetart2.terrainType != Types.TerrainType.Blocked)
+                h3 = hStart.getHexByN(nForward);
+                if (hStart.terrainType != Types.TerrainType.Blocked)
                 {
-                    aPathHexes.Add(hetart2);
+                    aPathHexes.Add(hStart);
                 }
-                hetart2 = h3;
+                hStart = h3;
             }
 
             int nRange = 0;
@@ -2920,7 +2920,7 @@ public class World : MonoBehaviour
         }
         else
         {
-            UnityEngine.Debug.Log("ShowPlaneForCast Forward " + nForward.ToString() + " Back " + iisback.ToString() + " null");
+            UnityEngine.Debug.Log("ShowPlaneForCast Forward " + nForward.ToString() + " Back " + nBackward.ToString() + " null");
         }
     }
     /// <summary>
@@ -2930,22 +2930,22 @@ public class World : MonoBehaviour
     public bool CheckPlaneCanFly(Hex hPlane_ToolHex, int nForward)
     {
         bool bRet = false;
-        Hex hetart2 = hPlane_ToolHex;
-        int iisback = Functions.MinusSix(nForward);
-        iisback = Functions.MinusSix(iisback);
-        iisback = Functions.MinusSix(iisback);
-        Hex hae = hetart2;
-        int ntest = 0;
-        while (hae != null && hae.terrainType != Types.TerrainType.Blocked)
+        Hex hStart = hPlane_ToolHex;
+        int nBackward = Functions.MinusSix(nForward);
+        nBackward = Functions.MinusSix(nBackward);
+        nBackward = Functions.MinusSix(nBackward);
+        Hex hBehind = hStart;
+        int nSteps = 0;
+        while (hBehind != null && hBehind.terrainType != Types.TerrainType.Blocked)
         {
-            ntest++;
-            hae = hetart2.getHexByN(iisback);
-            if (hae == null || hae.terrainType == Types.TerrainType.Blocked)
+            nSteps++;
+            hBehind = hStart.getHexByN(nBackward);
+            if (hBehind == null || hBehind.terrainType == Types.TerrainType.Blocked)
             {
                 break;
             }
-            hetart2 = hae;
-            if (ntest == 5)
+            hStart = hBehind;
+            if (nSteps == 5)
             {
                 bRet = true;
                 break;
@@ -2965,37 +2965,37 @@ public class World : MonoBehaviour
         {
             h2.HideForecast();
         }
-        Hex hetart2 = hPlane_ToolHex;
-        int iisback = Functions.MinusSix(nForward);
-        iisback = Functions.MinusSix(iisback);
-        iisback = Functions.MinusSix(iisback);
-        Hex hae = hetart2;
+        Hex hStart = hPlane_ToolHex;
+        int nBackward = Functions.MinusSix(nForward);
+        nBackward = Functions.MinusSix(nBackward);
+        nBackward = Functions.MinusSix(nBackward);
+        Hex hBehind = hStart;
 
-        while (hae != null && hae.terrainType != Types.TerrainType.Blocked)
+        while (hBehind != null && hBehind.terrainType != Types.TerrainType.Blocked)
         {
-            hae = hetart2.getHexByN(iisback);
-            if (hae == null || hae.terrainType == Types.TerrainType.Blocked)
+            hBehind = hStart.getHexByN(nBackward);
+            if (hBehind == null || hBehind.terrainType == Types.TerrainType.Blocked)
             {
                 break;
             }
-            hetart2 = hae;
+            hStart = hBehind;
         }
 
-        if (hetart2 != null)
+        if (hStart != null)
         {
             List<Hex> aPathHexes;
             aPathHexes = new List<Hex>();
 
             Hex h3;
 
-            while (hetart2.terrainType != Types.TerrainType.Blocked)
+            while (hStart.terrainType != Types.TerrainType.Blocked)
             {
-                h3 = hetart2.getHexByN(nForward);
-                if (hetart2.terrainType != Types.TerrainType.Blocked)
+                h3 = hStart.getHexByN(nForward);
+                if (hStart.terrainType != Types.TerrainType.Blocked)
                 {
-                    aPathHexes.Add(hetart2);
+                    aPathHexes.Add(hStart);
                 }
-                hetart2 = h3;
+                hStart = h3;
             }
             Types.Fraction humanFraction = getHumanPlayerFraction();
             Types.Nationality nat = GetNationality(humanFraction);
@@ -3004,7 +3004,7 @@ public class World : MonoBehaviour
         }
         else
         {
-            UnityEngine.Debug.Log("ShowPlaneForCast Forward " + nForward.ToString() + " Back " + iisback.ToString() + " null");
+            UnityEngine.Debug.Log("ShowPlaneForCast Forward " + nForward.ToString() + " Back " + nBackward.ToString() + " null");
         }
     }
 
