@@ -7759,8 +7759,8 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
         }
         if (nQuarters > m_nPassengerQuartersUsed)
         {
-            int anothroneBiteTheDust = nQuarters - m_nPassengerQuartersUsed;
-            LeftMpTemp -= (anothroneBiteTheDust * 2);
+            int nExtraQuarters = nQuarters - m_nPassengerQuartersUsed;
+            LeftMpTemp -= (nExtraQuarters * 2);
         }
 
 
