@@ -13,30 +13,30 @@ public class CounterManager : MonoBehaviour
     {
         // The true argument includes inactive children, so parts under disabled objects are hidden
         // too.
-        Renderer[] anic = this.gameObject.transform.GetComponentsInChildren<Renderer>(true);
+        Renderer[] aRenderers = this.gameObject.transform.GetComponentsInChildren<Renderer>(true);
 
-        foreach (Renderer r in anic)
+        foreach (Renderer r in aRenderers)
         {
             if (r.gameObject.name == "Door_Closed")
             {
                 r.enabled = false;
             }
         }
-        foreach (Renderer r in anic)
+        foreach (Renderer r in aRenderers)
         {
             if (r.gameObject.name == "Hatch_Closed")
             {
                 r.enabled = false;
             }
         }
-        foreach (Renderer r in anic)
+        foreach (Renderer r in aRenderers)
         {
             if (r.gameObject.name == "CrewBinoc")
             {
                 r.enabled = false;
             }
         }
-        foreach (Renderer r in anic)
+        foreach (Renderer r in aRenderers)
         {
             if (r.gameObject.name == "Binoc")
             {
@@ -55,9 +55,9 @@ public class CounterManager : MonoBehaviour
     /// </summary>
     public void HideTanks()
     {
-        Renderer[] anic = this.gameObject.transform.GetComponentsInChildren<Renderer>(true);
+        Renderer[] aRenderers = this.gameObject.transform.GetComponentsInChildren<Renderer>(true);
 
-        foreach (Renderer r in anic)
+        foreach (Renderer r in aRenderers)
         {
             r.enabled = false;
         }
