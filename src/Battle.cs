@@ -271,12 +271,12 @@ public class Battle
                 {
                     foreach (Front f in c.aFronts)
                     {
-                        bool bAdDac2Enemy = false;
+                        bool bAdjacentToEnemy = false;
                         foreach (Sector s in aClosestEnemySectors)
                         {
                             if (s.bIsOrIsAdjacent(f.Sector))
                             {
-                                bAdDac2Enemy = true;
+                                bAdjacentToEnemy = true;
                             }
                         }
                         foreach (Hunter ho in f.aHunter)
@@ -284,7 +284,7 @@ public class Battle
                             if (ho.bIsInfantry && ho.bIsInMelee == false && ho.theCounter.bIsBroken_OR_Desperate_OR_StunShock == false)
                             {
                                 m_nOwnUnBrokenBPV += ho.theCounter.nBaseValue;
-                                if (bAdDac2Enemy == true)
+                                if (bAdjacentToEnemy == true)
                                 {
                                     m_nOwnUnBrokenInAdjacentToEnemySectorsBPV += ho.theCounter.nBaseValue;
                                 }
