@@ -221,12 +221,12 @@ public partial class Hex : System.IComparable<Hex> {
     }
 
     public List<Counter> GetUnmannedGuns() {
-        List<Counter> sucountList = new List<Counter>();
+        List<Counter> aUnmannedGuns = new List<Counter>();
         foreach (Counter count in aNeutralCounter) {
             if (count.bIsUnMannedGun)
-                sucountList.Add(count);
+                aUnmannedGuns.Add(count);
         }
-        return sucountList;
+        return aUnmannedGuns;
     }
 
     /// <summary>
