@@ -2186,7 +2186,7 @@ public class World : MonoBehaviour
 
     public void CreatReinforcmentEffect(Hex h)
     {
-        GameObject _TomeEffect = Instantiate(ReinforcmentEffectPrefab, h.getCenter(), Quaternion.identity);
+        GameObject reinforcementEffect = Instantiate(ReinforcmentEffectPrefab, h.getCenter(), Quaternion.identity);
     }
 
 
