@@ -191,27 +191,27 @@ public class ActivCounterSet
 			foreach (Counter item in aC) {
 				if (item.bIsInfantry && !item.bIsInMelee && item.bCanFirerMTR(nRange)) {
 					if ((UnityEngine.Object)counter != (UnityEngine.Object)null) {
-						int num = 0;
+						int nBestPenalty = 0;
 						if (counter.bHasMovedToNewHex) {
-							num += 2;
+							nBestPenalty += 2;
 						}
 						if (counter.bIsPinned) {
-							num += 2;
+							nBestPenalty += 2;
 						}
 						if (counter.bIsRunning) {
-							num++;
+							nBestPenalty++;
 						}
-						int num2 = 0;
+						int nPenalty = 0;
 						if (item.bHasMovedToNewHex) {
-							num2 += 2;
+							nPenalty += 2;
 						}
 						if (item.bIsPinned) {
-							num2 += 2;
+							nPenalty += 2;
 						}
 						if (item.bIsRunning) {
-							num2++;
+							nPenalty++;
 						}
-						if (num2 < num) {
+						if (nPenalty < nBestPenalty) {
 							counter = item;
 						}
 					} else {
@@ -223,27 +223,27 @@ public class ActivCounterSet
 			foreach (Counter item2 in aC) {
 				if (item2.bIsInfantry && !item2.bIsInMelee && item2.bCanFirerMTR_Smoke(nRange)) {
 					if ((UnityEngine.Object)counter != (UnityEngine.Object)null) {
-						int num3 = 0;
+						int nBestPenalty = 0;
 						if (counter.bHasMovedToNewHex) {
-							num3 += 2;
+							nBestPenalty += 2;
 						}
 						if (counter.bIsPinned) {
-							num3 += 2;
+							nBestPenalty += 2;
 						}
 						if (counter.bIsRunning) {
-							num3++;
+							nBestPenalty++;
 						}
-						int num4 = 0;
+						int nPenalty = 0;
 						if (item2.bHasMovedToNewHex) {
-							num4 += 2;
+							nPenalty += 2;
 						}
 						if (item2.bIsPinned) {
-							num4 += 2;
+							nPenalty += 2;
 						}
 						if (item2.bIsRunning) {
-							num4++;
+							nPenalty++;
 						}
-						if (num4 < num3) {
+						if (nPenalty < nBestPenalty) {
 							counter = item2;
 						}
 					} else {
