@@ -516,13 +516,13 @@ public class ActivCounterSet
 		// vehicle's audio is shut off.
 		aActiveCounter.Clear();
 		aActivePassengerCounter.Clear();
-		bool flag = false;
+		bool bCPULead = false;
 		// UnityEngine.Object's bool conversion is false for both null and destroyed units.
 		if ((bool)(UnityEngine.Object)m_LeadCounter)
 		{
 			if (m_LeadCounter.bCPU)
 			{
-				flag = true;
+				bCPULead = true;
 			}
 			if (m_LeadCounter.bIsVehicle)
 			{
@@ -548,7 +548,7 @@ public class ActivCounterSet
 		// while the selection is being rebuilt.
 		if (m_gamePlayer.bHuman && !bFirstFireOn && !bReactivatioON)
 		{
-			if (((bool)world.bIsMe && flag) && world.Phase != 0 && world.Phase != Types.Phase.RoutPhase)
+			if (((bool)world.bIsMe && bCPULead) && world.Phase != 0 && world.Phase != Types.Phase.RoutPhase)
 			{
 				Debug.LogWarning((object)(" CPU counter when player is human " + world.sPhase));
 			}
