@@ -804,20 +804,20 @@ public class ActivCounterSet
 			DeActivateAll();
 		}
 		aActiveCounter.Add(hu.theCounter);
-		bool flag3 = false;
-		bool flag = false;
-		bool flag2 = false;
+		bool bIsLeader = false;
+		bool bHasMTR = false;
+		bool bIsSniper = false;
 		if (hu.bIsSniper)
 		{
-			flag2 = true;
+			bIsSniper = true;
 		}
 		if (hu.bIsLeader)
 		{
-			flag3 = true;
+			bIsLeader = true;
 		}
 		if (hu.bHasMTR)
 		{
-			flag = true;
+			bHasMTR = true;
 		}
 		foreach (Counter item in hu.actualCounterHex.aGetCounter(hu.m_Fraction))
 		{
@@ -841,20 +841,20 @@ public class ActivCounterSet
 		// The sniper and mortar strings are built but never logged.
 		if (world.bIsMe && sSource != "PrepareAnalyse")
 		{
-			if (flag2)
+			if (bIsSniper)
 			{
-				string text = "Sniper " + sSource + " ";
+				string sSniper = "Sniper " + sSource + " ";
 				foreach (Counter item3 in aActiveCounter)
 				{
-					text = text + Environment.NewLine + item3.sDebugName;
+					sSniper = sSniper + Environment.NewLine + item3.sDebugName;
 				}
 			}
-			if (flag3 && flag)
+			if (bIsLeader && bHasMTR)
 			{
-				string text2 = "Mortar " + sSource + " ";
+				string sMortar = "Mortar " + sSource + " ";
 				foreach (Counter item4 in aActiveCounter)
 				{
-					text2 = text2 + Environment.NewLine + item4.sDebugName;
+					sMortar = sMortar + Environment.NewLine + item4.sDebugName;
 				}
 			}
 		}
