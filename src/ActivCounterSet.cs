@@ -937,16 +937,16 @@ public class ActivCounterSet
 		}
 		m_nMovingSquads = 0;
 		m_nMovingSMCs = 0;
-		int num = 999;
-		List<Counter> list = new List<Counter>();
+		int nLowestMps = 999;
+		List<Counter> aKilled = new List<Counter>();
 		foreach (Counter item2 in aActiveCounter)
 		{
 			if (item2.bIsKIAed)
 			{
-				list.Add(item2);
+				aKilled.Add(item2);
 			}
 		}
-		foreach (Counter item3 in list)
+		foreach (Counter item3 in aKilled)
 		{
 			aActiveCounter.Remove(item3);
 		}
@@ -961,33 +961,33 @@ public class ActivCounterSet
 			// adds 2, running adds 1, and the lower score wins.
 			if ((UnityEngine.Object)m_the_LATWFirer != (UnityEngine.Object)null && item4.bCanFirerLATW)
 			{
-				int num2 = 0;
+				int nBestPenalty = 0;
 				if (m_the_LATWFirer.bHasMovedToNewHex)
 				{
-					num2 += 2;
+					nBestPenalty += 2;
 				}
 				if (m_the_LATWFirer.bIsPinned)
 				{
-					num2 += 2;
+					nBestPenalty += 2;
 				}
 				if (m_the_LATWFirer.bIsRunning)
 				{
-					num2++;
+					nBestPenalty++;
 				}
-				int num3 = 0;
+				int nPenalty = 0;
 				if (item4.bHasMovedToNewHex)
 				{
-					num3 += 2;
+					nPenalty += 2;
 				}
 				if (item4.bIsPinned)
 				{
-					num3 += 2;
+					nPenalty += 2;
 				}
 				if (item4.bIsRunning)
 				{
-					num3++;
+					nPenalty++;
 				}
-				if (num3 < num2)
+				if (nPenalty < nBestPenalty)
 				{
 					m_the_LATWFirer = item4;
 				}
@@ -1005,25 +1005,25 @@ public class ActivCounterSet
 			// unit, which scores 0.
 			if ((UnityEngine.Object)m_the_DC_Firer != (UnityEngine.Object)null && item4.bCanFire_DC)
 			{
-				int num4 = 0;
+				int nBestPenalty = 0;
 				if (m_the_DC_Firer.pInfantry.bInexperienced)
 				{
-					num4++;
+					nBestPenalty++;
 				}
 				if (m_the_DC_Firer.bIsRunning)
 				{
-					num4++;
+					nBestPenalty++;
 				}
-				int num5 = 0;
+				int nPenalty = 0;
 				if (item4.pInfantry.bInexperienced)
 				{
-					num5++;
+					nPenalty++;
 				}
 				if (item4.bIsRunning)
 				{
-					num5++;
+					nPenalty++;
 				}
-				if (num5 < num4)
+				if (nPenalty < nBestPenalty)
 				{
 					m_the_DC_Firer = item4;
 				}
@@ -1047,9 +1047,9 @@ public class ActivCounterSet
 			{
 				m_nMovingSMCs++;
 			}
-			if (item5.getMps() < num && !item5.bIsGun)
+			if (item5.getMps() < nLowestMps && !item5.bIsGun)
 			{
-				num = item5.getMps();
+				nLowestMps = item5.getMps();
 				m_LeadCounter = item5;
 			}
 		}
