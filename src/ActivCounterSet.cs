@@ -1208,7 +1208,7 @@ public class ActivCounterSet
 			else
 			{
 				int i = 0;
-				for (int num = aActiveCounter.Count; i < num; i++)
+				for (int nCount = aActiveCounter.Count; i < nCount; i++)
 				{
 					if (aActiveCounter[i].bIsInfantry)
 					{
