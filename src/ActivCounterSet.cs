@@ -1759,9 +1759,9 @@ public class ActivCounterSet
 	{
 		// The hex is captured first because DeActivateAll clears the lead, and actualCounterHex
 		// would then return null.
-		Hex obj = actualCounterHex;
+		Hex hLeadHex = actualCounterHex;
 		DeActivateAll();
-		foreach (Counter item in obj.aGetCounter(m_fraction))
+		foreach (Counter item in hLeadHex.aGetCounter(m_fraction))
 		{
 			// Only fit infantry not in melee are reselected after unloading, so broken or shocked
 			// passengers stay behind.
