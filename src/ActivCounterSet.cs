@@ -1794,27 +1794,27 @@ public class ActivCounterSet
 	/// </summary>
 	public bool getPath(Hex h, Types.VehicleDirection nDirection, ref int usedMPs, ref int leftMPs)
 	{
-		bool flag = false;
-		bool flag2 = false;
+		bool bPathFound = false;
+		bool bError = false;
 		if ((UnityEngine.Object)m_LeadCounter == (UnityEngine.Object)null)
 		{
 			Debug.LogError((object)("m_LeadCounter Null " + world.sPhase));
-			flag2 = true;
+			bError = true;
 		}
 		if (h == null)
 		{
 			Debug.LogError((object)("h Null " + world.sPhase));
-			flag2 = true;
+			bError = true;
 		}
-		if (!flag2 && aActiveCounter.Count == 0)
+		if (!bError && aActiveCounter.Count == 0)
 		{
 			Debug.LogError((object)("aActiveCounter.Count==0" + world.sPhase + " " + m_LeadCounter.sName));
-			flag2 = true;
+			bError = true;
 		}
-		if (!flag2)
+		if (!bError)
 		{
-			flag = m_LeadCounter.getPath(h, nDirection, ref usedMPs, ref leftMPs);
-			if (flag)
+			bPathFound = m_LeadCounter.getPath(h, nDirection, ref usedMPs, ref leftMPs);
+			if (bPathFound)
 			{
 				foreach (Counter item in aActiveCounter)
 				{
@@ -1832,7 +1832,7 @@ public class ActivCounterSet
 				Debug.LogError((object)item2.sName);
 			}
 		}
-		return flag;
+		return bPathFound;
 	}
 
 	public void makePathFollowLine(Types.VehicleDirection nDirection)
