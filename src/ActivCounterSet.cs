@@ -1918,8 +1918,8 @@ public class ActivCounterSet
 		GameUI.FireResultDescription.Clear();
 		m_PushedGunDirection = _nDirection;
 		Counter counter = null;
-		int num = 0;
-		int num2 = 0;
+		int usedMPs = 0;
+		int leftMPs = 0;
 		if (_nDirection == Types.VehicleDirection.undefined)
 		{
 			return;
@@ -1943,7 +1943,7 @@ public class ActivCounterSet
 		Hex hex = null;
 		if ((object)moveTargetHex != (object)actualCounterHex)
 		{
-			getPath(moveTargetHex, _nDirection, ref num, ref num2);
+			getPath(moveTargetHex, _nDirection, ref usedMPs, ref leftMPs);
 			hex = MoveTo(moveTargetHex, _nDirection, _MoveActionType, Types.VehicleDirection.undefined);
 			foreach (Counter item2 in list)
 			{
