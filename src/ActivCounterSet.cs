@@ -2072,7 +2072,7 @@ public class ActivCounterSet
 				return null;
 			}
 		}
-		bool flag = false;
+		bool bGrounded = false;
 		RingNode DirNode = null;
 		if (bIsVehicle && m_LeadCounter.bIsLC)
 		{
@@ -2083,7 +2083,7 @@ public class ActivCounterSet
 				_nDirection = DirNode.vehicleDirection;
 				int usedMPs = 0;
 				int leftMPs = 0;
-				flag = true;
+				bGrounded = true;
 				DestroyPathline();
 				VehiclePathPossible(hex2, DirNode.vehicleDirection, ref DirNode);
 				m_LeadCounter.getPath(hex2, DirNode.vehicleDirection, ref usedMPs, ref leftMPs);
@@ -2127,43 +2127,43 @@ public class ActivCounterSet
 		// move is cancelled.
 		if (MapStrategic.Phase == Types.Phase.AdvancePhase && moveTargetHex.bHasEnemyVehicle(m_fraction) && moveTargetHex.TheVehicleInHex.pTank.bIsAFV)
 		{
-			bool flag2 = false;
-			bool flag3 = false;
-			List<Counter> list = new List<Counter>();
-			List<Counter> list2 = new List<Counter>();
+			bool bHasSquad = false;
+			bool bSquadPassed = false;
+			List<Counter> aFailed = new List<Counter>();
+			List<Counter> aPassed = new List<Counter>();
 			foreach (Counter item2 in aActiveCounter)
 			{
 				if (item2.bIsMMC)
 				{
-					flag2 = true;
+					bHasSquad = true;
 				}
 				if (!theTable.bStandsPAATC(item2))
 				{
-					list.Add(item2);
+					aFailed.Add(item2);
 				}
 				else
 				{
-					list2.Add(item2);
+					aPassed.Add(item2);
 					if (item2.bIsMMC)
 					{
-						flag3 = true;
+						bSquadPassed = true;
 					}
 				}
 			}
-			if (flag2 && list2.Count > 0 && !flag3)
+			if (bHasSquad && aPassed.Count > 0 && !bSquadPassed)
 			{
-				foreach (Counter item3 in list2)
+				foreach (Counter item3 in aPassed)
 				{
 					if (item3.bIsLeader)
 					{
 						theTable.LeaderFailsPAATC(item3);
-						list.Add(item3);
+						aFailed.Add(item3);
 					}
 				}
 			}
 			// Busy is cleared around DeActivate so its busy-conflict error is not logged.
 			m_bBusy = false;
-			foreach (Counter item4 in list)
+			foreach (Counter item4 in aFailed)
 			{
 				DeActivate(item4);
 			}
@@ -2186,7 +2186,7 @@ public class ActivCounterSet
 			// In prep movement the move can be cut short at the first hex where the enemy may
 			// fire.
 			Hex hex4 = m_LeadCounter.CheckForFirstFire(ref aFFG, _MoveActionType, aActiveCounter, ref DirNode);
-			if (hex4 != null && aFFG.Count > 0 && !flag)
+			if (hex4 != null && aFFG.Count > 0 && !bGrounded)
 			{
 				int usedMPs2 = 0;
 				int leftMPs2 = 0;
