@@ -2251,24 +2251,24 @@ public class ActivCounterSet
 				break;
 			}
 		}
-		int num = 0;
-		int num6 = 0;
+		int nCounter = 0;
+		int nMoving = 0;
 		// Followers are moved before the lead. The index numbers the units in move order, and the
 		// total of moving units is stored on the lead.
 		foreach (Counter item6 in aActiveCounter)
 		{
 			if (!item6.bIsGun && (UnityEngine.Object)item6 != (UnityEngine.Object)LeadCounter)
 			{
-				num6 += item6.MoveTo(moveTargetHex, _nDirection, _MoveActionType, num, m_LeadCounter, turretDirection);
-				num++;
+				nMoving += item6.MoveTo(moveTargetHex, _nDirection, _MoveActionType, nCounter, m_LeadCounter, turretDirection);
+				nCounter++;
 			}
 		}
 		foreach (Counter item7 in aActiveCounter)
 		{
 			if (!item7.bIsGun && (UnityEngine.Object)item7 == (UnityEngine.Object)LeadCounter)
 			{
-				num6 += item7.MoveTo(moveTargetHex, _nDirection, _MoveActionType, num, m_LeadCounter, turretDirection);
-				num++;
+				nMoving += item7.MoveTo(moveTargetHex, _nDirection, _MoveActionType, nCounter, m_LeadCounter, turretDirection);
+				nCounter++;
 			}
 		}
 		if (!m_gamePlayer.bHuman && (object)moveTargetHex != (object)hex3)
@@ -2283,7 +2283,7 @@ public class ActivCounterSet
 			}
 			CheckAdvancePhase(hex3);
 		}
-		m_LeadCounter.nMovingVehiclesOrSoldiers = num6;
+		m_LeadCounter.nMovingVehiclesOrSoldiers = nMoving;
 		if (m_gamePlayer.bHuman && !bFirstFireOn)
 		{
 			foreach (Counter item9 in aActiveCounter)
