@@ -2488,11 +2488,11 @@ public class ActivCounterSet
 		{
 			Debug.LogWarning((object)("Rout to " + m_LeadCounter.routDirectionType.ToString() + " Overstack in " + moveTargetHex.sName));
 		}
-		int num = 0;
+		int nCounter = 0;
 		foreach (Counter item2 in aActiveCounter)
 		{
-			item2.MoveTo(moveTargetHex, Types.VehicleDirection.undefined, MoveActionType, num, m_LeadCounter, Types.VehicleDirection.undefined);
-			num++;
+			item2.MoveTo(moveTargetHex, Types.VehicleDirection.undefined, MoveActionType, nCounter, m_LeadCounter, Types.VehicleDirection.undefined);
+			nCounter++;
 		}
 		m_bBusy = false;
 	}
