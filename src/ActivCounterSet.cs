@@ -2499,15 +2499,15 @@ public class ActivCounterSet
 
 	private void CheckAdvancePhase(Hex h)
 	{
-		bool flag = false;
+		bool bCanAdvance = false;
 		foreach (Counter item in h.aGetCounter(m_fraction))
 		{
 			if (item.bCanAdvance)
 			{
-				flag = true;
+				bCanAdvance = true;
 			}
 		}
-		if (!flag && (UnityEngine.Object)h.AdvancePossibleHex != (UnityEngine.Object)null)
+		if (!bCanAdvance && (UnityEngine.Object)h.AdvancePossibleHex != (UnityEngine.Object)null)
 		{
 			h.AdvancePossibleHex.Hide();
 		}
