@@ -2896,20 +2896,20 @@ public class ActivCounterSet
 					SetFiring_Leader_HeroToHasFired(adjusterBraveHeroFirer);
 					SetFireDescription(sResultDescription, hex2, h, aActiveCounter);
 					theTable.Calc_Apply_IFTResult(h, FireActionType, null, null, m_fraction, nDiceA, nDiceB, sFireResultDesc, Calc_FirePower, DRM, Calc_FirePower, nWeaponMalFunction, nDRM, bFireFlag1, bFireFlag2, false, false);
-					int num = 0;
+					int nAllSWsUsed = 0;
 					foreach (Counter item in aActiveCounter)
 					{
 						if (!item.bIsSniper)
 						{
-							int num2 = 0;
-							num2 = item.InfantryFireAt(h, nDiceA, nDiceB, range, FireActionType, null, false, ref bBattleHardenedHero, aMG);
-							num += num2;
-							item.Infantry_SetToHasFiredThisTurn(num2, FireActionType, bBattleHardenedHero, null, aMG, false);
+							int nSWsUsed = 0;
+							nSWsUsed = item.InfantryFireAt(h, nDiceA, nDiceB, range, FireActionType, null, false, ref bBattleHardenedHero, aMG);
+							nAllSWsUsed += nSWsUsed;
+							item.Infantry_SetToHasFiredThisTurn(nSWsUsed, FireActionType, bBattleHardenedHero, null, aMG, false);
 							item.SetStatus("ActiveCounter Infantry FireAt");
 						}
 					}
 					// MG malfunction is rolled only if some unit actually fired an MG.
-					if (num > 0)
+					if (nAllSWsUsed > 0)
 					{
 						Malfunction_MG_RandomSelection(nDiceA, nDiceB, aMG, actualCounterHex);
 					}
@@ -3376,18 +3376,18 @@ public class ActivCounterSet
 				theTable.Calc_FirePower_IFT(ref sFireResultDesc6, h, nRange6, firstFireGroup.aFiringCounter, LeadCounterMoveActionType, CounterFire_CA, ref Calc_FirePower, ref DRM, ref nWeaponMalFunction6, ref nDRM6, ref bFireFlag7, ref bFireFlag8, true, ref sResultDescription6, true, aMG, ref adjusterBraveHeroFirer);
 				SetFireDescription(sResultDescription6, firerHex2, h, firstFireGroup.aFiringCounter);
 				theTable.Calc_Apply_IFTResult(h, CounterFire_CA, null, null, fraction, nDiceA, nDiceB, sFireResultDesc6, Calc_FirePower, DRM, Calc_FirePower, nWeaponMalFunction6, nDRM6, bFireFlag7, bFireFlag8, false, true);
-				int num = 0;
+				int nAllSWsUsed = 0;
 				SetFiring_Leader_HeroToHasFired(adjusterBraveHeroFirer);
 				foreach (Counter item4 in firstFireGroup.aFiringCounter)
 				{
-					int num2 = 0;
-					num2 += item4.InfantryFireAt(h, nDiceA, nDiceB, nRange6, CounterFire_CA, null, true, ref bBattleHardenedHero, aMG);
-					num += num2;
-					item4.Infantry_SetToHasFiredThisTurn(num2, CounterFire_CA, bBattleHardenedHero, null, aMG, true);
+					int nSWsUsed = 0;
+					nSWsUsed += item4.InfantryFireAt(h, nDiceA, nDiceB, nRange6, CounterFire_CA, null, true, ref bBattleHardenedHero, aMG);
+					nAllSWsUsed += nSWsUsed;
+					item4.Infantry_SetToHasFiredThisTurn(nSWsUsed, CounterFire_CA, bBattleHardenedHero, null, aMG, true);
 					item4.SetStatus("FirstFireAt MG Rifle firer");
 					item4.actualCounterHex.AdjustCanFire(item4);
 				}
-				if (num > 0)
+				if (nAllSWsUsed > 0)
 				{
 					Malfunction_MG_RandomSelection(nDiceA, nDiceB, aMG, firstFireGroup.actualCounterHex);
 				}
