@@ -2977,24 +2977,24 @@ public class ActivCounterSet
 	/// </summary>
 	public bool ClearDisplayContainerAndShowUnanimated()
 	{
-		List<DisplayContainer> list = new List<DisplayContainer>();
-		List<DisplayContainer> list2 = new List<DisplayContainer>();
+		List<DisplayContainer> aAnimated = new List<DisplayContainer>();
+		List<DisplayContainer> aUnanimated = new List<DisplayContainer>();
 		foreach (DisplayContainer item in aDisplayContainer)
 		{
 			if (item.bHasAnimated)
 			{
-				list.Add(item);
+				aAnimated.Add(item);
 			}
 			else
 			{
-				list2.Add(item);
+				aUnanimated.Add(item);
 			}
 		}
-		foreach (DisplayContainer item2 in list)
+		foreach (DisplayContainer item2 in aAnimated)
 		{
 			aDisplayContainer.Remove(item2);
 		}
-		foreach (DisplayContainer item3 in list2)
+		foreach (DisplayContainer item3 in aUnanimated)
 		{
 			if (!item3.bHasAnimated)
 			{
@@ -3005,7 +3005,7 @@ public class ActivCounterSet
 				item3.AnimateDamage();
 			}
 		}
-		if (world.bDebugDisplayResult && list2.Count == 0)
+		if (world.bDebugDisplayResult && aUnanimated.Count == 0)
 		{
 			Debug.Log((object)"Ok all animated ");
 		}
