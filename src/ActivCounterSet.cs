@@ -3443,24 +3443,24 @@ public class ActivCounterSet
 		{
 			_aMG.nCompare = myFunctions.Functions.Dice6();
 		}
-		float num = 0f;
+		float fHighestCompare = 0f;
 		foreach (pSmallWeapon _aMG2 in _aMGs)
 		{
-			if (num < (float)_aMG2.nCompare)
+			if (fHighestCompare < (float)_aMG2.nCompare)
 			{
-				num = _aMG2.nCompare;
+				fHighestCompare = _aMG2.nCompare;
 			}
 		}
 		_aMGs.Sort();
-		int num2 = 0;
+		int nFlyerNumber = 0;
 		foreach (pSmallWeapon _aMG3 in _aMGs)
 		{
-			if (num == (float)_aMG3.nCompare)
+			if (fHighestCompare == (float)_aMG3.nCompare)
 			{
 				_aMG3.SetMG_malfunction();
-				ResultFlyer resultFlyer2 = world.CreateResultFlyer(h, ref num2);
-				resultFlyer2.FlyToTarget(Types.WeaponActionType.Malfunction, _aMG3, h.center, num2);
-				num2++;
+				ResultFlyer resultFlyer2 = world.CreateResultFlyer(h, ref nFlyerNumber);
+				resultFlyer2.FlyToTarget(Types.WeaponActionType.Malfunction, _aMG3, h.center, nFlyerNumber);
+				nFlyerNumber++;
 			}
 		}
 	}
