@@ -3480,16 +3480,16 @@ public class ActivCounterSet
 	/// </summary>
 	public bool RemoveKIA(Hex h)
 	{
-		bool flag = false;
-		List<Counter> list = new List<Counter>();
+		bool bActiveSideKilled = false;
+		List<Counter> aKilled = new List<Counter>();
 		foreach (Counter aAxisCounter in h.aAxisCounter)
 		{
 			if (aAxisCounter.bIsKIAed)
 			{
-				list.Add(aAxisCounter);
+				aKilled.Add(aAxisCounter);
 				if (aAxisCounter.Fraction == world.ActiveFraction)
 				{
-					flag = true;
+					bActiveSideKilled = true;
 				}
 			}
 		}
@@ -3497,10 +3497,10 @@ public class ActivCounterSet
 		{
 			if (aAlliedCounter.bIsKIAed)
 			{
-				list.Add(aAlliedCounter);
+				aKilled.Add(aAlliedCounter);
 				if (aAlliedCounter.Fraction == world.ActiveFraction)
 				{
-					flag = true;
+					bActiveSideKilled = true;
 				}
 			}
 		}
@@ -3508,14 +3508,14 @@ public class ActivCounterSet
 		{
 			if (aNeutralCounter.bIsKIAed && !aNeutralCounter.bIsInfantry)
 			{
-				list.Add(aNeutralCounter);
+				aKilled.Add(aNeutralCounter);
 				if (aNeutralCounter.Fraction == world.ActiveFraction)
 				{
-					flag = true;
+					bActiveSideKilled = true;
 				}
 			}
 		}
-		foreach (Counter item in list)
+		foreach (Counter item in aKilled)
 		{
 			if (item.bIsManningGun)
 			{
@@ -3534,7 +3534,7 @@ public class ActivCounterSet
 			}
 			item.KillCounter();
 		}
-		return flag;
+		return bActiveSideKilled;
 	}
 
 	/// <summary>
