@@ -3630,7 +3630,7 @@ public class ActivCounterSet
 		{
 			return false;
 		}
-		bool flag = false;
+		bool bCanFire = false;
 		bool result = false;
 		_fireInfantry_Combination = Types.FireInfantry_Combination.Non;
 		_fireVehicle_Combination = Types.FireVehicle_Combination.Non;
@@ -3699,13 +3699,13 @@ public class ActivCounterSet
 			if (fireInfantry_Combination != 0)
 			{
 				_fireInfantry_Combination = fireInfantry_Combination;
-				flag = true;
+				bCanFire = true;
 			}
-			if (flag)
+			if (bCanFire)
 			{
 				m_nTempRangeForButton = range;
 			}
-			// LATW alone sets the result directly. The other weapons go through the flag, and both
+			// LATW alone sets the result directly. The other weapons go through bCanFire, and both
 			// end up in the same result.
 			if (Functions.HasFireInfantry_Combination(fireInfantry_Combination, Types.FireInfantry_Combination.LATW))
 			{
@@ -3715,17 +3715,17 @@ public class ActivCounterSet
 			if (Functions.HasFireInfantry_Combination(fireInfantry_Combination, Types.FireInfantry_Combination.MTR))
 			{
 				m_nTempRangeForButton = range;
-				flag = true;
+				bCanFire = true;
 			}
 			if (Functions.HasFireInfantry_Combination(fireInfantry_Combination, Types.FireInfantry_Combination.FT_Infantry))
 			{
 				m_nTempRangeForButton = range;
-				flag = true;
+				bCanFire = true;
 			}
 			if (Functions.HasFireInfantry_Combination(fireInfantry_Combination, Types.FireInfantry_Combination.Smoke))
 			{
 				m_nTempRangeForButton = range;
-				flag = true;
+				bCanFire = true;
 			}
 		}
 		else
@@ -3742,11 +3742,11 @@ public class ActivCounterSet
 			if (Functions.HasFireInfantry_Combination(fireInfantry_Combination2, Types.FireInfantry_Combination.Smoke))
 			{
 				m_nTempRangeForButton = range;
-				flag = true;
+				bCanFire = true;
 				_fireInfantry_Combination = fireInfantry_Combination2;
 			}
 		}
-		result |= flag;
+		result |= bCanFire;
 		return result;
 	}
 
