@@ -3767,7 +3767,7 @@ public class ActivCounterSet
 		float calc_FirePower = 0f;
 		sFireDescription = "";
 		bool bHasTankWall = false;
-		int num = 0;
+		int nToHit = 0;
 		int nDRM4 = 0;
 		List<pSmallWeapon> aMG = null;
 		if (!h.bInLOS)
@@ -3783,7 +3783,7 @@ public class ActivCounterSet
 				if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.Smoke))
 				{
 					pSmallWeapon pSWUsed = null;
-					theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed, Types.ActionType.undefinded, ref bHasTankWall, ref num, ref sFireDescription, true);
+					theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed, Types.ActionType.undefinded, ref bHasTankWall, ref nToHit, ref sFireDescription, true);
 					fireAttackDescription = new Types.FireAttackDescription(h);
 					fireAttackDescription.bCanFire = true;
 					return fireAttackDescription;
@@ -3799,28 +3799,28 @@ public class ActivCounterSet
 			_ = m_TheVehicle.Fraction;
 			if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.HEAT))
 			{
-				fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_HEAT, ref num, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
+				fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_HEAT, ref nToHit, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
 			}
 			else if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.AP))
 			{
-				fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_AP, ref num, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
+				fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_AP, ref nToHit, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
 			}
 			else if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.HE_Vehicle))
 			{
-				fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_HE_Vehicle, ref num, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
+				fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_HE_Vehicle, ref nToHit, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
 			}
 			else if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.HE_Infantry))
 			{
-				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, Types.ActionType.Fire_HE_Infantry, Types.ActionType.undefinded, ref bHasTankWall, ref bHasTankWall, ref num, ref sFireDescription, true, false, ref Ifantry_LeaderInCommand_AdjustCanFire);
+				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, Types.ActionType.Fire_HE_Infantry, Types.ActionType.undefinded, ref bHasTankWall, ref bHasTankWall, ref nToHit, ref sFireDescription, true, false, ref Ifantry_LeaderInCommand_AdjustCanFire);
 			}
 			else if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.MTR))
 			{
-				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, Types.ActionType.Fire_MTR, Types.ActionType.undefinded, ref bHasTankWall, ref bHasTankWall, ref num, ref sFireDescription, true, false, ref Ifantry_LeaderInCommand_AdjustCanFire);
+				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, Types.ActionType.Fire_MTR, Types.ActionType.undefinded, ref bHasTankWall, ref bHasTankWall, ref nToHit, ref sFireDescription, true, false, ref Ifantry_LeaderInCommand_AdjustCanFire);
 			}
 			else if (myFunctions.Functions.HasFireVehicle_Combination(_fireVehicle_Combination, Types.FireVehicle_Combination.Smoke))
 			{
 				pSmallWeapon pSWUsed2 = null;
-				theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed2, Types.ActionType.undefinded, ref bHasTankWall, ref num, ref sFireDescription, true);
+				theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed2, Types.ActionType.undefinded, ref bHasTankWall, ref nToHit, ref sFireDescription, true);
 				fireAttackDescription = new Types.FireAttackDescription(h);
 				fireAttackDescription.bCanFire = true;
 			}
@@ -3863,7 +3863,7 @@ public class ActivCounterSet
 					if (item.bCanFirerLATW)
 					{
 						counter = item;
-						fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, counter, counter.actualCounterHex, Types.ActionType.Fire_LATW, ref num, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
+						fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, counter, counter.actualCounterHex, Types.ActionType.Fire_LATW, ref nToHit, ref sFireDescription, true, ref Ifantry_LeaderInCommand_AdjustCanFire, false);
 						fireAttackDescription.bCanFire = true;
 						break;
 					}
@@ -3931,7 +3931,7 @@ public class ActivCounterSet
 					if (item2.bCanFirerMTR(m_nTempRangeForButton))
 					{
 						counter2 = item2;
-						fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, counter2, Types.ActionType.Fire_MTR, Types.ActionType.undefinded, ref bHasTankWall, ref bHasTankWall, ref num, ref sFireDescription, true, false, ref Ifantry_LeaderInCommand_AdjustCanFire);
+						fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, counter2, Types.ActionType.Fire_MTR, Types.ActionType.undefinded, ref bHasTankWall, ref bHasTankWall, ref nToHit, ref sFireDescription, true, false, ref Ifantry_LeaderInCommand_AdjustCanFire);
 						fireAttackDescription.bCanFire = true;
 						break;
 					}
@@ -3946,9 +3946,9 @@ public class ActivCounterSet
 					{
 						counter3 = item3;
 						pSmallWeapon pSWUsed3 = null;
-						float num2 = theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, m_nTempRangeForButton, counter3, ref pSWUsed3, Types.ActionType.undefinded, ref bHasTankWall, ref num, ref sFireDescription, true);
+						float fHit = theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, m_nTempRangeForButton, counter3, ref pSWUsed3, Types.ActionType.undefinded, ref bHasTankWall, ref nToHit, ref sFireDescription, true);
 						fireAttackDescription = new Types.FireAttackDescription(h);
-						if (num2 > 0f)
+						if (fHit > 0f)
 						{
 							fireAttackDescription.bCanFire = true;
 							break;
