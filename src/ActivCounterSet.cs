@@ -3990,7 +3990,7 @@ public class ActivCounterSet
 		}
 		m_bBusyOnDescription = true;
 		Types.FireAttackDescription fireAttackDescription = null;
-		int num = Functions.hexDistance(actualCounterHex, h);
+		int nRange = Functions.hexDistance(actualCounterHex, h);
 		sFireDescription = "";
 		if (!h.bInLOS)
 		{
@@ -4007,7 +4007,7 @@ public class ActivCounterSet
 		bool errorSniper = false;
 		float FireRate = 0f;
 		int DRM = 0;
-		bool flag = false;
+		bool bUnused = false;
 		int nDiceC_TH = 0;
 		int MaxShootHero2 = 0;
 		float calc_FirePower = 0f;
@@ -4026,7 +4026,7 @@ public class ActivCounterSet
 		case Types.ActionType.Fire_Sniper:
 		case Types.ActionType.Fire_IFE:
 			// A preview needs fire power of at least 1 to be marked able to fire.
-			theTable.Calc_FirePower_IFT(ref sDRM, h, num, aActiveCounter, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref MaxShootHero2, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true, aMGs, ref adjusterBraveHeroFirer);
+			theTable.Calc_FirePower_IFT(ref sDRM, h, nRange, aActiveCounter, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref MaxShootHero2, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true, aMGs, ref adjusterBraveHeroFirer);
 			fireAttackDescription = new Types.FireAttackDescription(h);
 			if (calc_FirePower >= 1f)
 			{
@@ -4042,7 +4042,7 @@ public class ActivCounterSet
 			pSmallWeapon pSmallWeapon3 = null;
 			if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
 			{
-				theTable.Calc_FirePower_FlameThrower(ref sDRM, h, num, m_TheVehicle, ref pSmallWeapon3, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
+				theTable.Calc_FirePower_FlameThrower(ref sDRM, h, nRange, m_TheVehicle, ref pSmallWeapon3, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
 				if (calc_FirePower >= 1f)
 				{
 					fireAttackDescription = new Types.FireAttackDescription(h);
@@ -4051,7 +4051,7 @@ public class ActivCounterSet
 			}
 			else if ((UnityEngine.Object)m_the_FT_Firer != (UnityEngine.Object)null)
 			{
-				theTable.Calc_FirePower_FlameThrower(ref sDRM, h, num, m_the_FT_Firer, ref pSmallWeapon3, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
+				theTable.Calc_FirePower_FlameThrower(ref sDRM, h, nRange, m_the_FT_Firer, ref pSmallWeapon3, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
 				if (calc_FirePower >= 1f)
 				{
 					fireAttackDescription = new Types.FireAttackDescription(h);
@@ -4065,7 +4065,7 @@ public class ActivCounterSet
 			pSmallWeapon pSmallWeapon2 = null;
 			if ((UnityEngine.Object)m_the_DC_Firer != (UnityEngine.Object)null)
 			{
-				theTable.Calc_FirePower_DC(ref sDRM, h, num, m_the_DC_Firer, ref pSmallWeapon2, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
+				theTable.Calc_FirePower_DC(ref sDRM, h, nRange, m_the_DC_Firer, ref pSmallWeapon2, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
 				if (calc_FirePower >= 1f)
 				{
 					fireAttackDescription = new Types.FireAttackDescription(h);
@@ -4075,15 +4075,15 @@ public class ActivCounterSet
 			break;
 		}
 		case Types.ActionType.Fire_HE_Infantry:
-			fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, num, m_TheVehicle, actionType, MoveActionType, ref flag, ref flag, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
+			fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, nRange, m_TheVehicle, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 			break;
 		case Types.ActionType.Fire_Area:
-			fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, num, m_TheVehicle, actionType, MoveActionType, ref flag, ref flag, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
+			fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, nRange, m_TheVehicle, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 			break;
 		case Types.ActionType.Fire_Smoke:
 			if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
 			{
-				theTable.Desc_MainGun_Smoke_ToHit(actionType, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed, MoveActionType, ref flag, ref nDiceC_TH, ref sFireDescription, true);
+				theTable.Desc_MainGun_Smoke_ToHit(actionType, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed, MoveActionType, ref bUnused, ref nDiceC_TH, ref sFireDescription, true);
 				fireAttackDescription = new Types.FireAttackDescription(h);
 				fireAttackDescription.bCanFire = true;
 			}
@@ -4092,7 +4092,7 @@ public class ActivCounterSet
 				Counter counter = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_Smoke, m_nTempRangeForButton);
 				if ((UnityEngine.Object)counter != (UnityEngine.Object)null)
 				{
-					theTable.Desc_MainGun_Smoke_ToHit(actionType, h, m_nTempRangeForButton, counter, ref pSWUsed, MoveActionType, ref flag, ref nDiceC_TH, ref sFireDescription, true);
+					theTable.Desc_MainGun_Smoke_ToHit(actionType, h, m_nTempRangeForButton, counter, ref pSWUsed, MoveActionType, ref bUnused, ref nDiceC_TH, ref sFireDescription, true);
 					fireAttackDescription = new Types.FireAttackDescription(h);
 					fireAttackDescription.bCanFire = true;
 				}
@@ -4116,14 +4116,14 @@ public class ActivCounterSet
 		case Types.ActionType.Fire_MTR:
 			if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
 			{
-				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, actionType, MoveActionType, ref flag, ref flag, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
+				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 			}
 			else
 			{
-				Counter counter2 = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_MTR, num);
+				Counter counter2 = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_MTR, nRange);
 				if ((UnityEngine.Object)counter2 != (UnityEngine.Object)null)
 				{
-					fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, counter2, actionType, MoveActionType, ref flag, ref flag, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
+					fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, counter2, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 				}
 			}
 			break;
