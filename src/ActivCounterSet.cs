@@ -4157,28 +4157,28 @@ public class ActivCounterSet
 		{
 			return 0f;
 		}
-		float num = 0f;
+		float fChance = 0f;
 		if (h.bHasVehicleNotGun())
 		{
 			if (h.bHasEnemyInfantry(fraction))
 			{
-				num = theTable.GetsCloseCombatDescription_vs_Vehicle_and_Infantry(fraction, aCounter, h, true, ref sCloseCombat_Description, bIsHtoH);
+				fChance = theTable.GetsCloseCombatDescription_vs_Vehicle_and_Infantry(fraction, aCounter, h, true, ref sCloseCombat_Description, bIsHtoH);
 			}
 			else if (h.TheVehicleInHex.pTank.bCanBeCaptured)
 			{
-				num = 1f;
+				fChance = 1f;
 				sCloseCombat_Description = "100% <sprite=" + 96.ToString() + ">";
 			}
 			else
 			{
-				num = theTable.GetsCloseCombatDescription_vs_Vehicle(fraction, aCounter, h, true, ref sCloseCombat_Description, bIsHtoH);
+				fChance = theTable.GetsCloseCombatDescription_vs_Vehicle(fraction, aCounter, h, true, ref sCloseCombat_Description, bIsHtoH);
 			}
 		}
 		else
 		{
-			num = theTable.GetsCloseCombatDescription_vs_Infantry(fraction, aCounter, h, true, ref sCloseCombat_Description, bIsHtoH);
+			fChance = theTable.GetsCloseCombatDescription_vs_Infantry(fraction, aCounter, h, true, ref sCloseCombat_Description, bIsHtoH);
 		}
-		return num;
+		return fChance;
 	}
 
 	public void GetPushGunDescription(Hex h, ref string sPushGunDescription)
