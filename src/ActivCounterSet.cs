@@ -4261,13 +4261,13 @@ public class ActivCounterSet
 		string text = "";
 		CreateDisplayContainer();
 		List<Counter> list = h.aEnemyCounter(fraction);
-		int nDiceC_TH = myFunctions.Functions.Dice6();
-		int num = myFunctions.Functions.Dice6();
+		int nDiceA = myFunctions.Functions.Dice6();
+		int nDiceB = myFunctions.Functions.Dice6();
 		if (list != null && list.Count > 0)
 		{
 			Types.tIFT nIFT = Types.tIFT.NE__;
 			Types.tIFT nAddIFT = Types.tIFT.NE__;
-			Types.tIFT value = theTable.CalcIFTResult(nDiceC_TH, num, text, 30f, nFinalDRM, 0, true, true, ref nIFT, ref nAddIFT);
+			Types.tIFT value = theTable.CalcIFTResult(nDiceA, nDiceB, text, 30f, nFinalDRM, 0, true, true, ref nIFT, ref nAddIFT);
 			text = h.sName + " DC Explosion " + value.ToString();
 			theTable.ApplyIFTResult(list, Types.ActionType.Fire_MG, 0f, 0, 0, value, nIFT, nAddIFT, false, 0);
 			foreach (Counter item in list)
