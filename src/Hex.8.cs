@@ -6,7 +6,7 @@ public partial class Hex : IComparable<Hex>
 {
 	public bool TakeFireRubbleDamage(World world, Counter cFirer, pSmallWeapon pSW, float nFirePower, Types.ActionType actionType, int nDiceA, int nDiceB)
 	{
-		bool flag = false;
+		bool bRubbled = false;
 		// Only a fire-capable cell with positive firepower can be rubbled or set alight: victory
 		// point cells, cells in melee and the listed open, water or hard terrain types are skipped
 		// entirely, and the result is false.
@@ -23,13 +23,13 @@ public partial class Hex : IComparable<Hex>
 				// A flamethrower can kindle a building but never rubbles it.
 				if (bIsBuilding && actionType != Types.ActionType.Fire_FT_Infantry)
 				{
-					int num2 = theTable.nGetRubbleNumber(this, cFirer, pSW, actionType, nDiceA, nDiceB);
+					int nRubbleNumber = theTable.nGetRubbleNumber(this, cFirer, pSW, actionType, nDiceA, nDiceB);
 					// Rubble succeeds when one die is at or below the rubble number, e.g. a number
 					// of 2 succeeds on a 1 or 2.
-					if (myFunctions.Functions.Dice6() <= num2)
+					if (myFunctions.Functions.Dice6() <= nRubbleNumber)
 					{
 						// The return value reports only rubble; a kindled fire does not set it.
-						flag = true;
+						bRubbled = true;
 						// Records the building hit for later playback; the ruin itself is drawn by
 						// AnimateBuildingDamage.
 						world.activeCounter.setBulletInfo_For_Hex(this, false, false, true, false, false);
@@ -38,10 +38,10 @@ public partial class Hex : IComparable<Hex>
 				// A cell already burning as flame or blaze is not kindled again.
 				if (!bIsFlame && !bIsBlaze && theTable.HE_FT_Kindling(this, cFirer, pSW, nFirePower, actionType, nDiceA, nDiceB))
 				{
-					int num = theTable.nGetKindlingNumber(this, world.nScenarioEC_DRM);
+					int nKindlingNumber = theTable.nGetKindlingNumber(this, world.nScenarioEC_DRM);
 					// Kindling succeeds when two dice reach the kindling number, e.g. a number of
 					// 10 succeeds on 10, 11 or 12 (1 in 6).
-					if (myFunctions.Functions.Dice2x6() >= num)
+					if (myFunctions.Functions.Dice2x6() >= nKindlingNumber)
 					{
 						// Set now and cleared in AnimateFireDamage so the flame appears with the
 						// shot rather than before it.
@@ -60,7 +60,7 @@ public partial class Hex : IComparable<Hex>
 				break;
 			}
 		}
-		return flag;
+		return bRubbled;
 	}
 
 	/// <summary>
