@@ -363,22 +363,22 @@ public partial class Hex : IComparable<Hex>
 	/// </summary>
 	public int nCounterNotHIP()
 	{
-		int num = 0;
+		int nCount = 0;
 		foreach (Counter item in aAlliedCounter)
 		{
 			if (!item.bHIP)
 			{
-				num++;
+				nCount++;
 			}
 		}
 		foreach (Counter item2 in aAxisCounter)
 		{
 			if (!item2.bHIP)
 			{
-				num++;
+				nCount++;
 			}
 		}
-		return num;
+		return nCount;
 	}
 
 	public List<Hunter> aGetHunter(Types.Fraction f)
@@ -702,7 +702,7 @@ public partial class Hex : IComparable<Hex>
 	/// </summary>
 	public int nAdjacentEnemyCounters(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		for (int i = 0; i < 6; i++)
 		{
 			Hex hexByN = getHexByN(i);
@@ -713,16 +713,16 @@ public partial class Hex : IComparable<Hex>
 			switch (f)
 			{
 			case Types.Fraction.Allied:
-				num += hexByN.aAxisCounter.Count;
+				nCount += hexByN.aAxisCounter.Count;
 				break;
 			case Types.Fraction.Axis:
-				num += hexByN.aAlliedCounter.Count;
+				nCount += hexByN.aAlliedCounter.Count;
 				break;
 			default:
 				continue;
 			}
 		}
-		return num;
+		return nCount;
 	}
 
 	public List<Counter> aFriendlyCounter(Types.Fraction f)
@@ -799,7 +799,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nMMCs(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -807,19 +807,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsMMC)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsMMC)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -827,7 +827,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nBrokenMMCs(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -835,19 +835,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsMMC && item.bIsBroken_OR_Desperate_OR_StunShock)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsMMC && item2.bIsBroken_OR_Desperate_OR_StunShock)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -855,7 +855,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nPinnedMMCs(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -863,19 +863,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsMMC && item.bIsPinned)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsMMC && item2.bIsPinned)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -886,7 +886,7 @@ public partial class Hex : IComparable<Hex>
 	/// </summary>
 	public int nUnBrokenMMCs(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -894,19 +894,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsMMC && !item.bIsBroken_OR_Desperate_OR_StunShock && !item.bIsManningGun)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsMMC && !item2.bIsBroken_OR_Desperate_OR_StunShock && !item2.bIsManningGun)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -914,7 +914,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nGoodOrderLeaders(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -922,19 +922,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsLeader && !item.bIsBroken_OR_Desperate_OR_StunShock)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsLeader && !item2.bIsBroken_OR_Desperate_OR_StunShock)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -942,7 +942,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nMMCsMovedThisTurn(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -950,19 +950,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsMMC && item.bMovedThisTurn)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsMMC && item2.bMovedThisTurn)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -970,7 +970,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nSMCs(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -978,19 +978,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsSMC)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAxisCounter)
 			{
 				if (item2.bIsSMC)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -998,7 +998,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nEnemySMCs(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -1006,19 +1006,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsSMC)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAlliedCounter)
 			{
 				if (item2.bIsSMC)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -1266,7 +1266,7 @@ public partial class Hex : IComparable<Hex>
 
 	public int nEnemy_NotHIP_Infantry(Types.Fraction f)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -1274,19 +1274,19 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsInfantry && !item.bHIP)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAlliedCounter)
 			{
 				if (item2.bIsInfantry && !item2.bHIP)
 				{
-					num++;
+					nCount++;
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
@@ -1299,7 +1299,7 @@ public partial class Hex : IComparable<Hex>
 	/// </summary>
 	public int nEnemyInfantryTargets(Types.Fraction f, ref int nBrokenInfantryTargets)
 	{
-		int num = 0;
+		int nCount = 0;
 		switch (f)
 		{
 		case Types.Fraction.Allied:
@@ -1307,13 +1307,13 @@ public partial class Hex : IComparable<Hex>
 			{
 				if (item.bIsVehicle && (item.bHatchIsOpen || item.bHasLoadedRiders))
 				{
-					num++;
+					nCount++;
 				}
 				if (item.bIsInfantry)
 				{
 					if (!item.bIsBroken_OR_Desperate_OR_StunShock)
 					{
-						num++;
+						nCount++;
 					}
 					else if (item.bIsBroken_OR_Desperate_OR_StunShock)
 					{
@@ -1321,19 +1321,19 @@ public partial class Hex : IComparable<Hex>
 					}
 				}
 			}
-			return num;
+			return nCount;
 		case Types.Fraction.Axis:
 			foreach (Counter item2 in aAlliedCounter)
 			{
 				if (item2.bIsVehicle && (item2.bHatchIsOpen || item2.bHasLoadedRiders))
 				{
-					num++;
+					nCount++;
 				}
 				if (item2.bIsInfantry)
 				{
 					if (!item2.bIsBroken_OR_Desperate_OR_StunShock)
 					{
-						num++;
+						nCount++;
 					}
 					else if (item2.bIsBroken_OR_Desperate_OR_StunShock)
 					{
@@ -1341,7 +1341,7 @@ public partial class Hex : IComparable<Hex>
 					}
 				}
 			}
-			return num;
+			return nCount;
 		default:
 			return 0;
 		}
