@@ -681,20 +681,20 @@ public partial class Hex : IComparable<Hex>
 	/// </summary>
 	public bool bNoAdjacentCounters()
 	{
-		int num = 0;
+		int nEmpty = 0;
 		for (int i = 0; i < 6; i++)
 		{
 			Hex hexByN = getHexByN(i);
 			if (hexByN == null)
 			{
-				num++;
+				nEmpty++;
 			}
 			else if (hexByN.bNoCounters)
 			{
-				num++;
+				nEmpty++;
 			}
 		}
-		return num == 6;
+		return nEmpty == 6;
 	}
 
 	/// <summary>
