@@ -1150,7 +1150,7 @@ public partial class Hex : IComparable<Hex>
 	public int GetRallyDRM(Types.Fraction f, bool bSelfRally, ref Counter Leader)
 	{
 		Leader = null;
-		int num = 0;
+		int nDRM = 0;
 		if (!bSelfRally)
 		{
 			List<Counter> list = new List<Counter>();
@@ -1182,7 +1182,7 @@ public partial class Hex : IComparable<Hex>
 			}
 			}
 			// Only the first two leaders are considered; with three or more, both stay null, so no
-			// leader modifier applies and num stays 0.
+			// leader modifier applies and nDRM stays 0.
 			switch (list.Count)
 			{
 			case 0:
@@ -1195,38 +1195,38 @@ public partial class Hex : IComparable<Hex>
 				counter2 = list[1];
 				break;
 			}
-			int num2 = 0;
-			int num3 = 0;
+			int nFirstLeaderDRM = 0;
+			int nSecondLeaderDRM = 0;
 			// A leader contributes only if he is good order, unpinned and not KIA; otherwise his
 			// value stays 0, which is no better than having no leader.
 			if (counter != null && !counter.bIsBroken_OR_Desperate_OR_StunShock && !counter.pInfantry.bIsPinned && !counter.pInfantry.bIsKIAed)
 			{
-				num2 = counter.pInfantry.nLeaderDRM;
+				nFirstLeaderDRM = counter.pInfantry.nLeaderDRM;
 				// A wounded leader's modifier is one worse, e.g. a -2 leader who is wounded gives
 				// -1.
 				if (counter.pInfantry.bIsWounded)
 				{
-					num2++;
+					nFirstLeaderDRM++;
 				}
 			}
 			if (counter2 != null && !counter2.bIsBroken_OR_Desperate_OR_StunShock && !counter2.pInfantry.bIsPinned && !counter2.pInfantry.bIsKIAed)
 			{
-				num3 = counter2.pInfantry.nLeaderDRM;
+				nSecondLeaderDRM = counter2.pInfantry.nLeaderDRM;
 				if (counter2.pInfantry.bIsWounded)
 				{
-					num3++;
+					nSecondLeaderDRM++;
 				}
 			}
 			// The smaller (more negative) value wins; on a tie the first leader is reported, even
 			// when both values are 0.
-			if (num3 < num2)
+			if (nSecondLeaderDRM < nFirstLeaderDRM)
 			{
-				num = num3;
+				nDRM = nSecondLeaderDRM;
 				Leader = counter2;
 			}
 			else
 			{
-				num = num2;
+				nDRM = nFirstLeaderDRM;
 				Leader = counter;
 			}
 			// A leader riding as a passenger in a friendly vehicle can still rally this hex and
@@ -1243,9 +1243,9 @@ public partial class Hex : IComparable<Hex>
 					{
 						Hero_DRM++;
 					}
-					if (Hero_DRM < num)
+					if (Hero_DRM < nDRM)
 					{
-						num = Hero_DRM;
+						nDRM = Hero_DRM;
 						Leader = counter3;
 					}
 				}
@@ -1253,15 +1253,15 @@ public partial class Hex : IComparable<Hex>
 		}
 		else
 		{
-			num++;
+			nDRM++;
 		}
 		// Protective terrain improves the roll by one, self-rally included; e.g. self-rally in
 		// woods gives +1 - 1 = 0.
 		if (terrainType == Types.TerrainType.StoneBuilding || terrainType == Types.TerrainType.Bunker || terrainType == Types.TerrainType.WooddenBuilding || terrainType == Types.TerrainType.Woods || terrainType == Types.TerrainType.Birchs || terrainType == Types.TerrainType.Trench || terrainType == Types.TerrainType.Scrub)
 		{
-			num--;
+			nDRM--;
 		}
-		return num;
+		return nDRM;
 	}
 
 	public int nEnemy_NotHIP_Infantry(Types.Fraction f)
