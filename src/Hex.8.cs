@@ -1383,22 +1383,22 @@ public partial class Hex : IComparable<Hex>
 	{
 		if (bHasInfantry)
 		{
-			bool flag = false;
+			bool bHasLeader = false;
 			foreach (Counter item in aAxisCounter)
 			{
 				if (item.bIsLeader)
 				{
-					flag = true;
+					bHasLeader = true;
 				}
 			}
 			foreach (Counter item2 in aAlliedCounter)
 			{
 				if (item2.bIsLeader)
 				{
-					flag = true;
+					bHasLeader = true;
 				}
 			}
-			if (flag)
+			if (bHasLeader)
 			{
 				foreach (Counter item3 in aAxisCounter)
 				{
