@@ -1480,22 +1480,22 @@ public partial class Hex : IComparable<Hex>
 	/// </summary>
 	public int getRangeToClosestFriendlyLeader(gamePlayer player)
 	{
-		int num = int.MaxValue;
+		int nClosestRange = int.MaxValue;
 		foreach (Counter aCounter in player.aCounters)
 		{
 			if (aCounter.bIsLeader && !aCounter.bIsKIAed)
 			{
-				int num2 = myFunctions.Functions.hexDistance(this, aCounter.actualCounterHex);
-				if (num2 < num)
+				int nRange = myFunctions.Functions.hexDistance(this, aCounter.actualCounterHex);
+				if (nRange < nClosestRange)
 				{
-					num = num2;
+					nClosestRange = nRange;
 				}
 			}
 		}
-		if (num == int.MaxValue)
+		if (nClosestRange == int.MaxValue)
 		{
 			return 0;
 		}
-		return num;
+		return nClosestRange;
 	}
 }
