@@ -958,10 +958,10 @@ public partial class WorldMapEdit : MonoBehaviour
 
                 if (model != null)
                 {
-                    Trench_Tile obj = Instantiate(model);
-                    obj.transform.position = thisPosition;
-                    obj.transform.parent = HexTileFolder.transform;
-                    obj.Init(this.MapLoader, h);
+                    Trench_Tile trenchTile = Instantiate(model);
+                    trenchTile.transform.position = thisPosition;
+                    trenchTile.transform.parent = HexTileFolder.transform;
+                    trenchTile.Init(this.MapLoader, h);
                     // Set again because RemoveTrench has just made the hex Clear.
                     h.terrainType = Types.TerrainType.Trench;
                 }
@@ -995,10 +995,10 @@ public partial class WorldMapEdit : MonoBehaviour
             // returns true.
             if (model != null)
             {
-                Trench_Tile obj = Instantiate(model);
-                obj.transform.position = thisPosition;
-                obj.transform.parent = HexTileFolder.transform;
-                obj.Init(this.MapLoader, h);
+                Trench_Tile trenchTile = Instantiate(model);
+                trenchTile.transform.position = thisPosition;
+                trenchTile.transform.parent = HexTileFolder.transform;
+                trenchTile.Init(this.MapLoader, h);
                 h.terrainType = Types.TerrainType.Trench;
             }
 
