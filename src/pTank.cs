@@ -1099,12 +1099,12 @@ public partial class pTank : MonoBehaviour
 			// counts.
 			if (aAimingPassengers.Count != aAimingPassengerMuzzle.Count)
 			{
-				string text = "Aiming Not Found ";
-				int num = aAimingPassengers.Count;
-				string text2 = num.ToString();
-				string text3 = " ";
-				num = aAimingPassengerMuzzle.Count;
-				Debug.LogError(text + text2 + text3 + num.ToString());
+				string sMessage = "Aiming Not Found ";
+				int nCount = aAimingPassengers.Count;
+				string sPassengerCount = nCount.ToString();
+				string sSeparator = " ";
+				nCount = aAimingPassengerMuzzle.Count;
+				Debug.LogError(sMessage + sPassengerCount + sSeparator + nCount.ToString());
 			}
 			Door_Open = getChildRenderer("Door_Open");
 			// Doors start shown closed.
