@@ -900,7 +900,7 @@ public partial class theTable
 			if (cFirer.pTank.vehicleValuesInput.AP != Types.ProbaType.P_12)
 			{
 				HeadLine(ref text, "Out of Ammo");
-				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.AP, cFirer.pTank.AmmoLevel) + " <sprite=" + 266 + ">";
+				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.AP, cFirer.pTank.AmmoLevel) + " <sprite=" + (int)GameSpriteEnum.AP_icon + ">";
 				return "<color=#571B21>" + text + "</color>";
 			}
 			break;
@@ -915,7 +915,7 @@ public partial class theTable
 			if (pSmallWeapon == null && cFirer.pTank.vehicleValuesInput.HE != Types.ProbaType.P_12)
 			{
 				HeadLine(ref text, "Out of Ammo");
-				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.HE, cFirer.pTank.AmmoLevel) + " <sprite=" + 267 + ">";
+				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.HE, cFirer.pTank.AmmoLevel) + " <sprite=" + (int)GameSpriteEnum.HE_icon + ">";
 				return "<color=#571B21>" + text + "</color>";
 			}
 			break;
@@ -925,13 +925,13 @@ public partial class theTable
 			if (cFirer.bIsInfantry)
 			{
 				HeadLine(ref text, "Out of Smoke");
-				text = text + Functions.sBreakDownToString(pSmallWeapon.Smoke, pSmallWeapon.AmmoLevel) + " <sprite=" + 269 + ">";
+				text = text + Functions.sBreakDownToString(pSmallWeapon.Smoke, pSmallWeapon.AmmoLevel) + " <sprite=" + (int)GameSpriteEnum.Smoke_icon + ">";
 				return "<color=#571B21>" + text + "</color>";
 			}
 			if (cFirer.pTank.vehicleValuesInput.Smoke != Types.ProbaType.P_12)
 			{
 				HeadLine(ref text, "Out of Smoke");
-				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.Smoke, cFirer.pTank.AmmoLevel) + " <sprite=" + 269 + ">";
+				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.Smoke, cFirer.pTank.AmmoLevel) + " <sprite=" + (int)GameSpriteEnum.Smoke_icon + ">";
 				return "<color=#571B21>" + text + "</color>";
 			}
 			break;
@@ -964,7 +964,7 @@ public partial class theTable
 				return "";
 			}
 			HeadLine(ref text, "Out of Ammo");
-			text = text + Functions.sBreakDownToString(pSmallWeapon.Malfunction) + " <sprite=" + 274 + ">";
+			text = text + Functions.sBreakDownToString(pSmallWeapon.Malfunction) + " <sprite=" + (int)GameSpriteEnum.HEAT_icon + ">";
 			return "<color=#571B21>" + text + "</color>";
 		}
 		case Types.ActionType.Fire_HEAT:
@@ -972,7 +972,7 @@ public partial class theTable
 			if (cFirer.pTank.vehicleValuesInput.HEAT != Types.ProbaType.P_12)
 			{
 				HeadLine(ref text, "Out of Ammo");
-				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.HEAT, cFirer.pTank.AmmoLevel) + " <sprite=" + 274 + ">";
+				text = text + Functions.sBreakDownToString(cFirer.pTank.vehicleValuesInput.HEAT, cFirer.pTank.AmmoLevel) + " <sprite=" + (int)GameSpriteEnum.HEAT_icon + ">";
 				return "<color=#571B21>" + text + "</color>";
 			}
 			break;
