@@ -598,7 +598,7 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             case Types.WeaponActionType.OutOfAmmo:
                 {
                     TMP_Result.color = ColorMalfunction;
-                    s = p.sNameSprite + " <sprite=" + 275 + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of Ammo");
+                    s = p.sNameSprite + " <sprite=" + (int)GameSpriteEnum.OUT_HEAT_icon + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of Ammo");
                 }
                 break;
 
@@ -691,25 +691,25 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         {
             case Types.OutOfMainGunAmmoType.HE:
                 {
-                    s = c.sNameSprite + " <sprite=" + 271 + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of HE");
+                    s = c.sNameSprite + " <sprite=" + (int)GameSpriteEnum.OUT_HE_icon + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of HE");
                 }
                 break;
 
             case Types.OutOfMainGunAmmoType.AP:
                 {
-                    s = c.sNameSprite + " <sprite=" + 270 + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of AP");
+                    s = c.sNameSprite + " <sprite=" + (int)GameSpriteEnum.OUT_AP_icon + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of AP");
                 }
                 break;
 
             case Types.OutOfMainGunAmmoType.HEAT:
                 {
-                    s = c.sNameSprite + " <sprite=" + 275 + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of HEAT");
+                    s = c.sNameSprite + " <sprite=" + (int)GameSpriteEnum.OUT_HEAT_icon + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of HEAT");
                 }
                 break;
 
             case Types.OutOfMainGunAmmoType.Smoke:
                 {
-                    s = c.sNameSprite + " <sprite=" + 273 + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of Smoke");
+                    s = c.sNameSprite + " <sprite=" + (int)GameSpriteEnum.OUT_Smoke_icon + ">" + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Out of Smoke");
                 }
                 break;
         }
