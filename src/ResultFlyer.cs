@@ -731,16 +731,16 @@ public class ResultFlyer : MonoBehaviour
 		switch (OutOfMainGunAmmoType)
 		{
 		case OutOfMainGunAmmoType.HE:
-			text = c.sNameSprite + " <sprite=" + 271.ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of HE");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HE_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of HE");
 			break;
 		case OutOfMainGunAmmoType.AP:
-			text = c.sNameSprite + " <sprite=" + 270.ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of AP");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_AP_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of AP");
 			break;
 		case OutOfMainGunAmmoType.HEAT:
-			text = c.sNameSprite + " <sprite=" + 275.ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of HEAT");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HEAT_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of HEAT");
 			break;
 		case OutOfMainGunAmmoType.Smoke:
-			text = c.sNameSprite + " <sprite=" + 273.ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of Smoke");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_Smoke_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of Smoke");
 			break;
 		}
 		TMP_Text.text = text;
@@ -757,7 +757,7 @@ public class ResultFlyer : MonoBehaviour
 			break;
 		case WeaponActionType.OutOfAmmo:
 			((Graphic)TMP_Text).color = ColorMalfunction;
-			text = p.sNameSprite + " <sprite=" + 275.ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of Ammo");
+			text = p.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HEAT_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of Ammo");
 			break;
 		case WeaponActionType.Destroyed:
 			((Graphic)TMP_Text).color = ColorKIA;
