@@ -703,11 +703,11 @@ public class pSmallWeapon : MonoBehaviour, IComparable<pSmallWeapon>
         {
             if (!m_bOutOfSmoke)
             {
-                s += sBreakDownToString(m_SmallWeaponValuesInput.Smoke, AmmoLevel) + "<voffset=-0.20em><size=140%><sprite=" + "269" + "></size></voffset>";
+                s += sBreakDownToString(m_SmallWeaponValuesInput.Smoke, AmmoLevel) + "<voffset=-0.20em><size=140%><sprite=" + (int)GameSpriteEnum.Smoke_icon + "></size></voffset>";
             }
             else
             {
-                s += sBreakDownToString(m_SmallWeaponValuesInput.Smoke, AmmoLevel) + "<voffset=-0.20em><size=140%><sprite=" + "273" + "></size></voffset>"; // sprite=273 Smoke Ammo Used see sprites in unity spriteAssets
+                s += sBreakDownToString(m_SmallWeaponValuesInput.Smoke, AmmoLevel) + "<voffset=-0.20em><size=140%><sprite=" + (int)GameSpriteEnum.OUT_Smoke_icon + "></size></voffset>"; // sprite=273 Smoke Ammo Used see sprites in unity spriteAssets
             }
         }
         return s;
