@@ -361,10 +361,10 @@ public class ResultFlyer : MonoBehaviour
 	/// </summary>
 	private void SetAdditonalHigh(int nCounterNumber, Vector3 _startpoint)
 	{
-		float num = 0f;
-		num = (float)(nCounterNumber + 1) * 4.1f * 1.5f;
+		float fLift = 0f;
+		fLift = (float)(nCounterNumber + 1) * 4.1f * 1.5f;
 		target = _startpoint;
-		target.y = fTargetHeight + num;
+		target.y = fTargetHeight + fLift;
 		startpoint = _startpoint;
 		// Starting 2 units above the given point keeps the label clear of the counter model.
 		startpoint.y += 2f;
