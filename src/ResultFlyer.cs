@@ -444,33 +444,33 @@ public class ResultFlyer : MonoBehaviour
 	{
 		((TMP_Text)TMP_Text).GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
 		string text = "";
-		string text2 = "";
+		string sLabel = "";
 		switch (rallyType)
 		{
 		case RallyType.RalliedByLeader:
 			((Graphic)TMP_Text).color = ColorHero;
-			text2 = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
-			text = Functions.sGetFlagSymbol(Leader) + text2 + Functions.sGetRallySymbol(c) + Functions.sGetFlagSymbol(c);
+			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
+			text = Functions.sGetFlagSymbol(Leader) + sLabel + Functions.sGetRallySymbol(c) + Functions.sGetFlagSymbol(c);
 			break;
 		case RallyType.FailedByLeader:
 			((Graphic)TMP_Text).color = ColorMiss;
-			text2 = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failed");
-			text = Functions.sGetFlagSymbol(Leader) + text2 + Functions.sGetRallySymbol(c) + Functions.sGetFlagSymbol(c);
+			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failed");
+			text = Functions.sGetFlagSymbol(Leader) + sLabel + Functions.sGetRallySymbol(c) + Functions.sGetFlagSymbol(c);
 			break;
 		case RallyType.Rallied:
 			((Graphic)TMP_Text).color = ColorHero;
-			text2 = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
-			text = Functions.sGetFlagSymbol(c) + text2 + Functions.sGetRallySymbol(c);
+			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
+			text = Functions.sGetFlagSymbol(c) + sLabel + Functions.sGetRallySymbol(c);
 			break;
 		case RallyType.Failed:
 			((Graphic)TMP_Text).color = ColorMiss;
-			text2 = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failed");
-			text = Functions.sGetFlagSymbol(c) + text2 + Functions.sGetRallySymbol(c);
+			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failed");
+			text = Functions.sGetFlagSymbol(c) + sLabel + Functions.sGetRallySymbol(c);
 			break;
 		case RallyType.SelfRally:
 			((Graphic)TMP_Text).color = ColorHero;
-			text2 = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
-			text = Functions.sGetFlagSymbol(c) + text2 + Functions.sGetRallySymbol(c);
+			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
+			text = Functions.sGetFlagSymbol(c) + sLabel + Functions.sGetRallySymbol(c);
 			break;
 		}
 		TMP_Text.text = text;
