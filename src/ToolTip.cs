@@ -204,18 +204,18 @@ public class ToolTip: MonoBehaviour
             // Converts screen pixels into canvas units, assuming a uniform canvas scale on x. For
             // example, a mouse at (100, 200) with the (20, 40) shift and a scale of 2 gives (60,
             // 120).
-            Vector2 vector2 = (Vector2)(Input.mousePosition + shift) / CanvasRectTransform.localScale.x;
+            Vector2 vPosition = (Vector2)(Input.mousePosition + shift) / CanvasRectTransform.localScale.x;
             // Clamps only the right and top edges, so the box stays inside the canvas when the
             // cursor is near those edges. The left and bottom edges are not clamped.
-            if (vector2.x + BackgroundRectTransform.rect.width > CanvasRectTransform.rect.width)
+            if (vPosition.x + BackgroundRectTransform.rect.width > CanvasRectTransform.rect.width)
             {
-                vector2.x = CanvasRectTransform.rect.width - BackgroundRectTransform.rect.width;
+                vPosition.x = CanvasRectTransform.rect.width - BackgroundRectTransform.rect.width;
             }
-            if (vector2.y + BackgroundRectTransform.rect.height > CanvasRectTransform.rect.height)
+            if (vPosition.y + BackgroundRectTransform.rect.height > CanvasRectTransform.rect.height)
             {
-                vector2.y = CanvasRectTransform.rect.height - BackgroundRectTransform.rect.height;
+                vPosition.y = CanvasRectTransform.rect.height - BackgroundRectTransform.rect.height;
             }
-            rectTransform.anchoredPosition = vector2;
+            rectTransform.anchoredPosition = vPosition;
             // Aiming text is already visible. Only the two hint modes run the countdown.
             if (!bAimingDialog)
             {
