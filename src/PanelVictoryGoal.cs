@@ -241,16 +241,16 @@ public class PanelVictoryGoal : MonoBehaviour
     private void ReplaceSuperiority()
     {
         string s = "";
-        string text1 = sTMP_Description_Capture_VPs;
+        string sDescription = sTMP_Description_Capture_VPs;
         string strFrom = "";
-        if (text1.Contains("1.5"))
+        if (sDescription.Contains("1.5"))
         {
             s = "1.5";
             strFrom = world.ScenarioLoader.sInfantrySuperiority(true);
         }
         else
         {
-            if (text1.Contains("1,5"))
+            if (sDescription.Contains("1,5"))
             {
                 s = "1,5";
                 strFrom = world.ScenarioLoader.sInfantrySuperiority(false);
@@ -259,8 +259,8 @@ public class PanelVictoryGoal : MonoBehaviour
 
         if (s != "")
         {
-            text1 = text1.Replace(s, strFrom);
-            TMP_Description_Capture_VPs.text = text1;
+            sDescription = sDescription.Replace(s, strFrom);
+            TMP_Description_Capture_VPs.text = sDescription;
         }
         else
         {
