@@ -495,10 +495,10 @@ public partial class theTable
 		string text = "";
 		if (sHindranceDRM != "")
 		{
-			string text2 = sHindranceDRM;
-			for (int i = 0; i < text2.Length; i++)
+			string sHindranceCodes = sHindranceDRM;
+			for (int i = 0; i < sHindranceCodes.Length; i++)
 			{
-				switch (text2[i])
+				switch (sHindranceCodes[i])
 				{
 				case 'O':
 					text += "<sprite=" + 20 + ">";
