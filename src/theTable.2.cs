@@ -556,44 +556,44 @@ public partial class theTable
 	/// </summary>
 	public static string sTurretArmorDisplay(Types.Target_TCAarmor Target_TCAarmor)
 	{
-		int num = 0;
+		int nSprite = 0;
 		switch (Target_TCAarmor)
 		{
 		case Types.Target_TCAarmor.Front:
-			num = 114;
+			nSprite = 114;
 			break;
 		case Types.Target_TCAarmor.Side:
-			num = 115;
+			nSprite = 115;
 			break;
 		case Types.Target_TCAarmor.Rear:
-			num = 116;
+			nSprite = 116;
 			break;
 		case Types.Target_TCAarmor.non:
-			num = 76;
+			nSprite = 76;
 			break;
 		}
-		return "<sprite=" + num + ">";
+		return "<sprite=" + nSprite + ">";
 	}
 
 	public static string sHullArmorDisplay(Types.Target_VCAarmor Target_VCAarmor)
 	{
-		int num = 0;
+		int nSprite = 0;
 		switch (Target_VCAarmor)
 		{
 		case Types.Target_VCAarmor.Front:
-			num = 111;
+			nSprite = 111;
 			break;
 		case Types.Target_VCAarmor.Side:
-			num = 112;
+			nSprite = 112;
 			break;
 		case Types.Target_VCAarmor.Rear:
-			num = 113;
+			nSprite = 113;
 			break;
 		case Types.Target_VCAarmor.non:
-			num = 76;
+			nSprite = 76;
 			break;
 		}
-		return "<sprite=" + num + ">";
+		return "<sprite=" + nSprite + ">";
 	}
 
 	/// <summary>
@@ -684,47 +684,47 @@ public partial class theTable
 	/// </summary>
 	public static string sGetArmorSprite(int af)
 	{
-		int num = 0;
+		int nSprite = 0;
 		switch (af)
 		{
 		case 0:
-			num = 85;
+			nSprite = 85;
 			break;
 		case 1:
-			num = 86;
+			nSprite = 86;
 			break;
 		case 2:
-			num = 87;
+			nSprite = 87;
 			break;
 		case 3:
-			num = 88;
+			nSprite = 88;
 			break;
 		case 4:
-			num = 89;
+			nSprite = 89;
 			break;
 		case 6:
-			num = 90;
+			nSprite = 90;
 			break;
 		case 8:
-			num = 91;
+			nSprite = 91;
 			break;
 		case 11:
-			num = 92;
+			nSprite = 92;
 			break;
 		case 14:
-			num = 93;
+			nSprite = 93;
 			break;
 		case 18:
-			num = 94;
+			nSprite = 94;
 			break;
 		case 26:
-			num = 95;
+			nSprite = 95;
 			break;
 		case 99:
-			num = 47;
+			nSprite = 47;
 			break;
 		}
-		return "<sprite=" + num + ">";
+		return "<sprite=" + nSprite + ">";
 	}
 
 	/// <summary>
