@@ -233,11 +233,11 @@ public partial class theTable
 			string sDRMDisplay = " ";
 			if (bFFMODRM)
 			{
-				sDRMDisplay += "<sprite=" + 25 + ">";
+				sDRMDisplay += "<sprite=" + (int)Types.FireSymbolType.FireOnRunningNoCover + ">";
 			}
 			if (bFFNAM)
 			{
-				sDRMDisplay += "<sprite=" + 24 + ">";
+				sDRMDisplay += "<sprite=" + (int)Types.FireSymbolType.FireOnRunningGreen + ">";
 			}
 			if (nStunDRM > 0)
 			{
@@ -245,7 +245,7 @@ public partial class theTable
 			}
 			if (bRunDRM)
 			{
-				sDRMDisplay += "<sprite=" + 5 + ">";
+				sDRMDisplay += "<sprite=" + (int)Types.FireSymbolType.Running + ">";
 			}
 			if (bCowerDRM)
 			{
@@ -272,7 +272,7 @@ public partial class theTable
 					sDescription += sGetHindranceString(sSmokeDirect);
 					if (bHill)
 					{
-						sDescription += "<sprite=" + 10 + ">";
+						sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 					}
 					sDescription += sGetHindranceString(sHindranceDRM);
 					sDescription += sGetHindranceString(sSmokeGun);
@@ -292,7 +292,7 @@ public partial class theTable
 					sDescription += sGetHindranceString(sSmokeDirect);
 					if (bHill)
 					{
-						sDescription += "<sprite=" + 10 + ">";
+						sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 					}
 					sDescription += sGetHindranceString(sHindranceDRM);
 					sDescription += sGetHindranceString(sSmokeGun);
@@ -310,7 +310,7 @@ public partial class theTable
 					sDescription += sGetHindranceString(sSmokeDirect);
 					if (bHill)
 					{
-						sDescription += "<sprite=" + 10 + ">";
+						sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 					}
 					sDescription += sGetHindranceString(sHindranceDRM);
 					sDescription += sGetHindranceString(sSmokeGun);
@@ -328,7 +328,7 @@ public partial class theTable
 					sDescription += sGetHindranceString(sSmokeDirect);
 					if (bHill)
 					{
-						sDescription += "<sprite=" + 10 + ">";
+						sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 					}
 					sDescription += sGetHindranceString(sHindranceDRM);
 					sDescription += sGetHindranceString(sSmokeGun);
@@ -346,7 +346,7 @@ public partial class theTable
 					sDescription += sGetHindranceString(sSmokeDirect);
 					if (bHill)
 					{
-						sDescription += "<sprite=" + 10 + ">";
+						sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 					}
 					sDescription += sGetHindranceString(sHindranceDRM);
 					sDescription += sGetHindranceString(sSmokeGun);
@@ -368,7 +368,7 @@ public partial class theTable
 				sDescription += sGetHindranceString(sSmokeDirect);
 				if (bHill)
 				{
-					sDescription += "<sprite=" + 10 + ">";
+					sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 				}
 				sDescription += sGetHindranceString(sHindranceDRM);
 				sDescription += sGetHindranceString(sSmokeGun);
@@ -386,7 +386,7 @@ public partial class theTable
 				sDescription += sConcealed();
 				if (bHill)
 				{
-					sDescription += "<sprite=" + 10 + ">";
+					sDescription += "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 				}
 				sDescription += sGetHindranceString(sHindranceDRM);
 				sDescription += sGetHindranceString(sSmokeGun);
@@ -412,7 +412,7 @@ public partial class theTable
 	{
 		if (theVehicle.pTank.vehicleValuesInput.sN)
 		{
-			string sWoofer = PercentToString(getLowerThanPercent(10) * getLowerThanPercent(theVehicle.pTank.vehicleValuesInput.SmokeDispenser)) + "<sprite=" + 132 + ">";
+			string sWoofer = PercentToString(getLowerThanPercent(10) * getLowerThanPercent(theVehicle.pTank.vehicleValuesInput.SmokeDispenser)) + "<sprite=" + (int)Types.FireSymbolType.Woofer + ">";
 			return sWoofer + " " + sBullets(7) + System.Environment.NewLine;
 		}
 		return "";
@@ -464,15 +464,15 @@ public partial class theTable
 	{
 		if (f != Types.Fraction.Allied)
 		{
-			return "<sprite=" + 63 + ">";
+			return "<sprite=" + (int)Types.FireSymbolType.German + ">";
 		}
 		if (m_AlliedNation == Types.Nationality.Russian)
 		{
-			return "<sprite=" + 64 + ">";
+			return "<sprite=" + (int)Types.FireSymbolType.Russian + ">";
 		}
 		if (m_AlliedNation == Types.Nationality.American)
 		{
-			return "<sprite=" + 65 + ">";
+			return "<sprite=" + (int)Types.FireSymbolType.American + ">";
 		}
 		return "Error";
 	}
@@ -481,7 +481,7 @@ public partial class theTable
 	{
 		if (bHighAdvantage)
 		{
-			return "<sprite=" + 10 + ">";
+			return "<sprite=" + (int)Types.FireSymbolType.HighAdvantage + ">";
 		}
 		return "";
 	}
@@ -501,49 +501,49 @@ public partial class theTable
 				switch (sHindranceCodes[i])
 				{
 				case 'O':
-					text += "<sprite=" + 20 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Orchard + ">";
 					break;
 				case 'G':
-					text += "<sprite=" + 19 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Grain + ">";
 					break;
 				case 'R':
-					text += "<sprite=" + 18 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Rock + ">";
 					break;
 				case 'M':
-					text += "<sprite=" + 11 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Marsh + ">";
 					break;
 				case 'Y':
-					text += "<sprite=" + 14 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.GrayveYard + ">";
 					break;
 				case 'B':
-					text += "<sprite=" + 17 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Brush + ">";
 					break;
 				case 'D':
-					text += "<sprite=" + 138 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Debris + ">";
 					break;
 				case 'F':
-					text += "<sprite=" + 138 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Debris + ">";
 					break;
 				case 'S':
-					text += "<sprite=" + 109 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Smoke + ">";
 					break;
 				case 'T':
-					text += "<sprite=" + 196 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Hindrance_Tank + ">";
 					break;
 				case 'L':
-					text += "<sprite=" + 197 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Hindrance_AssaultGun + ">";
 					break;
 				case 'U':
-					text += "<sprite=" + 198 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Hindrance_Truck + ">";
 					break;
 				case 'H':
-					text += "<sprite=" + 199 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Hindrance_Halftrack + ">";
 					break;
 				case 'C':
-					text += "<sprite=" + 200 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Hindrance_ArmoredCar + ">";
 					break;
 				case 'K':
-					text += "<sprite=" + 201 + ">";
+					text += "<sprite=" + (int)Types.FireSymbolType.Hindrance_AATruck + ">";
 					break;
 				}
 			}
@@ -560,13 +560,13 @@ public partial class theTable
 		switch (Target_TCAarmor)
 		{
 		case Types.Target_TCAarmor.Front:
-			nSprite = 114;
+			nSprite = (int)Types.FireSymbolType.Turret_F;
 			break;
 		case Types.Target_TCAarmor.Side:
-			nSprite = 115;
+			nSprite = (int)Types.FireSymbolType.Turret_S;
 			break;
 		case Types.Target_TCAarmor.Rear:
-			nSprite = 116;
+			nSprite = (int)Types.FireSymbolType.Turret_R;
 			break;
 		case Types.Target_TCAarmor.non:
 			nSprite = 76;
@@ -581,13 +581,13 @@ public partial class theTable
 		switch (Target_VCAarmor)
 		{
 		case Types.Target_VCAarmor.Front:
-			nSprite = 111;
+			nSprite = (int)Types.FireSymbolType.Hull_F;
 			break;
 		case Types.Target_VCAarmor.Side:
-			nSprite = 112;
+			nSprite = (int)Types.FireSymbolType.Hull_S;
 			break;
 		case Types.Target_VCAarmor.Rear:
-			nSprite = 113;
+			nSprite = (int)Types.FireSymbolType.Hull_R;
 			break;
 		case Types.Target_VCAarmor.non:
 			nSprite = 76;
@@ -608,32 +608,32 @@ public partial class theTable
 		case 0:
 			if (turretArmor != 99)
 			{
-				text += "<sprite=" + 598 + ">";
+				text += "<sprite=" + (int)Types.FireSymbolType.emptyFlag + ">";
 			}
 			break;
 		case 1:
-			text += "<sprite=" + 101 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_1_Green + ">";
 			break;
 		case 2:
-			text += "<sprite=" + 102 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_2_Green + ">";
 			break;
 		case 3:
-			text += "<sprite=" + 103 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_3_Green + ">";
 			break;
 		case -1:
-			text += "<sprite=" + 104 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_1_Red + ">";
 			break;
 		case -2:
-			text += "<sprite=" + 105 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_2_Red + ">";
 			break;
 		case -3:
-			text += "<sprite=" + 106 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_3_Red + ">";
 			break;
 		case -4:
-			text += "<sprite=" + 107 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_4_Red + ">";
 			break;
 		case -5:
-			text += "<sprite=" + 108 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_5_Red + ">";
 			break;
 		}
 		return text;
@@ -648,31 +648,31 @@ public partial class theTable
 		switch (nRange_ToKillDRM)
 		{
 		case 0:
-			text += "<sprite=" + 598 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.emptyFlag + ">";
 			break;
 		case 1:
-			text += "<sprite=" + 123 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_1_Green_Right + ">";
 			break;
 		case 2:
-			text += "<sprite=" + 124 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_2_Green_Right + ">";
 			break;
 		case 3:
-			text += "<sprite=" + 125 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_3_Green_Right + ">";
 			break;
 		case -1:
-			text += "<sprite=" + 126 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_1_Red_Right + ">";
 			break;
 		case -2:
-			text += "<sprite=" + 127 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_2_Red_Right + ">";
 			break;
 		case -3:
-			text += "<sprite=" + 128 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_3_Red_Right + ">";
 			break;
 		case -4:
-			text += "<sprite=" + 129 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_4_Red_Right + ">";
 			break;
 		case -5:
-			text += "<sprite=" + 130 + ">";
+			text += "<sprite=" + (int)Types.FireSymbolType.Distance_5_Red_Right + ">";
 			break;
 		}
 		return text;
@@ -688,40 +688,40 @@ public partial class theTable
 		switch (af)
 		{
 		case 0:
-			nSprite = 85;
+			nSprite = (int)Types.FireSymbolType.AF_0;
 			break;
 		case 1:
-			nSprite = 86;
+			nSprite = (int)Types.FireSymbolType.AF_1;
 			break;
 		case 2:
-			nSprite = 87;
+			nSprite = (int)Types.FireSymbolType.AF_2;
 			break;
 		case 3:
-			nSprite = 88;
+			nSprite = (int)Types.FireSymbolType.AF_3;
 			break;
 		case 4:
-			nSprite = 89;
+			nSprite = (int)Types.FireSymbolType.AF_4;
 			break;
 		case 6:
-			nSprite = 90;
+			nSprite = (int)Types.FireSymbolType.AF_6;
 			break;
 		case 8:
-			nSprite = 91;
+			nSprite = (int)Types.FireSymbolType.AF_8;
 			break;
 		case 11:
-			nSprite = 92;
+			nSprite = (int)Types.FireSymbolType.AF_11;
 			break;
 		case 14:
-			nSprite = 93;
+			nSprite = (int)Types.FireSymbolType.AF_14;
 			break;
 		case 18:
-			nSprite = 94;
+			nSprite = (int)Types.FireSymbolType.AF_18;
 			break;
 		case 26:
-			nSprite = 95;
+			nSprite = (int)Types.FireSymbolType.AF_26;
 			break;
 		case 99:
-			nSprite = 47;
+			nSprite = (int)Types.FireSymbolType.Unarmored;
 			break;
 		}
 		return "<sprite=" + nSprite + ">";
@@ -750,19 +750,19 @@ public partial class theTable
 		string text2 = "";
 		if (pLATW.bIsPSK)
 		{
-			text = text + "<sprite=" + 256 + ">" + text2 + "<sprite=" + 261 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.PSK_End + ">" + text2 + "<sprite=" + (int)Types.FireSymbolType.PSK_Barrel + ">";
 		}
 		else if (pLATW.bIsPF)
 		{
-			text = text + "<sprite=" + 257 + ">" + text2 + "<sprite=" + 262 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.PF_End + ">" + text2 + "<sprite=" + (int)Types.FireSymbolType.PF_Barrel + ">";
 		}
 		else if (pLATW.bIsBazooka)
 		{
-			text = text + "<sprite=" + 258 + ">" + text2 + "<sprite=" + 263 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.BAZ_End + ">" + text2 + "<sprite=" + (int)Types.FireSymbolType.BAZ_Barrel + ">";
 		}
 		else if (pLATW.bIsATR)
 		{
-			text = text + "<sprite=" + 259 + ">" + text2 + "<sprite=" + 264 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.ATR_End + ">" + text2 + "<sprite=" + (int)Types.FireSymbolType.ATR_Barrel + ">";
 		}
 		return text;
 	}
@@ -783,14 +783,14 @@ public partial class theTable
 		{
 			if (pMTR != null)
 			{
-				text = "<sprite=" + 190 + ">";
+				text = "<sprite=" + (int)Types.FireSymbolType.Barrel_End + ">";
 				text += "<voffset=0.15em><size=70%>";
 				text += Functions.sBreakDownToString(pMTR.Malfunction);
 				text += "</size></voffset>";
-				text = text + "<sprite=" + 186 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Short + ">";
 				text += "<voffset=0.15em><size=70%>";
 				text += "<size=70%>";
-				text = text + "<sprite=" + 160 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Reload + ">";
 				switch (pMTR.RateType)
 				{
 				case Types.RateType.Rate_1:
@@ -818,7 +818,7 @@ public partial class theTable
 		// never adds the rate line.
 		if (cFirer.pTank.bMustIntensive_Fire_MA)
 		{
-			text = "<sprite=" + 195 + ">";
+			text = "<sprite=" + (int)Types.FireSymbolType.Barrel_Hot_End + ">";
 			text += "<voffset=0.15em><size=70%><color=#571B21>";
 			text += Functions.sBreakDownToString(vehicleValuesInput.GunIntensiveFireMalfunction);
 			text += "</color>";
@@ -826,38 +826,38 @@ public partial class theTable
 			switch (gunSize)
 			{
 			case Types.GunSize.Normal:
-				text = text + "<sprite=" + 192 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Hot_Normal + ">";
 				break;
 			case Types.GunSize.Short:
-				text = text + "<sprite=" + 191 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Hot_Short + ">";
 				break;
 			case Types.GunSize.Long:
-				text = text + "<sprite=" + 193 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Hot_Long + ">";
 				break;
 			case Types.GunSize.VeryLong:
-				text = text + "<sprite=" + 194 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Hot_VeryLong + ">";
 				break;
 			}
 		}
 		else
 		{
-			text = "<sprite=" + 190 + ">";
+			text = "<sprite=" + (int)Types.FireSymbolType.Barrel_End + ">";
 			text += "<voffset=0.15em><size=70%>";
 			text += Functions.sBreakDownToString(vehicleValuesInput.GunMalfunction);
 			text += "</size></voffset>";
 			switch (gunSize)
 			{
 			case Types.GunSize.Normal:
-				text = text + "<sprite=" + 187 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Normal + ">";
 				break;
 			case Types.GunSize.Short:
-				text = text + "<sprite=" + 186 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Short + ">";
 				break;
 			case Types.GunSize.Long:
-				text = text + "<sprite=" + 188 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_Long + ">";
 				break;
 			case Types.GunSize.VeryLong:
-				text = text + "<sprite=" + 189 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Barrel_VeryLong + ">";
 				break;
 			}
 			// Smoke fire, or a non-mortar vehicle with no rate, stops before the rate line.
@@ -867,7 +867,7 @@ public partial class theTable
 			}
 			text += "<voffset=0.15em><size=70%>";
 			text += "<size=70%>";
-			text = text + "<sprite=" + 160 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.Reload + ">";
 			switch (vehicleValuesInput.RateType)
 			{
 			case Types.RateType.Rate_1:
@@ -995,28 +995,28 @@ public partial class theTable
 		{
 		case Types.ActionType.Fire_AP:
 		{
-			text = text + "<sprite=" + 82 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_AP_Left + ">";
 			if (nBasicToKill > 1)
 			{
 				for (int j = 1; j < nBasicToKill; j++)
 				{
-					text = text + "<sprite=" + 83 + ">";
+					text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_AP + ">";
 				}
 			}
-			text = text + "<sprite=" + 84 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_AP_Shell + ">";
 			break;
 		}
 		case Types.ActionType.Fire_HE_Vehicle:
 		{
-			text = text + "<sprite=" + 79 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_HE_Left + ">";
 			if (nBasicToKill > 1)
 			{
 				for (int l = 1; l < nBasicToKill; l++)
 				{
-					text = text + "<sprite=" + 80 + ">";
+					text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_HE + ">";
 				}
 			}
-			text = text + "<sprite=" + 81 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_HE_Shell + ">";
 			break;
 		}
 		case Types.ActionType.Fire_HEAT:
@@ -1026,27 +1026,27 @@ public partial class theTable
 			// An ATR uses the AP bar icons, even under HEAT or LATW fire.
 			if (pLATW != null && pLATW.bIsATR)
 			{
-				text = text + "<sprite=" + 82 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_AP_Left + ">";
 				if (nBasicToKill > 1)
 				{
 					for (int k = 1; k < nBasicToKill; k++)
 					{
-						text = text + "<sprite=" + 83 + ">";
+						text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_AP + ">";
 					}
 				}
-				text = text + "<sprite=" + 84 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_AP_Shell + ">";
 			}
 			else
 			{
-				text = text + "<sprite=" + 212 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_HEAT_Left + ">";
 				if (nBasicToKill > 1)
 				{
 					for (int i = 1; i < nBasicToKill; i++)
 					{
-						text = text + "<sprite=" + 213 + ">";
+						text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_HEAT + ">";
 					}
 				}
-				text = text + "<sprite=" + 214 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.BasicTokill_HEAT_Shell + ">";
 			}
 			break;
 		}
@@ -1070,12 +1070,12 @@ public partial class theTable
 		{
 			for (int i = nLeaderDRM; i < 0; i++)
 			{
-				text = text + "<sprite=" + 0 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Leader + ">";
 			}
 		}
 		else if (nLeaderDRM > 0)
 		{
-			text = text + "<sprite=" + 9 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.NegativeLeader + ">";
 		}
 		return text;
 	}
@@ -1090,7 +1090,7 @@ public partial class theTable
 		{
 			for (int i = nHeroDRM; i < 0; i++)
 			{
-				text = text + "<sprite=" + 1 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Hero + ">";
 			}
 		}
 		return text;
@@ -1103,7 +1103,7 @@ public partial class theTable
 		{
 			for (int i = nSniperDRM; i < 0; i++)
 			{
-				text = text + "<sprite=" + 2 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Sniper + ">";
 			}
 		}
 		return text;
@@ -1119,7 +1119,7 @@ public partial class theTable
 		{
 			for (int i = 0; i < nStunDRM; i++)
 			{
-				text = text + "<sprite=" + 41 + ">";
+				text = text + "<sprite=" + (int)Types.FireSymbolType.Stun + ">";
 			}
 		}
 		return text;
@@ -1133,13 +1133,13 @@ public partial class theTable
 		string text = "";
 		if (nPinDRM > 0)
 		{
-			text = text + "<sprite=" + 299 + ">";
+			text = text + "<sprite=" + (int)Types.FireSymbolType.Pin_v2 + ">";
 		}
 		return text;
 	}
 
 	private static string sPinDRM()
 	{
-		return "<sprite=" + 6 + ">";
+		return "<sprite=" + (int)Types.FireSymbolType.Pin + ">";
 	}
 }
