@@ -239,35 +239,35 @@ public class PanelHexDescription : MonoBehaviour
         if( h.bHasStairs && h.terrainType != Types.TerrainType.Water && h.hUp != null && h.hUp.terrainType != Types.TerrainType.Water )
             {
             // The sprite numbers index the TextMeshPro sprite asset assigned to this text.
-            sText = sText + sFormatDark( "Stairs" ) + " <sprite=" + 71.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Stairs" ) + " <sprite=" + ((int)Types.FireSymbolType.Stairs).ToString() + ">" + Environment.NewLine;
             }
 
         if( h.bIsWire )
-            sText = sText + sFormatDark( "Wire" ) + " <sprite=" + 395.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Wire" ) + " <sprite=" + ((int)Types.FireSymbolType.Wire).ToString() + ">" + Environment.NewLine;
 
         if( h.bWall )
-            sText = sText + sFormatDark( "Wall" ) + " <sprite=" + 16.ToString() + "><sprite=" + 16.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Wall" ) + " <sprite=" + ((int)Types.FireSymbolType.Wall).ToString() + "><sprite=" + ((int)Types.FireSymbolType.Wall).ToString() + ">" + Environment.NewLine;
 
         if( h.bBocage )
-            sText = sText + sFormatDark( "Bocage" ) + " <sprite=" + 37.ToString() + "><sprite=" + 37.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Bocage" ) + " <sprite=" + ((int)Types.FireSymbolType.Bocage).ToString() + "><sprite=" + ((int)Types.FireSymbolType.Bocage).ToString() + ">" + Environment.NewLine;
 
         if( h.bHedge )
-            sText = sText + sFormatDark( "Hedge" ) + " <sprite=" + 15.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Hedge" ) + " <sprite=" + ((int)Types.FireSymbolType.Hedge).ToString() + ">" + Environment.NewLine;
 
 
         //---------------------------------------------
         if( h.bHasRoad )
-            sText = sText + sFormatDark( "Road" ) + " <sprite=" + 134.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Road" ) + " <sprite=" + ((int)Types.FireSymbolType.Road_Hex).ToString() + ">" + Environment.NewLine;
         else if( h.bHasStream )
-            sText = sText + sFormatDark( "Stream" ) + " <sprite=" + 209.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Stream" ) + " <sprite=" + ((int)Types.FireSymbolType.Stream).ToString() + ">" + Environment.NewLine;
         else if( h.bHasPath )
-            sText = sText + sFormatDark( "Path" ) + " <sprite=" + 210.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Path" ) + " <sprite=" + ((int)Types.FireSymbolType.Path).ToString() + ">" + Environment.NewLine;
 
         if( h.bCliff )
-            sText = sText + sFormatDark( "Cliff" ) + " <sprite=" + 402.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Cliff" ) + " <sprite=" + ((int)Types.FireSymbolType.Cliff).ToString() + ">" + Environment.NewLine;
 
         if( h.bHasRowhouse )
-            sText = sText + sFormatDark( "Rowhouse" ) + " <sprite=" + 313.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Rowhouse" ) + " <sprite=" + ((int)Types.FireSymbolType.RowHouse).ToString() + ">" + Environment.NewLine;
 
         if( h.bIsHill )
             {
@@ -275,19 +275,19 @@ public class PanelHexDescription : MonoBehaviour
             switch( h.Elevation )
                 {
                 case Types.ElevationType.Hill_1:
-                    sText = sText + sFormatDark( "Hill 1" ) + " <sprite=" + 309.ToString() + ">" + Environment.NewLine;
+                    sText = sText + sFormatDark( "Hill 1" ) + " <sprite=" + ((int)Types.FireSymbolType.Hill_1).ToString() + ">" + Environment.NewLine;
                     break;
 
                 case Types.ElevationType.Hill_2:
-                    sText = sText + sFormatDark( "Hill 2" ) + " <sprite=" + 310.ToString() + ">" + Environment.NewLine;
+                    sText = sText + sFormatDark( "Hill 2" ) + " <sprite=" + ((int)Types.FireSymbolType.Hill_2).ToString() + ">" + Environment.NewLine;
                     break;
 
                 case Types.ElevationType.Hill_3:
-                    sText = sText + sFormatDark( "Hill 3" ) + " <sprite=" + 311.ToString() + ">" + Environment.NewLine;
+                    sText = sText + sFormatDark( "Hill 3" ) + " <sprite=" + ((int)Types.FireSymbolType.Hill_3).ToString() + ">" + Environment.NewLine;
                     break;
 
                 case Types.ElevationType.Hill_4:
-                    sText = sText + sFormatDark( "Hill 4" ) + " <sprite=" + 312.ToString() + ">" + Environment.NewLine;
+                    sText = sText + sFormatDark( "Hill 4" ) + " <sprite=" + ((int)Types.FireSymbolType.Hill_4).ToString() + ">" + Environment.NewLine;
                     break;
 
                 default:
@@ -295,7 +295,7 @@ public class PanelHexDescription : MonoBehaviour
                 }
             }
         else if( h.bIsDepression )
-            sText = sText + sFormatDark( "Valley" ) + " <sprite=" + 308.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Valley" ) + " <sprite=" + ((int)Types.FireSymbolType.Valley).ToString() + ">" + Environment.NewLine;
 
         if( h.bSmoke )
             {
@@ -307,17 +307,17 @@ public class PanelHexDescription : MonoBehaviour
             // only the label.
             for( int Index = 0; Index < h.nSmokeLevel; Index++ )
                 {
-                sText = sText + "<sprite=" + 109.ToString() + ">";
+                sText = sText + "<sprite=" + ((int)Types.FireSymbolType.Smoke).ToString() + ">";
                 }
 
             sText = sText + Environment.NewLine;
             }
 
         if( h.bIsBlaze )
-            sText = sText + sFormatDark( "Blaze" ) + " <sprite=" + 203.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Blaze" ) + " <sprite=" + ((int)Types.FireSymbolType.Blaze).ToString() + ">" + Environment.NewLine;
 
         if( h.bIsFlame )
-            sText = sText + sFormatDark( "Fire" ) + " <sprite=" + 301.ToString() + ">" + Environment.NewLine;
+            sText = sText + sFormatDark( "Fire" ) + " <sprite=" + ((int)Types.FireSymbolType.Fire).ToString() + ">" + Environment.NewLine;
 
         if( h.bHasVictoryPointLocation )
             {
@@ -549,248 +549,248 @@ public class PanelHexDescription : MonoBehaviour
             {
             case Types.ActionType.MoveInfantry:
                 sText = "Walk";
-                nSpriteNr = 226;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Walk;
                 break;
 
             case Types.ActionType.RunInfantry:
                 sText = "Run";
-                nSpriteNr = 224;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Running;
                 break;
 
             case Types.ActionType.AssaultMoveInfantry:
                 sText = "Crawl";
-                nSpriteNr = 223;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Creep;
                 break;
 
             case Types.ActionType.PushGun:
                 sText = "Push the Gun";
-                nSpriteNr = 278;
+                nSpriteNr = (int)Types.FireSymbolType.Button_PushGun;
                 break;
 
             case Types.ActionType.PushGunRunning:
                 sText = "Push the Gun running";
-                nSpriteNr = 279;
+                nSpriteNr = (int)Types.FireSymbolType.Button_PushGunRunning;
                 break;
 
             case Types.ActionType.Grab:
                 sText = "Grab weapon";
-                nSpriteNr = 242;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Grab;
                 break;
 
             case Types.ActionType.Drop:
                 sText = "Drop all weapons";
-                nSpriteNr = 227;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Drop;
                 break;
 
             case Types.ActionType.LimberGun:
                 sText = "Limber";
-                nSpriteNr = 276;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Limbered;
                 break;
 
             case Types.ActionType.UnLimberGun:
                 sText = "Unlimber";
-                nSpriteNr = 277;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Unlimbered;
                 break;
 
             case Types.ActionType.Load:
                 sText = "Load Infantry";
-                nSpriteNr = 243;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Load;
                 break;
 
             case Types.ActionType.UnLoad:
                 sText = "Unload Infantry";
-                nSpriteNr = 244;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Unload;
                 break;
 
             case Types.ActionType.HatchOpen:
                 sText = "Open the Hatch";
-                nSpriteNr = 246;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Open_Hatch;
                 break;
 
             case Types.ActionType.HatchClose:
                 sText = "Close the Hatch";
-                nSpriteNr = 245;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Close_Hatch;
                 break;
 
             case Types.ActionType.MoveVehicle:
                 sText = "Move";
-                nSpriteNr = 247;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Move;
                 break;
 
             case Types.ActionType.MoveVehicleAndStop:
                 sText = "Move and Stop";
-                nSpriteNr = 250;
+                nSpriteNr = (int)Types.FireSymbolType.Button_MoveStop;
                 break;
 
             case Types.ActionType.MoveVehicle_OpenHatch:
                 sText = "Move";
-                nSpriteNr = 248;
+                nSpriteNr = (int)Types.FireSymbolType.Button_MoveOpenHatch;
                 break;
 
             case Types.ActionType.MoveVehicleAndStop_OpenHatch:
                 sText = "Move and Stop";
-                nSpriteNr = 251;
+                nSpriteNr = (int)Types.FireSymbolType.Button_MoveStopOpenHatch;
                 break;
 
             case Types.ActionType.MoveStopUnload:
                 sText = "Move Stop and Unload";
-                nSpriteNr = 244;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Unload;
                 break;
 
             case Types.ActionType.MoveStopUnload_OpenHatch:
                 sText = "Move Stop and Unload";
-                nSpriteNr = 244;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Unload;
                 break;
 
             case Types.ActionType.MoveVehicle_withRiders:
                 sText = "Move";
-                nSpriteNr = 247;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Move;
                 break;
 
             case Types.ActionType.MoveStopUnload_withRiders:
                 sText = "Move Stop and Unload";
-                nSpriteNr = 244;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Unload;
                 break;
 
             case Types.ActionType.MoveVehicleAndStop_withRiders:
                 sText = "Move and Stop";
-                nSpriteNr = 250;
+                nSpriteNr = (int)Types.FireSymbolType.Button_MoveStop;
                 break;
 
             case Types.ActionType.MoveVehicle_OpenHatch_withRiders:
                 sText = "Move";
-                nSpriteNr = 248;
+                nSpriteNr = (int)Types.FireSymbolType.Button_MoveOpenHatch;
                 break;
 
             case Types.ActionType.MoveVehicleAndStop_OpenHatch_withRiders:
                 sText = "Move and Stop";
-                nSpriteNr = 251;
+                nSpriteNr = (int)Types.FireSymbolType.Button_MoveStopOpenHatch;
                 break;
 
             case Types.ActionType.MoveStopUnload_OpenHatch_withRiders:
                 sText = "Move Stop and Unload";
-                nSpriteNr = 244;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Unload;
                 break;
 
             case Types.ActionType.StartVehicle:
                 sText = "Start Engine";
-                nSpriteNr = 367;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Engine_ON;
                 break;
 
             case Types.ActionType.StopVehicle:
                 sText = "Stop Engine";
-                nSpriteNr = 368;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Engine_OFF;
                 break;
 
             case Types.ActionType.RotateTurret:
                 sText = "Rotate Turret ";
-                nSpriteNr = 254;
+                nSpriteNr = (int)Types.FireSymbolType.Button_RotateTurret;
                 break;
 
             case Types.ActionType.Fire_HE_Infantry:
             case Types.ActionType.Fire_IFE:
                 sText = "Fire HE on Infantry";
-                nSpriteNr = 232;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_HE;
                 break;
 
             case Types.ActionType.Fire_HE_Vehicle:
                 sText = "Fire HE on Vehicle";
-                nSpriteNr = 232;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_HE;
                 break;
 
             case Types.ActionType.Fire_Smoke:
                 sText = "Fire Smoke";
-                nSpriteNr = 253;
+                nSpriteNr = (int)Types.FireSymbolType.Button_FireSmoke;
                 break;
 
             case Types.ActionType.Fire_Area:
                 sText = "Fire HE unaimed";
-                nSpriteNr = 228;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_Area;
                 break;
 
             case Types.ActionType.Fire_HEAT:
                 sText = "Fire HEAT";
-                nSpriteNr = 233;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_HEAT;
                 break;
 
             case Types.ActionType.Fire_AP:
                 sText = "Fire AP";
-                nSpriteNr = 230;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_AP;
                 break;
 
             case Types.ActionType.Fire_BMG:
                 sText = "Fire Bow MG";
-                nSpriteNr = 231;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_BMG;
                 break;
 
             case Types.ActionType.Fire_RMG:
                 sText = "Fire Rear MG";
-                nSpriteNr = 236;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_RMG;
                 break;
 
             case Types.ActionType.Fire_TMG:
                 sText = "Fire Turret MG";
-                nSpriteNr = 237;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_TMG;
                 break;
 
             case Types.ActionType.Fire_AAMG:
                 sText = "Fire Anti Air MG";
-                nSpriteNr = 229;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_AAMG;
                 break;
 
             case Types.ActionType.Fire_PRC:
                 sText = "Fire Passengers";
-                nSpriteNr = 235;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_PRC;
                 break;
 
             case Types.ActionType.Fire_MG:
                 sText = "Fire all MG";
-                nSpriteNr = 234;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_ALL_MG;
                 break;
 
             case Types.ActionType.Fire_Sniper:
                 sText = "Sniper";
-                nSpriteNr = 2;
+                nSpriteNr = (int)Types.FireSymbolType.Sniper;
                 break;
 
             case Types.ActionType.FireInfantryAdjacent:
                 sText = "Fire on adjacent";
-                nSpriteNr = 239;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_IFT_PointBlank;
                 break;
 
             case Types.ActionType.FireInfantryNormalRange:
                 sText = "Fire half Range";
-                nSpriteNr = 240;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_IFT_NormalRange;
                 break;
 
             case Types.ActionType.FireInfantryLonglRange:
                 sText = "Fire full Range";
-                nSpriteNr = 241;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_IFT_LongRange;
                 break;
 
             case Types.ActionType.Fire_LATW:
                 sText = "Fire LATW";
-                nSpriteNr = 233;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_HEAT;
                 break;
 
             case Types.ActionType.Fire_LATW_OutDoor:
                 sText = "Fire LATW Out  Door";
-                nSpriteNr = 233;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_HEAT;
                 break;
 
             case Types.ActionType.TryDispenser:
                 sText = "Try use Smoke Dispenser";
-                nSpriteNr = 252;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Dispenser;
                 break;
 
             case Types.ActionType.Fire_MTR:
                 sText = "Fire Mortar";
-                nSpriteNr = 228;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Fire_Area;
                 break;
 
             case Types.ActionType.Fire_DC:
                 sText = "throw TNT";
-                nSpriteNr = 355;
+                nSpriteNr = (int)Types.FireSymbolType.DC;
                 break;
             }
 
@@ -809,7 +809,7 @@ public class PanelHexDescription : MonoBehaviour
         switch( hintButtonType )
             {
             case Types.HintButtonType.LOSTool:
-                nSpriteNr = 146;
+                nSpriteNr = (int)Types.FireSymbolType.LOS_Tool;
                 break;
 
             case Types.HintButtonType.Options:
@@ -817,51 +817,51 @@ public class PanelHexDescription : MonoBehaviour
                 break;
 
             case Types.HintButtonType.Button_NextPhase:
-                nSpriteNr = 147;
+                nSpriteNr = (int)Types.FireSymbolType.Button_NextPhase;
                 break;
 
             case Types.HintButtonType.Camera:
-                nSpriteNr = 364;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Camera;
                 break;
 
             case Types.HintButtonType.PickupSW:
-                nSpriteNr = 242;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Grab;
                 break;
 
             case Types.HintButtonType.OpenCloseHatch:
-                nSpriteNr = 246;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Open_Hatch;
                 break;
 
             case Types.HintButtonType.EngineOnOff:
-                nSpriteNr = 145;
+                nSpriteNr = (int)Types.FireSymbolType.EngineON;
                 break;
 
             case Types.HintButtonType.Building:
-                nSpriteNr = 255;
+                nSpriteNr = (int)Types.FireSymbolType.Button_BuildingLevels;
                 break;
 
             case Types.HintButtonType.SmokeDispenser:
-                nSpriteNr = 252;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Dispenser;
                 break;
 
             case Types.HintButtonType.HelpTool:
-                nSpriteNr = 366;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Help;
                 break;
 
             case Types.HintButtonType.Merge:
-                nSpriteNr = 369;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Recombine_HS;
                 break;
 
             case Types.HintButtonType.Collapse_SW:
-                nSpriteNr = 371;
+                nSpriteNr = (int)Types.FireSymbolType.Button_SW_DisAssemble;
                 break;
 
             case Types.HintButtonType.Assemble_SW:
-                nSpriteNr = 370;
+                nSpriteNr = (int)Types.FireSymbolType.Button_SW_Assemble;
                 break;
 
             case Types.HintButtonType.Drop_SW:
-                nSpriteNr = 227;
+                nSpriteNr = (int)Types.FireSymbolType.Button_Drop;
                 break;
 
             case Types.HintButtonType.ResignTool:
