@@ -267,63 +267,63 @@ public class ToolTip: MonoBehaviour
         {
             case Types.HintButtonType.LOSTool:
                 sText = "LOS Tool (F)";
-                nSpriteNo = 146;
+                nSpriteNo = (int)Types.FireSymbolType.LOS_Tool;
                 break;
             case Types.HintButtonType.VictoryGoal:
                 sText = "Victory Goal";
-                nSpriteNo = 459;
+                nSpriteNo = (int)Types.FireSymbolType.Button_VictoryGoal;
                 break;
             case Types.HintButtonType.Options:
                 sText = "Options (ESC)";
-                nSpriteNo = 365;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Options;
                 break;
             case Types.HintButtonType.Button_NextPhase:
                 sText = "Next Phase (Return)";
-                nSpriteNo = 147;
+                nSpriteNo = (int)Types.FireSymbolType.Button_NextPhase;
                 break;
             case Types.HintButtonType.Camera:
                 sText = "Unit Camera (C)";
-                nSpriteNo = 364;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Camera;
                 break;
             case Types.HintButtonType.PickupSW:
                 sText = "Pick Up";
-                nSpriteNo = 242;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Grab;
                 break;
             case Types.HintButtonType.OpenCloseHatch:
                 sText = "Open/Close Hatch";
-                nSpriteNo = 246;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Open_Hatch;
                 break;
             case Types.HintButtonType.EngineOnOff:
                 sText = "Engine On / Off";
-                nSpriteNo = 145;
+                nSpriteNo = (int)Types.FireSymbolType.EngineON;
                 break;
             case Types.HintButtonType.Building:
                 sText = "Cycle Thru Building Floors (Tab)";
-                nSpriteNo = 255;
+                nSpriteNo = (int)Types.FireSymbolType.Button_BuildingLevels;
                 break;
             case Types.HintButtonType.SmokeDispenser:
                 sText = "Smoke Dispenser";
-                nSpriteNo = 252;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Dispenser;
                 break;
             case Types.HintButtonType.HelpTool:
                 sText = "Help";
-                nSpriteNo = 366;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Help;
                 break;
             case Types.HintButtonType.Merge:
                 sText = "Merge";
-                nSpriteNo = 369;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Recombine_HS;
                 break;
             case Types.HintButtonType.Collapse_SW:
                 sText = "Dismantle";
-                nSpriteNo = 371;
+                nSpriteNo = (int)Types.FireSymbolType.Button_SW_DisAssemble;
                 break;
             case Types.HintButtonType.Assemble_SW:
                 sText = "Assemble";
-                nSpriteNo = 370;
+                nSpriteNo = (int)Types.FireSymbolType.Button_SW_Assemble;
                 break;
             case Types.HintButtonType.Drop_SW:
                 sText = "Drop";
-                nSpriteNo = 227;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Drop;
                 break;
             case Types.HintButtonType.Temperatur:
                 sText = "Temperature";
@@ -336,7 +336,7 @@ public class ToolTip: MonoBehaviour
                 break;
             case Types.HintButtonType.BringBackHits:
                 sText = "Show the Hints";
-                nSpriteNo = 458;
+                nSpriteNo = (int)Types.FireSymbolType.Button_HintLamp;
                 break;
             case Types.HintButtonType.PlayerValues:
                 sText = "Player Fatigue and Ammo Supply";
@@ -413,201 +413,201 @@ public class ToolTip: MonoBehaviour
         {
             case Types.ActionType.MoveInfantry:
                 sText = "Walk";
-                nSpriteNo = 226;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Walk;
                 break;
             case Types.ActionType.RunInfantry:
                 sText = "Run";
-                nSpriteNo = 224;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Running;
                 break;
             case Types.ActionType.AssaultMoveInfantry:
                 sText = "Crawl";
-                nSpriteNo = 223;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Creep;
                 break;
             case Types.ActionType.PushGun:
                 sText = "Push the Gun";
-                nSpriteNo = 278;
+                nSpriteNo = (int)Types.FireSymbolType.Button_PushGun;
                 break;
             case Types.ActionType.PushGunRunning:
                 sText = "Push the Gun running";
-                nSpriteNo = 279;
+                nSpriteNo = (int)Types.FireSymbolType.Button_PushGunRunning;
                 break;
             case Types.ActionType.Grab:
                 sText = "Grab weapon";
-                nSpriteNo = 242;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Grab;
                 break;
             case Types.ActionType.Drop:
                 sText = "Drop all weapons";
-                nSpriteNo = 227;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Drop;
                 break;
             case Types.ActionType.LimberGun:
                 sText = "Limber";
-                nSpriteNo = 276;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Limbered;
                 break;
             case Types.ActionType.UnLimberGun:
                 sText = "Unlimber";
-                nSpriteNo = 277;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Unlimbered;
                 break;
             case Types.ActionType.Load:
                 sText = "Load Infantry";
-                nSpriteNo = 243;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Load;
                 break;
             case Types.ActionType.UnLoad:
                 sText = "Unload Infantry";
-                nSpriteNo = 244;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Unload;
                 break;
             case Types.ActionType.HatchOpen:
                 sText = "Open the Hatch";
-                nSpriteNo = 246;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Open_Hatch;
                 break;
             case Types.ActionType.HatchClose:
                 sText = "Close the Hatch";
-                nSpriteNo = 245;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Close_Hatch;
                 break;
             case Types.ActionType.MoveVehicle:
                 sText = "Move";
-                nSpriteNo = 247;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Move;
                 break;
             case Types.ActionType.MoveVehicleAndStop:
                 sText = "Move and Stop";
-                nSpriteNo = 250;
+                nSpriteNo = (int)Types.FireSymbolType.Button_MoveStop;
                 break;
             case Types.ActionType.MoveVehicle_OpenHatch:
                 sText = "Move";
-                nSpriteNo = 248;
+                nSpriteNo = (int)Types.FireSymbolType.Button_MoveOpenHatch;
                 break;
             case Types.ActionType.MoveVehicleAndStop_OpenHatch:
                 sText = "Move and Stop";
-                nSpriteNo = 251;
+                nSpriteNo = (int)Types.FireSymbolType.Button_MoveStopOpenHatch;
                 break;
             case Types.ActionType.MoveStopUnload:
                 sText = "Move Stop and Unload";
-                nSpriteNo = 244;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Unload;
                 break;
             case Types.ActionType.MoveStopUnload_OpenHatch:
                 sText = "Move Stop and Unload";
-                nSpriteNo = 244;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Unload;
                 break;
             case Types.ActionType.MoveVehicle_withRiders:
                 sText = "Move";
-                nSpriteNo = 247;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Move;
                 break;
             case Types.ActionType.MoveStopUnload_withRiders:
                 sText = "Move Stop and Unload";
-                nSpriteNo = 244;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Unload;
                 break;
             case Types.ActionType.MoveVehicleAndStop_withRiders:
                 sText = "Move and Stop";
-                nSpriteNo = 250;
+                nSpriteNo = (int)Types.FireSymbolType.Button_MoveStop;
                 break;
             case Types.ActionType.MoveVehicle_OpenHatch_withRiders:
                 sText = "Move";
-                nSpriteNo = 248;
+                nSpriteNo = (int)Types.FireSymbolType.Button_MoveOpenHatch;
                 break;
             case Types.ActionType.MoveVehicleAndStop_OpenHatch_withRiders:
                 sText = "Move and Stop";
-                nSpriteNo = 251;
+                nSpriteNo = (int)Types.FireSymbolType.Button_MoveStopOpenHatch;
                 break;
             case Types.ActionType.MoveStopUnload_OpenHatch_withRiders:
                 sText = "Move Stop and Unload";
-                nSpriteNo = 244;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Unload;
                 break;
             case Types.ActionType.StartVehicle:
                 sText = "Start Engine";
-                nSpriteNo = 367;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Engine_ON;
                 break;
             case Types.ActionType.StopVehicle:
                 sText = "Stop Engine";
-                nSpriteNo = 368;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Engine_OFF;
                 break;
             case Types.ActionType.RotateTurret:
                 sText = "Rotate Turret ";
-                nSpriteNo = 254;
+                nSpriteNo = (int)Types.FireSymbolType.Button_RotateTurret;
                 break;
             // Fire_IFE shares its text with Fire_HE_Infantry.
             case Types.ActionType.Fire_HE_Infantry:
             case Types.ActionType.Fire_IFE:
                 sText = "Fire HE on Infantry";
-                nSpriteNo = 232;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_HE;
                 break;
             case Types.ActionType.Fire_HE_Vehicle:
                 sText = "Fire HE on Vehicle";
-                nSpriteNo = 232;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_HE;
                 break;
             case Types.ActionType.Fire_Smoke:
                 sText = "Fire Smoke";
-                nSpriteNo = 253;
+                nSpriteNo = (int)Types.FireSymbolType.Button_FireSmoke;
                 break;
             case Types.ActionType.Fire_Area:
                 sText = "Fire HE unaimed";
-                nSpriteNo = 228;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_Area;
                 break;
             case Types.ActionType.Fire_HEAT:
                 sText = "Fire HEAT";
-                nSpriteNo = 233;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_HEAT;
                 break;
             case Types.ActionType.Fire_AP:
                 sText = "Fire AP";
-                nSpriteNo = 230;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_AP;
                 break;
             case Types.ActionType.Fire_BMG:
                 sText = "Fire Bow MG";
-                nSpriteNo = 231;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_BMG;
                 break;
             case Types.ActionType.Fire_RMG:
                 sText = "Fire Rear MG";
-                nSpriteNo = 236;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_RMG;
                 break;
             case Types.ActionType.Fire_TMG:
                 sText = "Fire Turret MG";
-                nSpriteNo = 237;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_TMG;
                 break;
             case Types.ActionType.Fire_AAMG:
                 sText = "Fire Anti Air MG";
-                nSpriteNo = 229;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_AAMG;
                 break;
             case Types.ActionType.Fire_PRC:
                 sText = "Fire Passengers";
-                nSpriteNo = 235;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_PRC;
                 break;
             case Types.ActionType.Fire_MG:
                 sText = "Fire all MG";
-                nSpriteNo = 234;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_ALL_MG;
                 break;
             case Types.ActionType.Fire_Sniper:
                 sText = "Sniper";
-                nSpriteNo = 2;
+                nSpriteNo = (int)Types.FireSymbolType.Sniper;
                 break;
             case Types.ActionType.FireInfantryAdjacent:
                 sText = "Fire on adjacent";
-                nSpriteNo = 239;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_IFT_PointBlank;
                 break;
             case Types.ActionType.FireInfantryNormalRange:
                 sText = "Fire half Range";
-                nSpriteNo = 240;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_IFT_NormalRange;
                 break;
             case Types.ActionType.FireInfantryLonglRange:
                 sText = "Fire full Range";
-                nSpriteNo = 241;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_IFT_LongRange;
                 break;
             case Types.ActionType.Fire_LATW:
                 sText = "Fire LATW";
-                nSpriteNo = 233;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_HEAT;
                 break;
             case Types.ActionType.Fire_LATW_OutDoor:
                 sText = "Fire LATW Out  Door";
-                nSpriteNo = 233;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_HEAT;
                 break;
             case Types.ActionType.TryDispenser:
                 sText = "Try use Smoke Dispenser";
-                nSpriteNo = 252;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Dispenser;
                 break;
             case Types.ActionType.Fire_MTR:
                 sText = "Fire Mortar";
-                nSpriteNo = 228;
+                nSpriteNo = (int)Types.FireSymbolType.Button_Fire_Area;
                 break;
             case Types.ActionType.Fire_DC:
                 sText = "throw TNT";
-                nSpriteNo = 355;
+                nSpriteNo = (int)Types.FireSymbolType.DC;
                 break;
 
         }
