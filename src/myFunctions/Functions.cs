@@ -6276,17 +6276,17 @@ namespace myFunctions
             {
                 if (nDRM < 0)
                 {
-                    return "<sprite=" + 356.ToString() + ">";
+                    return "<sprite=" + ((int)Types.FireSymbolType.LeaderStar).ToString() + ">";
                 }
                 else
                 if (nDRM > 0)
                 {
-                    return "<sprite=" + 358.ToString() + ">";
+                    return "<sprite=" + ((int)Types.FireSymbolType.LeaderNegativStar).ToString() + ">";
                 }
                 else
                 if (nDRM == 0)
                 {
-                    return "<sprite=" + 357.ToString() + ">";
+                    return "<sprite=" + ((int)Types.FireSymbolType.LeaderGreyStar).ToString() + ">";
                 }
             }
             else
@@ -6294,7 +6294,7 @@ namespace myFunctions
             {
                 if (nDRM < 0)
                 {
-                    return "<sprite=" + 359.ToString() + ">";
+                    return "<sprite=" + ((int)Types.FireSymbolType.SniperScope).ToString() + ">";
                 }
             }
 
@@ -6302,7 +6302,7 @@ namespace myFunctions
             {
                 if (nDRM < 0)
                 {
-                    return "<sprite=" + 354.ToString() + ">";
+                    return "<sprite=" + ((int)Types.FireSymbolType.HeroSpate).ToString() + ">";
                 }
             }
 
@@ -6386,20 +6386,20 @@ namespace myFunctions
             {
                 case Nationality.Russian:
                     {
-                        sLeft = "<sprite=" + 330.ToString() + ">";
-                        sRight = "<sprite=" + 331.ToString() + ">";
+                        sLeft = "<sprite=" + ((int)Types.FireSymbolType.PRC_S_Left).ToString() + ">";
+                        sRight = "<sprite=" + ((int)Types.FireSymbolType.PRC_S_Right).ToString() + ">";
                         break;
                     }
                 case Nationality.German:
                     {
-                        sLeft = "<sprite=" + 332.ToString() + ">";
-                        sRight = "<sprite=" + 333.ToString() + ">";
+                        sLeft = "<sprite=" + ((int)Types.FireSymbolType.PRC_G_Left).ToString() + ">";
+                        sRight = "<sprite=" + ((int)Types.FireSymbolType.PRC_G_Right).ToString() + ">";
                         break;
                     }
                 case Nationality.American:
                     {
-                        sLeft = "<sprite=" + 334.ToString() + ">";
-                        sRight = "<sprite=" + 335.ToString() + ">";
+                        sLeft = "<sprite=" + ((int)Types.FireSymbolType.PRC_A_Left).ToString() + ">";
+                        sRight = "<sprite=" + ((int)Types.FireSymbolType.PRC_A_Right).ToString() + ">";
                         break;
                     }
             }
@@ -6443,20 +6443,20 @@ namespace myFunctions
             {
                 case Nationality.Russian:
                     {
-                        sLeft = "<sprite=" + 330.ToString() + ">";
-                        sRight = "<sprite=" + 331.ToString() + ">";
+                        sLeft = "<sprite=" + ((int)Types.FireSymbolType.PRC_S_Left).ToString() + ">";
+                        sRight = "<sprite=" + ((int)Types.FireSymbolType.PRC_S_Right).ToString() + ">";
                         break;
                     }
                 case Nationality.German:
                     {
-                        sLeft = "<sprite=" + 332.ToString() + ">";
-                        sRight = "<sprite=" + 333.ToString() + ">";
+                        sLeft = "<sprite=" + ((int)Types.FireSymbolType.PRC_G_Left).ToString() + ">";
+                        sRight = "<sprite=" + ((int)Types.FireSymbolType.PRC_G_Right).ToString() + ">";
                         break;
                     }
                 case Nationality.American:
                     {
-                        sLeft = "<sprite=" + 334.ToString() + ">";
-                        sRight = "<sprite=" + 335.ToString() + ">";
+                        sLeft = "<sprite=" + ((int)Types.FireSymbolType.PRC_A_Left).ToString() + ">";
+                        sRight = "<sprite=" + ((int)Types.FireSymbolType.PRC_A_Right).ToString() + ">";
                         break;
                     }
             }
@@ -6637,133 +6637,133 @@ namespace myFunctions
             {
                 case TerrainType.Bridge:
                     {
-                        s += "<sprite=" + 202.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bridge).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Water:
                     {
-                        s += "<sprite=" + 302.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Water).ToString() + ">";
                         break;
                     }
                 case TerrainType.Rock:
                     {
-                        s += "<sprite=" + 18.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Rock).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Cactus:
                     {
-                        s += "<sprite=" + 18.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Rock).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.StoneBuilding:
                     {
-                        s += "<sprite=" + 12.ToString() + ">";
-                        s += "<sprite=" + 12.ToString() + ">";
-                        s += "<sprite=" + 12.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.StoneBuilding).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.StoneBuilding).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.StoneBuilding).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Bunker:
                     {
-                        s += "<sprite=" + 75.ToString() + ">";
-                        s += "<sprite=" + 75.ToString() + ">";
-                        s += "<sprite=" + 75.ToString() + ">";
-                        s += "<sprite=" + 75.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.WooddenBuilding:
                     {
-                        s += "<sprite=" + 13.ToString() + ">";
-                        s += "<sprite=" + 13.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.WoddenBuilding).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.WoddenBuilding).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Trench:
                     {
-                        s += "<sprite=" + 391.ToString() + ">";
-                        s += "<sprite=" + 391.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Trench).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Trench).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Woods:
                     {
-                        s += "<sprite=" + 21.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Woods).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Birchs:
                     {
-                        s += "<sprite=" + 110.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Birchs).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Scrub:
                     {
-                        s += "<sprite=" + 110.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Birchs).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.GraveYard:
                     {
-                        s += "<sprite=" + 14.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.GrayveYard).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Grain:
                     {
-                        s += "<sprite=" + 19.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Grain).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Orchard:
                     {
-                        s += "<sprite=" + 20.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Orchard).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.WaterObstacle:
                 case TerrainType.ShallowWater:
                     {
-                        s += "<sprite=" + 399.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Shore).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Marsh:
                     {
-                        s += "<sprite=" + 11.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Marsh).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Brush:
                     {
-                        s += "<sprite=" + 17.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Brush).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Debris:
                     {
-                        s += "<sprite=" + 138.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Debris).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Clear:
                     {
-                        s += "<sprite=" + 135.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Clear_Hex).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.ShellHole:
                     {
-                        s += "<sprite=" + 204.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Shellholes).ToString() + ">";
                         break;
                     }
                 case TerrainType.Beach:
                     {
-                        s += "<sprite=" + 135.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Clear_Hex).ToString() + ">";
                         break;
                     }
             }
@@ -6782,7 +6782,7 @@ namespace myFunctions
             {
                 case TerrainType.Bridge:
                     {
-                        s += "<sprite=" + 202.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bridge).ToString() + ">";
                         break;
                     }
 
@@ -6792,78 +6792,78 @@ namespace myFunctions
                         {
                             if (h.bIsLocomotive)
                             {
-                                s += "<sprite=" + 315.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.Locomotive).ToString() + ">";
                             }
                             else if (h.bIsOilCar)
                             {
-                                s += "<sprite=" + 320.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.OilWagon).ToString() + ">";
                             }
                             else if (h.bIsCoalCar)
                             {
-                                s += "<sprite=" + 319.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.CoalWagon).ToString() + ">";
                             }
                             else if (h.bIsOilTank)
                             {
-                                s += "<sprite=" + 321.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.OilTank).ToString() + ">";
                             }
                             else if (h.bIsGoodsPile)
                             {
-                                s += "<sprite=" + 329.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.GoodsPile).ToString() + ">";
                             }
                             else if (h.bIsOilBarrels)
                             {
-                                s += "<sprite=" + 321.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.OilTank).ToString() + ">";
                             }
                             else if (h.bIsPipeLine)
                             {
-                                s += "<sprite=" + 353.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.PipeLine).ToString() + ">";
                             }
                             else if (h.BuildingRootTerrainType == TerrainType.WooddenBuilding)
                             {
-                                s += "<sprite=" + 219.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.DamagedWoodenBuilding).ToString() + ">";
                             }
                             else if (h.BuildingRootTerrainType == TerrainType.StoneBuilding)
                             {
-                                s += "<sprite=" + 218.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.DamagedStoneBuilding).ToString() + ">";
                             }
                             else
                             {
-                                s += "<sprite=" + 148.ToString() + ">";
+                                s += "<sprite=" + ((int)Types.FireSymbolType.Blocked).ToString() + ">";
                             }
                         }
                         else
                         {
-                            s += "<sprite=" + 302.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Water).ToString() + ">";
                         }
 
                         break;
                     }
                 case TerrainType.Rock:
                     {
-                        s += "<sprite=" + 18.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Rock).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Cactus:
                     {
-                        s += "<sprite=" + 18.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Rock).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.StoneBuilding:
                     {
-                        s += "<sprite=" + 12.ToString() + ">";
-                        s += "<sprite=" + 12.ToString() + ">";
-                        s += "<sprite=" + 12.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.StoneBuilding).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.StoneBuilding).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.StoneBuilding).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Bunker:
                     {
-                        s += "<sprite=" + 75.ToString() + ">";
-                        s += "<sprite=" + 75.ToString() + ">";
-                        s += "<sprite=" + 75.ToString() + ">";
-                        s += "<sprite=" + 75.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bunker).ToString() + ">";
                         break;
                     }
 
@@ -6871,67 +6871,67 @@ namespace myFunctions
                     {
                         if (h.bIsGreenCar)
                         {
-                            s += "<sprite=" + 316.ToString() + ">";
-                            s += "<sprite=" + 316.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.GreenWagon).ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.GreenWagon).ToString() + ">";
                         }
                         else if (h.bIsBrownCar)
                         {
-                            s += "<sprite=" + 318.ToString() + ">";
-                            s += "<sprite=" + 318.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.RowCarWagon).ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.RowCarWagon).ToString() + ">";
                         }
                         else if (h.bIsTramway)
                         {
-                            s += "<sprite=" + 50.ToString() + ">";
-                            s += "<sprite=" + 50.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.TramWay).ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.TramWay).ToString() + ">";
                         }
                         else
                         {
-                            s += "<sprite=" + 13.ToString() + ">";
-                            s += "<sprite=" + 13.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.WoddenBuilding).ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.WoddenBuilding).ToString() + ">";
                         }
                         break;
                     }
 
                 case TerrainType.Trench:
                     {
-                        s += "<sprite=" + 391.ToString() + ">";
-                        s += "<sprite=" + 391.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Trench).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Trench).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Woods:
                     {
-                        s += "<sprite=" + 21.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Woods).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Birchs:
                     {
-                        s += "<sprite=" + 110.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Birchs).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Scrub:
                     {
-                        s += "<sprite=" + 110.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Birchs).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.GraveYard:
                     {
-                        s += "<sprite=" + 14.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.GrayveYard).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Grain:
                     {
-                        s += "<sprite=" + 19.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Grain).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Orchard:
                     {
-                        s += "<sprite=" + 20.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Orchard).ToString() + ">";
                         break;
                     }
 
@@ -6943,13 +6943,13 @@ namespace myFunctions
                             {
                                 case 152:
                                     {
-                                        s += "<sprite=" + 394.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.LogRampWater).ToString() + ">";
                                         break;
                                     }
 
                                 case 153:
                                     {
-                                        s += "<sprite=" + 393.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.HedgehogWater).ToString() + ">";
                                         break;
                                     }
                             }
@@ -6960,19 +6960,19 @@ namespace myFunctions
 
                 case TerrainType.Marsh:
                     {
-                        s += "<sprite=" + 11.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Marsh).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.ShallowWater:
                     {
-                        s += "<sprite=" + 399.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Shore).ToString() + ">";
                         break;
                     }
 
                 case TerrainType.Brush:
                     {
-                        s += "<sprite=" + 17.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Brush).ToString() + ">";
                         break;
                     }
 
@@ -6984,34 +6984,34 @@ namespace myFunctions
                             {
                                 case 74:
                                     {
-                                        s += "<sprite=" + 361.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.PlaneDebrisHindrance).ToString() + ">";
                                         break;
                                     }
                                 case 75:
                                     {
-                                        s += "<sprite=" + 360.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.TruckDebrisHindrance).ToString() + ">";
                                         break;
                                     }
                                 case 100:
                                     {
-                                        s += "<sprite=" + 361.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.PlaneDebrisHindrance).ToString() + ">";
                                         break;
                                     }
                                 case 101:
                                     {
-                                        s += "<sprite=" + 361.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.PlaneDebrisHindrance).ToString() + ">";
                                         break;
                                     }
                                 default:
                                     {
-                                        s += "<sprite=" + 138.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.Debris).ToString() + ">";
                                         break;
                                     }
                             }
                         }
                         else
                         {
-                            s += "<sprite=" + 138.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Debris).ToString() + ">";
                         }
 
                         break;
@@ -7021,11 +7021,11 @@ namespace myFunctions
                     {
                         if (h.bIsIce)
                         {
-                            s += "<sprite=" + 396.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Ice).ToString() + ">";
                         }
                         else
                         {
-                            s += "<sprite=" + 135.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Clear_Hex).ToString() + ">";
                         }
                         break;
                     }
@@ -7038,25 +7038,25 @@ namespace myFunctions
                             {
                                 case 152:
                                     {
-                                        s += "<sprite=" + 398.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.LogRamp).ToString() + ">";
                                         break;
                                     }
 
                                 case 153:
                                     {
-                                        s += "<sprite=" + 397.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.Hedgehog).ToString() + ">";
                                         break;
                                     }
                                 default:
                                     {
-                                        s += "<sprite=" + 138.ToString() + ">";
+                                        s += "<sprite=" + ((int)Types.FireSymbolType.Debris).ToString() + ">";
                                         break;
                                     }
                             }
                         }
                         else
                         {
-                            s += "<sprite=" + 204.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Shellholes).ToString() + ">";
                         }
 
                         break;
@@ -7066,11 +7066,11 @@ namespace myFunctions
                     {
                         if ((_bWithDesert || _bWithOcean))
                         {
-                            s += "<sprite=" + 400.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Beach).ToString() + ">";
                         }
                         else
                         {
-                            s += "<sprite=" + 135.ToString() + ">";
+                            s += "<sprite=" + ((int)Types.FireSymbolType.Clear_Hex).ToString() + ">";
                         }
                         break;
                     }
@@ -7633,50 +7633,50 @@ namespace myFunctions
             {
                 case HexSideType.Road:
                     {
-                        s += "<sprite=" + 134.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Road_Hex).ToString() + ">";
                         break;
                     }
 
                 case HexSideType.Wall:
                     {
-                        s += "<sprite=" + 16.ToString() + ">";
-                        s += "<sprite=" + 16.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Wall).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Wall).ToString() + ">";
                         break;
                     }
 
                 case HexSideType.Hedge:
                     {
-                        s += "<sprite=" + 15.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Hedge).ToString() + ">";
                         break;
                     }
 
                 case HexSideType.Bocage:
                     {
-                        s += "<sprite=" + 37.ToString() + ">";
-                        s += "<sprite=" + 37.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bocage).ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Bocage).ToString() + ">";
                         break;
                     }
 
                 case HexSideType.Path:
                     {
-                        s += "<sprite=" + 210.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Path).ToString() + ">";
                         break;
                     }
 
                 case HexSideType.Stream:
                     {
-                        s += "<sprite=" + 209.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Stream).ToString() + ">";
                         break;
                     }
 
                 case HexSideType.RowHouse:
                     {
-                        s += "<sprite=" + 313.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.RowHouse).ToString() + ">";
                         break;
                     }
                 case HexSideType.Cliff:
                     {
-                        s += "<sprite=" + 402.ToString() + ">";
+                        s += "<sprite=" + ((int)Types.FireSymbolType.Cliff).ToString() + ">";
                         break;
                     }
             }
