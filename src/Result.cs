@@ -75,16 +75,16 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                 return world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, "Gun");
 
             case Types.WeaponType.BMG:
-                return "<sprite=" + 180 + ">";
+                return "<sprite=" + (int)Types.FireSymbolType.BMG + ">";
 
             case Types.WeaponType.RMG:
-                return "<sprite=" + 181 + ">";
+                return "<sprite=" + (int)Types.FireSymbolType.RMG + ">";
 
             case Types.WeaponType.TMG:
-                return "<sprite=" + 182 + ">";
+                return "<sprite=" + (int)Types.FireSymbolType.TMG + ">";
 
             case Types.WeaponType.AAMG:
-                return "<sprite=" + 183 + ">";
+                return "<sprite=" + (int)Types.FireSymbolType.AAMG + ">";
 
             case Types.WeaponType.FT:
                 return world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, "Flamethrower");
@@ -548,7 +548,7 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                 s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, "Immobilized");
 
                 // The immobilized sprite index is shared with the run aground event further down.
-                s += " <sprite=" + 150.ToString() + ">";
+                s += " <sprite=" + ((int)Types.FireSymbolType.Immobilized_Result).ToString() + ">";
                 break;
 
             case Types.VehicleStatusResult.Wreck:
@@ -612,20 +612,20 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             case Types.WeaponActionType.FailedRepair:
                 {
                     TMP_Result.color = ColorMiss;
-                    s = "<sprite=" + 158 + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Failed");
+                    s = "<sprite=" + (int)Types.FireSymbolType.Repaired_failed + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Failed");
                 }
                 break;
             case Types.WeaponActionType.Repaired:
                 {
                     TMP_Result.color = ColorHero;
-                    s = "<sprite=" + 157 + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Repaired");
+                    s = "<sprite=" + (int)Types.FireSymbolType.Repaired + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Repaired");
                 }
                 break;
 
             case Types.WeaponActionType.Reload:
                 {
                     TMP_Result.color = ColorHero;
-                    s = "<sprite=" + 43 + "> " + p.sNameSprite + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Reload");
+                    s = "<sprite=" + (int)Types.FireSymbolType.ReloadGreen + "> " + p.sNameSprite + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Reload");
                 }
                 break;
 
@@ -658,20 +658,20 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             case Types.WeaponActionType.FailedRepair:
                 {
                     TMP_Result.color = ColorMiss;
-                    s = "<sprite=" + 158 + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Failed");
+                    s = "<sprite=" + (int)Types.FireSymbolType.Repaired_failed + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Failed");
                 }
                 break;
             case Types.WeaponActionType.Repaired:
                 {
                     TMP_Result.color = ColorHero;
-                    s = "<sprite=" + 157 + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Repaired");
+                    s = "<sprite=" + (int)Types.FireSymbolType.Repaired + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Repaired");
                 }
                 break;
 
             case Types.WeaponActionType.Reload:
                 {
                     TMP_Result.color = ColorHero;
-                    s = "<sprite=" + 160 + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Reload");
+                    s = "<sprite=" + (int)Types.FireSymbolType.Reload + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Reload");
                 }
                 break;
 
@@ -731,7 +731,7 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         {
             case Types.OtherEventType.Capture:
                 {
-                    s += " <sprite=" + 96 + ">";
+                    s += " <sprite=" + (int)Types.FireSymbolType.CaptureVehicle + ">";
                     TMP_Result.color = ColorHero;
                 }
                 break;
@@ -803,7 +803,7 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                 break;
             case Types.OtherEventType.Flame:
                 {
-                    s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, "Flame ") + "<sprite=" + 301 + ">";
+                    s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, "Flame ") + "<sprite=" + (int)Types.FireSymbolType.Fire + ">";
                     TMP_Result.color = ColorMiss;
                 }
                 break;
@@ -847,7 +847,7 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                         case (Types.AmbushResult.AlliedAmbush):
                             s += myFunctions.Functions.sGetNatinalitySymbol(m_AlliedNation);
                             s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Ambush ");
-                            s += "<sprite=" + 100 + ">";
+                            s += "<sprite=" + (int)Types.FireSymbolType.Ambush_Red + ">";
                             TMP_Result.color = ColorBroken;
                             break;
                         case (Types.AmbushResult.AxisAmbush):
@@ -855,7 +855,7 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                             // passed in.
                             s += myFunctions.Functions.sGetNatinalitySymbol(Types.Nationality.German);
                             s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Ambush ");
-                            s += "<sprite=" + 99 + ">";
+                            s += "<sprite=" + (int)Types.FireSymbolType.Ambush_Green + ">";
                             TMP_Result.color = ColorHero;
                             break;
                     }
@@ -869,13 +869,13 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                         case (Types.AmbushResult.AlliedAmbush):
                             s += myFunctions.Functions.sGetNatinalitySymbol(m_AlliedNation);
                             s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Ambush ");
-                            s += "<sprite=" + 99 + ">";
+                            s += "<sprite=" + (int)Types.FireSymbolType.Ambush_Green + ">";
                             TMP_Result.color = ColorHero;
                             break;
                         case (Types.AmbushResult.AxisAmbush):
                             s += myFunctions.Functions.sGetNatinalitySymbol(Types.Nationality.German);
                             s += world.Localization.Translate(world.gameObject, Types.Translation_Type.Label_Text, " Ambush ");
-                            s += "<sprite=" + 100 + ">";
+                            s += "<sprite=" + (int)Types.FireSymbolType.Ambush_Red + ">";
                             TMP_Result.color = ColorBroken;
                             break;
                     }
