@@ -522,14 +522,14 @@ public class ResultFlyer : MonoBehaviour
 			case AmbushResult.AlliedAmbush:
 				text += Functions.sGetNatinalitySymbol(m_AlliedNation);
 				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
-				text = text + "<sprite=" + 99.ToString() + ">";
+				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Green).ToString() + ">";
 				((Graphic)TMP_Text).color = ColorHero;
 				break;
 			case AmbushResult.AxisAmbush:
 				// The Axis side always uses the German symbol instead of m_AxisNation.
 				text += Functions.sGetNatinalitySymbol(Nationality.German);
 				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
-				text = text + "<sprite=" + 100.ToString() + ">";
+				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Red).ToString() + ">";
 				((Graphic)TMP_Text).color = ColorBroken;
 				break;
 			}
@@ -541,13 +541,13 @@ public class ResultFlyer : MonoBehaviour
 			case AmbushResult.AlliedAmbush:
 				text += Functions.sGetNatinalitySymbol(m_AlliedNation);
 				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
-				text = text + "<sprite=" + 100.ToString() + ">";
+				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Red).ToString() + ">";
 				((Graphic)TMP_Text).color = ColorBroken;
 				break;
 			case AmbushResult.AxisAmbush:
 				text += Functions.sGetNatinalitySymbol(Nationality.German);
 				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
-				text = text + "<sprite=" + 99.ToString() + ">";
+				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Green).ToString() + ">";
 				((Graphic)TMP_Text).color = ColorHero;
 				break;
 			}
@@ -702,7 +702,7 @@ public class ResultFlyer : MonoBehaviour
 			((Graphic)TMP_Text).color = ColorK;
 			text = Functions.sGetWreckSymbol(pTank);
 			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Immobilized");
-			text = text + "<sprite=" + 150.ToString() + ">";
+			text = text + "<sprite=" + ((int)Types.FireSymbolType.Immobilized_Result).ToString() + ">";
 			break;
 		case VehicleStatusResult.Wreck:
 			((Graphic)TMP_Text).color = ColorKIA;
@@ -765,15 +765,15 @@ public class ResultFlyer : MonoBehaviour
 			break;
 		case WeaponActionType.FailedRepair:
 			((Graphic)TMP_Text).color = ColorMiss;
-			text = "<sprite=" + 158.ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Failed");
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired_failed).ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Failed");
 			break;
 		case WeaponActionType.Repaired:
 			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + 157.ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Repaired");
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired).ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Repaired");
 			break;
 		case WeaponActionType.Reload:
 			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + 160.ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Reload");
+			text = "<sprite=" + ((int)Types.FireSymbolType.Reload).ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Reload");
 			break;
 		}
 		TMP_Text.text = text;
@@ -794,15 +794,15 @@ public class ResultFlyer : MonoBehaviour
 			break;
 		case WeaponActionType.FailedRepair:
 			((Graphic)TMP_Text).color = ColorMiss;
-			text = "<sprite=" + 158.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Failed");
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired_failed).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Failed");
 			break;
 		case WeaponActionType.Repaired:
 			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + 157.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Repaired");
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Repaired");
 			break;
 		case WeaponActionType.Reload:
 			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + 160.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Reload");
+			text = "<sprite=" + ((int)Types.FireSymbolType.Reload).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Reload");
 			break;
 		}
 		TMP_Text.text = text;
@@ -838,7 +838,7 @@ public class ResultFlyer : MonoBehaviour
 		// switch below.
 		if (OtherEventType == OtherEventType.thrown_DC)
 		{
-			text = text + " <sprite=" + 171.ToString() + ">";
+			text = text + " <sprite=" + ((int)Types.FireSymbolType.TNT).ToString() + ">";
 			((Graphic)TMP_Text).color = ColorHero;
 			TMP_Text.text = text;
 			return;
@@ -851,7 +851,7 @@ public class ResultFlyer : MonoBehaviour
 		switch (OtherEventType)
 		{
 		case OtherEventType.Capture:
-			text = text + " <sprite=" + 96.ToString() + ">";
+			text = text + " <sprite=" + ((int)Types.FireSymbolType.CaptureVehicle).ToString() + ">";
 			((Graphic)TMP_Text).color = ColorHero;
 			break;
 		case OtherEventType.CrewSurvival:
@@ -896,7 +896,7 @@ public class ResultFlyer : MonoBehaviour
 			((Graphic)TMP_Text).color = ColorHero;
 			break;
 		case OtherEventType.Flame:
-			text = text + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Flame ") + "<sprite=" + 301.ToString() + ">";
+			text = text + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Flame ") + "<sprite=" + ((int)Types.FireSymbolType.Fire).ToString() + ">";
 			((Graphic)TMP_Text).color = ColorMiss;
 			break;
 		case OtherEventType.MissedDispenser:
