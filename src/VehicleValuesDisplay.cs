@@ -493,21 +493,21 @@ public class VehicleValuesDisplay : MonoBehaviour
             {                
                 case Types.Nationality.American:
                     {
-                        sPP_Soldier_Nationality = "<sprite=" + 139.ToString() + ">";
+                        sPP_Soldier_Nationality = "<sprite=" + ((int)Types.FireSymbolType.LoadedPassenger_A).ToString() + ">";
                         break;
                     }
                 case Types.Nationality.German:
                     {
-                        sPP_Soldier_Nationality = "<sprite=" + 349.ToString() + ">";
+                        sPP_Soldier_Nationality = "<sprite=" + ((int)Types.FireSymbolType.LoadedPassenger_G).ToString() + ">";
                         break;
                     }
                 case Types.Nationality.Russian:
                     {
-                        sPP_Soldier_Nationality = "<sprite=" + 350.ToString() + ">";
+                        sPP_Soldier_Nationality = "<sprite=" + ((int)Types.FireSymbolType.LoadedPassenger_S).ToString() + ">";
                         break;
                     }
             }
-            string sPP_Empty = "<sprite=" + 141.ToString() + ">";
+            string sPP_Empty = "<sprite=" + ((int)Types.FireSymbolType.NotLoadedPassenger).ToString() + ">";
 
             for (int i = PP_Size; i > 0; i--){
                 if (i <= PP_Loaded){
@@ -540,21 +540,21 @@ public class VehicleValuesDisplay : MonoBehaviour
             {                
                 case Types.Nationality.American:
                     {
-                        sPP_Soldier_Nationality = "<sprite=" + 139.ToString() + ">";
+                        sPP_Soldier_Nationality = "<sprite=" + ((int)Types.FireSymbolType.LoadedPassenger_A).ToString() + ">";
                         break;
                     }
                 case Types.Nationality.German:
                     {
-                        sPP_Soldier_Nationality = "<sprite=" + 349.ToString() + ">";
+                        sPP_Soldier_Nationality = "<sprite=" + ((int)Types.FireSymbolType.LoadedPassenger_G).ToString() + ">";
                         break;
                     }
                 case Types.Nationality.Russian:
                     {
-                        sPP_Soldier_Nationality = "<sprite=" + 350.ToString() + ">";
+                        sPP_Soldier_Nationality = "<sprite=" + ((int)Types.FireSymbolType.LoadedPassenger_S).ToString() + ">";
                         break;
                     }
             }
-            string sPP_Empty = "<sprite=" + 141.ToString() + ">";
+            string sPP_Empty = "<sprite=" + ((int)Types.FireSymbolType.NotLoadedPassenger).ToString() + ">";
             for (int i = PP_Size; i > 0; i--){
                 if (i <= PP_Loaded){
                     sPP = sPP + sPP_Soldier_Nationality;
