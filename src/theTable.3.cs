@@ -61,8 +61,8 @@ public partial class theTable
         string sRetVal = "";
         // Only dividers 4 and 2 have an icon; any other value, including 1 and 0, returns an empty
         // string.
-        if (nLoadedDivider == 4) sRetVal = "<sprite="+347+">";
-        else if (nLoadedDivider == 2) sRetVal = "<sprite="+346+">";
+        if (nLoadedDivider == 4) sRetVal = "<sprite="+(int)Types.FireSymbolType.LoadedInTruck+">";
+        else if (nLoadedDivider == 2) sRetVal = "<sprite="+(int)Types.FireSymbolType.LoadedInHalftrack+">";
         return sRetVal;
     }
     //==================================================================================
@@ -102,9 +102,9 @@ public partial class theTable
         string sRightBracket = "";
         switch (cTarget.m_Nationality)
         {
-            case Types.Nationality.Russian: sLeftBracket = "<sprite=" + 330 + ">"; sRightBracket = "<sprite=" + 331 + ">"; break;
-            case Types.Nationality.German: sLeftBracket = "<sprite=" + 332 + ">"; sRightBracket = "<sprite=" + 333 + ">"; break;
-            case Types.Nationality.American: sLeftBracket = "<sprite=" + 334 + ">"; sRightBracket = "<sprite=" + 335 + ">"; break;
+            case Types.Nationality.Russian: sLeftBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_S_Left + ">"; sRightBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_S_Right + ">"; break;
+            case Types.Nationality.German: sLeftBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_G_Left + ">"; sRightBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_G_Right + ">"; break;
+            case Types.Nationality.American: sLeftBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_A_Left + ">"; sRightBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_A_Right + ">"; break;
         }
         string sRetVal = sLeftBracket;
         // One flag per passenger, in list order, between the nationality brackets; each flag comes
@@ -131,9 +131,9 @@ public partial class theTable
         // other nationality leaves both brackets empty.
         switch (cTarget.m_Nationality)
         {
-            case Types.Nationality.Russian: sLeftBracket = "<sprite=" + 330 + ">"; sRightBracket = "<sprite=" + 331 + ">"; break;
-            case Types.Nationality.German: sLeftBracket = "<sprite=" + 332 + ">"; sRightBracket = "<sprite=" + 333 + ">"; break;
-            case Types.Nationality.American: sLeftBracket = "<sprite=" + 334 + ">"; sRightBracket = "<sprite=" + 335 + ">"; break;
+            case Types.Nationality.Russian: sLeftBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_S_Left + ">"; sRightBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_S_Right + ">"; break;
+            case Types.Nationality.German: sLeftBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_G_Left + ">"; sRightBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_G_Right + ">"; break;
+            case Types.Nationality.American: sLeftBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_A_Left + ">"; sRightBracket = "<sprite=" + (int)Types.FireSymbolType.PRC_A_Right + ">"; break;
         }
         // For a nationality not listed below, the offset stays 0 and the result is the base sprite
         // alone, with empty brackets.
