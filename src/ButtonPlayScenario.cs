@@ -253,12 +253,12 @@ public class ButtonPlayScenario : MonoBehaviour, IPointerClickHandler, IPointerE
             // These scenario names get a fixed star string that overrides ScenarioBranch.
             if (theScenario == "A Town too Far")
             {
-                sTmp = "<sprite=" + 429 + ">" + "<sprite=" + 429 + ">";
+                sTmp = "<sprite=" + (int)Types.FireSymbolType.Difficulty_Yellow_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Difficulty_Yellow_Star + ">";
             }
             else
             if (theScenario == "WN 62" || theScenario == "WN 70" || theScenario == "That's All Volks")
             {
-                sTmp = "<sprite=" + 430 + ">" + "<sprite=" + 430 + ">" + "<sprite=" + 430 + ">" + "<sprite=" + 430 + ">";
+                sTmp = "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">";
             }
             else
             {
@@ -267,16 +267,16 @@ public class ButtonPlayScenario : MonoBehaviour, IPointerClickHandler, IPointerE
                     case Types.ScenarioBranch.undefined:
                         break;
                     case Types.ScenarioBranch.Branche_1:
-                        sTmp = "<sprite=" + 326 + ">";
+                        sTmp = "<sprite=" + (int)Types.FireSymbolType.StarZero + ">";
                         break;
                     case Types.ScenarioBranch.Branche_2:
-                        sTmp = "<sprite=" + 429 + ">" + "<sprite=" + 429 + ">";
+                        sTmp = "<sprite=" + (int)Types.FireSymbolType.Difficulty_Yellow_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Difficulty_Yellow_Star + ">";
                         break;
                     case Types.ScenarioBranch.Branche_3:
-                        sTmp = "<sprite=" + 428 + ">" + "<sprite=" + 428 + ">" + "<sprite=" + 428 + ">";
+                        sTmp = "<sprite=" + (int)Types.FireSymbolType.Difficulty_Red_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Difficulty_Red_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Difficulty_Red_Star + ">";
                         break;
                     case Types.ScenarioBranch.Branche_4:
-                        sTmp = "<sprite=" + 430 + ">" + "<sprite=" + 430 + ">" + "<sprite=" + 430 + ">" + "<sprite=" + 430 + ">";
+                        sTmp = "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">" + "<sprite=" + (int)Types.FireSymbolType.Black_Difficulty_Black_Star + ">";
                         break;
                 }
             }
