@@ -771,13 +771,13 @@ public partial class theTable
             {
                 nDRM--;
                 sDebugDRM += " FFMO-1";
-                sIcons += "<sprite=" + 25 + ">";
+                sIcons += "<sprite=" + (int)Types.FireSymbolType.FireOnRunningNoCover + ">";
             }
             if (TargetMove != Types.ActionType.AssaultMoveInfantry)
             {
                 nDRM--;
                 sDebugDRM += " FFNAM-1";
-                sIcons += "<sprite=" + 24 + ">";
+                sIcons += "<sprite=" + (int)Types.FireSymbolType.FireOnRunningGreen + ">";
             }
         }
         return nDRM;
@@ -878,7 +878,7 @@ public partial class theTable
         string sIcons = sLeaderDRM(nLeaderDRM) + sHeroDRM(nHeroDRM) + sSniperDRM(nSniperDRM);
         nFinalDRM = nLeaderDRM + nHeroDRM + nSniperDRM + (bRunning ? 1 : 0);
         sDebugDRM += (nLeaderDRM != 0 ? " Leader" + nLeaderDRM : "") + (nHeroDRM != 0 ? " Hero" + nHeroDRM : "") + (nSniperDRM != 0 ? " Sniper" + nSniperDRM : "") + (bRunning ? " Run+1" : "");
-        if (bRunning) sIcons += "<sprite=" + 5 + ">";
+        if (bRunning) sIcons += "<sprite=" + (int)Types.FireSymbolType.Running + ">";
         if (hFirer != null) nFinalDRM += nGetFireDRM(hFirer, hTarget, TargetMoveActionType, bIsFirstFire, true, ref sDebugDRM, ref sIcons);
         Counter cGun = hTarget.TheVehicleInHex;
         if (cGun != null && cGun.bIsGun && cGun.bEmplaced) nEmplacedDRM = 2;
@@ -922,7 +922,7 @@ public partial class theTable
         {
             nFinalDRM++;
             sDebugDRM += " Run+1";
-            sIcons += "<sprite=" + 5 + ">";
+            sIcons += "<sprite=" + (int)Types.FireSymbolType.Running + ">";
         }
         if (hFirer != null) nFinalDRM += nGetFireDRM(hFirer, hTarget, TargetMoveActionType, bIsFirstFire, false, ref sDebugDRM, ref sIcons);
         if (bWithFireDescription)
