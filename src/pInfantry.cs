@@ -423,7 +423,7 @@ public class pInfantry : MonoBehaviour
             pFT = a[0];
             if (bWithFireDescription)
             {
-                sFirerFireDescription += "<sprite=" + 282 + ">" + "<sprite=" + 283 + ">";
+                sFirerFireDescription += "<sprite=" + (int)Types.FireSymbolType.FT_Barrel_Left + ">" + "<sprite=" + (int)Types.FireSymbolType.FT_Barrel_Right + ">";
             }
         }
         return nRet;
@@ -615,7 +615,7 @@ public class pInfantry : MonoBehaviour
             pDC = a[0];
             if (bWithFireDescription)
             {
-                sFirerFireDescription += "<sprite=" + 171 + ">";
+                sFirerFireDescription += "<sprite=" + (int)Types.FireSymbolType.TNT + ">";
             }
         }
         return nRet;
