@@ -4167,7 +4167,7 @@ public class ActivCounterSet
 			else if (h.TheVehicleInHex.pTank.bCanBeCaptured)
 			{
 				fChance = 1f;
-				sCloseCombat_Description = "100% <sprite=" + 96.ToString() + ">";
+				sCloseCombat_Description = "100% <sprite=" + ((int)Types.FireSymbolType.CaptureVehicle).ToString() + ">";
 			}
 			else
 			{
