@@ -1,6 +1,5 @@
 /// <summary>
-/// Indices in the game's TMP sprite asset, as theTable, Result and ResultFlyer write them as
-/// numbers. RA's index is not named anywhere else.
+/// Indices in the game's TMP sprite asset. RA's index is not named anywhere else.
 /// </summary>
 public enum GameSpriteEnum
 {
