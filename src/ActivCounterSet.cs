@@ -548,7 +548,7 @@ public class ActivCounterSet
 		// while the selection is being rebuilt.
 		if (m_gamePlayer.bHuman && !bFirstFireOn && !bReactivatioON)
 		{
-			if (((bool)world.bIsMe && bCPULead) && world.Phase != 0 && world.Phase != Types.Phase.RoutPhase)
+			if (((bool)world.bIsMe && bCPULead) && world.Phase != Types.Phase.Undefinde && world.Phase != Types.Phase.RoutPhase)
 			{
 				Debug.LogWarning((object)(" CPU counter when player is human " + world.sPhase));
 			}
