@@ -3678,7 +3678,7 @@ public class ActivCounterSet
 					_fireVehicle_Combination = item.Vehicle_GetFireCombination(h, range, targetTyp, ref hasHMG, bIsFirstFire);
 					// With several vehicles, the last one's combination is returned, but any
 					// vehicle able to fire makes the result true.
-					if (_fireVehicle_Combination != 0)
+					if (_fireVehicle_Combination != Types.FireVehicle_Combination.Non)
 					{
 						m_nTempRangeForButton = range;
 						result = true;
@@ -3696,7 +3696,7 @@ public class ActivCounterSet
 					fireInfantry_Combination |= item2.Infantry_GetFireCombination(h, range, targetTyp, true);
 				}
 			}
-			if (fireInfantry_Combination != 0)
+			if (fireInfantry_Combination != Types.FireInfantry_Combination.Non)
 			{
 				_fireInfantry_Combination = fireInfantry_Combination;
 				bCanFire = true;
@@ -4420,7 +4420,7 @@ public class ActivCounterSet
 					fireVehicle_Combination = item.Vehicle_GetFireCombination(lOSHex, nRange, targetTyp, ref hasHMG2, false);
 					// Returns as soon as the first vehicle can fire at all; later vehicles are not
 					// checked.
-					if (fireVehicle_Combination != 0)
+					if (fireVehicle_Combination != Types.FireVehicle_Combination.Non)
 					{
 						if (Functions.HasFireVehicle_Combination_Gun_FT_MTR(fireVehicle_Combination))
 						{
