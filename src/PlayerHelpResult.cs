@@ -501,7 +501,7 @@ public class PlayerHelpResult : MonoBehaviour
         }
 
         // Every nation icon index is offset by 481 into the sprite asset.
-        return "<sprite=" + (SpritNumber + 481).ToString() + ">";
+        return "<sprite=" + (SpritNumber + myFunctions.Functions.FireSymbolFlagStart).ToString() + ">";
     }
 
     private string sGetHero()
@@ -520,7 +520,7 @@ public class PlayerHelpResult : MonoBehaviour
                 SpritNumber = 65;
                 break;
         }
-        return "<sprite=" + (SpritNumber + 481).ToString() + ">";
+        return "<sprite=" + (SpritNumber + myFunctions.Functions.FireSymbolFlagStart).ToString() + ">";
     }
 
     private string sGetCrew()
@@ -538,7 +538,7 @@ public class PlayerHelpResult : MonoBehaviour
                 SpritNumber = 116;
                 break;
         }
-        return "<sprite=" + (SpritNumber + 481).ToString() + ">";
+        return "<sprite=" + (SpritNumber + myFunctions.Functions.FireSymbolFlagStart).ToString() + ">";
     }
     private string sGetLeader2()
     {
@@ -555,7 +555,7 @@ public class PlayerHelpResult : MonoBehaviour
                 SpritNumber = 11;
                 break;
         }
-        return "<sprite=" + (SpritNumber + 481).ToString() + ">";
+        return "<sprite=" + (SpritNumber + myFunctions.Functions.FireSymbolFlagStart).ToString() + ">";
     }
 
     private string sGetLeader0()
@@ -573,7 +573,7 @@ public class PlayerHelpResult : MonoBehaviour
                 SpritNumber = 5;
                 break;
         }
-        return "<sprite=" + (SpritNumber + 481).ToString() + ">";
+        return "<sprite=" + (SpritNumber + myFunctions.Functions.FireSymbolFlagStart).ToString() + ">";
     }
 
     /// <summary>
