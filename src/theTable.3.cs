@@ -38,7 +38,7 @@ public partial class theTable
     };
     //==================================================================================
     //==================================================================================
-    private int FireSymbolFlagStart { get { return 481; } }
+    private int FireSymbolFlagStart { get { return myFunctions.Functions.FireSymbolFlagStart; } }
     /// <summary>
     /// Cached once so the display strings use the platform line break.
     /// </summary>
