@@ -113,7 +113,7 @@ public class Pos : MonoBehaviour
             }
             else if (nBuildingID == 77)
             {
-                Vector3 vector3 = new Vector3(0.0f, 0.7f, 0.0f);
+                Vector3 vWallProbe = new Vector3(0.0f, 0.7f, 0.0f);
                 transform.position = transform.position - new Vector3(0.0f, 0.3f, 0.0f);
                 Vector3 down = Vector3.down;
                 Vector3 up = Vector3.up;
@@ -122,7 +122,7 @@ public class Pos : MonoBehaviour
                 {
                     // The wall probe sits 0.7 above the spot with radius 0.48. A hit there means a
                     // wall blocks the spot.
-                    if (Physics.CheckSphere(transform.position + vector3, fWallRadius, (int)_BuildinglayerMask))
+                    if (Physics.CheckSphere(transform.position + vWallProbe, fWallRadius, (int)_BuildinglayerMask))
                     {
                         m_bClosed = true;
                         bNoWall = true;
