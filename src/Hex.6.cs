@@ -913,8 +913,8 @@ public partial class Hex : IComparable<Hex>
     {
         if (aAxisCounter.Count + aAlliedCounter.Count > 0)
             return true;
-        // An active collider on PositionHex counts as being occupied.
-        if (this.PositionHex != null && this.PositionHex.bColliderActive) return true; // if here are Banana Cages
+        // An enabled PositionHex renderer counts as being occupied.
+        if (this.PositionHex != null && this.PositionHex.bRendererEnabled) return true; // if here are Banana Cages
 
         return false;
     }

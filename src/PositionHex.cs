@@ -87,10 +87,7 @@ public class PositionHex : MonoBehaviour
             MeshRenderer.enabled = false;
     }
 
-    /// <summary>
-    /// This reports the renderer's state, not the collider's.
-    /// </summary>
-    public bool bColliderActive => MeshRenderer.enabled;
+    public bool bRendererEnabled => MeshRenderer.enabled;
 
 
     void GetMeshRenderer_GetMeshCollider()
