@@ -320,17 +320,16 @@ public class VictoryLocation : MonoBehaviour, IComparable<VictoryLocation>
         nAlertedMPs = 0;
         bAlerted = false;
         int nCounterMPsAway = 0;
-        // Despite the name, this keeps the largest enemy distance.
-        int nLowestValueInfantry = 0;
+        int nFarthestEnemyInfantry = 0;
         int nHighestValueInfantry = 0;
         foreach (Counter c in aOppositeCounters)
         {
             if (c.bIsInfantry)
             {
                 nCounterMPsAway = c.actualCounterHex.nMPsAway(Types.MovementType.InfantryType, this);
-                if (nCounterMPsAway > nLowestValueInfantry)
+                if (nCounterMPsAway > nFarthestEnemyInfantry)
                 {
-                    nLowestValueInfantry = nCounterMPsAway;
+                    nFarthestEnemyInfantry = nCounterMPsAway;
                 }
             }
         }
@@ -346,7 +345,7 @@ public class VictoryLocation : MonoBehaviour, IComparable<VictoryLocation>
             }
         }
 
-        if (nLowestValueInfantry+ 12 >nHighestValueInfantry)
+        if (nFarthestEnemyInfantry+ 12 >nHighestValueInfantry)
         {
             nAlertedMPs = nHighestValueInfantry;
             foreach (Counter c in aOwnCounters)
