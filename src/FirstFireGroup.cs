@@ -441,7 +441,7 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
         }
 
         bool bTank = false;
-        bool bUnfired_NotBroken_CE_Tank = false;
+        bool bCE_Tank = false;
         bool bInfantry = false;
         bool bRider = false;
         bool bUnarmored = false;
@@ -460,11 +460,10 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                 else if(t.bIsAFV)
                 {
                     bTank = true;
-                    // Any open hatch sets the CE flag. Fired and broken state is not checked here
-                    // despite the name.
+                    // Any open hatch sets the CE flag.
                     if (t.bHatchIsOpen)
                     {
-                        bUnfired_NotBroken_CE_Tank = true;
+                        bCE_Tank = true;
                     }
                     if(t.bHasLoadedRiders == true)
                     {
@@ -591,7 +590,7 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                     m_bWantFire = true;
                 }
                 // IFT fire against a tank needs an open hatch and a chance of at least 40%.
-                if (bTank == true && bUnfired_NotBroken_CE_Tank == true && bWantFireIFT == true && m_fRiskPercentResult >= 0.4f)
+                if (bTank == true && bCE_Tank == true && bWantFireIFT == true && m_fRiskPercentResult >= 0.4f)
                 {
                     fRiskToFire_UI_Behind = 0.4f;
                     sReason = "fRiskToFire_CE_Tank";
@@ -724,7 +723,7 @@ public class FirstFireGroup : System.IComparable<FirstFireGroup>
                         m_bWantFire = true;
                     }
                 }
-                if (bUnfired_NotBroken_CE_Tank == true && bWantFireIFT == true && m_fRiskPercentResult >= 0.4f)
+                if (bCE_Tank == true && bWantFireIFT == true && m_fRiskPercentResult >= 0.4f)
                 {
                     fRiskToFire_UI_Behind = 0.4f;
                     sReason = "fRiskToFire_CE_Tank";
