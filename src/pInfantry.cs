@@ -1789,10 +1789,10 @@ public class pInfantry : MonoBehaviour
         }
     }
     /// <summary>
-    /// Drops the first weapon in slot order whose PP is at least nMoreThanPP and whose malfunction
-    /// state matches bMalfunctionOnly. The name says "more than", but the test is &gt;=.
+    /// Drops the first weapon in slot order whose PP is at least nMinPP and whose malfunction
+    /// state matches bMalfunctionOnly.
     /// </summary>
-    private void bDropForRout(int nMoreThanPP, bool bMalfunctionOnly)
+    private void bDropForRout(int nMinPP, bool bMalfunctionOnly)
     {
         if (nPickedUpPP > 3)
         {
@@ -1800,7 +1800,7 @@ public class pInfantry : MonoBehaviour
             List<pSmallWeapon> aPSW = GetSmallWeapons();
             foreach (pSmallWeapon sw in aPSW)
             {
-                if (sw.nPP >= nMoreThanPP)
+                if (sw.nPP >= nMinPP)
                 {
                     if (sw.bis_malfunction == bMalfunctionOnly)
                     {
