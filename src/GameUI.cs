@@ -1623,14 +1623,14 @@ public class GameUI : MonoBehaviour {
     this.ImageDefensiveFireHex.enabled = false;
     this.DefensiveFireHexText.enabled = false;
   }
-  int nWalinkSoldiers = 0;
+  int nDefensiveFireHexes = 0;
   /// <summary>
   /// Redraws only when n changes from the last value. SetDfensiveFireHexOff does not reset that
   /// value, so a later call with the same n after it leaves the display hidden.
   /// </summary>
   public void SetDfensiveFireHex(int n) {
-    if (n != this.nWalinkSoldiers) {
-      this.nWalinkSoldiers = n;
+    if (n != this.nDefensiveFireHexes) {
+      this.nDefensiveFireHexes = n;
       if (n > 0) {
 
         // Red while the computer player is active, blue otherwise.
