@@ -1,4 +1,4 @@
-// Stand-in for the UI parts of UnityEngine's RectTransform (its Transform part is in stubs/UnityEngine/Core), and for
+// Stand-in for the UI parts of UnityEngine's RectTransform (its Transform part is in stubs/UnityEngine), and for
 // CanvasGroup, CanvasRenderer and RectTransformUtility. The rect is worked out from sizeDelta, anchors, pivot and
 // the parent's rect; anchoredPosition is the local position measured from the anchor reference point.
 namespace UnityEngine
