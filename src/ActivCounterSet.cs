@@ -190,7 +190,7 @@ public class ActivCounterSet
 		if (actionType == Types.ActionType.Fire_MTR) {
 			foreach (Counter item in aC) {
 				if (item.bIsInfantry && !item.bIsInMelee && item.bCanFirerMTR(nRange)) {
-					if ((UnityEngine.Object)counter != (UnityEngine.Object)null) {
+					if (counter != null) {
 						int nBestPenalty = 0;
 						if (counter.bHasMovedToNewHex) {
 							nBestPenalty += 2;
@@ -222,7 +222,7 @@ public class ActivCounterSet
 		} else if (actionType == Types.ActionType.Fire_Smoke) {
 			foreach (Counter item2 in aC) {
 				if (item2.bIsInfantry && !item2.bIsInMelee && item2.bCanFirerMTR_Smoke(nRange)) {
-					if ((UnityEngine.Object)counter != (UnityEngine.Object)null) {
+					if (counter != null) {
 						int nBestPenalty = 0;
 						if (counter.bHasMovedToNewHex) {
 							nBestPenalty += 2;
@@ -518,7 +518,7 @@ public class ActivCounterSet
 		aActivePassengerCounter.Clear();
 		bool bCPULead = false;
 		// UnityEngine.Object's bool conversion is false for both null and destroyed units.
-		if ((bool)(UnityEngine.Object)m_LeadCounter)
+		if ((bool)m_LeadCounter)
 		{
 			if (m_LeadCounter.bCPU)
 			{
@@ -568,7 +568,7 @@ public class ActivCounterSet
 		c.TakeInfantryDamage(Types.IFTResult.Breaks, Types.HeadOfBattleResult.NoEffect, Types.IFT_Source.Rout, false);
 		// This first damage is applied on every call, even before the debug-rout checks below.
 		DisplayContainer_AnimateDamage();
-		if ((UnityEngine.Object)DebugRoutModeCounter != (UnityEngine.Object)null)
+		if (DebugRoutModeCounter != null)
 		{
 			return;
 		}
@@ -578,7 +578,7 @@ public class ActivCounterSet
 			{
 				return;
 			}
-			if ((UnityEngine.Object)DebugRoutModeCounter != (UnityEngine.Object)null && (UnityEngine.Object)DebugRoutModeCounter != (UnityEngine.Object)c)
+			if (DebugRoutModeCounter != null && DebugRoutModeCounter != c)
 			{
 				DebugRoutModeCounter.bDebugRout = false;
 			}
@@ -593,7 +593,7 @@ public class ActivCounterSet
 				DisplayContainer_AnimateDamage();
 			}
 		}
-		else if ((UnityEngine.Object)DebugRoutModeCounter != (UnityEngine.Object)null)
+		else if (DebugRoutModeCounter != null)
 		{
 			DebugRoutModeCounter.bDebugRout = false;
 			DebugRoutModeCounter = null;
@@ -620,7 +620,7 @@ public class ActivCounterSet
 
 	public void ShowAquiredHex(Counter c)
 	{
-		if (!((UnityEngine.Object)c != (UnityEngine.Object)null))
+		if (!(c != null))
 		{
 			return;
 		}
@@ -651,7 +651,7 @@ public class ActivCounterSet
 		{
 			Debug.LogError((object)"Acitvateing while has activs");
 		}
-		if (!world.bDebugRoutMode && (UnityEngine.Object)DebugRoutModeCounter != (UnityEngine.Object)null)
+		if (!world.bDebugRoutMode && DebugRoutModeCounter != null)
 		{
 			DebugRoutModeCounter.bDebugRout = false;
 			DebugRoutModeCounter = null;
@@ -705,7 +705,7 @@ public class ActivCounterSet
 		}
 		// Precedence: && binds tighter than ||, so in advance and defensive fire phases the panel
 		// is shown for any player, even with a null lead.
-		if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null && m_gamePlayer.bHuman && MapStrategic.Phase == Types.Phase.PrepMovementPhase || MapStrategic.Phase == Types.Phase.AdvancePhase || MapStrategic.Phase == Types.Phase.DefensiveFirePhase)
+		if (m_LeadCounter != null && m_gamePlayer.bHuman && MapStrategic.Phase == Types.Phase.PrepMovementPhase || MapStrategic.Phase == Types.Phase.AdvancePhase || MapStrategic.Phase == Types.Phase.DefensiveFirePhase)
 		{
 			GameUI.PanelUnits.SetHex(actualCounterHex, m_LeadCounter);
 			world.ActiveHex.Show(actualCounterHex, "Activate");
@@ -858,7 +858,7 @@ public class ActivCounterSet
 				}
 			}
 		}
-		if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null)
+		if (m_LeadCounter != null)
 		{
 			return m_LeadCounter.Hunter;
 		}
@@ -959,7 +959,7 @@ public class ActivCounterSet
 		{
 			// LATW firer uses the same penalty score as the mortar firer: moved adds 2, pinned
 			// adds 2, running adds 1, and the lower score wins.
-			if ((UnityEngine.Object)m_the_LATWFirer != (UnityEngine.Object)null && item4.bCanFirerLATW)
+			if (m_the_LATWFirer != null && item4.bCanFirerLATW)
 			{
 				int nBestPenalty = 0;
 				if (m_the_LATWFirer.bHasMovedToNewHex)
@@ -992,18 +992,18 @@ public class ActivCounterSet
 					m_the_LATWFirer = item4;
 				}
 			}
-			if ((UnityEngine.Object)m_the_LATWFirer == (UnityEngine.Object)null && item4.bCanFirerLATW)
+			if (m_the_LATWFirer == null && item4.bCanFirerLATW)
 			{
 				m_the_LATWFirer = item4;
 			}
-			if ((UnityEngine.Object)m_the_FT_Firer == (UnityEngine.Object)null && item4.bHasFT && item4.bCanFire_FT)
+			if (m_the_FT_Firer == null && item4.bHasFT && item4.bCanFire_FT)
 			{
 				m_the_FT_Firer = item4;
 			}
 			// Demolition charge firer penalty: inexperienced adds 1 and running adds 1, and the
 			// lower score wins. For example, an inexperienced runner scores 2 and loses to a plain
 			// unit, which scores 0.
-			if ((UnityEngine.Object)m_the_DC_Firer != (UnityEngine.Object)null && item4.bCanFire_DC)
+			if (m_the_DC_Firer != null && item4.bCanFire_DC)
 			{
 				int nBestPenalty = 0;
 				if (m_the_DC_Firer.pInfantry.bInexperienced)
@@ -1028,7 +1028,7 @@ public class ActivCounterSet
 					m_the_DC_Firer = item4;
 				}
 			}
-			if ((UnityEngine.Object)m_the_DC_Firer == (UnityEngine.Object)null && item4.bHasDC && item4.bCanFire_DC)
+			if (m_the_DC_Firer == null && item4.bHasDC && item4.bCanFire_DC)
 			{
 				m_the_DC_Firer = item4;
 			}
@@ -1053,7 +1053,7 @@ public class ActivCounterSet
 				m_LeadCounter = item5;
 			}
 		}
-		if ((UnityEngine.Object)m_LeadCounter == (UnityEngine.Object)null && aActiveCounter.Count == 1)
+		if (m_LeadCounter == null && aActiveCounter.Count == 1)
 		{
 			m_LeadCounter = aActiveCounter[0];
 		}
@@ -1064,7 +1064,7 @@ public class ActivCounterSet
 	public string sDebugLeadCounter {
 		get {
 			string text = " ";
-			if ((UnityEngine.Object)null != (UnityEngine.Object)m_LeadCounter)
+			if (null != m_LeadCounter)
 			{
 				text = text + "(" + m_LeadCounter.getMps().ToString() + ") LeadCounter " + m_LeadCounter.sName + Environment.NewLine;
 			}
@@ -1074,7 +1074,7 @@ public class ActivCounterSet
 			}
 			foreach (Counter item in aActiveCounter)
 			{
-				if ((UnityEngine.Object)item != (UnityEngine.Object)m_LeadCounter)
+				if (item != m_LeadCounter)
 				{
 					text = text + "(" + item.getMps().ToString() + ") " + item.sName + Environment.NewLine;
 				}
@@ -1186,7 +1186,7 @@ public class ActivCounterSet
 		{
 			return false;
 		}
-		if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null && !m_LeadCounter.owningPlayer.bCPU)
+		if (m_LeadCounter != null && !m_LeadCounter.owningPlayer.bCPU)
 		{
 			foreach (Counter item in aActiveCounter)
 			{
@@ -1267,7 +1267,7 @@ public class ActivCounterSet
 
 	public void RotateTurretToZero_HunterStartsMoveAction()
 	{
-		if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+		if (m_TheVehicle != null)
 		{
 			m_TheVehicle.RotateTurretToZero();
 			m_TheVehicle.pTank.RotateGunToZero();
@@ -1276,7 +1276,7 @@ public class ActivCounterSet
 
 	public void RotateTurretTo_ActionButton(Hex h)
 	{
-		if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+		if (m_TheVehicle != null)
 		{
 			m_TheVehicle.RotateTurretTo_ActionButton(h);
 			GameUI.PanelUnits.SetHex(actualCounterHex, m_LeadCounter);
@@ -1285,7 +1285,7 @@ public class ActivCounterSet
 
 	public void RotateTurretTo_Hunter_Action(Types.VehicleDirection _newTurretDirection)
 	{
-		if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+		if (m_TheVehicle != null)
 		{
 			m_TheVehicle.RotateTurretTo_CPU(_newTurretDirection);
 			if (m_TheVehicle.owningPlayer.bCPU)
@@ -1301,7 +1301,7 @@ public class ActivCounterSet
 
 	public bool isHexInTCA(Hex h)
 	{
-		if ((UnityEngine.Object)m_TheVehicle == (UnityEngine.Object)null)
+		if (m_TheVehicle == null)
 		{
 			return true;
 		}
@@ -1369,11 +1369,11 @@ public class ActivCounterSet
 		{
 			// During a hatch action the lead is skipped, so its own hatch change is not
 			// overwritten.
-			if ((UnityEngine.Object)item == (UnityEngine.Object)LeadCounter && !bIsHatchAction)
+			if (item == LeadCounter && !bIsHatchAction)
 			{
 				item.HandleLastVehicleHatch();
 			}
-			else if ((UnityEngine.Object)item != (UnityEngine.Object)LeadCounter)
+			else if (item != LeadCounter)
 			{
 				item.HandleLastVehicleHatch();
 			}
@@ -1557,7 +1557,7 @@ public class ActivCounterSet
 				break;
 			}
 		}
-		if ((UnityEngine.Object)counter != (UnityEngine.Object)null)
+		if (counter != null)
 		{
 			counter.pTank.LimberUnlimber();
 			counter.pTank.setWeaponsTo_Has_Fired();
@@ -1574,7 +1574,7 @@ public class ActivCounterSet
 
 	public bool bCanGrab()
 	{
-		if ((UnityEngine.Object)actualCounterHex.GetUnmannedGun() != (UnityEngine.Object)null)
+		if (actualCounterHex.GetUnmannedGun() != null)
 		{
 			foreach (Counter item in aActiveCounter)
 			{
@@ -1589,7 +1589,7 @@ public class ActivCounterSet
 
 	public void TryPicUpGunFromGround(Counter cGun)
 	{
-		if (!((UnityEngine.Object)cGun != (UnityEngine.Object)null))
+		if (!(cGun != null))
 		{
 			return;
 		}
@@ -1612,7 +1612,7 @@ public class ActivCounterSet
 	public void Grab()
 	{
 		Counter unmannedGun = actualCounterHex.GetUnmannedGun();
-		if (!((UnityEngine.Object)unmannedGun != (UnityEngine.Object)null))
+		if (!(unmannedGun != null))
 		{
 			return;
 		}
@@ -1796,7 +1796,7 @@ public class ActivCounterSet
 	{
 		bool bPathFound = false;
 		bool bError = false;
-		if ((UnityEngine.Object)m_LeadCounter == (UnityEngine.Object)null)
+		if (m_LeadCounter == null)
 		{
 			Debug.LogError((object)("m_LeadCounter Null " + world.sPhase));
 			bError = true;
@@ -1818,7 +1818,7 @@ public class ActivCounterSet
 			{
 				foreach (Counter item in aActiveCounter)
 				{
-					if ((UnityEngine.Object)item != (UnityEngine.Object)m_LeadCounter)
+					if (item != m_LeadCounter)
 					{
 						item.getPath(h, nDirection, ref usedMPs, ref leftMPs);
 					}
@@ -1847,7 +1847,7 @@ public class ActivCounterSet
 					counter = item.theGunManned;
 				}
 			}
-			if ((UnityEngine.Object)counter == (UnityEngine.Object)null)
+			if (counter == null)
 			{
 				Debug.Log((object)"theGun==null in makePathFollowLine");
 				return;
@@ -1860,7 +1860,7 @@ public class ActivCounterSet
 		m_LeadCounter.makePathFollowLine(nDirection);
 		foreach (Counter item2 in aActiveCounter)
 		{
-			if ((UnityEngine.Object)item2 != (UnityEngine.Object)m_LeadCounter)
+			if (item2 != m_LeadCounter)
 			{
 				m_LeadCounter.CopyPathInTo(item2);
 			}
@@ -1905,7 +1905,7 @@ public class ActivCounterSet
 
 	public bool bIsLeadCounter(Counter c)
 	{
-		return (UnityEngine.Object)c == (UnityEngine.Object)m_LeadCounter;
+		return c == m_LeadCounter;
 	}
 
 	/// <summary>
@@ -2257,7 +2257,7 @@ public class ActivCounterSet
 		// total of moving units is stored on the lead.
 		foreach (Counter item6 in aActiveCounter)
 		{
-			if (!item6.bIsGun && (UnityEngine.Object)item6 != (UnityEngine.Object)LeadCounter)
+			if (!item6.bIsGun && item6 != LeadCounter)
 			{
 				nMoving += item6.MoveTo(moveTargetHex, _nDirection, _MoveActionType, nCounter, m_LeadCounter, turretDirection);
 				nCounter++;
@@ -2265,7 +2265,7 @@ public class ActivCounterSet
 		}
 		foreach (Counter item7 in aActiveCounter)
 		{
-			if (!item7.bIsGun && (UnityEngine.Object)item7 == (UnityEngine.Object)LeadCounter)
+			if (!item7.bIsGun && item7 == LeadCounter)
 			{
 				nMoving += item7.MoveTo(moveTargetHex, _nDirection, _MoveActionType, nCounter, m_LeadCounter, turretDirection);
 				nCounter++;
@@ -2353,11 +2353,11 @@ public class ActivCounterSet
 
 	public void ShowEndOfRout(Hex Target, Types.RoutType routType)
 	{
-		if ((UnityEngine.Object)world.ResultFlyerPrefab != (UnityEngine.Object)null)
+		if (world.ResultFlyerPrefab != null)
 		{
 			int nDiceC_TH = 0;
 			ResultFlyer resultFlyer = world.CreateResultFlyer(Target, ref nDiceC_TH);
-			if ((UnityEngine.Object)resultFlyer != (UnityEngine.Object)null)
+			if (resultFlyer != null)
 			{
 				Vector3 center = Target.center;
 				resultFlyer.FlyToTarget(routType, center, nDiceC_TH, 0f);
@@ -2507,7 +2507,7 @@ public class ActivCounterSet
 				bCanAdvance = true;
 			}
 		}
-		if (!bCanAdvance && (UnityEngine.Object)h.AdvancePossibleHex != (UnityEngine.Object)null)
+		if (!bCanAdvance && h.AdvancePossibleHex != null)
 		{
 			h.AdvancePossibleHex.Hide();
 		}
@@ -2652,7 +2652,7 @@ public class ActivCounterSet
 		bool bBattleHardenedHero = false;
 		Types.VehicleStatusResult vehicleStatusResult = Types.VehicleStatusResult.Miss;
 		CreateDisplayContainer();
-		if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+		if (m_TheVehicle != null)
 		{
 			Hex hex = m_TheVehicle.actualCounterHex;
 			world.CameraManager.SetCamera(m_TheVehicle, Types.CameraCounterType.Fire, h);
@@ -2761,7 +2761,7 @@ public class ActivCounterSet
 			{
 			case Types.ActionType.Fire_MTR:
 				counter = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_MTR, range);
-				if ((UnityEngine.Object)counter != (UnityEngine.Object)null)
+				if (counter != null)
 				{
 					theTable.Desc_MainGun_InfantryToHit(h, range, counter, FireActionType, MoveActionTypeCPU, ref bToHitFlag, ref bToHitFlag, ref nDiceC_TH, ref sResultDescription, true, false, ref adjusterBraveHeroFirer);
 					SetFireDescription(sResultDescription, hex2, h, counter);
@@ -2772,7 +2772,7 @@ public class ActivCounterSet
 					counter.AquireTarget(FireActionType, h);
 					counter.Infantry_SetToHasFiredThisTurn(1, FireActionType, bBattleHardenedHero, pSmallWeaponUsed, null, false);
 					counter.SetStatus("ActiveCounter Infantry MTR FireAt");
-					if ((UnityEngine.Object)counter != (UnityEngine.Object)null && counter.owningPlayer.bCPU)
+					if (counter != null && counter.owningPlayer.bCPU)
 					{
 						counter.Hunter.SetCanSecondFire_AfterFire();
 					}
@@ -2785,7 +2785,7 @@ public class ActivCounterSet
 			case Types.ActionType.Fire_Smoke:
 				counter = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_Smoke, range);
 				// As in the mortar case, nothing is fired when no smoke firer qualifies.
-				if ((UnityEngine.Object)counter == (UnityEngine.Object)null)
+				if (counter == null)
 				{
 					Debug.LogWarning((object)("the_Smoke_Firer == null " + range.ToString() + " " + h.sName));
 					break;
@@ -2799,7 +2799,7 @@ public class ActivCounterSet
 				counter.AquireTarget(FireActionType, h);
 				counter.Infantry_SetToHasFiredThisTurn(1, FireActionType, bBattleHardenedHero, pSmallWeaponUsed, null, false);
 				counter.SetStatus("ActiveCounter Infantry MTR FireAt");
-				if ((UnityEngine.Object)counter != (UnityEngine.Object)null && counter.owningPlayer.bCPU)
+				if (counter != null && counter.owningPlayer.bCPU)
 				{
 					counter.Hunter.SetCanSecondFire_AfterFire();
 				}
@@ -2807,7 +2807,7 @@ public class ActivCounterSet
 			case Types.ActionType.Fire_LATW:
 			case Types.ActionType.Fire_LATW_OutDoor:
 				// The description is built only once an LATW firer is known.
-				if ((UnityEngine.Object)m_the_LATWFirer != (UnityEngine.Object)null)
+				if (m_the_LATWFirer != null)
 				{
 					theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, range, m_the_LATWFirer, m_the_LATWFirer.actualCounterHex, FireActionType, ref nDiceC_TH, ref sResultDescription, true, ref adjusterBraveHeroFirer, false);
 					SetFireDescription(sResultDescription, hex2, h, m_the_LATWFirer);
@@ -2815,7 +2815,7 @@ public class ActivCounterSet
 					h.TheVehicleInHex.TakeVehicleDamage(FireActionType, vehicleStatusResult, IsMalfunctionGun, IsKillTheCrew, Types.VehicleSource.LATW);
 					SetFiring_Leader_HeroToHasFired(adjusterBraveHeroFirer);
 					m_the_LATWFirer.InfantryFireAt(h, nDiceC, nDiceD, range, FireActionType, pSWUsed, false, ref bBattleHardenedHero, null);
-					if ((UnityEngine.Object)m_the_LATWFirer != (UnityEngine.Object)null)
+					if (m_the_LATWFirer != null)
 					{
 						m_the_LATWFirer.Infantry_SetToHasFiredThisTurn(1, FireActionType, bBattleHardenedHero, pSWUsed, null, false);
 						m_the_LATWFirer.SetStatus("ActiveCounter Infantry LATW FireAt");
@@ -2828,7 +2828,7 @@ public class ActivCounterSet
 				else
 				{
 					Debug.Log((object)"m_the_LATWFirer == null");
-					if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null && m_LeadCounter.owningPlayer.bCPU)
+					if (m_LeadCounter != null && m_LeadCounter.owningPlayer.bCPU)
 					{
 						m_LeadCounter.Hunter.SetToDone();
 					}
@@ -2841,7 +2841,7 @@ public class ActivCounterSet
 				m_the_FT_Firer.InfantryFireAt(h, nDiceA, nDiceB, range, FireActionType, pSmallWeaponUsed, false, ref bBattleHardenedHero, null);
 				m_the_FT_Firer.Infantry_SetToHasFiredThisTurn(1, FireActionType, bBattleHardenedHero, pSmallWeaponUsed, null, false);
 				m_the_FT_Firer.SetStatus("ActiveCounter Infantry LATW FireAt");
-				if ((UnityEngine.Object)m_the_FT_Firer != (UnityEngine.Object)null && m_the_FT_Firer.owningPlayer.bCPU)
+				if (m_the_FT_Firer != null && m_the_FT_Firer.owningPlayer.bCPU)
 				{
 					m_the_FT_Firer.Hunter.SetCanSecondFire_AfterFire();
 				}
@@ -2850,7 +2850,7 @@ public class ActivCounterSet
 				theTable.Calc_FirePower_DC(ref sFireResultDesc, h, range, m_the_DC_Firer, ref pSmallWeaponUsed, MoveActionTypeCPU, FireActionType, ref Calc_FirePower, ref DRM, ref nWeaponMalFunction, ref bFireFlag1, ref bFireFlag2, false, ref sResultDescription, true);
 				// The demolition charge is placed as an object and destroyed from the firer's
 				// inventory, so a second throw cannot reuse it.
-				if (Calc_FirePower > 0f && (UnityEngine.Object)pSmallWeaponUsed != (UnityEngine.Object)null)
+				if (Calc_FirePower > 0f && pSmallWeaponUsed != null)
 				{
 					SetFireDescription(sResultDescription, hex2, h, m_the_DC_Firer);
 					setBulletInfo_For_Hex(h, false, false, false, false, true);
@@ -2859,7 +2859,7 @@ public class ActivCounterSet
 					pSmallWeaponUsed.SetDCDestroid();
 					m_the_DC_Firer.pInfantry.DropOneSmallWeaponSilentDestroy(pSmallWeaponUsed);
 					m_the_DC_Firer.SetStatus("ActiveCounter DC FireAt");
-					if ((UnityEngine.Object)m_the_DC_Firer != (UnityEngine.Object)null && m_the_DC_Firer.owningPlayer.bCPU)
+					if (m_the_DC_Firer != null && m_the_DC_Firer.owningPlayer.bCPU)
 					{
 						m_the_DC_Firer.Hunter.SetCanSecondFire_AfterFire();
 					}
@@ -2873,7 +2873,7 @@ public class ActivCounterSet
 			{
 				Counter counter2 = Functions.GetBestSniper(FireActionType, aActiveCounter, range);
 				theTable.Calc_FirePower_IFT(ref sFireResultDesc, h, range, aActiveCounter, MoveActionTypeCPU, FireActionType, ref Calc_FirePower, ref DRM, ref nWeaponMalFunction, ref nDRM, ref bFireFlag1, ref bFireFlag2, false, ref sResultDescription, true, aMG, ref adjusterBraveHeroFirer);
-				if (!(Calc_FirePower > 0f) || !((UnityEngine.Object)counter2 != (UnityEngine.Object)null))
+				if (!(Calc_FirePower > 0f) || !(counter2 != null))
 				{
 					break;
 				}
@@ -2913,12 +2913,12 @@ public class ActivCounterSet
 					{
 						Malfunction_MG_RandomSelection(nDiceA, nDiceB, aMG, actualCounterHex);
 					}
-					if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null && m_LeadCounter.owningPlayer.bCPU)
+					if (m_LeadCounter != null && m_LeadCounter.owningPlayer.bCPU)
 					{
 						m_LeadCounter.Hunter.SetCanSecondFire_AfterFire();
 					}
 				}
-				else if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null && m_LeadCounter.owningPlayer.bCPU)
+				else if (m_LeadCounter != null && m_LeadCounter.owningPlayer.bCPU)
 				{
 					m_LeadCounter.Hunter.SetToDone();
 				}
@@ -2937,7 +2937,7 @@ public class ActivCounterSet
 
 	private void SetFiring_Leader_HeroToHasFired(Counter FiringLeader)
 	{
-		if ((UnityEngine.Object)FiringLeader != (UnityEngine.Object)null)
+		if (FiringLeader != null)
 		{
 			FiringLeader.ShowFlyingStars();
 			FiringLeader.Leader_SetToHasFiredThisTurn();
@@ -3284,7 +3284,7 @@ public class ActivCounterSet
 				string sFireResultDesc2 = "";
 				world.CameraManager.SetCamera(theSniper, Types.CameraCounterType.FirstFire, h);
 				theTable.Calc_FirePower_IFT(ref sFireResultDesc2, h, nRange2, firstFireGroup.aFiringCounter, LeadCounterMoveActionType, FireCA2, ref Calc_FirePower, ref DRM, ref nWeaponMalFunction2, ref nDRM2, ref bFireFlag3, ref bFireFlag4, true, ref sResultDescription2, true, aMG, ref adjusterBraveHeroFirer);
-				if (Calc_FirePower > 0f && (UnityEngine.Object)theSniper != (UnityEngine.Object)null)
+				if (Calc_FirePower > 0f && theSniper != null)
 				{
 					SetFireDescription(sResultDescription2, firerHex2, h, theSniper);
 					theTable.Calc_Apply_IFTResult(h, FireCA2, null, null, fraction, nDiceA, nDiceB, sFireResultDesc2, Calc_FirePower, DRM, Calc_FirePower, nWeaponMalFunction2, nDRM2, bFireFlag3, bFireFlag4, false, true);
@@ -3308,7 +3308,7 @@ public class ActivCounterSet
 				vehicleStatusResult2 = theTable.Calc_AP_HE_Hit(theLATWFirer, theLATWFirer.actualCounterHex, ref pSWUsed, h, nRange3, FireCA3, nDiceA, nDiceB, nDiceC, nDiceD, ref IsMalfunctionGun, ref IsKillTheCrew, LeadCounterMoveActionType, ref TK);
 				h.TheVehicleInHex.TakeVehicleDamage(FireCA3, vehicleStatusResult2, IsMalfunctionGun, IsKillTheCrew, Types.VehicleSource.LATW);
 				theLATWFirer.InfantryFireAt(h, nDiceC, nDiceD, nRange3, FireCA3, pSWUsed, false, ref bBattleHardenedHero, null);
-				if ((UnityEngine.Object)theLATWFirer != (UnityEngine.Object)null)
+				if (theLATWFirer != null)
 				{
 					theLATWFirer.Infantry_SetToHasFiredThisTurn(1, FireCA3, bBattleHardenedHero, pSWUsed, null, true);
 					theLATWFirer.SetStatus("First Fire LATW");
@@ -4040,7 +4040,7 @@ public class ActivCounterSet
 		case Types.ActionType.Fire_FT_Infantry:
 		{
 			pSmallWeapon pSmallWeapon3 = null;
-			if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+			if (m_TheVehicle != null)
 			{
 				theTable.Calc_FirePower_FlameThrower(ref sDRM, h, nRange, m_TheVehicle, ref pSmallWeapon3, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
 				if (calc_FirePower >= 1f)
@@ -4049,7 +4049,7 @@ public class ActivCounterSet
 					fireAttackDescription.bCanFire = true;
 				}
 			}
-			else if ((UnityEngine.Object)m_the_FT_Firer != (UnityEngine.Object)null)
+			else if (m_the_FT_Firer != null)
 			{
 				theTable.Calc_FirePower_FlameThrower(ref sDRM, h, nRange, m_the_FT_Firer, ref pSmallWeapon3, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
 				if (calc_FirePower >= 1f)
@@ -4063,7 +4063,7 @@ public class ActivCounterSet
 		case Types.ActionType.Fire_DC:
 		{
 			pSmallWeapon pSmallWeapon2 = null;
-			if ((UnityEngine.Object)m_the_DC_Firer != (UnityEngine.Object)null)
+			if (m_the_DC_Firer != null)
 			{
 				theTable.Calc_FirePower_DC(ref sDRM, h, nRange, m_the_DC_Firer, ref pSmallWeapon2, MoveActionType, actionType, ref calc_FirePower, ref FireRate, ref DRM, ref bBuildingDefense, ref errorSniper, false, ref sFireDescription, true);
 				if (calc_FirePower >= 1f)
@@ -4081,7 +4081,7 @@ public class ActivCounterSet
 			fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, nRange, m_TheVehicle, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 			break;
 		case Types.ActionType.Fire_Smoke:
-			if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+			if (m_TheVehicle != null)
 			{
 				theTable.Desc_MainGun_Smoke_ToHit(actionType, h, m_nTempRangeForButton, m_TheVehicle, ref pSWUsed, MoveActionType, ref bUnused, ref nDiceC_TH, ref sFireDescription, true);
 				fireAttackDescription = new Types.FireAttackDescription(h);
@@ -4090,7 +4090,7 @@ public class ActivCounterSet
 			else
 			{
 				Counter counter = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_Smoke, m_nTempRangeForButton);
-				if ((UnityEngine.Object)counter != (UnityEngine.Object)null)
+				if (counter != null)
 				{
 					theTable.Desc_MainGun_Smoke_ToHit(actionType, h, m_nTempRangeForButton, counter, ref pSWUsed, MoveActionType, ref bUnused, ref nDiceC_TH, ref sFireDescription, true);
 					fireAttackDescription = new Types.FireAttackDescription(h);
@@ -4114,14 +4114,14 @@ public class ActivCounterSet
 			fireAttackDescription = theTable.Desc_MainGun_VehicleAPHEToHit(h, null, Types.VehicleDirection.undefined, m_nTempRangeForButton, m_TheVehicle, m_TheVehicle.actualCounterHex, Types.ActionType.Fire_HE_Vehicle, ref nDiceC_TH, ref sFireDescription, true, ref adjusterBraveHeroFirer, false);
 			break;
 		case Types.ActionType.Fire_MTR:
-			if ((UnityEngine.Object)m_TheVehicle != (UnityEngine.Object)null)
+			if (m_TheVehicle != null)
 			{
 				fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, m_TheVehicle, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 			}
 			else
 			{
 				Counter counter2 = Get_Best_MTR_InfantryFirer(aActiveCounter, Types.ActionType.Fire_MTR, nRange);
-				if ((UnityEngine.Object)counter2 != (UnityEngine.Object)null)
+				if (counter2 != null)
 				{
 					fireAttackDescription = theTable.Desc_MainGun_InfantryToHit(h, m_nTempRangeForButton, counter2, actionType, MoveActionType, ref bUnused, ref bUnused, ref nDiceC_TH, ref sFireDescription, true, false, ref adjusterBraveHeroFirer);
 				}
@@ -4193,7 +4193,7 @@ public class ActivCounterSet
 			}
 		}
 		// A missing gun only clears the text; PushGunCheckEnd still runs with a null gun.
-		if ((UnityEngine.Object)counter == (UnityEngine.Object)null)
+		if (counter == null)
 		{
 			sPushGunDescription = "";
 		}
@@ -4207,7 +4207,7 @@ public class ActivCounterSet
 	public void ActivateTheVehicle(Counter _theVehicle)
 	{
 		Activate(_theVehicle);
-		if ((UnityEngine.Object)m_LeadCounter != (UnityEngine.Object)null)
+		if (m_LeadCounter != null)
 		{
 			GameUI.PanelUnits.SetHex(m_LeadCounter.actualCounterHex, m_LeadCounter);
 		}
