@@ -130,7 +130,7 @@ public class ActivCounterSet
 				text = text + item.sDebugName + Environment.NewLine;
 			}
 		}
-		Debug.Log((object)text);
+		Debug.Log(text);
 	}
 
 	private bool bIsHtoH {
@@ -154,9 +154,9 @@ public class ActivCounterSet
 			text = text + item.sName + Environment.NewLine;
 		}
 		if (text == "") {
-			Debug.Log((object)"aActivePassengerCounter empty");
+			Debug.Log("aActivePassengerCounter empty");
 		} else {
-			Debug.Log((object)text);
+			Debug.Log(text);
 		}
 	}
 
@@ -375,7 +375,7 @@ public class ActivCounterSet
 	public bool bMoving {
 		get {
 			if (aActiveCounter.Count == 0) {
-				Debug.LogError((object)"No Counter in bMoving");
+				Debug.LogError("No Counter in bMoving");
 				return false;
 			}
 			foreach (Counter item in aActiveCounter) {
@@ -392,7 +392,7 @@ public class ActivCounterSet
 			if (aActiveCounter.Count == 0) {
 				// With an empty selection this reports true, so callers treat it as already moved
 				// and deny moves that depend on not having moved.
-				Debug.LogError((object)"No Counter in bMoving");
+				Debug.LogError("No Counter in bMoving");
 				return true;
 			}
 			foreach (Counter item in aActiveCounter) {
@@ -407,7 +407,7 @@ public class ActivCounterSet
 	public void DeactivatePassenger(Counter c)
 	{
 		if (!aActivePassengerCounter.Contains(c)) {
-			Debug.Log((object)"DeactivatePassenger deactivate not found");
+			Debug.Log("DeactivatePassenger deactivate not found");
 		} else {
 			aActivePassengerCounter.Remove(c);
 		}
@@ -416,10 +416,10 @@ public class ActivCounterSet
 	public void ActivatePassenger(Counter c)
 	{
 		if (aActivePassengerCounter.Contains(c)) {
-			Debug.Log((object)"ActivatePassenger activate found in list");
+			Debug.Log("ActivatePassenger activate found in list");
 			return;
 		}
-		Debug.Log((object)("ActivatePassenger Add " + c.sName));
+		Debug.Log("ActivatePassenger Add " + c.sName);
 		aActivePassengerCounter.Add(c);
 	}
 
@@ -441,7 +441,7 @@ public class ActivCounterSet
 				world.ActiveHex.Hide("DeActivateForExit");
 				return true;
 			} catch {
-				Debug.Log((object)("Error DeActivateForExit " + c.sName));
+				Debug.Log("Error DeActivateForExit " + c.sName);
 			}
 		}
 		return false;
@@ -450,7 +450,7 @@ public class ActivCounterSet
 	{
 		if (m_bBusy)
 		{
-			Debug.LogError((object)"busy while DeActivate ");
+			Debug.LogError("busy while DeActivate ");
 		}
 		m_bBusy = true;
 		// The outer check runs before the removal, so it still holds for the last unit. The inner
@@ -550,7 +550,7 @@ public class ActivCounterSet
 		{
 			if (((bool)world.bIsMe && bCPULead) && world.Phase != Types.Phase.Undefinde && world.Phase != Types.Phase.RoutPhase)
 			{
-				Debug.LogWarning((object)(" CPU counter when player is human " + world.sPhase));
+				Debug.LogWarning(" CPU counter when player is human " + world.sPhase);
 			}
 			HideAllFog();
 		}
@@ -645,11 +645,11 @@ public class ActivCounterSet
 		}
 		if (m_gamePlayer.bCPU && m_bBusy)
 		{
-			Debug.LogError((object)"busy while Activate ");
+			Debug.LogError("busy while Activate ");
 		}
 		if (m_gamePlayer.bCPU && bHasActives)
 		{
-			Debug.LogError((object)"Acitvateing while has activs");
+			Debug.LogError("Acitvateing while has activs");
 		}
 		if (!world.bDebugRoutMode && DebugRoutModeCounter != null)
 		{
@@ -723,16 +723,16 @@ public class ActivCounterSet
 	{
 		if (m_bBusy)
 		{
-			Debug.LogError((object)"busy while ActivateRange ");
+			Debug.LogError("busy while ActivateRange ");
 		}
 		m_bBusy = true;
 		if (bHasActives)
 		{
-			Debug.LogError((object)"ActivateRange while has activs");
+			Debug.LogError("ActivateRange while has activs");
 		}
 		if (aCounter.Count == 0)
 		{
-			Debug.LogError((object)"ActivateRange no Counter in List");
+			Debug.LogError("ActivateRange no Counter in List");
 			m_bBusy = false;
 			return;
 		}
@@ -760,7 +760,7 @@ public class ActivCounterSet
 		{
 			if (world.bIsMe)
 			{
-				Debug.LogError((object)(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString()));
+				Debug.LogError(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString());
 			}
 		}
 		foreach (Counter item3 in aActiveCounter)
@@ -787,15 +787,15 @@ public class ActivCounterSet
 	{
 		if (m_gamePlayer.bCPU && m_bBusy)
 		{
-			Debug.LogError((object)"busy while Activate ");
+			Debug.LogError("busy while Activate ");
 		}
 		if (m_gamePlayer.bCPU && bHasActives)
 		{
-			Debug.LogError((object)"Acitvateing while has activs");
+			Debug.LogError("Acitvateing while has activs");
 		}
 		if (aActiveCounter.Contains(hu.theCounter))
 		{
-			Debug.Log((object)"Allready Activated");
+			Debug.Log("Allready Activated");
 			return null;
 		}
 		m_bBusy = true;
@@ -862,7 +862,7 @@ public class ActivCounterSet
 		{
 			return m_LeadCounter.Hunter;
 		}
-		Debug.Log((object)("no leadhunter Activated " + hu.sDebugName));
+		Debug.Log("no leadhunter Activated " + hu.sDebugName);
 		return null;
 	}
 
@@ -870,16 +870,16 @@ public class ActivCounterSet
 	{
 		if (m_gamePlayer.bCPU && m_bBusy)
 		{
-			Debug.LogError((object)"busy while ActivateRange ");
+			Debug.LogError("busy while ActivateRange ");
 		}
 		m_bBusy = true;
 		if (m_gamePlayer.bCPU && bHasActives)
 		{
-			Debug.LogError((object)"ActivateRange while has activs");
+			Debug.LogError("ActivateRange while has activs");
 		}
 		if (aHunter.Count == 0)
 		{
-			Debug.LogError((object)"ActivateRange no Hunter in List");
+			Debug.LogError("ActivateRange no Hunter in List");
 			m_bBusy = false;
 			return null;
 		}
@@ -901,7 +901,7 @@ public class ActivCounterSet
 		getLeadCounter();
 		if (m_nMovingSquads > 3 || m_nMovingSMCs > 2)
 		{
-			Debug.LogError((object)(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString()));
+			Debug.LogError(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString());
 		}
 		if (world.Phase == Types.Phase.AdvancePhase || world.Phase == Types.Phase.PrepMovementPhase)
 		{
@@ -931,7 +931,7 @@ public class ActivCounterSet
 	{
 		if (aActiveCounter.Count == 0)
 		{
-			Debug.LogError((object)"No Counter in getLeadCounter");
+			Debug.LogError("No Counter in getLeadCounter");
 			m_LeadCounter = null;
 			return;
 		}
@@ -1798,17 +1798,17 @@ public class ActivCounterSet
 		bool bError = false;
 		if (m_LeadCounter == null)
 		{
-			Debug.LogError((object)("m_LeadCounter Null " + world.sPhase));
+			Debug.LogError("m_LeadCounter Null " + world.sPhase);
 			bError = true;
 		}
 		if (h == null)
 		{
-			Debug.LogError((object)("h Null " + world.sPhase));
+			Debug.LogError("h Null " + world.sPhase);
 			bError = true;
 		}
 		if (!bError && aActiveCounter.Count == 0)
 		{
-			Debug.LogError((object)("aActiveCounter.Count==0" + world.sPhase + " " + m_LeadCounter.sName));
+			Debug.LogError("aActiveCounter.Count==0" + world.sPhase + " " + m_LeadCounter.sName);
 			bError = true;
 		}
 		if (!bError)
@@ -1829,7 +1829,7 @@ public class ActivCounterSet
 		{
 			foreach (Counter item2 in aActiveCounter)
 			{
-				Debug.LogError((object)item2.sName);
+				Debug.LogError(item2.sName);
 			}
 		}
 		return bPathFound;
@@ -1849,7 +1849,7 @@ public class ActivCounterSet
 			}
 			if (counter == null)
 			{
-				Debug.Log((object)"theGun==null in makePathFollowLine");
+				Debug.Log("theGun==null in makePathFollowLine");
 				return;
 			}
 			// When pushing a gun, only the gun gets the lead's path and draws the line.
@@ -2032,17 +2032,17 @@ public class ActivCounterSet
 		m_bBusy = true;
 		if (moveTargetHex == null || actualCounterHex == null)
 		{
-			Debug.LogError((object)"actualCounterHex  null in moveTo");
+			Debug.LogError("actualCounterHex  null in moveTo");
 			m_bBusy = false;
 			return null;
 		}
 		if (m_nMovingSquads > 3 || m_nMovingSMCs > 2)
 		{
-			Debug.LogError((object)(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString()));
+			Debug.LogError(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString());
 		}
 		if (aActiveCounter.Count == 0)
 		{
-			Debug.LogError((object)"No Counter in moveTo");
+			Debug.LogError("No Counter in moveTo");
 			m_bBusy = false;
 			return null;
 		}
@@ -2221,7 +2221,7 @@ public class ActivCounterSet
 				}
 				else
 				{
-					Debug.Log((object)"FirstFire No Path");
+					Debug.Log("FirstFire No Path");
 				}
 				moveTargetHex = hex4;
 				// Precedence: this is true for every type except PushGun, so push moves keep their
@@ -2364,12 +2364,12 @@ public class ActivCounterSet
 			}
 			else
 			{
-				Debug.LogError((object)"fhr null");
+				Debug.LogError("fhr null");
 			}
 		}
 		else
 		{
-			Debug.LogError((object)"ResultFlyerPrefab null");
+			Debug.LogError("ResultFlyerPrefab null");
 		}
 	}
 
@@ -2438,7 +2438,7 @@ public class ActivCounterSet
 	{
 		if (m_bBusy)
 		{
-			Debug.Log((object)"busy in rout");
+			Debug.Log("busy in rout");
 			return;
 		}
 		m_bBusy = true;
@@ -2446,15 +2446,15 @@ public class ActivCounterSet
 		// These checks only log and do not return, so null hexes throw further down.
 		if (moveTargetHex == null || actualCounterHex == null)
 		{
-			Debug.LogError((object)"actualCounterHex  null in routTo");
+			Debug.LogError("actualCounterHex  null in routTo");
 		}
 		if (m_nMovingSquads > 3 || m_nMovingSMCs > 2)
 		{
-			Debug.LogError((object)(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString()));
+			Debug.LogError(actualCounterHex.sName + " Squads " + m_nMovingSquads.ToString() + " Leader " + m_nMovingSMCs.ToString());
 		}
 		if (aActiveCounter.Count == 0)
 		{
-			Debug.LogError((object)"No Counter in moveTo");
+			Debug.LogError("No Counter in moveTo");
 		}
 		foreach (Counter item in aActiveCounter)
 		{
@@ -2486,7 +2486,7 @@ public class ActivCounterSet
 		}
 		if (moveTargetHex.bOverstacked(m_fraction, m_nMovingSMCs, m_nMovingSquads))
 		{
-			Debug.LogWarning((object)("Rout to " + m_LeadCounter.routDirectionType.ToString() + " Overstack in " + moveTargetHex.sName));
+			Debug.LogWarning("Rout to " + m_LeadCounter.routDirectionType.ToString() + " Overstack in " + moveTargetHex.sName);
 		}
 		int nCounter = 0;
 		foreach (Counter item2 in aActiveCounter)
@@ -2574,7 +2574,7 @@ public class ActivCounterSet
 	{
 		nExtraDice = 0;
 		nExtraHighDice = 3;
-		Debug.Log((object)"Extra High Dice ");
+		Debug.Log("Extra High Dice ");
 	}
 
 	private void SetExtraHighDice(ref int nDiceA, ref int nDiceB)
@@ -2591,7 +2591,7 @@ public class ActivCounterSet
 	{
 		nExtraHighDice = 0;
 		nExtraDice = 3;
-		Debug.Log((object)("Extra Dice " + nExtraDice.ToString()));
+		Debug.Log("Extra Dice " + nExtraDice.ToString());
 	}
 
 	private void SetExtraDice(ref int nDiceA, ref int nDiceB)
@@ -2616,7 +2616,7 @@ public class ActivCounterSet
 		string sResultDescription = "";
 		if (h == null || actualCounterHex == null)
 		{
-			Debug.Log((object)("Fire At Null" + FireActionType.ToString() + " " + sDebugLeadCounter));
+			Debug.Log("Fire At Null" + FireActionType.ToString() + " " + sDebugLeadCounter);
 			return;
 		}
 		m_bFiring = true;
@@ -2779,7 +2779,7 @@ public class ActivCounterSet
 				}
 				else
 				{
-					Debug.LogWarning((object)("the_MTR_Firer == null " + range.ToString() + " " + h.sName));
+					Debug.LogWarning("the_MTR_Firer == null " + range.ToString() + " " + h.sName);
 				}
 				break;
 			case Types.ActionType.Fire_Smoke:
@@ -2787,7 +2787,7 @@ public class ActivCounterSet
 				// As in the mortar case, nothing is fired when no smoke firer qualifies.
 				if (counter == null)
 				{
-					Debug.LogWarning((object)("the_Smoke_Firer == null " + range.ToString() + " " + h.sName));
+					Debug.LogWarning("the_Smoke_Firer == null " + range.ToString() + " " + h.sName);
 					break;
 				}
 				theTable.Desc_MainGun_Smoke_ToHit(Types.ActionType.Fire_Smoke, h, range, counter, ref pSmallWeaponUsed, Types.ActionType.undefinded, ref bToHitFlag, ref nDiceC_TH, ref sResultDescription, true);
@@ -2827,7 +2827,7 @@ public class ActivCounterSet
 				}
 				else
 				{
-					Debug.Log((object)"m_the_LATWFirer == null");
+					Debug.Log("m_the_LATWFirer == null");
 					if (m_LeadCounter != null && m_LeadCounter.owningPlayer.bCPU)
 					{
 						m_LeadCounter.Hunter.SetToDone();
@@ -2866,7 +2866,7 @@ public class ActivCounterSet
 				}
 				else
 				{
-					Debug.Log((object)("Not Throw DC " + Calc_FirePower.ToString() + " " + m_the_DC_Firer.sName));
+					Debug.Log("Not Throw DC " + Calc_FirePower.ToString() + " " + m_the_DC_Firer.sName);
 				}
 				break;
 			case Types.ActionType.Fire_Sniper:
@@ -3000,14 +3000,14 @@ public class ActivCounterSet
 			{
 				if (world.bDebugDisplayResult && world.bIsMe)
 				{
-					Debug.LogWarning((object)("Not animated " + item3.sName));
+					Debug.LogWarning("Not animated " + item3.sName);
 				}
 				item3.AnimateDamage();
 			}
 		}
 		if (world.bDebugDisplayResult && aUnanimated.Count == 0)
 		{
-			Debug.Log((object)"Ok all animated ");
+			Debug.Log("Ok all animated ");
 		}
 		return bHasDisplayContainers();
 	}
@@ -3025,7 +3025,7 @@ public class ActivCounterSet
 	{
 		if (m_actualDisplayContainer == null)
 		{
-			Debug.LogError((object)"actualDisplayContainer == null  use CreateDisplayContainer()");
+			Debug.LogError("actualDisplayContainer == null  use CreateDisplayContainer()");
 			return;
 		}
 		m_actualDisplayContainer.AnimateDamage();
@@ -3035,7 +3035,7 @@ public class ActivCounterSet
 	{
 		if (m_actualDisplayContainer == null)
 		{
-			Debug.LogError((object)"actualDisplayContainer == null  use CreateDisplayContainer()");
+			Debug.LogError("actualDisplayContainer == null  use CreateDisplayContainer()");
 			return;
 		}
 		m_actualDisplayContainer.setBulletInfo_For_Infantry(pInfantry, ir, hr, iFT_Source, bCriticalHit, _nCVP);
@@ -3045,7 +3045,7 @@ public class ActivCounterSet
 	{
 		if (m_actualDisplayContainer == null)
 		{
-			Debug.LogError((object)"actualDisplayContainer == null  use CreateDisplayContainer()");
+			Debug.LogError("actualDisplayContainer == null  use CreateDisplayContainer()");
 			return;
 		}
 		m_actualDisplayContainer.setBulletInfo_For_Tank(pTank, _vr, _bCrewSurvives, bPassengerSurvives, bRidersSurvives, _bMustCloseHatch, _bWreck, _bBurningWreck, _bGunMalfunction, _bGunDestroid, _bImmobilized, bTurretHit, bCriticalHit, vehicleSource, _nCVP);
@@ -3055,7 +3055,7 @@ public class ActivCounterSet
 	{
 		if (m_actualDisplayContainer == null)
 		{
-			Debug.LogError((object)"actualDisplayContainer == null  use CreateDisplayContainer()");
+			Debug.LogError("actualDisplayContainer == null  use CreateDisplayContainer()");
 			return;
 		}
 		m_actualDisplayContainer.setBulletInfo_For_Hex(h, _bSmokeDamge, _bFireDamage, _bBuildingDamage, _bIsSmokeMiss, _bIsDC_thrown);
@@ -3075,7 +3075,7 @@ public class ActivCounterSet
 	{
 		if (h == null)
 		{
-			Debug.LogError((object)"null in FirstFireAt");
+			Debug.LogError("null in FirstFireAt");
 			return;
 		}
 		m_bFiring = true;
@@ -3963,7 +3963,7 @@ public class ActivCounterSet
 		{
 			if (world.bIsMe)
 			{
-				Debug.Log((object)("fad==null " + Environment.NewLine + Counter_Combination.ToString() + Environment.NewLine + " " + _fireVehicle_Combination.ToString() + " " + Environment.NewLine + _fireInfantry_Combination.ToString() + " " + Environment.NewLine + sFireDescription));
+				Debug.Log("fad==null " + Environment.NewLine + Counter_Combination.ToString() + Environment.NewLine + " " + _fireVehicle_Combination.ToString() + " " + Environment.NewLine + _fireInfantry_Combination.ToString() + " " + Environment.NewLine + sFireDescription);
 			}
 			fireAttackDescription = new Types.FireAttackDescription(h);
 			fireAttackDescription.bCanFire = false;
