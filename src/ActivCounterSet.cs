@@ -667,7 +667,7 @@ public class ActivCounterSet
 		m_bBusy = true;
 		if (!bHas(c))
 		{
-			if (bHasActives && !bHas(c) && ((object)actualCounterHex != (object)c.actualCounterHex || bIsVehicle != c.bIsVehicleNotGun || bIsVehicle != c.bIsGunCanNotBePushed))
+			if (bHasActives && !bHas(c) && (actualCounterHex != c.actualCounterHex || bIsVehicle != c.bIsVehicleNotGun || bIsVehicle != c.bIsGunCanNotBePushed))
 			{
 				DeActivateAll();
 			}
@@ -1941,7 +1941,7 @@ public class ActivCounterSet
 		bool bStartMove = false;
 		moveTargetHex = m_LeadCounter.PushGunCheckEnd(_MoveActionType, list, counter, ref DirNode, ref bUseFullMPS, ref bStartMove, ref sPushGunDescription, false);
 		Hex hex = null;
-		if ((object)moveTargetHex != (object)actualCounterHex)
+		if (moveTargetHex != actualCounterHex)
 		{
 			getPath(moveTargetHex, _nDirection, ref usedMPs, ref leftMPs);
 			hex = MoveTo(moveTargetHex, _nDirection, _MoveActionType, Types.VehicleDirection.undefined);
@@ -1964,7 +1964,7 @@ public class ActivCounterSet
 			}
 		}
 		// If the move ended short of the target, the push does not count as full-MP or starting.
-		if ((object)moveTargetHex != (object)hex && hex != null)
+		if (moveTargetHex != hex && hex != null)
 		{
 			bUseFullMPS = false;
 			bStartMove = false;
@@ -2048,14 +2048,14 @@ public class ActivCounterSet
 		}
 		// Infantry cannot move into its own hex. Vehicles may, to turn in place, but only if the
 		// facing changes.
-		if (LeadCounter.bIsInfantry && (object)moveTargetHex == (object)actualCounterHex)
+		if (LeadCounter.bIsInfantry && moveTargetHex == actualCounterHex)
 		{
 			m_bBusy = false;
 			return null;
 		}
 		if (LeadCounter.bCPU)
 		{
-			if ((object)moveTargetHex != (object)actualCounterHex)
+			if (moveTargetHex != actualCounterHex)
 			{
 				world.AICam.SetMoveToFront(LeadCounter);
 			}
@@ -2066,7 +2066,7 @@ public class ActivCounterSet
 		}
 		if (_MoveActionType == Types.ActionType.MoveVehicle || _MoveActionType == Types.ActionType.MoveVehicleAndStop || _MoveActionType == Types.ActionType.MoveVehicleAndStop_OpenHatch || _MoveActionType == Types.ActionType.MoveVehicle_OpenHatch || _MoveActionType == Types.ActionType.MoveStopUnload || _MoveActionType == Types.ActionType.MoveStopUnload_OpenHatch || _MoveActionType == Types.ActionType.MoveVehicle_withRiders || _MoveActionType == Types.ActionType.MoveVehicle_OpenHatch_withRiders || _MoveActionType == Types.ActionType.MoveVehicleAndStop_withRiders || _MoveActionType == Types.ActionType.MoveVehicleAndStop_OpenHatch_withRiders || _MoveActionType == Types.ActionType.MoveStopUnload_withRiders || _MoveActionType == Types.ActionType.MoveStopUnload_OpenHatch_withRiders)
 		{
-			if ((object)m_LeadCounter.actualCounterHex == (object)moveTargetHex && m_LeadCounter.VCA_Direction == _nDirection)
+			if (m_LeadCounter.actualCounterHex == moveTargetHex && m_LeadCounter.VCA_Direction == _nDirection)
 			{
 				m_bBusy = false;
 				return null;
@@ -2107,7 +2107,7 @@ public class ActivCounterSet
 			case Types.ActionType.PushGunRunning:
 				break;
 			default:
-				if ((object)m_LeadCounter.actualCounterHex != (object)moveTargetHex)
+				if (m_LeadCounter.actualCounterHex != moveTargetHex)
 				{
 					item.nLaborStatus = 0;
 				}
@@ -2199,7 +2199,7 @@ public class ActivCounterSet
 				{
 					// A stop or unload move that is cut short becomes a plain move with the same
 					// hatch and rider options, since the vehicle does not reach its planned stop.
-					if (bIsVehicle && ((object)hex4 != (object)moveTargetHex || _nDirection != undefined2))
+					if (bIsVehicle && (hex4 != moveTargetHex || _nDirection != undefined2))
 					{
 						if (_MoveActionType == Types.ActionType.MoveVehicleAndStop || _MoveActionType == Types.ActionType.MoveStopUnload)
 						{
@@ -2271,7 +2271,7 @@ public class ActivCounterSet
 				nCounter++;
 			}
 		}
-		if (!m_gamePlayer.bHuman && (object)moveTargetHex != (object)hex3)
+		if (!m_gamePlayer.bHuman && moveTargetHex != hex3)
 		{
 			world.CameraManager.SetCamera(m_LeadCounter, Types.CameraCounterType.Move, null);
 		}
@@ -3636,7 +3636,7 @@ public class ActivCounterSet
 		_fireVehicle_Combination = Types.FireVehicle_Combination.Non;
 		if (bIsInfantry || bIsGunPushingInfantry)
 		{
-			if ((object)h == (object)actualCounterHex)
+			if (h == actualCounterHex)
 			{
 				return false;
 			}
@@ -4346,7 +4346,7 @@ public class ActivCounterSet
 		{
 			return false;
 		}
-		if ((object)lOSHex == (object)_aCounter[0].actualCounterHex)
+		if (lOSHex == _aCounter[0].actualCounterHex)
 		{
 			return false;
 		}
@@ -4397,7 +4397,7 @@ public class ActivCounterSet
 		{
 			return false;
 		}
-		if ((object)lOSHex == (object)_aCounter[0].actualCounterHex)
+		if (lOSHex == _aCounter[0].actualCounterHex)
 		{
 			return false;
 		}
