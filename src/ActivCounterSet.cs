@@ -548,7 +548,7 @@ public class ActivCounterSet
 		// while the selection is being rebuilt.
 		if (m_gamePlayer.bHuman && !bFirstFireOn && !bReactivatioON)
 		{
-			if (((bool)world.bIsMe && bCPULead) && world.Phase != Types.Phase.Undefinde && world.Phase != Types.Phase.RoutPhase)
+			if ((world.bIsMe && bCPULead) && world.Phase != Types.Phase.Undefinde && world.Phase != Types.Phase.RoutPhase)
 			{
 				Debug.LogWarning(" CPU counter when player is human " + world.sPhase);
 			}
@@ -3446,7 +3446,7 @@ public class ActivCounterSet
 		float fHighestCompare = 0f;
 		foreach (pSmallWeapon _aMG2 in _aMGs)
 		{
-			if (fHighestCompare < (float)_aMG2.nCompare)
+			if (fHighestCompare < _aMG2.nCompare)
 			{
 				fHighestCompare = _aMG2.nCompare;
 			}
@@ -3455,7 +3455,7 @@ public class ActivCounterSet
 		int nFlyerNumber = 0;
 		foreach (pSmallWeapon _aMG3 in _aMGs)
 		{
-			if (fHighestCompare == (float)_aMG3.nCompare)
+			if (fHighestCompare == _aMG3.nCompare)
 			{
 				_aMG3.SetMG_malfunction();
 				ResultFlyer resultFlyer2 = world.CreateResultFlyer(h, ref nFlyerNumber);
