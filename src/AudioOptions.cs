@@ -122,11 +122,11 @@ public class AudioOptions : MonoBehaviour
         MasterMixer.GetFloat(sUIParm, out f);
         PlayerPrefs.SetFloat(sUIParm, f);
 
-        PlayerPrefs.SetInt("ToggleMasterVolume", (bool)ToggleMasterVolume.isOn ? 1 : 0);
-        PlayerPrefs.SetInt("ToggleGameSounds", (bool)ToggleGameSounds.isOn ? 1 : 0);
-        PlayerPrefs.SetInt("ToggleUISounds", (bool)ToggleUISounds.isOn ? 1 : 0);
-        PlayerPrefs.SetInt("ToggleMusic", (bool)ToggleMusic.isOn ? 1 : 0);
-        PlayerPrefs.SetInt("ToggleAmbient", (bool)ToggleAmbient.isOn ? 1 : 0);
+        PlayerPrefs.SetInt("ToggleMasterVolume", ToggleMasterVolume.isOn ? 1 : 0);
+        PlayerPrefs.SetInt("ToggleGameSounds", ToggleGameSounds.isOn ? 1 : 0);
+        PlayerPrefs.SetInt("ToggleUISounds", ToggleUISounds.isOn ? 1 : 0);
+        PlayerPrefs.SetInt("ToggleMusic", ToggleMusic.isOn ? 1 : 0);
+        PlayerPrefs.SetInt("ToggleAmbient", ToggleAmbient.isOn ? 1 : 0);
 
         PlayerPrefs.SetFloat("SliderMasterVolume", SliderMasterVolume.value);
         PlayerPrefs.SetFloat("SliderGameSounds", SliderGameSounds.value);
