@@ -241,7 +241,7 @@ public class FlagSymbols : MonoBehaviour
 
         FlagSymbol FlagSymbol;
 
-        FlagSymbol = (FlagSymbol)Instantiate(aFlagSymbols[(int)f]);
+        FlagSymbol = Instantiate(aFlagSymbols[(int)f]);
         // Position and scale are copied as local values, so they only line up when pos shares the
         // new parent's space.
         FlagSymbol.transform.parent = parent;
