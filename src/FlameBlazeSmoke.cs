@@ -222,9 +222,9 @@ public class FlameBlazeSmoke : MonoBehaviour
             GameObject gSmoke;
             GameObject gFlame;
 
-            gSmoke = (GameObject)Instantiate(BurningWreckSmokePrefab, transform);
+            gSmoke = Instantiate(BurningWreckSmokePrefab, transform);
             gSmoke.transform.position = v;
-            gFlame = (GameObject)Instantiate(BurningWreckFlamePrefab, transform);
+            gFlame = Instantiate(BurningWreckFlamePrefab, transform);
             gFlame.transform.position = v;
 
             if (!m_bIsBlaze)
