@@ -301,14 +301,14 @@ public class MapEdit : MonoBehaviour
 
         // Reads a centered 800x600 area; on a 1920x1080 screen the rectangle starts at (560, 240).
         // Screens smaller than 800x600 give negative origins.
-        int x = (int)(Screen.width / 2);
-        int y = (int)(Screen.height / 2);
+        int x = Screen.width / 2;
+        int y = Screen.height / 2;
 
         int width = 800;
         int height = 600;
 
-        int ww = x - (int)(width / 2);
-        int hh = y - (int)(height / 2);
+        int ww = x - (width / 2);
+        int hh = y - (height / 2);
 
         Texture2D screenshot = new Texture2D(width, height);
 
