@@ -2242,8 +2242,8 @@ public class MapStrategic : MonoBehaviour
         if (world != null && !world.bDialogOn)
         {
             string newMissionFileName = Functions.MakeStreamingAssetsPathToFile("Pictures", world.ScenarioLoader.sScenarioName + ".png");
-            int screenWidth = (int)(Screen.width / 2);
-            int screenHeight = (int)(Screen.height / 2);
+            int screenWidth = Screen.width / 2;
+            int screenHeight = Screen.height / 2;
             int size = 512;
             // The screen must be at least 512 pixels in both directions, otherwise the square
             // starts off screen.
