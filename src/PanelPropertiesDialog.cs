@@ -175,11 +175,11 @@ public class PanelPropertiesDialog : MonoBehaviour
         // EC slider positions 1 to 5 map to VeryCold to VeryHot in SliderECChange.
         Slider_EC.value = ScenarioLoader.m_nScenariotEC;
 
-        Slider_Allied_Fatigue.value = (int)ScenarioLoader.nScenario_Allied_Fatigue;
-        Slider_Axis_Fatigue.value = (int)ScenarioLoader.nScenario_Axis_Fatigue;
+        Slider_Allied_Fatigue.value = ScenarioLoader.nScenario_Allied_Fatigue;
+        Slider_Axis_Fatigue.value = ScenarioLoader.nScenario_Axis_Fatigue;
 
-        Slider_Allied_AmmoLevel.value = (int)ScenarioLoader.nScenario_Allied_AmmoLevel;
-        Slider_Axis_AmmoLevel.value = (int)ScenarioLoader.nScenario_Axis_AmmoLevel;
+        Slider_Allied_AmmoLevel.value = ScenarioLoader.nScenario_Allied_AmmoLevel;
+        Slider_Axis_AmmoLevel.value = ScenarioLoader.nScenario_Axis_AmmoLevel;
         m_WorldScenarioEdit.SetDialogOn();
 
         SliderScenarioType.value = (int)m_WorldScenarioEdit.ScenarioLoader.nScenarioType;
