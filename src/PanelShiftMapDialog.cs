@@ -236,16 +236,16 @@ public class PanelShiftMapDialog : MonoBehaviour
         {
             case Types.ShiftMapDirectionType.Left:
                 // Integer division: for m_nMaxS 38, (38 - 2) / 2 = 18 steps.
-                MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
+                MapShiftBy_Slider.maxValue = (this.m_nMaxS - 2) / 2;
                 break;
             case Types.ShiftMapDirectionType.Right:
-                MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
+                MapShiftBy_Slider.maxValue = (this.m_nMaxS - 2) / 2;
                 break;
             case Types.ShiftMapDirectionType.Up:
-                MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
+                MapShiftBy_Slider.maxValue = (this.m_nMaxS - 2) / 2;
                 break;
             case Types.ShiftMapDirectionType.Down:
-                MapShiftBy_Slider.maxValue = (int)((this.m_nMaxS - 2) / 2);
+                MapShiftBy_Slider.maxValue = (this.m_nMaxS - 2) / 2;
                 break;
         }
 
