@@ -442,7 +442,7 @@ public class ResultFlyer : MonoBehaviour
 	/// </summary>
 	private void SetText(RallyType rallyType, Counter Leader, Counter c)
 	{
-		((TMP_Text)TMP_Text).GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
+		TMP_Text.GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
 		string text = "";
 		string sLabel = "";
 		switch (rallyType)
@@ -478,7 +478,7 @@ public class ResultFlyer : MonoBehaviour
 
 	private void SetText(HeadOfBattleResult hr, pInfantry pInfantry)
 	{
-		((TMP_Text)TMP_Text).GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
+		TMP_Text.GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
 		string text = "";
 		switch (hr)
 		{
@@ -509,7 +509,7 @@ public class ResultFlyer : MonoBehaviour
 
 	private void SetText(AmbushResult abr)
 	{
-		((TMP_Text)TMP_Text).GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
+		TMP_Text.GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
 		string text = "";
 		// Ambush colour and sprite depend on which side the human plays. Sprite 99 with the hero
 		// colour marks an ambush by the human side, and sprite 100 with the broken colour marks an
@@ -557,7 +557,7 @@ public class ResultFlyer : MonoBehaviour
 
 	private void SetText(RoutType _RoutType)
 	{
-		((TMP_Text)TMP_Text).GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
+		TMP_Text.GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
 		((Behaviour)TMP_Text).enabled = true;
 		string text = "";
 		switch (_RoutType)
@@ -588,7 +588,7 @@ public class ResultFlyer : MonoBehaviour
 
 	private void SetText_IFT(IFTResult ir, bool bCriticalHit, pInfantry pInfantry)
 	{
-		((TMP_Text)TMP_Text).GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
+		TMP_Text.GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
 		// pInfantry and its counter must be non-null here even for NotShow, because the flag is
 		// read before the switch.
 		string text = Functions.sGetFlagSymbol(pInfantry.theCounter);
