@@ -368,7 +368,7 @@ public class gamePlayer
                     c.nCompare = nPlayerBonus;
                     if (c.bIsLeader)
                         c.nCompare += 100000;
-                    c.nCompare += (int)c.actualCounterHex.nName;
+                    c.nCompare += c.actualCounterHex.nName;
                     aCounterToRout.Add(c);
                 }
 
@@ -381,7 +381,7 @@ public class gamePlayer
                             c.nCompare += 100000;
                             if (c.bIsPinned)
                                 c.UnPin_UnStun();
-                            c.nCompare += (int)c.actualCounterHex.nName;
+                            c.nCompare += c.actualCounterHex.nName;
                             aCounterToRout.Add(c);
                         }
             }
