@@ -2384,7 +2384,7 @@ namespace myFunctions
                 }
                 else
                 {
-                    return dz + (int)ds / 2;
+                    return dz + ds / 2;
                 }
             }
             else
@@ -2395,7 +2395,7 @@ namespace myFunctions
                 }
                 else
                 {
-                    return dz + (int)(ds + 1) / 2;
+                    return dz + (ds + 1) / 2;
                 }
             }
         }
@@ -2859,7 +2859,7 @@ namespace myFunctions
 
         static public Vector3 GetRandomVector3Between(Vector3 min, Vector3 max, float minPadding, float maxPadding)
         {
-            float len = (float)Vector3.Distance(min, max);
+            float len = Vector3.Distance(min, max);
             var min2 = min + (minPadding * (max - min));
             var max2 = max + (maxPadding * (min - max));
 
