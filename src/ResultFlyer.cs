@@ -91,7 +91,7 @@ public class ResultFlyer : MonoBehaviour
 	private void Awake()
 	{
 		TMP_Text = GetComponentInChildren<TMP_Text>();
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 		// Awake expects a SplineComputer and SplineFollower on the same GameObject and a TMP_Text
 		// in a child; any of them missing throws here or on first use.
 		m_SplineComputer = GetComponent<SplineComputer>();
@@ -123,14 +123,14 @@ public class ResultFlyer : MonoBehaviour
 		// exists.
 		m_SplineFollower.followSpeed = 20f;
 		m_SplineComputer.SetPoints(pts, SplineComputer.Space.World);
-		((Behaviour)TMP_Text).enabled = true;
+		TMP_Text.enabled = true;
 	}
 
 	public void SetRotator(Camera _cam)
 	{
 		if (!(_cam == null))
 		{
-			Rotator.forward = ((Component)_cam).transform.forward;
+			Rotator.forward = _cam.transform.forward;
 		}
 	}
 
@@ -138,7 +138,7 @@ public class ResultFlyer : MonoBehaviour
 	{
 		if (m_MainCamera != null)
 		{
-			Rotator.forward = ((Component)m_MainCamera).transform.forward;
+			Rotator.forward = m_MainCamera.transform.forward;
 		}
 		// The delay only runs while it is positive, so a delay of exactly zero would never start
 		// the flight. That is why the setters turn 0 into 0.001.
@@ -163,8 +163,8 @@ public class ResultFlyer : MonoBehaviour
 		{
 			// Alpha drops by fadespeed per second. At 0.8 a fully opaque label reaches zero after
 			// about 1.25 s; alpha can go below zero and is not clamped.
-			Color color = new Color(((Graphic)TMP_Text).color.r, ((Graphic)TMP_Text).color.g, ((Graphic)TMP_Text).color.b, ((Graphic)TMP_Text).color.a - Time.deltaTime * fadespeed);
-			((Graphic)TMP_Text).color = color;
+			Color color = new Color(TMP_Text.color.r, TMP_Text.color.g, TMP_Text.color.b, TMP_Text.color.a - Time.deltaTime * fadespeed);
+			TMP_Text.color = color;
 		}
 		// This timer starts at spawn, not when the fade starts. After 7 s the object is destroyed
 		// whether or not the flight or fade has finished, so a long start delay can cut a label
@@ -215,7 +215,7 @@ public class ResultFlyer : MonoBehaviour
 		m_MainCamera = world.MainCamera;
 		// Unlike SetRotator and Update, this has no null check, so world.MainCamera must exist
 		// when Init is called.
-		Rotator.forward = ((Component)m_MainCamera).transform.forward;
+		Rotator.forward = m_MainCamera.transform.forward;
 		m_AlliedNation = world.AlliedNation;
 		m_AxisNation = world.AxisNation;
 		m_HumanPlayerFraction = world.getHumanPlayerFraction();
@@ -223,7 +223,7 @@ public class ResultFlyer : MonoBehaviour
 		m_aResultFlyer = _aResultFlyer;
 		m_aResultFlyer.Add(this);
 		bStartDelay = false;
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 	}
 
 	/// <summary>
@@ -243,9 +243,9 @@ public class ResultFlyer : MonoBehaviour
 		// Rises to the base height with no per-counter offset.
 		target.y = fTargetHeight;
 		string text = Functions.sGetNatinalitySymbol(nat) + "VP " + nVictoryPoints;
-		((Graphic)TMP_Text).color = ColorHero;
+		TMP_Text.color = ColorHero;
 		TMP_Text.text = text;
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 	}
 
 	public void FlyToTargetDM(Counter c, int nCounterNumber, Vector3 _startpoint, float _fStartDelay)
@@ -258,7 +258,7 @@ public class ResultFlyer : MonoBehaviour
 		{
 			fStartDelay = 0.001f;
 		}
-		((Graphic)TMP_Text).color = ColorBroken;
+		TMP_Text.color = ColorBroken;
 		TMP_Text.text = Functions.sGetFlagSymbol(c) + "!!";
 	}
 
@@ -270,7 +270,7 @@ public class ResultFlyer : MonoBehaviour
 		{
 			fStartDelay = 0.001f;
 		}
-		((Graphic)TMP_Text).color = ColorPin;
+		TMP_Text.color = ColorPin;
 		TMP_Text.text = Functions.sGetFlagSymbol(c) + "Pinned";
 	}
 
@@ -371,7 +371,7 @@ public class ResultFlyer : MonoBehaviour
 		// Because of the +1 this delay is always at least 0.5 s, so the zero guard is never needed
 		// on this path.
 		fStartDelay = (float)(nCounterNumber + 1) * 0.5f;
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 		bStartDelay = true;
 	}
 
@@ -387,7 +387,7 @@ public class ResultFlyer : MonoBehaviour
 		// The target equals the start point, so the path has zero length.
 		target = _startpoint;
 		SetText(OtherEventType, null);
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 		FireResultDescription.SetResult(OtherEventType, null, fStartDelay);
 	}
 
@@ -407,7 +407,7 @@ public class ResultFlyer : MonoBehaviour
 		target.y = fTargetHeight + 8.2f;
 		SetText(abr);
 		FireResultDescription.SetResult(abr, fStartDelay, h);
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 	}
 
 	public void FlyToTarget(RoutType RoutType, Vector3 _startpoint, int nCounterNumber, float _fStartDelay)
@@ -426,7 +426,7 @@ public class ResultFlyer : MonoBehaviour
 		// This SetText enables the label at once, and the line after it hides it again until
 		// StartFlying.
 		SetText(RoutType);
-		((Behaviour)TMP_Text).enabled = false;
+		TMP_Text.enabled = false;
 	}
 
 	public void FlyToTargetVehicleResult(VehicleStatusResult vsr, VehicleSource _vehicleSource, bool bTurretHit, bool bCriticalHit, pTank pTank, Vector3 _startpoint, int nCounterNumber)
@@ -448,28 +448,28 @@ public class ResultFlyer : MonoBehaviour
 		switch (rallyType)
 		{
 		case RallyType.RalliedByLeader:
-			((Graphic)TMP_Text).color = ColorHero;
-			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
+			TMP_Text.color = ColorHero;
+			sLabel = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Rallied");
 			text = Functions.sGetFlagSymbol(Leader) + sLabel + Functions.sGetRallySymbol(c) + Functions.sGetFlagSymbol(c);
 			break;
 		case RallyType.FailedByLeader:
-			((Graphic)TMP_Text).color = ColorMiss;
-			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failed");
+			TMP_Text.color = ColorMiss;
+			sLabel = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Failed");
 			text = Functions.sGetFlagSymbol(Leader) + sLabel + Functions.sGetRallySymbol(c) + Functions.sGetFlagSymbol(c);
 			break;
 		case RallyType.Rallied:
-			((Graphic)TMP_Text).color = ColorHero;
-			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
+			TMP_Text.color = ColorHero;
+			sLabel = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Rallied");
 			text = Functions.sGetFlagSymbol(c) + sLabel + Functions.sGetRallySymbol(c);
 			break;
 		case RallyType.Failed:
-			((Graphic)TMP_Text).color = ColorMiss;
-			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failed");
+			TMP_Text.color = ColorMiss;
+			sLabel = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Failed");
 			text = Functions.sGetFlagSymbol(c) + sLabel + Functions.sGetRallySymbol(c);
 			break;
 		case RallyType.SelfRally:
-			((Graphic)TMP_Text).color = ColorHero;
-			sLabel = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Rallied");
+			TMP_Text.color = ColorHero;
+			sLabel = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Rallied");
 			text = Functions.sGetFlagSymbol(c) + sLabel + Functions.sGetRallySymbol(c);
 			break;
 		}
@@ -483,25 +483,25 @@ public class ResultFlyer : MonoBehaviour
 		switch (hr)
 		{
 		case HeadOfBattleResult.BattleHardening:
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "toughen");
-			((Graphic)TMP_Text).color = ColorBattleHardening;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "toughen");
+			TMP_Text.color = ColorBattleHardening;
 			break;
 		case HeadOfBattleResult.BattleHardening_Hero:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "toughen + Hero");
+			TMP_Text.color = ColorHero;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "toughen + Hero");
 			break;
 		case HeadOfBattleResult.Berserk:
-			((Graphic)TMP_Text).color = ColorBerserk;
+			TMP_Text.color = ColorBerserk;
 			// Berserk shows no text; only the colour changes.
 			text = "";
 			break;
 		case HeadOfBattleResult.Surrender:
-			((Graphic)TMP_Text).color = ColorSurrender;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Surrender");
+			TMP_Text.color = ColorSurrender;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Surrender");
 			break;
 		case HeadOfBattleResult.Hero:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Hero");
+			TMP_Text.color = ColorHero;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Hero");
 			break;
 		}
 		TMP_Text.text = text;
@@ -521,16 +521,16 @@ public class ResultFlyer : MonoBehaviour
 			{
 			case AmbushResult.AlliedAmbush:
 				text += Functions.sGetNatinalitySymbol(m_AlliedNation);
-				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
+				text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Ambush ");
 				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Green).ToString() + ">";
-				((Graphic)TMP_Text).color = ColorHero;
+				TMP_Text.color = ColorHero;
 				break;
 			case AmbushResult.AxisAmbush:
 				// The Axis side always uses the German symbol instead of m_AxisNation.
 				text += Functions.sGetNatinalitySymbol(Nationality.German);
-				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
+				text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Ambush ");
 				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Red).ToString() + ">";
-				((Graphic)TMP_Text).color = ColorBroken;
+				TMP_Text.color = ColorBroken;
 				break;
 			}
 		}
@@ -540,15 +540,15 @@ public class ResultFlyer : MonoBehaviour
 			{
 			case AmbushResult.AlliedAmbush:
 				text += Functions.sGetNatinalitySymbol(m_AlliedNation);
-				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
+				text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Ambush ");
 				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Red).ToString() + ">";
-				((Graphic)TMP_Text).color = ColorBroken;
+				TMP_Text.color = ColorBroken;
 				break;
 			case AmbushResult.AxisAmbush:
 				text += Functions.sGetNatinalitySymbol(Nationality.German);
-				text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ambush ");
+				text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Ambush ");
 				text = text + "<sprite=" + ((int)Types.FireSymbolType.Ambush_Green).ToString() + ">";
-				((Graphic)TMP_Text).color = ColorHero;
+				TMP_Text.color = ColorHero;
 				break;
 			}
 		}
@@ -558,29 +558,29 @@ public class ResultFlyer : MonoBehaviour
 	private void SetText(RoutType _RoutType)
 	{
 		TMP_Text.GetComponent<MeshRenderer>().shadowCastingMode = ShadowCastingMode.On;
-		((Behaviour)TMP_Text).enabled = true;
+		TMP_Text.enabled = true;
 		string text = "";
 		switch (_RoutType)
 		{
 		case RoutType.FailureToRout:
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Failure To Rout");
-			((Graphic)TMP_Text).color = ColorKIA;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Failure To Rout");
+			TMP_Text.color = ColorKIA;
 			break;
 		case RoutType.Rout:
-			((Graphic)TMP_Text).color = ColorBroken;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Routed");
+			TMP_Text.color = ColorBroken;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Routed");
 			break;
 		case RoutType.LowCrall:
-			((Graphic)TMP_Text).color = ColorBerserk;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Low Crawl");
+			TMP_Text.color = ColorBerserk;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Low Crawl");
 			break;
 		case RoutType.Surrender:
-			((Graphic)TMP_Text).color = ColorSurrender;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Surrender");
+			TMP_Text.color = ColorSurrender;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Surrender");
 			break;
 		case RoutType.Interdiction:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Interdiction");
+			TMP_Text.color = ColorHero;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Interdiction");
 			break;
 		}
 		TMP_Text.text = text;
@@ -595,56 +595,56 @@ public class ResultFlyer : MonoBehaviour
 		switch (ir)
 		{
 		case IFTResult.Breaks:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Broken");
-			((Graphic)TMP_Text).color = ColorBroken;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Broken");
+			TMP_Text.color = ColorBroken;
 			break;
 		case IFTResult.BreaksELR:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Broken" + Environment.NewLine + "weaken");
-			((Graphic)TMP_Text).color = ColorBroken;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Broken" + Environment.NewLine + "weaken");
+			TMP_Text.color = ColorBroken;
 			break;
 		case IFTResult.Pins:
-			((Graphic)TMP_Text).color = ColorPin;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Pinned");
+			TMP_Text.color = ColorPin;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Pinned");
 			break;
 		case IFTResult.UnBreaks:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Ok");
+			TMP_Text.color = ColorMiss;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Ok");
 			break;
 		case IFTResult.KIAed:
-			((Graphic)TMP_Text).color = ColorKIA;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "KIA");
+			TMP_Text.color = ColorKIA;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "KIA");
 			break;
 		case IFTResult.Wounds:
-			((Graphic)TMP_Text).color = ColorK;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Wounded");
+			TMP_Text.color = ColorK;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Wounded");
 			break;
 		case IFTResult.WoundsBroken:
-			((Graphic)TMP_Text).color = ColorK;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Wounded Broken");
+			TMP_Text.color = ColorK;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Wounded Broken");
 			break;
 		case IFTResult.WoundsBrokenELR:
-			((Graphic)TMP_Text).color = ColorK;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Wounded Broken" + Environment.NewLine + "weaken");
+			TMP_Text.color = ColorK;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Wounded Broken" + Environment.NewLine + "weaken");
 			break;
 		case IFTResult.Ked:
-			((Graphic)TMP_Text).color = ColorK;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Kill");
+			TMP_Text.color = ColorK;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Kill");
 			break;
 		case IFTResult.KedBroken:
-			((Graphic)TMP_Text).color = ColorK;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Kill Broken");
+			TMP_Text.color = ColorK;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Kill Broken");
 			break;
 		case IFTResult.KedBrokenELR:
-			((Graphic)TMP_Text).color = ColorK;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Kill Broken" + Environment.NewLine + " weaken");
+			TMP_Text.color = ColorK;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Kill Broken" + Environment.NewLine + " weaken");
 			break;
 		case IFTResult.NoEffect:
-			((Graphic)TMP_Text).color = ColorStand;
+			TMP_Text.color = ColorStand;
 			text += "<sprite=418>";
 			break;
 		case IFTResult.Miss:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Miss");
+			TMP_Text.color = ColorMiss;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Miss");
 			break;
 		// NotShow clears the flag prefix as well, but a critical hit below would still add its
 		// line.
@@ -654,7 +654,7 @@ public class ResultFlyer : MonoBehaviour
 		}
 		if (bCriticalHit)
 		{
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Critical Hit") + Environment.NewLine + text;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Critical Hit") + Environment.NewLine + text;
 		}
 		TMP_Text.text = text;
 	}
@@ -662,61 +662,61 @@ public class ResultFlyer : MonoBehaviour
 	private void SetTextVehicleStatusResult(VehicleStatusResult vsr, VehicleSource vehicleSource, bool bTurretHit, bool bCriticalHit, pTank pTank)
 	{
 		string text = "";
-		((Graphic)TMP_Text).color = ColorMiss;
+		TMP_Text.color = ColorMiss;
 		switch (vsr)
 		{
 		case VehicleStatusResult.Miss:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Miss");
+			TMP_Text.color = ColorMiss;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Miss");
 			break;
 		case VehicleStatusResult.MissWall:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Wall ");
+			TMP_Text.color = ColorMiss;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Wall ");
 			break;
 		case VehicleStatusResult.MissWater:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Water ");
+			TMP_Text.color = ColorMiss;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Water ");
 			break;
 		case VehicleStatusResult.NoEffect_OnCrew:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "No Effect");
+			TMP_Text.color = ColorMiss;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "No Effect");
 			break;
 		case VehicleStatusResult.Stun:
-			((Graphic)TMP_Text).color = ColorK;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Stunned");
+			TMP_Text.color = ColorK;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Stunned");
 			break;
 		case VehicleStatusResult.BigStun:
-			((Graphic)TMP_Text).color = ColorKIA;
+			TMP_Text.color = ColorKIA;
 			text = Functions.sGetWreckSymbol(pTank);
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "STUNNED!!");
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "STUNNED!!");
 			break;
 		case VehicleStatusResult.Ricochet:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ricochet");
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Ricochet");
 			break;
 		case VehicleStatusResult.Shocked:
-			((Graphic)TMP_Text).color = ColorK;
+			TMP_Text.color = ColorK;
 			text = Functions.sGetWreckSymbol(pTank);
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Shocked");
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Shocked");
 			break;
 		case VehicleStatusResult.Immobilized:
-			((Graphic)TMP_Text).color = ColorK;
+			TMP_Text.color = ColorK;
 			text = Functions.sGetWreckSymbol(pTank);
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Immobilized");
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Immobilized");
 			text = text + "<sprite=" + ((int)Types.FireSymbolType.Immobilized_Result).ToString() + ">";
 			break;
 		case VehicleStatusResult.Wreck:
-			((Graphic)TMP_Text).color = ColorKIA;
+			TMP_Text.color = ColorKIA;
 			text = Functions.sGetWreckSymbol(pTank);
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Wreck");
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Wreck");
 			break;
 		case VehicleStatusResult.BurningWreck:
-			((Graphic)TMP_Text).color = ColorKIA;
+			TMP_Text.color = ColorKIA;
 			text = Functions.sGetWreckSymbol(pTank);
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Burning Wreck");
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Burning Wreck");
 			break;
 		case VehicleStatusResult.Dud:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Dud");
+			TMP_Text.color = ColorMiss;
+			text = world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Dud");
 			break;
 		}
 		// The hit description from sGetVehicleHit always comes first, so even unmatched results
@@ -727,20 +727,20 @@ public class ResultFlyer : MonoBehaviour
 	private void SetText(OutOfMainGunAmmoType OutOfMainGunAmmoType, Counter c)
 	{
 		string text = "";
-		((Graphic)TMP_Text).color = ColorMalfunction;
+		TMP_Text.color = ColorMalfunction;
 		switch (OutOfMainGunAmmoType)
 		{
 		case OutOfMainGunAmmoType.HE:
-			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HE_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of HE");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HE_icon).ToString() + ">" + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Out of HE");
 			break;
 		case OutOfMainGunAmmoType.AP:
-			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_AP_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of AP");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_AP_icon).ToString() + ">" + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Out of AP");
 			break;
 		case OutOfMainGunAmmoType.HEAT:
-			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HEAT_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of HEAT");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HEAT_icon).ToString() + ">" + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Out of HEAT");
 			break;
 		case OutOfMainGunAmmoType.Smoke:
-			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_Smoke_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of Smoke");
+			text = c.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_Smoke_icon).ToString() + ">" + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Out of Smoke");
 			break;
 		}
 		TMP_Text.text = text;
@@ -752,28 +752,28 @@ public class ResultFlyer : MonoBehaviour
 		switch (weaponActionType)
 		{
 		case WeaponActionType.Malfunction:
-			((Graphic)TMP_Text).color = ColorMalfunction;
-			text = "<sprite=" + 158.ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Malfunction");
+			TMP_Text.color = ColorMalfunction;
+			text = "<sprite=" + 158.ToString() + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Malfunction");
 			break;
 		case WeaponActionType.OutOfAmmo:
-			((Graphic)TMP_Text).color = ColorMalfunction;
-			text = p.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HEAT_icon).ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Out of Ammo");
+			TMP_Text.color = ColorMalfunction;
+			text = p.sNameSprite + " <sprite=" + ((int)GameSpriteEnum.OUT_HEAT_icon).ToString() + ">" + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Out of Ammo");
 			break;
 		case WeaponActionType.Destroyed:
-			((Graphic)TMP_Text).color = ColorKIA;
-			text = "<sprite=" + 159.ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Destroyed");
+			TMP_Text.color = ColorKIA;
+			text = "<sprite=" + 159.ToString() + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Destroyed");
 			break;
 		case WeaponActionType.FailedRepair:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired_failed).ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Failed");
+			TMP_Text.color = ColorMiss;
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired_failed).ToString() + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Failed");
 			break;
 		case WeaponActionType.Repaired:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired).ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Repaired");
+			TMP_Text.color = ColorHero;
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired).ToString() + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Repaired");
 			break;
 		case WeaponActionType.Reload:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + ((int)Types.FireSymbolType.Reload).ToString() + ">" + p.sNameSprite + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Reload");
+			TMP_Text.color = ColorHero;
+			text = "<sprite=" + ((int)Types.FireSymbolType.Reload).ToString() + ">" + p.sNameSprite + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Reload");
 			break;
 		}
 		TMP_Text.text = text;
@@ -785,24 +785,24 @@ public class ResultFlyer : MonoBehaviour
 		switch (weaponActionType)
 		{
 		case WeaponActionType.Malfunction:
-			((Graphic)TMP_Text).color = ColorMalfunction;
-			text = "<sprite=" + 158.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Malfunction");
+			TMP_Text.color = ColorMalfunction;
+			text = "<sprite=" + 158.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Malfunction");
 			break;
 		case WeaponActionType.Destroyed:
-			((Graphic)TMP_Text).color = ColorKIA;
-			text = "<sprite=" + 159.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Destroyed");
+			TMP_Text.color = ColorKIA;
+			text = "<sprite=" + 159.ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Destroyed");
 			break;
 		case WeaponActionType.FailedRepair:
-			((Graphic)TMP_Text).color = ColorMiss;
-			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired_failed).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Failed");
+			TMP_Text.color = ColorMiss;
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired_failed).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Failed");
 			break;
 		case WeaponActionType.Repaired:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Repaired");
+			TMP_Text.color = ColorHero;
+			text = "<sprite=" + ((int)Types.FireSymbolType.Repaired).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Repaired");
 			break;
 		case WeaponActionType.Reload:
-			((Graphic)TMP_Text).color = ColorHero;
-			text = "<sprite=" + ((int)Types.FireSymbolType.Reload).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Reload");
+			TMP_Text.color = ColorHero;
+			text = "<sprite=" + ((int)Types.FireSymbolType.Reload).ToString() + ">" + sGetWeaponType(t) + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Reload");
 			break;
 		}
 		TMP_Text.text = text;
@@ -813,7 +813,7 @@ public class ResultFlyer : MonoBehaviour
 		switch (t)
 		{
 		case WeaponType.MA:
-			return world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Gun");
+			return world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Gun");
 		case WeaponType.BMG:
 			return "<sprite=180>";
 		case WeaponType.RMG:
@@ -823,7 +823,7 @@ public class ResultFlyer : MonoBehaviour
 		case WeaponType.AAMG:
 			return "<sprite=183>";
 		case WeaponType.FT:
-			return world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Flamethrower");
+			return world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Flamethrower");
 		// Unlisted weapon types give an empty name, which leaves only the sprite and the action
 		// word.
 		default:
@@ -839,7 +839,7 @@ public class ResultFlyer : MonoBehaviour
 		if (OtherEventType == OtherEventType.thrown_DC)
 		{
 			text = text + " <sprite=" + ((int)Types.FireSymbolType.TNT).ToString() + ">";
-			((Graphic)TMP_Text).color = ColorHero;
+			TMP_Text.color = ColorHero;
 			TMP_Text.text = text;
 			return;
 		}
@@ -852,64 +852,64 @@ public class ResultFlyer : MonoBehaviour
 		{
 		case OtherEventType.Capture:
 			text = text + " <sprite=" + ((int)Types.FireSymbolType.CaptureVehicle).ToString() + ">";
-			((Graphic)TMP_Text).color = ColorHero;
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.CrewSurvival:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Crew Survives");
-			((Graphic)TMP_Text).color = ColorHero;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Crew Survives");
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.PassengerSurvival:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Passenger Survives");
-			((Graphic)TMP_Text).color = ColorHero;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Passenger Survives");
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.RiderSurvival:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Rider Survives");
-			((Graphic)TMP_Text).color = ColorHero;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Rider Survives");
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.Ok:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Ok!");
-			((Graphic)TMP_Text).color = ColorHero;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Ok!");
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.LeaderCreation:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "New Leader");
-			((Graphic)TMP_Text).color = ColorHero;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "New Leader");
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.Working:
 		case OtherEventType.Stop:
 			text = text + " <sprite=" + 73.ToString() + ">";
-			((Graphic)TMP_Text).color = ColorHero;
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.Unknown:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Unknown");
-			((Graphic)TMP_Text).color = ColorBroken;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Unknown");
+			TMP_Text.color = ColorBroken;
 			break;
 		case OtherEventType.Destroyed:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Destroyed");
-			((Graphic)TMP_Text).color = ColorBroken;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Destroyed");
+			TMP_Text.color = ColorBroken;
 			break;
 		case OtherEventType.SmokeMiss:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Miss");
-			((Graphic)TMP_Text).color = ColorMiss;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Miss");
+			TMP_Text.color = ColorMiss;
 			break;
 		case OtherEventType.Smoke:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Smoke ");
-			((Graphic)TMP_Text).color = ColorHero;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Smoke ");
+			TMP_Text.color = ColorHero;
 			break;
 		case OtherEventType.Flame:
-			text = text + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Flame ") + "<sprite=" + ((int)Types.FireSymbolType.Fire).ToString() + ">";
-			((Graphic)TMP_Text).color = ColorMiss;
+			text = text + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Flame ") + "<sprite=" + ((int)Types.FireSymbolType.Fire).ToString() + ">";
+			TMP_Text.color = ColorMiss;
 			break;
 		case OtherEventType.MissedDispenser:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Miss");
-			((Graphic)TMP_Text).color = ColorMiss;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Miss");
+			TMP_Text.color = ColorMiss;
 			break;
 		case OtherEventType.UsedDispenser:
-			text += world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, "Smoke Dispenser");
-			((Graphic)TMP_Text).color = ColorMiss;
+			text += world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, "Smoke Dispenser");
+			TMP_Text.color = ColorMiss;
 			break;
 		case OtherEventType.Grounded:
-			text = text + "<sprite=" + 150.ToString() + ">" + world.Localization.Translate(((Component)world).gameObject, Translation_Type.Label_Text, " Run Aground");
-			((Graphic)TMP_Text).color = ColorMiss;
+			text = text + "<sprite=" + 150.ToString() + ">" + world.Localization.Translate(world.gameObject, Translation_Type.Label_Text, " Run Aground");
+			TMP_Text.color = ColorMiss;
 			break;
 		}
 		TMP_Text.text = text;
