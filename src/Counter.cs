@@ -3277,7 +3277,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
         m_MovementPoints = pTank.vehicleValuesInput.MPs * 2;
         // Quarter of the doubled MP allowance, rounded up. Example: 7 MPs stored as 14 gives a
         // quarter of 4.
-        m_OneQuarterMovementPoints = Mathf.CeilToInt((float)m_MovementPoints / 4.0f);
+        m_OneQuarterMovementPoints = Mathf.CeilToInt(m_MovementPoints / 4.0f);
 
         switch (m_Fraction)
         {
@@ -5166,7 +5166,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
             // Example: 14 gives 8.
             if (m_MovementPointsLeft > 0 && m_MovementPoints>0)
             {
-                m_MovementPointsLeft = (int)((float)m_MovementPoints / 2.0f);
+                m_MovementPointsLeft = (int)(m_MovementPoints / 2.0f);
                 m_MovementPointsLeft += 1;
             }
         }
@@ -5780,7 +5780,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
                 if (!bHas_Final_Fired)
                 {
                     
-                    _FirePower = (float)pInfantry.nFirePower;
+                    _FirePower = pInfantry.nFirePower;
 
                    
                     
@@ -5866,7 +5866,7 @@ public class Counter : MonoBehaviour, System.IComparable<Counter>
 
                     if (nRange <= pInfantry.nLongRange)
                     {
-                        _FirePower = (float)pInfantry.nFirePower;
+                        _FirePower = pInfantry.nFirePower;
 
                         if (_FirePower > 0)
                         {
