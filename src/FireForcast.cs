@@ -26,7 +26,7 @@ public class FireForcast : MonoBehaviour
     public void Show(int nRange)
     {
         // The range is passed to the shader negated, so a range of 5 sets _OffSet to -5.
-        Renderer.material.SetFloat("_OffSet", (float)nRange * -1.0f);
+        Renderer.material.SetFloat("_OffSet", nRange * -1.0f);
         m_bHidden = false;
         Renderer.enabled = true;
     }
