@@ -208,7 +208,7 @@ public class GunMuzzle : MonoBehaviour
 
         // Volume grows with calibre toward 1. For example, 20 mm gives 0.95 and 150 mm gives about
         // 0.993. A calibre of 0 or less gives a value outside 0..1.
-        float	fPerc = 1.0f - (1.0f / (float)m_nGunCaliber);
+        float	fPerc = 1.0f - (1.0f / m_nGunCaliber);
         AudioSource.volume = fPerc;
 		
         AudioSource.Play();
@@ -235,7 +235,7 @@ public class GunMuzzle : MonoBehaviour
         AudioSource.clip = GunfireClip;
         AudioSource.pitch = Random.Range(0.8f, 1.2f);
 
-        float	fPerc = 1.0f - (1.0f / (float)m_nGunCaliber);
+        float	fPerc = 1.0f - (1.0f / m_nGunCaliber);
         if (m_nGunCaliber > 0)
             AudioSource.volume = fPerc;
 		
