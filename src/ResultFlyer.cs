@@ -362,7 +362,7 @@ public class ResultFlyer : MonoBehaviour
 	private void SetAdditonalHigh(int nCounterNumber, Vector3 _startpoint)
 	{
 		float fLift = 0f;
-		fLift = (float)(nCounterNumber + 1) * 4.1f * 1.5f;
+		fLift = (nCounterNumber + 1) * 4.1f * 1.5f;
 		target = _startpoint;
 		target.y = fTargetHeight + fLift;
 		startpoint = _startpoint;
@@ -370,7 +370,7 @@ public class ResultFlyer : MonoBehaviour
 		startpoint.y += 2f;
 		// Because of the +1 this delay is always at least 0.5 s, so the zero guard is never needed
 		// on this path.
-		fStartDelay = (float)(nCounterNumber + 1) * 0.5f;
+		fStartDelay = (nCounterNumber + 1) * 0.5f;
 		TMP_Text.enabled = false;
 		bStartDelay = true;
 	}
@@ -380,7 +380,7 @@ public class ResultFlyer : MonoBehaviour
 		// The stagger comes from how many flyers are active, including this one, since Init added
 		// it. With three active flyers the delay is 1.5 s. An empty list would give 0, and the
 		// flight would never start.
-		fStartDelay = (float)m_aResultFlyer.Count * 0.5f;
+		fStartDelay = m_aResultFlyer.Count * 0.5f;
 		_ = m_aResultFlyer.Count;
 		startpoint = _startpoint;
 		bStartDelay = true;
@@ -394,7 +394,7 @@ public class ResultFlyer : MonoBehaviour
 	public void FlyToTarget(AmbushResult abr, Vector3 _startpoint, float _fStartDelay, Hex h)
 	{
 		// With three active flyers and _fStartDelay 0.2 the delay is 0.2 + 1.5 = 1.7 s.
-		fStartDelay = _fStartDelay + (float)m_aResultFlyer.Count * 0.5f;
+		fStartDelay = _fStartDelay + m_aResultFlyer.Count * 0.5f;
 		if (fStartDelay == 0f)
 		{
 			fStartDelay = 0.001f;
@@ -414,15 +414,15 @@ public class ResultFlyer : MonoBehaviour
 	{
 		// Has no zero guard; that is safe only because Init always adds this flyer, so Count is at
 		// least 1.
-		fStartDelay = _fStartDelay + (float)m_aResultFlyer.Count * 0.5f;
+		fStartDelay = _fStartDelay + m_aResultFlyer.Count * 0.5f;
 		// The counter offset scales with _fStartDelay: with 1.0, counter 2 and two active flyers,
 		// the delay is 1 + 1 + 1 = 3 s.
-		fStartDelay += _fStartDelay * ((float)nCounterNumber * 0.5f);
+		fStartDelay += _fStartDelay * (nCounterNumber * 0.5f);
 		startpoint = _startpoint;
 		bStartDelay = true;
 		target = _startpoint;
 		// Each counter is lifted by one 4.1 step, without the 1.5 factor used in SetAdditonalHigh.
-		target.y = fTargetHeight + (float)nCounterNumber * 4.1f;
+		target.y = fTargetHeight + nCounterNumber * 4.1f;
 		// This SetText enables the label at once, and the line after it hides it again until
 		// StartFlying.
 		SetText(RoutType);
