@@ -76,7 +76,7 @@ public class VP_Bubble : MonoBehaviour
         if (bMoreThanTen)
             fStartDelay = nCVPsInRwo * 0.1f;
         else
-            fStartDelay = (float)nCVPsInRwo * 0.21f;
+            fStartDelay = nCVPsInRwo * 0.21f;
 
         endPos = endPoint;
     }
