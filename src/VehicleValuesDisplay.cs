@@ -744,7 +744,7 @@ public class VehicleValuesDisplay : MonoBehaviour
             
             // fill is recomputed for each gun, so reusing the variable carries nothing over
             // between guns.
-            fill = 0.01f * (12.5f * (float)vehicleValuesInput.nBMG_FP);
+            fill = 0.01f * (12.5f * vehicleValuesInput.nBMG_FP);
             BMG_FP_Full.fillAmount = fill;
             if (bEngineRunning){
                 fill = fill / 2f;
@@ -800,7 +800,7 @@ public class VehicleValuesDisplay : MonoBehaviour
             CMG_FP.enabled = true;
             CMG_Frame.enabled = true;
 
-            fill = 0.01f * (12.5f * (float)vehicleValuesInput.nCMG_FP);
+            fill = 0.01f * (12.5f * vehicleValuesInput.nCMG_FP);
             CMG_FP_Full.fillAmount = fill;  
 
             // Firepower above 5 needs the wider frame so the longer bar fits.
@@ -887,7 +887,7 @@ public class VehicleValuesDisplay : MonoBehaviour
             AAMG_FP.enabled = true;
             AAMG_Frame.enabled = true;
 
-            fill = 0.01f * (12.5f * (float)vehicleValuesInput.nAAMG_FP);
+            fill = 0.01f * (12.5f * vehicleValuesInput.nAAMG_FP);
             AAMG_FP_Full.fillAmount = fill;  
 
             if (bEngineRunning){
@@ -974,7 +974,7 @@ public class VehicleValuesDisplay : MonoBehaviour
             RMG_FP.enabled = true;
             RMG_Frame.enabled = true;
 
-            fill = 0.01f * (12.5f * (float)vehicleValuesInput.nRMG_FP);
+            fill = 0.01f * (12.5f * vehicleValuesInput.nRMG_FP);
             RMG_FP_Full.fillAmount = fill; 
 
             if (bEngineRunning){
