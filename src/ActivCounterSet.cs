@@ -2359,8 +2359,7 @@ public class ActivCounterSet
 			ResultFlyer resultFlyer = world.CreateResultFlyer(Target, ref nDiceC_TH);
 			if (resultFlyer != null)
 			{
-				Vector3 center = Target.center;
-				resultFlyer.FlyToTarget(routType, center, nDiceC_TH, 0f);
+				resultFlyer.FlyToTarget(routType, Target.center, nDiceC_TH, 0f);
 			}
 			else
 			{
