@@ -916,7 +916,7 @@ public int calc_CVP_Vehicle()
 
 
 
-		// issue 1266 - Rename all VA Scripted Vehicles if Duplicates are needed
+		// Rename all VA Scripted Vehicles if Duplicates are needed
 		if (sDisplayName == "25mm ZP obr 40" )   { sDisplayName = "25mm 72-K"; sShortDisplayName = sDisplayName; }
 		else if (sDisplayName == "37mm PTP obr 30" )   { sDisplayName = "37mm 1-K"; sShortDisplayName = sDisplayName; }
 		else if (sDisplayName == "37mm ZP obr 39" )   { sDisplayName = "37mm 61-K"; sShortDisplayName = sDisplayName; }
