@@ -628,6 +628,8 @@ public class Soldier : MonoBehaviour
                }
             break;
             case Types.Nationality.Russian:
+            case Types.Nationality.Britain:
+            case Types.Nationality.Theys:
             {
                 if (Equipment_Soldier == null)
                 {

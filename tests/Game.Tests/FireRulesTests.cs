@@ -119,5 +119,18 @@ namespace Game.Tests
             half.TakeInfantryDamage(Types.IFTResult.Ked, Types.HeadOfBattleResult.NoEffect, Types.IFT_Source.IFT, false);
             Assert.True(half.bIsKIAed);
         }
+
+        // A new soldier of a British half squad (the Russian one at 4.7 as British) gets the Russian gear and carries his rifle.
+        [Fact]
+        public void BritishSoldierIsInitialisedWithHisRifle()
+        {
+            using var game = new TestGame(steam: true);
+            var world = PlayTests.LoadSample(game, "Sample Clash");
+            Counter half = world.HexFieldStra.getHex(4, 7).aAlliedCounter.Single();
+            half.m_Nationality = Types.Nationality.Britain;
+            Soldier soldier = Object.Instantiate(world.ScenarioLoader.pRussianHalfSquadInfantryPrefab.aSoldier[0]);
+            soldier.Init(0, half, world);
+            Assert.True(soldier.transform.Find("weapon_mosin_nagant").gameObject.activeSelf);
+        }
     }
 }
