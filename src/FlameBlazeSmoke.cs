@@ -441,7 +441,7 @@ public class FlameBlazeSmoke : MonoBehaviour
 
 			}
 			else
-				if (m_bIsBurningWreck && !m_bIsFlame && bIsKindling())
+				if (m_bIsBurningWreck && !m_bIsFlame && (m_bFlameJustStarted || bIsKindling()))
 				{
 					if (m_bFlameJustStarted)
 					{

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -118,6 +119,27 @@ namespace Game.Tests
 
             half.TakeInfantryDamage(Types.IFTResult.Ked, Types.HeadOfBattleResult.NoEffect, Types.IFT_Source.IFT, false);
             Assert.True(half.bIsKIAed);
+        }
+
+        // A fresh burning wreck skips its first kindling phase (here in melee, where no roll kindles);
+        // on an easy kindling number the next phase's roll sets it aflame (the dice are seeded so it is not a 2).
+        [Fact]
+        public void FreshBurningWreckKindlesInItsSecondPhase()
+        {
+            using var game = new TestGame(steam: true);
+            var world = PlayTests.LoadSample(game, "Sample Clash");
+            Hex h = world.HexFieldStra.getHex(8, 3);
+            h.terrainType = Types.TerrainType.Grain;
+            world.CreatFlameBlazeSmoke(h.center).Init(h, Types.FireSmokeType.BurningWreckSmoke, -10, h.center);
+            h.bIsMelee = true;
+            h.FlameKindle(world.NonActiveFraction);
+            h.bIsMelee = false;
+            FieldInfo dice = typeof(myFunctions.Functions).GetField("MyRandom", BindingFlags.NonPublic | BindingFlags.Static);
+            object oldDice = dice.GetValue(null);
+            dice.SetValue(null, new System.Random(1));
+            h.FlameKindle(world.NonActiveFraction);
+            dice.SetValue(null, oldDice);
+            Assert.True(h.bIsFlame);
         }
 
         // A new soldier of a British half squad (the Russian one at 4.7 as British) gets the Russian gear and carries his rifle.
