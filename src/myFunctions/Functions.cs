@@ -3701,7 +3701,7 @@ namespace myFunctions
                 {
                     if (Char.IsDigit(charNumbers[i]))
                     {
-                        result += charNumbers[i].ToString();
+                        result = charNumbers[i].ToString() + result;
                     }
                     else
                     {

@@ -125,5 +125,17 @@ namespace Game.Tests
             TestGame.Run("click PanelNewMapDialog.ButtonNewMapClick", "frames 3");
         }
 
+        // The map editor's shift dialog proposes the follow-up name of a map ending in a number: Road_12 becomes Road_13.
+        [Fact]
+        public void ShiftedMapIsNamedWithTheNextNumber()
+        {
+            using var game = new TestGame(steam: true);
+            game.OwnStreamingAssets();
+            TestGame.Load("main");
+            TestGame.Run("click PanelMainMenuUI.EditMap", "frames 10", "click PanelMainEditMap.NewMap", "type PanelNewMapDialog.MapNameInput Road_12",
+                "click PanelNewMapDialog.MapNameCheck", "click PanelNewMapDialog.ButtonNewMapClick", "frames 3", "click PanelMainEditMap.SaveMap",
+                "click PanelMainEditMap.ShiftMap");
+            Assert.Equal("Road_13", ((PanelShiftMapDialog)Commands.Live("PanelShiftMapDialog")).MapNameInput.text);
+        }
     }
 }
