@@ -3463,7 +3463,7 @@ namespace myFunctions
 
         public static int loadAtlas(string AtlasName, List<Sprite> aSprite)
         {
-            string sSeparator = "\\";
+            string sSeparator = "/";
             if (Application.platform == RuntimePlatform.OSXPlayer)
             {
                 sSeparator = "/";
