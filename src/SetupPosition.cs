@@ -675,11 +675,11 @@ public class SetupPosition
                         bis_malfunction_TMG = pTank.bis_malfunction_TMG;
                         bis_malfunction_AAMG = pTank.bis_malfunction_AAMG;
                         bis_malfunction_RMG = pTank.bis_malfunction_RMG;
-                        bis_destroid_MA = pTank.bis_malfunction_MA;
-                        bis_destroid_BMG = pTank.bis_malfunction_BMG;
-                        bis_destroid_TMG = pTank.bis_malfunction_TMG;
-                        bis_destroid_AAMG = pTank.bis_malfunction_AAMG;
-                        bis_destroid_RMG = pTank.bis_malfunction_RMG;
+                        bis_destroid_MA = pTank.bis_destroid_MA;
+                        bis_destroid_BMG = pTank.bis_destroid_BMG;
+                        bis_destroid_TMG = pTank.bis_destroid_TMG;
+                        bis_destroid_AAMG = pTank.bis_destroid_AAMG;
+                        bis_destroid_RMG = pTank.bis_destroid_RMG;
                         hAquiredHex = c.hAquiredHex;
                         bHasAquiredTwice = c.bHasAquiredTwice;
                         // Fills the out-of-ammo flags on this object.

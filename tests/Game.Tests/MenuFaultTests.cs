@@ -103,5 +103,24 @@ namespace Game.Tests
             }
             finally { Environment.SetEnvironmentVariable("PATH", path); }
         }
+
+        // The German tank of Sample Clash starts with its main armament malfunctioning (word 31), not destroyed (word 36): the
+        // autosave at the first turn writes it so.
+        [Fact]
+        public void AutosaveKeepsAMalfunctioningGunNotDestroyed()
+        {
+            using var game = new TestGame(steam: true);
+            var project = Application.streamingAssetsPath;
+            var sa = game.OwnStreamingAssets();
+            File.Copy(Path.Combine(project, "Maps/Final/Sample Fields.final"), Path.Combine(sa, "Maps/Final/Sample Fields.final"));
+            File.WriteAllLines(Path.Combine(sa, "Scenarios/Single/Sample Clash.scen"), File.ReadAllLines(Path.Combine(project, "Scenarios/Single/Sample Clash.scen"))
+                .Select(l => l.StartsWith("OV;8;3;PzKpfw_IVH;") ? string.Join(";", l.Split(';').Select((w, i) => i == 31 ? "1" : w)) : l));
+            var world = TestGame.Load("main");
+            TestGame.Run("click PanelMainMenuUI.ButtonPlaySoloClick", "click \"TextScrollContentToggle[Sample Clash].SetOn\"", "click PanelLoadScenarioDialog.LoadScenario");
+            PlayTests.WaitForStart(world);
+            TestGame.Run("click PanelLoadVictoryDialog.ButtonContinueNextScenario", "frames 100");
+            var tank = File.ReadAllLines(Path.Combine(sa, "AutoSave", "Auto Save 1 Sample Clash.scen")).Single(l => l.StartsWith("OV;8;3;PzKpfw_IVH;")).Split(';');
+            Assert.Equal(("1", "0"), (tank[31], tank[36]));
+        }
     }
 }
