@@ -5061,6 +5061,7 @@ public class ScenarioLoader : MonoBehaviour
     /// </summary>
     public bool ReadScenarioFileHeader(string _sScenarioFileName, ref int _Counter_Shift_s, ref int _Counter_Shift_z, ref Types.ShiftMapDirectionType _Counter_ShiftMapDirectionType, ref bool _bIsShiftedMap, ref string _sShiftedFromMapFileName, ref string _sMapFileName, bool _bAutoSave, Types.ScenarioTypeToLoad _scenarioTypeToLoad, bool bFromResource, ref string _sCampaignName, ref string _sInstalledLocalFolder)
     {
+        string sAutoSaveFileName = _sScenarioFileName;
         if (_bAutoSave)
         {
             bFromResource = bReadScenarioFileForAutoSaveIsResource(ref _sScenarioFileName);
@@ -5081,7 +5082,7 @@ public class ScenarioLoader : MonoBehaviour
 
         if (!bFromResource )
         {
-                if (ReadScenarioFileHeaderFile(_sScenarioFileName, ref _Counter_Shift_s, ref _Counter_Shift_z, ref _Counter_ShiftMapDirectionType, ref _bIsShiftedMap, ref _sShiftedFromMapFileName, ref _sMapFileName, _bAutoSave, _scenarioTypeToLoad, bFromResource, ref _sCampaignName, ref _sInstalledLocalFolder))
+                if (ReadScenarioFileHeaderFile(_bAutoSave ? sAutoSaveFileName : _sScenarioFileName, ref _Counter_Shift_s, ref _Counter_Shift_z, ref _Counter_ShiftMapDirectionType, ref _bIsShiftedMap, ref _sShiftedFromMapFileName, ref _sMapFileName, _bAutoSave, _scenarioTypeToLoad, bFromResource, ref _sCampaignName, ref _sInstalledLocalFolder))
                 {
                 }
                 else

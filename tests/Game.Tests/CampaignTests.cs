@@ -63,6 +63,23 @@ namespace Game.Tests
             Assert.Equal(new[] { "T34_M43", "pSquadRussian" }, Russians(world, 2));
         }
 
+        // The sample campaign's first scenario, autosaved on turn 1 and continued from the main menu after a restart, is played
+        // in the campaign again: the autosave's header names it.
+        [Fact]
+        public void CampaignAutosaveContinuedAfterARestartIsInTheCampaign()
+        {
+            using var game = new TestGame(steam: true);
+            PlayTests.LoadSample(game, "Sample Campaign", bCampaign: true);
+            TestGame.Run("click PanelLoadVictoryDialog.ButtonContinueNextScenario", "frames 100");
+            StubEngine.Reset();
+            var world = TestGame.Load("main");
+            TestGame.Run("click PanelMainMenuUI.ButtonContinueClick");
+            PlayTests.WaitForStart(world);
+            Assert.Equal("Sample Clash 2", world.ScenarioLoader.sScenarioName);
+            Assert.True(world.CampaignLoader.bCampaignStarted);
+            Assert.Equal("Sample Campaign", world.CampaignLoader.sCampaignName);
+        }
+
         // The Russians on the map and waiting at an arrow (nTurn 0), or those waiting for turn nTurn, by name.
         static List<string> Russians(World world, int nTurn)
         {
