@@ -165,8 +165,8 @@ public class SetupPosition
 
     /// <summary>
     /// Builds the lookup key from the nationality letter and the infantry key. Returns "" for an
-    /// empty key; for a nationality with no letter here, or a key missing from aCode, the lookup
-    /// fails and null is returned.
+    /// empty key; for a nationality with no letter here, or a key missing from aCode, the plain key
+    /// is returned, which De_CodeInfantryKey passes through.
     /// </summary>
     private string CodeInfantryKey(string sInfKey, Types.Nationality nat)
     {
@@ -185,9 +185,8 @@ public class SetupPosition
                 break;
         }
         string sResult;
-        // TryGetValue leaves sResult null on a miss, so an unknown key comes back as null.
         aCode.TryGetValue(test, out sResult);
-        return sResult;
+        return sResult ?? sInfKey;
     }
     /// <summary>
     /// Turns a saved code back into an infantry key. A value not starting with A, G or R passes
