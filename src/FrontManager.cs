@@ -681,12 +681,9 @@ public class FrontManager
                         if ( CenterFront.Sector == s)
                         {
                             aFrontsToCluster.Add ( f );
+                            break;
                         }
                     }
-                    // This break stops the scan after the first front that is not the centre,
-                    // whether or not that front borders the centre. So each cluster holds the
-                    // centre plus at most one neighbour.
-                    break;
                 }
             }
 
