@@ -856,10 +856,9 @@ public class FrontManager
                         {
 
                             bool bAddedToBattle = false;
-                            // The whole battle list is checked, so if c1 and c2 are already in
-                            // different battles, each battle can take the other cluster. The check
-                            // after the loops logs any cluster that ends up in more than one
-                            // battle.
+                            // A cluster that already has a battle is not taken by another one
+                            // (Battle.AddCluster), so when c1 and c2 already sit in different
+                            // battles, c2's battle is merged into c1's after this loop.
                             foreach (Battle b in aBattles)
                             {
                                 if ( b.bHasCluster ( c1 ) && !b.bHasCluster ( c2 ) )
@@ -877,6 +876,16 @@ public class FrontManager
                                 if ( b.bHasCluster ( c1 ) && b.bHasCluster ( c2 ) )
                                 {
                                     bAddedToBattle = true;
+                                }
+                            }
+                            if ( c1.Battle != null && c2.Battle != null && c1.Battle != c2.Battle )
+                            {
+                                Battle bMerged = c2.Battle;
+                                aBattles.Remove ( bMerged );
+                                foreach (Cluster c in bMerged.m_aCluster)
+                                {
+                                    c.SetBattle ( null );
+                                    c1.Battle.AddCluster ( c );
                                 }
                             }
                             if ( !bAddedToBattle )
