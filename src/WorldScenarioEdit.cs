@@ -848,16 +848,16 @@ public class WorldScenarioEdit : MonoBehaviour
             CanvasScaler.scaleFactor = PlayerPrefs.GetFloat("UI_Size");
         }
 
-        ScenarioEdit.HideReinfArrowAndExitArrows();
-        MapBuildingHexCursor.InitVehicle(this, Types.MapStraHexCurserType.Vehicle);
-        ScenarioLoader.Init(this);
-        panelMainEditScenario.gameObject.SetActive(true);
-        panelMainEditScenario.Init(this);
         // Falls back to a scene search when the inspector field is not assigned.
         if (!ScenarioEdit)
         {
             ScenarioEdit = (ScenarioEdit)FindObjectOfType(typeof(ScenarioEdit));
         }
+        ScenarioEdit.HideReinfArrowAndExitArrows();
+        MapBuildingHexCursor.InitVehicle(this, Types.MapStraHexCurserType.Vehicle);
+        ScenarioLoader.Init(this);
+        panelMainEditScenario.gameObject.SetActive(true);
+        panelMainEditScenario.Init(this);
         ScenarioEdit.init("Scenario Edit", this);
         MapLoader.Init(true);
     }

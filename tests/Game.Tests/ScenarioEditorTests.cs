@@ -81,5 +81,21 @@ namespace Game.Tests
                 $"VL at {v.hSetupHex.S},{v.hSetupHex.Z} {v.Nationality} at start {v.At_Start_Nationality} vp={v.nVictoryPoints}");
             return units.Concat(locations).OrderBy(x => x).ToArray();
         }
+
+        // Init with the ScenarioEdit field not assigned (as in a scene that leaves it empty) finds the scene's ScenarioEdit.
+        [Fact]
+        public void InitWithoutScenarioEditFieldFindsTheScenesOne()
+        {
+            using var game = new TestGame(steam: true);
+            TestGame.Load("ScenarioCreator");
+            var edit = (WorldScenarioEdit)Commands.Live("WorldScenarioEdit");
+            var scenarioEdit = edit.ScenarioEdit;
+            edit.Exit();
+            edit.ScenarioEdit = null;
+
+            edit.Init(edit.World);
+
+            Assert.Same(scenarioEdit, edit.ScenarioEdit);
+        }
     }
 }
