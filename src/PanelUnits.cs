@@ -359,9 +359,9 @@ public class PanelUnits : MonoBehaviour
         }
         // Unlike the enemy view, this does not return early on an overfull stack; it skips the
         // slots and still updates the tank buttons below.
+        m_theTank = null;
         if ((numInf <= 3) && (numSmallInf <= 2))
         {
-            m_theTank = null;
             bool armGun = false;
             foreach (Counter c in aCounter)
             {

@@ -97,5 +97,29 @@ namespace Game.Tests
 
             Assert.Same(scenarioEdit, edit.ScenarioEdit);
         }
+
+        // The tank hex 8.3 is shown, then 3.3 holding four Russian squads (a scenario file may hold more than the editor
+        // lets one place): the hatch click there must not act on the tank shown before.
+        [Fact]
+        public void HatchClickOnOverfullStackLeavesThePreviousTankAlone()
+        {
+            using var game = new TestGame(steam: true);
+            string project = Application.streamingAssetsPath;
+            var sa = game.OwnStreamingAssets();
+            File.Copy(Path.Combine(project, "Maps/Final/Sample Fields.final"), Path.Combine(sa, "Maps/Final/Sample Fields.final"));
+            string squad = "OI;3;3;0;pSquadRussian;R53;8;;0;0;0;0;0;Russian;0;;0;0;0;\n";
+            File.WriteAllText(Path.Combine(sa, "Scenarios/Single/Overfull.scen"),
+                File.ReadAllText(Path.Combine(project, "Scenarios/Single/Sample Clash.scen")) + squad.Replace(";8;", ";11;") + squad.Replace(";8;", ";12;"));
+            TestGame.Load("ScenarioCreator");
+            TestGame.Run("frames 10", "click PanelMainEditScenario.LoadScenario", "frames 5", "click \"TextScrollContentToggle[Overfull].SetOn\"",
+                "click PanelLoadScenarioDialog.LoadScenario", "frames 40", "type PanelMainEditScenario.mToggleSW true", "click PanelMainEditScenario.ToggleSW");
+            var edit = (WorldScenarioEdit)Commands.Live("WorldScenarioEdit");
+            var tank = edit.MapLoader.HexField.getHex(8, 3).aGetCounter(Types.Fraction.Axis)[0];
+            bool hatch = tank.bHatchIsOpen;
+            TestGame.Run("hex 8 3", "key Mouse0", "frames 2", "hex 3 3", "key Mouse0", "frames 2", "click PanelUnits.OpenCloseHatchClick");
+
+            Assert.False(edit.panelMainEditScenario.PanelUnits.ButtonOpenCloseHatch.gameObject.activeSelf);
+            Assert.Equal(hatch, tank.bHatchIsOpen);
+        }
     }
 }
