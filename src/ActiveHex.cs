@@ -161,8 +161,9 @@ public class ActiveHex : MonoBehaviour
         bHiddenByCamera = false;
         if (bShown)
         {
-            // An aquired-hex marker is re-shown only if it has a remembered hex.
-            if (bIsAquiredHex)
+            // An aquired-hex marker is re-shown only if it has a remembered hex; any other marker
+            // with one is re-shown on it, placed and coloured for the hex it was last shown with.
+            if (bIsAquiredHex || theAquiredHex != null)
             {
                 if (theAquiredHex != null)
                     Show(theAquiredHex, "CameraShow");

@@ -155,6 +155,23 @@ namespace Game.Tests
             Assert.Contains(axis, a => a.c.actualCounterHex != a.actualCounterHex);
         }
 
+        // The half squad at 4.7 is selected, the view is tilted past the markers' limit (as a drag with Shift does), and the
+        // stack at 3.3 is selected in the tilted view: when the view tilts back, the selection marker stands on 3.3.
+        [Fact]
+        public void SelectionMarkerFollowsTheSelectionMadeWhileTheViewHidItsMarker()
+        {
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
+            TestGame.Run("hex 4 7", "key Mouse0", "frames 2");
+            world.StrategyCam.SetInclination(0.9f);
+            TestGame.Run("frames 5", "hex 3 3", "key Mouse0", "frames 2");
+            Assert.True(world.ActiveHex.bHiddenByCamera);
+            world.StrategyCam.SetInclination(0.3f);
+            TestGame.Run("frames 5");
+            Assert.True(world.ActiveHex.Arrows.enabled);
+            Assert.Equal(world.HexFieldStra.getHex(3, 3).center, world.ActiveHex.transform.position);
+        }
+
         // The project's sample map, scenarios and campaign in a data folder of the test's own; the main scene's load dialog
         // (Play Solo) lists them and loads the entry named, from its campaign list when bCampaign.
         internal static World LoadSample(TestGame game, string entry, bool bCampaign = false)
