@@ -121,9 +121,8 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     private float fStartDelay = 0f;
 
     /// <summary>
-    /// Counts the start delay down and reveals the label once it reaches zero. Only a positive
-    /// delay ever makes it appear, because with zero or less this branch never runs and the label
-    /// stays as AdjustSize left it, hidden.
+    /// Counts the start delay down and reveals the label once it reaches zero. With a delay of
+    /// zero or less this branch never runs; AdjustSize has then shown the label already.
     /// </summary>
     private void Update()
     {
@@ -147,7 +146,8 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     }
     /// <summary>
     /// This must run after the text, colour and font are set, since it measures the rendered text.
-    /// It sizes the background and then hides both parts until Update reveals them after the delay.
+    /// It sizes the background and then hides both parts until Update reveals them after the delay,
+    /// or shows them at once when there is no delay.
     /// </summary>
     private void AdjustSize()
     {
@@ -165,8 +165,8 @@ public class Result : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         // Both parts stay hidden during the start delay so that several results can be queued and
         // shown one after another.
-        ImageBackround.enabled = false;
-        TMP_Result.enabled = false;
+        ImageBackround.enabled = fStartDelay <= 0f;
+        TMP_Result.enabled = fStartDelay <= 0f;
     }
 
     /// <summary>

@@ -172,6 +172,20 @@ namespace Game.Tests
             Assert.Equal(world.HexFieldStra.getHex(3, 3).center, world.ActiveHex.transform.position);
         }
 
+        // A result line given without a start delay (zero) on the fire result panel is shown at once.
+        [Fact]
+        public void ResultLineWithoutStartDelayIsShown()
+        {
+            using var game = new TestGame(steam: true);
+            var world = LoadSample(game, "Sample Clash");
+            var panel = world.GameUI.FireResultDescription;
+            panel.SetResult("Hero", world.HexFieldStra.getHex(3, 3).aAlliedCounter[0], 0f);
+            TestGame.Run("frames 5");
+            var line = panel.aResultsList.First(r => r.gameObject.activeSelf);
+            Assert.True(line.GetComponentInChildren<TMPro.TMP_Text>(true).enabled);
+            Assert.True(line.GetComponentInChildren<UnityEngine.UI.Image>(true).enabled);
+        }
+
         // The project's sample map, scenarios and campaign in a data folder of the test's own; the main scene's load dialog
         // (Play Solo) lists them and loads the entry named, from its campaign list when bCampaign.
         internal static World LoadSample(TestGame game, string entry, bool bCampaign = false)
