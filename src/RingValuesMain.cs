@@ -60,8 +60,8 @@ public class RingValuesMain : MonoBehaviour
 
         string s = "";
         int n = 0;
-        // Overwrites the labels getLOS set with the case Functions.getCase computes between the
-        // centre and each ring hex.
+        // Writes the case Functions.getCase computes between the centre and each ring hex into the
+        // black label, and shows magenta where it differs from the loaded case getLOS put in InfoText.
         foreach (RingNode rn in theLosRing.aRing)
         {
             Hex hexInRing = rn.AnchorHex;
